@@ -1,0 +1,9 @@
+namespace VALSAFEN.Mobile.Common.Enums
+{
+    public enum AccelerometerMode
+    {
+        Mandown,
+        RestFunctionTest,
+        MovingFunctionTest
+    }
+}

@@ -1,0 +1,11 @@
+namespace VALSAFEN.Mobile.Common.Enums
+{
+    /// <summary>
+    /// Off is zero, so an unset value reads as off.
+    /// </summary>
+    public enum BluetoothState
+    {
+        Off,
+        On
+    }
+}

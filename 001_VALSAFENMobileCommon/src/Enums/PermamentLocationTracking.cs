@@ -1,0 +1,11 @@
+namespace VALSAFEN.Mobile.Common.Enums
+{
+    /// <summary>
+    /// Off is zero and so the default.
+    /// </summary>
+    public enum PermamentLocationTracking
+    {
+        Off,
+        On
+    }
+}

@@ -1,0 +1,11 @@
+namespace VALSAFEN.Mobile.Common.Enums
+{
+    /// <summary>
+    /// Default is zero.
+    /// </summary>
+    public enum VibrationPower
+    {
+        Default,
+        High
+    }
+}

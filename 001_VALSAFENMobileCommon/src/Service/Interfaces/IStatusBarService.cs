@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using VALSAFEN.Mobile.Common.ViewModels;
+using Xamarin.Forms;
+
+namespace VALSAFEN.Mobile.Common.Service.Interfaces
+{
+    /// <summary>
+    /// The events let views refresh the Bluetooth buttons, the rescue plan and the protocol.
+    /// </summary>
+    public interface IStatusBarService
+    {
+        event Action OnBluetoothButtonsRefresh;
+
+        event Action OnRescuePlanShow;
+
+        event Action OnProtocolRefresh;
+
+        void ShowBaseStatusBarItems();
+
+        /// <summary>
+        /// Two separate clean-up calls: one for the status bar items, one for the whole status bar.
+        /// </summary>
+        void CleanStatusBarItems();
+
+        void CleanStatusBar();
+
+        void CleanForbiddenState();
+
+        void ShowConnectionProblems();
+
+        void ShowEmptyUrlProblems();
+
+        void ShowForbiddenState();
+
+        void ShowUnknownProblems();
+
+        void ShowAlarmNotSentProblems();
+
+        void StartDemoMode();
+
+        void StatusBarRefresh(IViewModelStatusBar viewModel);
+
+        void StopDemoMode();
+
+        void HideButtonNotConnectedProblem();
+
+        /// <summary>
+        /// Pass true to also play a sound when the problem is shown.
+        /// </summary>
+        void ShowButtonNotConnectedProblem(bool isNeedSound = false);
+
+        void ShowButtonReconnection(bool isNeedSound = false);
+
+        void HideButtonReconnection();
+
+        void UpdateToolbarItems(IList<ToolbarItem> toolbarItems);
+
+        void ShowBeaconScannerView();
+    }
+}

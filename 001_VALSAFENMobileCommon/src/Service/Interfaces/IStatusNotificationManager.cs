@@ -1,0 +1,10 @@
+namespace VALSAFEN.Mobile.Common.Service.Interfaces
+{
+    /// <summary>
+    /// Refreshes the status notification.
+    /// </summary>
+    public interface IStatusNotificationManager
+    {
+        void Update();
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using VALSAFEN.Mobile.Common.Helpers;
+using Xamarin.Forms;
+
+namespace VALSAFEN.Mobile.Common.UI.Controls
+{
+    public class NoiseSlider : SliderEx
+    {
+        public static readonly BindableProperty InverseValueProperty =
+            BindableProperty.Create<NoiseSlider, double>(x => x.InverseValue, 0, BindingMode.OneWay, null,
+                PropertyChanged);
+
+        private bool _isInit;
+
+        public double InverseValue
+        {
+            get => (double) GetValue(InverseValueProperty);
+            set => SetValue(InverseValueProperty, value);
+        }
+
+        protected override void LoadResources(ITranslateManager translateManager)
+        {
+            // The slider outputs come from the preset noise list.
+            _outputs.AddRange(SliderOutputHelper.NoiseValueList);
+        }
+
+        protected override void OnSliderValueChanged()
+        {
+            // Pushes only after the first InverseValue has arrived, so the slider's starting Value
+            // cannot overwrite the bound value. Example: Minimum 0, Maximum 10, Value 3 gives
+            // InverseValue 7.
+            if (_isInit) InverseValue = Maximum - (Value - Minimum);
+        }
+
+        static void PropertyChanged(BindableObject bindable, double oldValue, double newValue)
+        {
+            var control = bindable as NoiseSlider;
+            // Only the first InverseValue change moves the slider. After that, later changes from
+            // the binding are ignored.
+            if (control != null && !control._isInit)
+            {
+                control.Value = control.Maximum - newValue + control.Minimum;
+                control._isInit = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using VALSAFEN.Mobile.Common.ViewModels.Settings;
+using Xamarin.Forms.Xaml;
+
+namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class LifecheckSettingsView : BaseView<LifecheckSettingsViewModel>
+	{
+		public LifecheckSettingsView()
+		{
+			InitializeComponent();
+
+			// Runs on every context change and adds items again each time.
+			BindingContextChanged += (sender, e) =>
+			{
+				ViewModel.LifecheckDurationOptions.ForEach(item => _labelPickerEx.PickerControl.Items.Add(item.Key));
+				// Items are filled from code, so the index is set again afterwards; the XAML
+				// binding may apply before any items exist.
+				_labelPickerEx.PickerControl.SelectedIndex = ViewModel.LifecheckDurationIndex;
+			};
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using VALSAFEN.Mobile.Common.UI.Controls;
+using VALSAFEN.Mobile.Common.ViewModels.Settings;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
+{
+	/// <summary>
+	/// Loads the XAML file at this path and binds the named controls; the three fields stay null
+	/// until InitializeComponent runs.
+	/// </summary>
+	[XamlFilePath("ViewsXaml\\Settings\\LocationSettingsView.xaml")]
+	public class LocationSettingsView: BaseView<LocationSettingsViewModel>
+	{
+		LabelPickerEx beaconModePicker;
+		Slider rssiSlider;
+		LabelPickerEx labelPickerEx;
+		public LocationSettingsView()
+		{
+			this.InitializeComponent();
+			this.BindingContextChanged += (s, e) =>
+			{
+				// Items are appended without clearing, so each binding-context change adds the
+				// options again after the existing ones.
+				this.ViewModel.LocationUpdateOptions.ForEach( item => this.labelPickerEx.PickerControl.Items.Add( item.Key ));
+				// The index refers to the list just filled, so it must be set after the items are
+				// added.
+				this.labelPickerEx.PickerControl.SelectedIndex = this.ViewModel.LocationUpdateTimeIndex;
+				this.ViewModel.BeaconModeOptions.ForEach( item => this.beaconModePicker.PickerControl.Items.Add( item.Key ));
+				this.beaconModePicker.PickerControl.SelectedIndex = this.ViewModel.BeaconModeOptionIndex;
+				// A handler is added on every binding-context change and none is removed.
+				this.ViewModel.OnRedraw += this.ViewModelOnOnRedraw;
+			};
+		}
+
+		private void ViewModelOnOnRedraw(object sender, EventArgs e)
+		{
+			// The event may be raised off the UI thread, and view properties must change on the
+			// main thread.
+			Device.BeginInvokeOnMainThread(() =>
+			{
+				var result = this.labelPickerEx.IsVisible;
+				// Flipping visibility and restoring it makes the picker lay out and draw again
+				// without leaving it changed.
+				this.labelPickerEx.IsVisible = !result;
+				this.labelPickerEx.IsVisible = result;
+			} );
+		}
+
+		void InitializeComponent() {
+			global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings.LocationSettingsView));
+			beaconModePicker = this.FindByName<global::VALSAFEN.Mobile.Common.UI.Controls.LabelPickerEx>("beaconModePicker");
+			rssiSlider = this.FindByName<global::Xamarin.Forms.Slider>("rssiSlider");
+			labelPickerEx = this.FindByName<global::VALSAFEN.Mobile.Common.UI.Controls.LabelPickerEx>("labelPickerEx");
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using VALSAFEN.Mobile.Common.Constants;
+using VALSAFEN.Mobile.Common.ViewModels;
+using XLabs.Ioc;
+
+namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
+{
+    [XamlFilePath( "ViewsXaml\\SoundPickerView.xaml" )]
+    public partial class SoundPickerView : BaseView<SoundPickerViewModel>
+    {
+        public SoundPickerView()
+        {
+            // Builds the layout from the markup file; named controls are null until this runs.
+            InitializeComponent();
+        }
+    }
+}

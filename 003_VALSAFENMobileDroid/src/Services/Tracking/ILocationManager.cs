@@ -1,0 +1,13 @@
+using Android.Locations;
+using Location = Android.Locations.Location;
+
+namespace VALSAFEN.Mobile.Droid.Services.Tracking
+{
+	/// <summary>
+	/// Receives location updates from the tracking service.
+	/// </summary>
+	public interface ILocationManager
+	{
+		void LocationUpdated(Location location);
+	}
+}
