@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+
+namespace VALSAFEN.Mobile.Common.Configuration.Intf
+{
+    /// <summary>
+    /// Application settings of this device: the stored (portal) settings plus values kept only here.
+    /// </summary>
+    public interface IApplicationSettings : IStoredApplicationSettings
+    {
+        /// <summary>
+        /// Made once on first read and kept.
+        /// </summary>
+        string DeviceId { get; }
+
+        string DragerAddress { get; set; }
+        bool IsDebug { get; set; }
+        bool IsLogLocal { get; set; }
+
+        /// <summary>
+        /// Local logging ends at this time.
+        /// </summary>
+        DateTime LogTimeout { get; set; }
+
+        bool IsTelegramLog { get; set; }
+
+        /// <summary>
+        /// Telegram chats by logger tag.
+        /// </summary>
+        Dictionary<string, List<string>> ChatLoggers { get; set; }
+
+        /// <summary>
+        /// Known car kits and headsets, name by device id.
+        /// </summary>
+        Dictionary<string, string> CarSystemNames { get; set; }
+        Dictionary<string, string> HeadsetNames { get; set; }
+
+        bool IsLowVolume { get; set; }
+        string ConfirmationNotificationId { get; set; }
+
+        /// <summary>
+        /// End of the active time of a test package.
+        /// </summary>
+        DateTime ActiveExpirationDate { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VALSAFEN.Mobile.Common.Configuration.Intf
+{
+    /// <summary>
+    /// Beacon configuration of this device.
+    /// </summary>
+    public interface IBeaconSettings
+    {
+    }
+}
