@@ -772,7 +772,7 @@ namespace VALSAFEN.Mobile.Common.UI
             // connected or disconnected. Any other state leaves this bit out.
             if(StateMachine.StateHolder.CurrentDragerMode == DragerMode.Standard && !string.IsNullOrEmpty(Config.Application.DragerAddress))
             {
-                if(StateMachine.StateHolder.CurrentDragerPacState == DragerPacState.Conneceted || StateMachine.StateHolder.CurrentDragerPacState == DragerPacState.Disconnected)
+                if(StateMachine.StateHolder.CurrentDragerPacState == DragerPacState.Connected || StateMachine.StateHolder.CurrentDragerPacState == DragerPacState.Disconnected)
                 {
                     currentMode |= BleScanMode.Drager;
                 }

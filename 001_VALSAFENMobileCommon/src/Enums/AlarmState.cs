@@ -32,6 +32,8 @@ namespace VALSAFEN.Mobile.Common.Enums
         TrackingStopped,
         FwdZentalorFrenchOK,
         FwdZentalorFrenchFailed,
+        Raised,
+        Resolved,
         /// <summary>
         /// Sits last so it can bound the real states; new states belong above it.
         /// </summary>

@@ -18,6 +18,13 @@ namespace VALSAFEN.Mobile.Common.Enums
         FTRunning,
         FTFailed,
         GeneralError,
-        InactiveQuit
+        InactiveQuit,
+        Alert,
+        CountingDown,
+        Idle,
+        Locked,
+        PendingRun,
+        Running,
+        Undefined
     }
 }

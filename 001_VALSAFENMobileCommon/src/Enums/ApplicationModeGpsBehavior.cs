@@ -8,6 +8,7 @@ namespace VALSAFEN.Mobile.Common.Enums
     public enum ApplicationModeGpsBehavior
     {
         Off,
-        On
+        On,
+        Location
     }
 }

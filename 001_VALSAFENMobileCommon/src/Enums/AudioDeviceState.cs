@@ -7,6 +7,8 @@ namespace VALSAFEN.Mobile.Common.Enums
     {
         Unplug,
         WiredConnected,
-        WirelessConnected
+        WirelessConnected,
+        Enabled,
+        Disabled
     }
 }

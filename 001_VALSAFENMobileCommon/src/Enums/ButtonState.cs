@@ -12,5 +12,9 @@ namespace VALSAFEN.Mobile.Common.Enums
         Connected,
         Error,
         Found,
+        Selected,
+        NotSelected,
+        Connect,
+        Reconnect,
     }
 }

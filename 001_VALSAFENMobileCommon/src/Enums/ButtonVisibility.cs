@@ -1,12 +1,12 @@
 namespace VALSAFEN.Mobile.Common.Enums
 {
     /// <summary>
-    /// Emergency is zero and so the default appearance.
+    /// Shown (the emergency button) is zero and so the default appearance.
     /// </summary>
     public enum ButtonVisibility
     {
-        Emergency,
-        Cancelation,
+        Shown,
+        Canceling,
         Gray
     }
 }

@@ -7,6 +7,8 @@ namespace VALSAFEN.Mobile.Common.Enums
     {
         None = 0,
         Phone,
-        Skype
+        Skype,
+        InCalling,
+        NotCalling
     }
 }

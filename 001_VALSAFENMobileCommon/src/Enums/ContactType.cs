@@ -1,11 +1,11 @@
 namespace VALSAFEN.Mobile.Common.Enums
 {
     /// <summary>
-    /// GSM is zero and so the default contact type.
+    /// GSMNumber is zero and so the default contact type.
     /// </summary>
     public enum ContactType
     {
-        GSM,
+        GSMNumber,
         Skype,
     }
 }

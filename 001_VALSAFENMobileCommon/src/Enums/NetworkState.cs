@@ -7,6 +7,10 @@ namespace VALSAFEN.Mobile.Common.Enums
     {
         None = 0,
         Connected,
-        Disconnected        
+        Disconnected,
+        Online,
+        Offline,
+        Lost,
+        Reconnect
     }
 }

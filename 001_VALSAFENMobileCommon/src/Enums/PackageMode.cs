@@ -11,6 +11,9 @@ namespace VALSAFEN.Mobile.Common.Enums
     {
         Connected,
         Protected,
-        BGR139        
+        BGR139,
+        Lone,
+        Normal,
+        Test
     }
 }

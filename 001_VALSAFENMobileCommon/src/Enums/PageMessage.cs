@@ -1,11 +1,11 @@
 namespace VALSAFEN.Mobile.Common.Enums
 {
     /// <summary>
-    /// BackgroundMessage is pinned to zero.
+    /// BackgroundExecution is pinned to zero.
     /// </summary>
     public enum PageMessage
     {
-        BackgroundMessage = 0,
-        QuitMessage,
+        BackgroundExecution = 0,
+        Quit,
     }
 }

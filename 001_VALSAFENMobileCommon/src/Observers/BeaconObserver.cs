@@ -49,7 +49,7 @@ namespace VALSAFEN.Mobile.Common.Observers
 
             // The _isRunning guard stops a second listener or timer from being added by a repeated
             // Run.
-            if (StateMachine.StateHolder.CurrentPackageMode == PackageMode.LoneWorker && !_isRunning)
+            if (StateMachine.StateHolder.CurrentPackageMode == PackageMode.Lone && !_isRunning)
             {
                 Lo.Info("BeaconBatteryLvl", $"Run {interval}");
                 _isRunning = true;

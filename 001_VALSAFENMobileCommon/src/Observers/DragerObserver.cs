@@ -46,7 +46,7 @@ namespace VALSAFEN.Mobile.Common.Observers
 
         void stateChangedCallback()
         {
-            if (StateMachine.StateHolder.CurrentDragerState == DragerState.Connected)
+            if (StateMachine.StateHolder.CurrentDragerState == DragerState.On)
             {
                 _signalCheckTimerService.StopTimer();
                 // The timer is stopped first so a repeated Connected state never leaves two signal
@@ -65,7 +65,7 @@ namespace VALSAFEN.Mobile.Common.Observers
             _alarmDetected = false;
             _isAlarmStarted = false;
             _dragerScanCallbackHandler.OnDataReceived += onDataReceived;
-            if (StateMachine.StateHolder.CurrentDragerState == DragerState.Connected)
+            if (StateMachine.StateHolder.CurrentDragerState == DragerState.On)
                 _signalCheckTimerService.StartTimer((long)_signalCheckInterval.TotalMilliseconds, singalCheck);
         }
 
@@ -113,7 +113,7 @@ namespace VALSAFEN.Mobile.Common.Observers
                 _isSignalLost = false;
                 stopWarningSound();
 
-                if (StateMachine.StateHolder.CurrentDragerState == DragerState.Connected)
+                if (StateMachine.StateHolder.CurrentDragerState == DragerState.On)
                 {
                     _signalCheckTimerService.StartTimer((long)_signalCheckInterval.TotalMilliseconds, singalCheck);
                 }
@@ -143,14 +143,14 @@ namespace VALSAFEN.Mobile.Common.Observers
 
                 // Default and STATUS_NOT_COMPLIANT count as no alarm; any other state starts one
                 // event, and _alarmDetected keeps repeated alarm packets from starting more.
-                if (!_alarmDetected && device.State != DragerEventType.Default && device.State != DragerEventType.STATUS_NOT_COMPLIANT)
+                if (!_alarmDetected && device.State != DragerEventType.OK && device.State != DragerEventType.STATUS_NOT_COMPLIANT)
                 {
                     _alarmDetected = true;
                     _isAlarmStarted = await StateMachine.Manager.ChangeDragerEventState().Start(device);
                 }
                 else if (_alarmDetected && _isAlarmStarted)
                 {
-                    if (device.State == DragerEventType.Default || device.State == DragerEventType.STATUS_NOT_COMPLIANT)
+                    if (device.State == DragerEventType.OK || device.State == DragerEventType.STATUS_NOT_COMPLIANT)
                     {
                         _alarmDetected = false;
                         _isAlarmStarted = false;

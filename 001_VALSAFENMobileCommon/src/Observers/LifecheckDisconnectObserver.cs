@@ -62,7 +62,7 @@ namespace VALSAFEN.Mobile.Common.Observers
         private async void tryRunDisconnectLifecheck()
         {
             // Starts only when no lifecheck is in use; otherwise the elapsed wait is dropped.
-            if (StateMachine.StateHolder.CurrentLifecheckState == LifecheckState.Unused)
+            if (StateMachine.StateHolder.CurrentLifecheckState == LifecheckState.None)
             {
                 _ringtoneService.Vibration(VibrationPower.Default);
                 _ringtoneService.PlayLifecheckPreAlarmAudio();

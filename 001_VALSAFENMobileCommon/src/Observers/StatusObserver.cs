@@ -54,7 +54,7 @@ namespace VALSAFEN.Mobile.Common.Observers
         private async void checkWifiOnIos()
         {
             if (Device.RuntimePlatform == "iOS" &&
-                StateMachine.StateHolder.CurrentNetworkDeviceMode == NetworkDeviceMode.Wifi)
+                StateMachine.StateHolder.CurrentNetworkDeviceMode == NetworkDeviceMode.On)
             {
                 await _wifiManager.GetNetworkDataAsync();
             }

@@ -4,7 +4,6 @@ using System.Timers;
 
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
-using VALSAFEN.Mobile.Common.Enums.ApplicationStatus;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;

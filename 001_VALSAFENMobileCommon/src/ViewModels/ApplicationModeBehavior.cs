@@ -9,5 +9,6 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         Manual,
         AlwaysActive,
         BeaconControl,
+        Lifecheck,
     }
 }

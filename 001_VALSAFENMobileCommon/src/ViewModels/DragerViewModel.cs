@@ -153,7 +153,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 // Goes through the state machine; the getter reads the config, so the value shown
                 // depends on the state machine writing it back.
-                StateMachine.Manager.ChangeDragerState().To(value ? DragerState.DragerYes : DragerState.DragerNo);
+                StateMachine.Manager.ChangeDragerState().To(value ? DragerState.On : DragerState.Off);
                 NotifyPropertyChanged(() => IsDragerEnabled);
             }
         }

@@ -195,6 +195,14 @@ namespace JetBrains.Annotations
     }
 
     /// <summary>
+    /// Marks a parameter as a path to a file or folder.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute
+    {
+    }
+
+    /// <summary>
     /// The AspMvc markers below carry no data. Only where they are applied matters: a parameter,
     /// method, class or property as each AttributeUsage allows.
     /// </summary>

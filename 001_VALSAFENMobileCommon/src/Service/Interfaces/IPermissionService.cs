@@ -51,6 +51,11 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         Task GetBluetoothPermission();
 
         /// <summary>
+        /// Asks for the Bluetooth scan permission when it is not granted.
+        /// </summary>
+        Task CheckBluetoothScanPermission();
+
+        /// <summary>
         /// Requests exemption from battery optimization.
         /// </summary>
         void SetIgnoreBatteryOptimization();

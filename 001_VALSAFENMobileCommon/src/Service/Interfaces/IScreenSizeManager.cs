@@ -12,5 +12,9 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         FbParams GetFbParams();
 
         void OnTopFeatureBarChanged();
+        /// <summary>
+        /// Text size of the feature bar for this screen.
+        /// </summary>
+        Xamarin.Forms.NamedSize FbMainTextNamedSize { get; }
     }
 }

@@ -19,7 +19,7 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         /// <summary>
         /// Sets maximum volume, loudspeaker output and headset routing for the built player.
         /// </summary>
-        ISoundPlayerBuilder SetSoundSettings(bool max, bool loudspeaker, bool forHeadset);
+        ISoundPlayerBuilder SetSoundSettings(bool max, bool loudspeaker, bool forHeadset = false);
 
         ISoundPlayer Build();
     }

@@ -40,6 +40,10 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         void StartDemoMode();
 
         void StatusBarRefresh(IViewModelStatusBar viewModel);
+        /// <summary>
+        /// Refreshes the status bar for the view model of the selected tab.
+        /// </summary>
+        void StatusBarRefreshForTabRelated(IViewModelStatusBar viewModel);
 
         void StopDemoMode();
 

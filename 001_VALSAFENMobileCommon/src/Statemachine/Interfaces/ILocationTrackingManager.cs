@@ -8,9 +8,9 @@ namespace VALSAFEN.Mobile.Common.Statemachine.Interfaces
         /// <summary>
         /// Pass true for initial to control initial tracking, kept apart from the other tracking.
         /// </summary>
-        void StartTracking(bool initial);
+        void StartTracking(bool initial = false);
 
-        void StopTracking(bool initial);
+        void StopTracking(bool initial = false);
 
         void StartTrackingFuncktionTest();
 

@@ -1,0 +1,9 @@
+namespace VALSAFEN.Mobile.Common.Observers.Interfaces
+{
+    /// <summary>
+    /// Starts a lifecheck when the network connection is lost.
+    /// </summary>
+    public interface ILifecheckDisconnectObserver : IObserver
+    {
+    }
+}
