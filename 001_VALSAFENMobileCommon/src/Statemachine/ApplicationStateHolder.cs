@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Plugin.Settings.Abstractions;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
@@ -9,9 +11,10 @@ using VALSAFEN.Mobile.Common.ViewModels;
 namespace VALSAFEN.Mobile.Common.Statemachine
 {
     /// <summary>
-    /// Current value of every state. The states that must survive a restart (modes, settings and the
-    /// running events with their start times) are kept in the registered ISettings; the others live
-    /// only in memory.
+    /// Current value of every state. States that are application settings (sent to and loaded from
+    /// the server) are read from and written to Config.Application; the others that must survive a
+    /// restart (modes, the running events with their start times) are kept in the registered
+    /// ISettings; the rest live only in memory.
     /// </summary>
     public class ApplicationStateHolder : IApplicationStateHolder
     {
@@ -27,18 +30,62 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             typeof(DragerEventType), typeof(NetworkDeviceMode)
         };
 
+        private class SettingState
+        {
+            public Func<IApplicationSettings, long> Get;
+            public Action<IApplicationSettings, long> Set;
+        }
+
+        private static SettingState setting(Func<IApplicationSettings, long> get, Action<IApplicationSettings, long> set)
+        {
+            return new SettingState { Get = get, Set = set };
+        }
+
+        private static SettingState flag<T>(Func<IApplicationSettings, bool> get, Action<IApplicationSettings, bool> set, T on, T off) where T : struct, Enum
+        {
+            return setting(s => Convert.ToInt64(get(s) ? on : off), (s, v) => set(s, v == Convert.ToInt64(on)));
+        }
+
+        private static readonly Dictionary<Type, SettingState> _settingStates = new Dictionary<Type, SettingState>
+        {
+            [typeof(PackageMode)] = setting(s => Convert.ToInt64(Enum.TryParse(s.PackageModeOption, out PackageMode mode) ? mode : PackageMode.Connected),
+                (s, v) => s.PackageModeOption = ((PackageMode)v).ToString()),
+            [typeof(ApplicationModeBehavior)] = setting(s => (long)s.ApplicationModeBehavior, (s, v) => s.ApplicationModeBehavior = (ApplicationModeBehavior)v),
+            [typeof(NetworkDeviceMode)] = setting(s => (long)s.NetworkDeviceMode, (s, v) => s.NetworkDeviceMode = (NetworkDeviceMode)v),
+            [typeof(InactiveIntervalMode)] = flag(s => s.InactiveIntervalMode, (s, on) => s.InactiveIntervalMode = on, InactiveIntervalMode.On, InactiveIntervalMode.Off),
+            [typeof(PermamentLocationTracking)] = flag(s => s.PermamentLocationTracking, (s, on) => s.PermamentLocationTracking = on, PermamentLocationTracking.On, PermamentLocationTracking.Off),
+            [typeof(LifecheckDisconnectMode)] = flag(s => s.IsLifecheckOnDisconnection, (s, on) => s.IsLifecheckOnDisconnection = on, LifecheckDisconnectMode.On, LifecheckDisconnectMode.Off),
+            [typeof(ApplicationModeGpsBehavior)] = flag(s => s.IsActiveDuringGpsOn, (s, on) => s.IsActiveDuringGpsOn = on, ApplicationModeGpsBehavior.On, ApplicationModeGpsBehavior.Off),
+            [typeof(DragerState)] = flag(s => s.IsDragerEnabled, (s, on) => s.IsDragerEnabled = on, DragerState.On, DragerState.Off),
+        };
+
         private readonly Dictionary<string, long> _values = new Dictionary<string, long>();
         private readonly object _lock = new object();
 
         private static ISettings settings => Ioc.IsSet && Ioc.CanResolve<ISettings>() ? Ioc.Resolve<ISettings>() : null;
 
+        private static IApplicationSettings applicationSettings => Ioc.IsSet && Ioc.CanResolve<IApplicationSettings>() ? Config.Application : null;
+
         internal T Get<T>(T defaultValue) where T : struct, Enum
         {
+            var application = applicationSettings;
+            if (application != null && _settingStates.TryGetValue(typeof(T), out var state))
+            {
+                return (T)Enum.ToObject(typeof(T), state.Get(application));
+            }
+
             return (T)Enum.ToObject(typeof(T), read(typeof(T).Name, Convert.ToInt64(defaultValue), !_runtimeStates.Contains(typeof(T))));
         }
 
         internal void Set<T>(T value) where T : struct, Enum
         {
+            var application = applicationSettings;
+            if (application != null && _settingStates.TryGetValue(typeof(T), out var state))
+            {
+                state.Set(application, Convert.ToInt64(value));
+                return;
+            }
+
             write(typeof(T).Name, Convert.ToInt64(value), !_runtimeStates.Contains(typeof(T)));
         }
 

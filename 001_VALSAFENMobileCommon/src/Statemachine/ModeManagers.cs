@@ -19,14 +19,14 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         }
 
         /// <summary>
-        /// A pending, running or failed function test keeps the app from becoming active; with
-        /// "active only while GPS is on" the system GPS is asked for first.
+        /// A pending, running or failed function test, an error or the lock keeps the app from
+        /// becoming active; with "active only while GPS is on" the system GPS is asked for first.
         /// </summary>
         public Task<bool> TryToActivate()
         {
             var mode = Manager.Holder.CurrentApplicationMode;
             if (mode == ApplicationMode.FTPending || mode == ApplicationMode.FTRunning ||
-                mode == ApplicationMode.FTFailed || mode == ApplicationMode.GeneralError)
+                mode == ApplicationMode.FTFailed || mode == ApplicationMode.GeneralError || mode == ApplicationMode.Locked)
             {
                 return Task.FromResult(false);
             }
@@ -148,7 +148,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
 
         public override void To(NetworkState newState, bool needNotification = true)
         {
-            if (newState == NetworkState.Connected)
+            if (newState == NetworkState.Connected || newState == NetworkState.Online)
             {
                 IsDelayNotificationShown = false;
             }

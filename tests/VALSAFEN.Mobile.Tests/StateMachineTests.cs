@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Autofac;
+using Plugin.Settings;
+using Plugin.Settings.Abstractions;
+using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
+using Xunit;
+
+namespace VALSAFEN.Mobile.Tests
+{
+    /// <summary>
+    /// The state machine's transitions, with small doubles of the services behind them.
+    /// </summary>
+    [Collection("Global")]
+    public class StateMachineTests : IDisposable
+    {
+        private readonly string _settingsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        private readonly FakeEvents _events = new FakeEvents();
+        private readonly FakeLifecheckTimer _timer = new FakeLifecheckTimer();
+        private readonly List<string> _heard = new List<string>();
+
+        public StateMachineTests()
+        {
+            Ioc.ResetResolver();
+            Ioc.EnsureInitialized(b =>
+            {
+                b.RegisterInstance<ISettings>(new FileSettings(_settingsPath));
+                b.RegisterType<ServiceContainer>().As<IServiceContainer>().SingleInstance();
+                b.RegisterInstance(_events).As<IEmergencyService>().As<ILifecheckService>().As<ITrackingService>();
+                b.RegisterInstance<ILifecheckTimerService2>(_timer);
+            });
+        }
+
+        public void Dispose()
+        {
+            Ioc.ResetResolver();
+            File.Delete(_settingsPath);
+        }
+
+        private void listen(ApplicationStateManager manager, params StateKind[] kinds)
+        {
+            foreach (var kind in kinds)
+            {
+                manager.AddListener(kind, () => _heard.Add(kind.ToString()));
+            }
+        }
+
+        [Fact]
+        public async Task Emergency_is_raised_by_the_service_and_canceled_again()
+        {
+            var manager = new ApplicationStateManager();
+            listen(manager, StateKind.EmergencyFired, StateKind.EmergencyCanceled);
+
+            Assert.Equal(EmergencyState.Alarm, await manager.ChangeEmergencyState().RunEmergency());
+            Assert.Equal(EmergencyState.Alarm, StateMachine.StateHolder.CurrentEmergencyState);
+            Assert.Equal(StateMachine.StateHolder.EmergencyStartedTimeSpan, _events.EmergencyStartedAt);
+            Assert.True(_events.IsTracking);
+
+            Assert.True(await manager.ChangeEmergencyState().CancelEvent());
+            Assert.Equal(EmergencyState.None, StateMachine.StateHolder.CurrentEmergencyState);
+            Assert.False(_events.IsTracking);
+            Assert.Equal(new[] { "EmergencyFired", "EmergencyCanceled" }, _heard);
+        }
+
+        [Fact]
+        public async Task Emergency_the_service_does_not_raise_stays_off()
+        {
+            var manager = new ApplicationStateManager();
+            listen(manager, StateKind.EmergencyFired, StateKind.AlarmNotStarted);
+            _events.Fires = false;
+
+            Assert.Equal(EmergencyState.None, await manager.ChangeEmergencyState().RunEmergency());
+            Assert.Equal(new[] { "AlarmNotStarted" }, _heard);
+        }
+
+        [Fact]
+        public async Task Lifecheck_countdown_is_reset_and_raises_the_alarm_when_it_runs_out()
+        {
+            var manager = new ApplicationStateManager();
+            listen(manager, StateKind.LifecheckReset, StateKind.LifecheckFired);
+            var triggerAt = DateTime.MinValue;
+            manager.AddListener<DateTime>(StateKind.LifecheckCountdownStart, t => triggerAt = t);
+
+            Assert.True(await manager.ChangeLifecheckState().RunLifecheck(TimeSpan.FromMinutes(5)));
+            Assert.Equal(TimeSpan.FromMinutes(5), _timer.AlarmInterval);
+            Assert.InRange(triggerAt, DateTime.Now.AddMinutes(4.9), DateTime.Now.AddMinutes(5));
+
+            _timer.AlarmInterval = TimeSpan.Zero;
+            Assert.True(await manager.ChangeLifecheckState().ResetLifecheckCountdown());
+            Assert.Equal(TimeSpan.FromMinutes(5), _timer.AlarmInterval);
+
+            _timer.AlarmStart();
+            Assert.True(EventHelper.IsLifecheckFired);
+            Assert.Equal(StateMachine.StateHolder.LifecheckStartedTimeSpan, _events.LifecheckStartedAt);
+            Assert.Equal(new[] { "LifecheckReset", "LifecheckFired" }, _heard);
+        }
+
+        [Fact]
+        public async Task Running_emergency_is_raised_again_after_a_restart()
+        {
+            await new ApplicationStateManager().ChangeEmergencyState().RunEmergency();
+            var startedAt = _events.EmergencyStartedAt;
+
+            var restarted = new ApplicationStateManager();
+            Assert.Equal(EmergencyState.Alarm, await restarted.ChangeEmergencyState().RestoreEmergency());
+            Assert.True(_events.IsRestore);
+            Assert.Equal(startedAt, _events.EmergencyStartedAt);
+        }
+
+        [Fact]
+        public void Master_configuration_counts_only_in_restricted_mode()
+        {
+            StateMachine.Manager.ChangeConfigurationModeState().To(ConfigurationMode.Master);
+            StateMachine.Manager.ChangeRestrictedModeState().To(RestrictedMode.Off);
+            Assert.False(StateMachineHelper.IsMasterConfigMode);
+
+            StateMachine.Manager.ChangeRestrictedModeState().To(RestrictedMode.On);
+            Assert.True(StateMachineHelper.IsMasterConfigMode);
+        }
+
+        private class FakeEvents : IEmergencyService, ILifecheckService, ITrackingService
+        {
+            public bool Fires = true;
+            public long EmergencyStartedAt;
+            public long LifecheckStartedAt;
+            public bool IsRestore;
+            public bool IsTracking;
+
+            public Task<bool> FireEmergency(bool isTest, long startTimestamp, bool isRestore = false)
+            {
+                EmergencyStartedAt = startTimestamp;
+                IsRestore = isRestore;
+                return Task.FromResult(Fires);
+            }
+
+            public Task<LifecheckResult> FireLifecheck(long lifecheckTimeStarted, bool isRestore = false)
+            {
+                LifecheckStartedAt = lifecheckTimeStarted;
+                return Task.FromResult(Fires ? LifecheckResult.Fired : LifecheckResult.NotFired);
+            }
+
+            public Task<bool> CancelEvent() => Task.FromResult(true);
+
+            public void StartInitialTracking() => IsTracking = true;
+
+            public void StopInitialTracking() => IsTracking = false;
+
+            public Task RepeatEmergency() => Task.CompletedTask;
+
+            public Task<LifecheckResult> FireRemoteLifecheck(long lifecheckTimeStarted, TimeSpan countdown, bool isRestore = false) => throw new NotSupportedException();
+
+            public Task<bool> FireTestLifecheck() => throw new NotSupportedException();
+
+            public Task CancelRemoteLifecheck() => Task.CompletedTask;
+
+            public Task<bool> SendTrackingData(bool isPermamentTracking = false) => Task.FromResult(true);
+
+            public Task RepeatEvent(EventKind eventType) => Task.CompletedTask;
+
+            public void StartAlarmtSound()
+            {
+            }
+        }
+
+        private class FakeLifecheckTimer : ILifecheckTimerService2
+        {
+            public TimeSpan AlarmInterval;
+            public Action AlarmStart;
+
+            public void StartTimer(List<int> vibrationIntervalSec, Action vibration, TimeSpan alarmInterval, Action alarmStart, Action<TimeSpan> timerTickAction)
+            {
+                AlarmInterval = alarmInterval;
+                AlarmStart = alarmStart;
+                IsRunning = true;
+            }
+
+            public void StopTimer() => IsRunning = false;
+
+            public bool IsRunning { get; private set; }
+        }
+    }
+}
