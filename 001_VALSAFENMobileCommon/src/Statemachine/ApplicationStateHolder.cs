@@ -27,7 +27,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         {
             typeof(EventState), typeof(ChargingState), typeof(ApplicationStatus), typeof(CallingState),
             typeof(LocationTracking), typeof(BeaconTracking), typeof(NetworkState), typeof(BleScanMode),
-            typeof(DragerEventType), typeof(NetworkDeviceMode)
+            typeof(DragerEventType), typeof(NetworkDeviceMode), typeof(DragerPacState)
         };
 
         private class SettingState
@@ -184,5 +184,9 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         public SoundMode CurrentSoundModeState => Get(SoundMode.None);
 
         public NetworkDeviceMode CurrentNetworkDeviceMode => Get(NetworkDeviceMode.Off);
+
+        public DragerMode CurrentDragerMode => Get(DragerMode.Standard);
+
+        public DragerPacState CurrentDragerPacState => Get(DragerPacState.None);
     }
 }

@@ -28,6 +28,17 @@ namespace VALSAFEN.Mobile.Common.Statemachine
 
         private readonly Dictionary<StateKind, List<Listener>> _listeners = new Dictionary<StateKind, List<Listener>>();
 
+        /// <summary>
+        /// Kinds the screens listen to, told together with the state machine's own kinds.
+        /// </summary>
+        private static readonly Dictionary<StateKind, StateKind> _alsoNotified = new Dictionary<StateKind, StateKind>
+        {
+            [StateKind.PackageMode] = StateKind.Package,
+            [StateKind.EmergencyFired] = StateKind.Alarming,
+            [StateKind.MandownFired] = StateKind.Alarming,
+            [StateKind.LifecheckFired] = StateKind.Lifecheck,
+        };
+
         private readonly StateUpdater<EventState> _eventState;
         private readonly ApplicationModeManager _applicationMode;
         private readonly StateUpdater<PackageMode> _packageMode;
@@ -55,6 +66,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         private readonly StateUpdater<DragerState> _dragerState;
         private readonly SoundModeManager _soundMode;
         private readonly StateUpdater<NetworkDeviceMode> _networkDeviceMode;
+        private readonly StateUpdater<DragerMode> _dragerMode;
+        private readonly StateUpdater<DragerPacState> _dragerPacState;
 
         public ApplicationStateManager()
         {
@@ -87,6 +100,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             _dragerState = new StateUpdater<DragerState>(this, StateKind.DragerStateChanged);
             _soundMode = new SoundModeManager(this);
             _networkDeviceMode = new StateUpdater<NetworkDeviceMode>(this, StateKind.NetworkDeviceModeChanged);
+            _dragerMode = new StateUpdater<DragerMode>(this, StateKind.DragerMode);
+            _dragerPacState = new StateUpdater<DragerPacState>(this, StateKind.DragerPacStateChanged);
         }
 
         internal ApplicationStateHolder Holder { get; }
@@ -155,6 +170,11 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         /// </summary>
         internal void Notify<T>(StateKind stateKind, T value)
         {
+            if (_alsoNotified.TryGetValue(stateKind, out var alsoNotified))
+            {
+                Notify(alsoNotified, value);
+            }
+
             Listener[] listeners;
             lock (_listeners)
             {
@@ -252,6 +272,10 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         public ISoundModeManager SoundModeManager() => _soundMode;
 
         public IStateUpdater<NetworkDeviceMode> ChangeNetworkDeviceMode() => _networkDeviceMode;
+
+        public IStateUpdater<DragerMode> ChangeDragerMode() => _dragerMode;
+
+        public IStateUpdater<DragerPacState> ChangeDragerPacState() => _dragerPacState;
 
         /// <summary>
         /// Runs after the application mode, the network or a mode setting changed: the observers

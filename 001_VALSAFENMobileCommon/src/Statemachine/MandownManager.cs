@@ -1,6 +1,9 @@
+using System;
 using System.Threading.Tasks;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Properties;
+using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
 
 namespace VALSAFEN.Mobile.Common.Statemachine
@@ -35,6 +38,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             services.ManDownService.StartPreAlarm();
             _secondsLeft = Config.Application.PreMandownTimeoutIntervalSeconds;
             _manager.Notify(StateKind.CountdownStarted, _secondsLeft);
+            _manager.Notify(StateKind.PreAlarm, _secondsLeft);
+            _manager.Notify(StateKind.Emergency, Tuple.Create(EventKind.ManDownPreAlarm, _secondsLeft));
             _manager.Notify(StateKind.MandownCountdownTick, _secondsLeft);
             services.MandownCountdownTimerService.StartTimer(1000, countdownTick);
         }
@@ -146,6 +151,11 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         {
             var settings = Config.Application;
             var isValid = !settings.IsMandownEnabled || !settings.IsRestPositionEnabled || settings.IsCalibrated;
+            if (!isValid && showDialog)
+            {
+                ApplicationStateManager.Services.DialogService.ShowDialog(Resources.MandownTitle, Resources.MandownRestPositionHintForIs655, Resources.OK);
+            }
+
             return isValid;
         }
     }

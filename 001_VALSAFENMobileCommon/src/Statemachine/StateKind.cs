@@ -75,5 +75,18 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         BleScanModeChanged,
         SoundMode,
         LowVolume,
+        /// <summary>
+        /// Raised with the kinds above for the screens: Package with PackageMode, PreAlarm and
+        /// Emergency (with the pre-alarm's EventKind and seconds) when a man-down pre-alarm starts,
+        /// Alarming when an emergency or man-down alarm is raised, Lifecheck when a lifecheck alarm
+        /// is raised.
+        /// </summary>
+        Package,
+        PreAlarm,
+        Emergency,
+        Alarming,
+        Lifecheck,
+        DragerMode,
+        DragerPacStateChanged,
     }
 }

@@ -72,5 +72,9 @@ namespace VALSAFEN.Mobile.Common.Statemachine.Interfaces
         SoundMode CurrentSoundModeState { get; }
 
         NetworkDeviceMode CurrentNetworkDeviceMode { get; }
+
+        DragerMode CurrentDragerMode { get; }
+
+        DragerPacState CurrentDragerPacState { get; }
     }
 }

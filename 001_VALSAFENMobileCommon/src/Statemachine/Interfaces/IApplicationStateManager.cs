@@ -90,5 +90,9 @@ namespace VALSAFEN.Mobile.Common.Statemachine.Interfaces
         ISoundModeManager SoundModeManager();
 
         IStateUpdater<NetworkDeviceMode> ChangeNetworkDeviceMode();
+
+        IStateUpdater<DragerMode> ChangeDragerMode();
+
+        IStateUpdater<DragerPacState> ChangeDragerPacState();
     }
 }
