@@ -21,6 +21,9 @@ namespace VALSAFEN.Mobile.Common.Server.Proxies.Dto
         AppStart,
         AppStop,
         StatusCheck,
-        LowBattery
+        LowBattery,
+        CancelEmergency,
+        CancelLifecheck,
+        CancelManDown
     }
 }

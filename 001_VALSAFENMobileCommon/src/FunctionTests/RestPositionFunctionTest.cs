@@ -1,0 +1,48 @@
+using System;
+using VALSAFEN.Mobile.Common.Handlers;
+using VALSAFEN.Mobile.Common.Properties;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+
+namespace VALSAFEN.Mobile.Common.FunctionTests
+{
+    /// <summary>
+    /// Passes when the device lies still for ten samples in a row within a minute.
+    /// </summary>
+    public class RestPositionFunctionTest : DeviceFunctionTest
+    {
+        private const int _RestSamples = 10;
+
+        private readonly FunctionTestDevicePositionHandler _positionHandler;
+        private int _restCount;
+
+        public RestPositionFunctionTest(FunctionTestDevicePositionHandler positionHandler, ITimerService timeoutTimer)
+            : base(timeoutTimer, TimeSpan.FromMinutes(1))
+        {
+            _positionHandler = positionHandler;
+        }
+
+        public override string Name => Resources.RestPositionTitle;
+
+        public override string Text => Resources.RestPositionTitle;
+
+        protected override void OnStart()
+        {
+            _restCount = 0;
+            _positionHandler.MovementChanged += onMovementChanged;
+        }
+
+        protected override void OnStop()
+        {
+            _positionHandler.MovementChanged -= onMovementChanged;
+        }
+
+        private void onMovementChanged(object sender, bool isMoving)
+        {
+            _restCount = isMoving ? 0 : _restCount + 1;
+            if (_restCount >= _RestSamples)
+            {
+                Passed();
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace VALSAFEN.Mobile.Common.Service.Interfaces
+{
+    public interface IEmergencyRingtoneSettingsService : IRingtoneSettingsService
+    {
+    }
+}

@@ -1,0 +1,46 @@
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
+
+namespace VALSAFEN.Mobile.Common.Service
+{
+    /// <summary>
+    /// Keeps the network state the platform and the error handlers report and hands changes to
+    /// the state machine. One instance: ConfigCommon registers Instance itself.
+    /// </summary>
+    public class NetworkStateListener : INetworkStateListener
+    {
+        private static NetworkStateListener _instance;
+
+        private bool _isNotificationDiscarded;
+
+        private NetworkStateListener()
+        {
+        }
+
+        public static NetworkStateListener Instance => _instance ?? (_instance = new NetworkStateListener());
+
+        public NetworkState CurrentNetworkState { get; private set; }
+
+        public void NetworkStateChanged(NetworkState state)
+        {
+            if (state == CurrentNetworkState)
+            {
+                return;
+            }
+
+            CurrentNetworkState = state;
+            StateMachine.Manager.ChangeNetworkState().To(state, !_isNotificationDiscarded);
+        }
+
+        public void DiscardNotification()
+        {
+            _isNotificationDiscarded = true;
+        }
+
+        public void RestoreNotification()
+        {
+            _isNotificationDiscarded = false;
+        }
+    }
+}
