@@ -1,0 +1,261 @@
+// Stands in for Android.Content and Android.Content.PM (Mono.Android): contexts, intents, receivers,
+// the package manager; delivery and state are kept by the stand-in OS (Os.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.Content
+{
+    public abstract class Context : Java.Lang.Object
+    {
+        public const string AlarmService = "alarm";
+        public const string AudioService = "audio";
+        public const string BatteryService = "batterymanager";
+        public const string LocationService = "location";
+        public const string NotificationService = "notification";
+        public const string PowerService = "power";
+        public const string TelephonyService = "phone";
+        public const string VibratorService = "vibrator";
+        public const string WifiService = "wifi";
+
+        public virtual Context ApplicationContext => Application.Context;
+
+        public string PackageName => Application.PackageNameOfApp;
+
+        public PackageManager PackageManager { get; } = new PackageManager();
+
+        public ContentResolver ContentResolver { get; } = new ContentResolver();
+
+        public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
+
+        public Java.Lang.Object GetSystemService(string name) => Os.GetService(name);
+
+        public virtual void StartActivity(Intent intent)
+        {
+            if (intent.ComponentType != null && !(this is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
+                throw new AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
+            Os.StartActivity(intent);
+        }
+
+        public void SendBroadcast(Intent intent) => Os.SendBroadcast(intent, false);
+
+        public void SendStickyBroadcast(Intent intent) => Os.SendBroadcast(intent, true);
+
+        public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Os.Register(receiver, filter);
+
+        public void UnregisterReceiver(BroadcastReceiver receiver) => Os.Unregister(receiver);
+    }
+
+    public class ContextWrapper : Context
+    {
+    }
+
+    public class AndroidRuntimeException : Java.Lang.Exception
+    {
+        public AndroidRuntimeException(string message) : base(message) { }
+    }
+
+    public class ContentResolver : Java.Lang.Object
+    {
+        internal readonly Dictionary<string, string> Values = new Dictionary<string, string>();
+    }
+
+    [Flags]
+    public enum ActivityFlags
+    {
+        NoHistory = 0x40000000,
+        SingleTop = 0x20000000,
+        NewTask = 0x10000000,
+        ClearTop = 0x04000000,
+        ReorderToFront = 0x00020000,
+        NoAnimation = 0x00010000,
+        ClearTask = 0x00008000
+    }
+
+    public class Intent : Java.Lang.Object
+    {
+        public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
+        public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+        public const string ActionCall = "android.intent.action.CALL";
+        public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionPowerConnected = "android.intent.action.ACTION_POWER_CONNECTED";
+        public const string ActionPowerDisconnected = "android.intent.action.ACTION_POWER_DISCONNECTED";
+        public const string ActionProviderChanged = "android.intent.action.PROVIDER_CHANGED";
+        public const string ActionView = "android.intent.action.VIEW";
+
+        public Intent() { }
+
+        public Intent(string action) => Action = action;
+
+        public Intent(string action, Android.Net.Uri uri) : this(action) => Data = uri;
+
+        public Intent(Context packageContext, Type type) => ComponentType = type;
+
+        internal Type ComponentType { get; private set; }
+
+        public string Action { get; set; }
+
+        public Android.Net.Uri Data { get; set; }
+
+        public ActivityFlags Flags { get; set; }
+
+        public Bundle Extras { get; private set; }
+
+        public Intent SetAction(string action)
+        {
+            Action = action;
+            return this;
+        }
+
+        public Intent SetFlags(ActivityFlags flags)
+        {
+            Flags = flags;
+            return this;
+        }
+
+        public Intent AddFlags(ActivityFlags flags)
+        {
+            Flags |= flags;
+            return this;
+        }
+
+        public bool HasExtra(string name) => Extras?.ContainsKey(name) == true;
+
+        Intent put(string name, object value)
+        {
+            (Extras ??= new Bundle()).Put(name, value);
+            return this;
+        }
+
+        public Intent PutExtra(string name, bool value) => put(name, value);
+
+        public Intent PutExtra(string name, int value) => put(name, value);
+
+        public Intent PutExtra(string name, long value) => put(name, value);
+
+        public Intent PutExtra(string name, string value) => put(name, value);
+
+        public Intent PutExtra(string name, Java.Lang.Object value) => put(name, value);
+
+        public bool GetBooleanExtra(string name, bool defaultValue) => Extras?.Read(name) is bool b ? b : defaultValue;
+
+        public int GetIntExtra(string name, int defaultValue) => Extras?.Read(name) is int i ? i : defaultValue;
+
+        public long GetLongExtra(string name, long defaultValue) => Extras?.Read(name) is long l ? l : defaultValue;
+
+        public string GetStringExtra(string name) => Extras?.Read(name) as string;
+
+        /// <summary>Same action, data and class: the identity Android gives pending intents.</summary>
+        public bool FilterEquals(Intent other) => other != null && Action == other.Action && ComponentType == other.ComponentType && Data?.ToString() == other.Data?.ToString();
+    }
+
+    public class IntentFilter : Java.Lang.Object
+    {
+        readonly List<string> _actions = new List<string>();
+
+        public IntentFilter() { }
+
+        public IntentFilter(string action) => AddAction(action);
+
+        public void AddAction(string action) => _actions.Add(action);
+
+        internal bool Matches(Intent intent) => intent.Action != null && _actions.Contains(intent.Action);
+    }
+
+    public abstract class BroadcastReceiver : Java.Lang.Object
+    {
+        public abstract void OnReceive(Context context, Intent intent);
+    }
+
+    /// <summary>Declares a receiver in the manifest; the stand-in OS delivers to enabled ones.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class BroadcastReceiverAttribute : Attribute
+    {
+        public bool Enabled { get; set; } = true;
+
+        public bool Exported { get; set; }
+
+        public string Name { get; set; }
+    }
+
+    public class DialogClickEventArgs : EventArgs
+    {
+        public DialogClickEventArgs(int which) => Which = which;
+
+        public int Which { get; }
+    }
+
+    public interface IDialogInterface
+    {
+        void Dismiss();
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class Resources : Java.Lang.Object
+    {
+        public Android.Util.DisplayMetrics DisplayMetrics => Android.Util.DisplayMetrics.Device;
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum Permission
+    {
+        Denied = -1,
+        Granted = 0
+    }
+
+    [Flags]
+    public enum ConfigChanges
+    {
+        Orientation = 0x80,
+        ScreenSize = 0x400
+    }
+
+    public enum ScreenOrientation
+    {
+        Unspecified = -1,
+        Landscape = 0,
+        Portrait = 1
+    }
+
+    [Flags]
+    public enum PackageInfoFlags
+    {
+        None = 0,
+        Activities = 1
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+
+        public string VersionName { get; set; }
+
+        public long LongVersionCode { get; set; }
+    }
+
+    /// <summary>The installed packages: only the app itself.</summary>
+    public class PackageManager : Java.Lang.Object
+    {
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            if (packageName != Application.PackageNameOfApp)
+                throw new NameNotFoundException(packageName);
+            var version = Application.Context.GetType().Assembly.GetName().Version ?? new Version(1, 0);
+            return new PackageInfo { PackageName = packageName, VersionName = version.ToString(3), LongVersionCode = version.Major * 10000 + version.Minor * 100 + version.Build };
+        }
+
+        public class NameNotFoundException : Java.Lang.Exception
+        {
+            public NameNotFoundException(string name) : base(name) { }
+        }
+    }
+}

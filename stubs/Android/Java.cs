@@ -1,0 +1,125 @@
+// Stands in for Android's Java bridge (Mono.Android: Java.Lang, Java.IO, Java.Net): plain .NET objects, HTTP over HttpClient.
+using System;
+using System.Net.Http;
+using Android.Runtime;
+
+namespace Java.Lang
+{
+    /// <summary>Base of every Android object; boxes the primitive values Android passes as objects.</summary>
+    public class Object : IDisposable
+    {
+        internal object Value;
+
+        public Object() { }
+
+        public Object(IntPtr handle, JniHandleOwnership transfer) { }
+
+        public IntPtr Handle => IntPtr.Zero;
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing) { }
+
+        public override string ToString() => Value?.ToString() ?? base.ToString();
+
+        public static implicit operator Object(bool value) => new Object { Value = value };
+
+        public static implicit operator Object(int value) => new Object { Value = value };
+
+        public static implicit operator Object(string value) => value == null ? null : new Object { Value = value };
+
+        public static explicit operator bool(Object value) => (bool)value.Value;
+
+        public static explicit operator int(Object value) => (int)value.Value;
+
+        public static explicit operator string(Object value) => value?.ToString();
+    }
+
+    public class Exception : System.Exception
+    {
+        public Exception() { }
+
+        public Exception(string message, System.Exception inner = null) : base(message, inner) { }
+    }
+
+    public class IllegalArgumentException : Exception
+    {
+        public IllegalArgumentException(string message) : base(message) { }
+    }
+
+    public class SecurityException : Exception
+    {
+        public SecurityException(string message) : base(message) { }
+    }
+
+    public class JavaSystem
+    {
+        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+    }
+}
+
+namespace Java.IO
+{
+    public class IOException : Java.Lang.Exception
+    {
+        public IOException(string message, System.Exception inner = null) : base(message, inner) { }
+    }
+}
+
+namespace Java.Net
+{
+    public class URL : Java.Lang.Object
+    {
+        readonly Uri _uri;
+
+        public URL(string spec)
+        {
+            if (!Uri.TryCreate(spec, UriKind.Absolute, out _uri))
+            {
+                throw new MalformedURLException(spec);
+            }
+        }
+
+        public URLConnection OpenConnection() => new HttpURLConnection(_uri);
+    }
+
+    public class MalformedURLException : Java.IO.IOException
+    {
+        public MalformedURLException(string spec) : base("no protocol: " + spec) { }
+    }
+
+    public class URLConnection : Java.Lang.Object
+    {
+    }
+
+    /// <summary>A GET over HttpClient; network failures surface as Java IOExceptions, as on Android.</summary>
+    public class HttpURLConnection : URLConnection
+    {
+        static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
+        readonly Uri _uri;
+
+        internal HttpURLConnection(Uri uri) => _uri = uri;
+
+        public int ResponseCode { get; private set; }
+
+        public Java.Lang.Object GetContent()
+        {
+            try
+            {
+                using var response = _client.GetAsync(_uri).GetAwaiter().GetResult();
+                ResponseCode = (int)response.StatusCode;
+                return response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+            }
+            catch (System.Exception e) when (e is HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)
+            {
+                throw new Java.IO.IOException(e.Message, e);
+            }
+        }
+
+        public void Disconnect() { }
+    }
+}

@@ -1,0 +1,332 @@
+// Stands in for the Android OS itself: the main thread, broadcast delivery (runtime, manifest and
+// attribute receivers, sticky intents), the activity stack and the system services of one phone.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.OS
+{
+    /// <summary>The main thread's message loop; it runs on its own thread from first use.</summary>
+    public sealed class Looper : Java.Lang.Object
+    {
+        readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        readonly Thread _thread;
+
+        Looper()
+        {
+            _thread = new Thread(loop) { IsBackground = true, Name = "main" };
+            _thread.Start();
+        }
+
+        public static Looper MainLooper { get; } = new Looper();
+
+        public static Looper MyLooper() => MainLooper.IsCurrentThread ? MainLooper : null;
+
+        public bool IsCurrentThread => Thread.CurrentThread == _thread;
+
+        internal void Post(Action action) => _queue.Add(action);
+
+        void loop()
+        {
+            foreach (var action in _queue.GetConsumingEnumerable())
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Android.Util.Log.Error("AndroidRuntime", "FATAL EXCEPTION: main " + e);
+                }
+            }
+        }
+    }
+
+    public class Handler : Java.Lang.Object
+    {
+        readonly Looper _looper;
+
+        public Handler(Looper looper) => _looper = looper;
+
+        public bool Post(Action action)
+        {
+            _looper.Post(action);
+            return true;
+        }
+
+        public bool PostDelayed(Action action, long delayMillis)
+        {
+            Timer timer = null;
+            timer = new Timer(_ => { timer.Dispose(); _looper.Post(action); }, null, Math.Max(0, delayMillis), Timeout.Infinite);
+            return true;
+        }
+    }
+}
+
+namespace Android.Runtime
+{
+    public enum JniHandleOwnership
+    {
+        DoNotTransfer = 0,
+        TransferLocalRef = 1,
+        TransferGlobalRef = 2
+    }
+
+    /// <summary>The Java name of a class, as the manifest refers to it.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]
+    public class RegisterAttribute : Attribute
+    {
+        public RegisterAttribute(string name) => Name = name;
+
+        public string Name { get; }
+    }
+
+    /// <summary>
+    /// The phone: what Android keeps for the app's process. Used by the Android types of this stand-in.
+    /// </summary>
+    internal static class Os
+    {
+        static readonly object _lock = new object();
+        static readonly List<(BroadcastReceiver Receiver, IntentFilter Filter)> _registered = new List<(BroadcastReceiver, IntentFilter)>();
+        static readonly Dictionary<string, Intent> _sticky = new Dictionary<string, Intent>();
+        static readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
+        static List<(Type Type, string[] Actions)> _manifestReceivers;
+        internal static readonly List<Activity> Activities = new List<Activity>();
+        internal static readonly List<Intent> SystemIntents = new List<Intent>();
+        internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        internal static readonly List<Application.IActivityLifecycleCallbacks> LifecycleCallbacks = new List<Application.IActivityLifecycleCallbacks>();
+
+        static Os()
+        {
+            // The phone starts on battery, 100 %.
+            var battery = new Intent(Intent.ActionBatteryChanged);
+            battery.PutExtra(Android.OS.BatteryManager.ExtraLevel, 100);
+            battery.PutExtra(Android.OS.BatteryManager.ExtraScale, 100);
+            battery.PutExtra(Android.OS.BatteryManager.ExtraPlugged, 0);
+            battery.PutExtra(Android.OS.BatteryManager.ExtraStatus, (int)Android.OS.BatteryStatus.Discharging);
+            _sticky[battery.Action] = battery;
+        }
+
+        internal static void RunOnMain(Action action)
+        {
+            if (Android.OS.Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                Android.OS.Looper.MainLooper.Post(action);
+        }
+
+        internal static T Service<T>(string name, Func<T> create) where T : Java.Lang.Object
+        {
+            lock (_lock)
+            {
+                if (!_services.TryGetValue(name, out var service))
+                    _services[name] = service = create();
+                return (T)service;
+            }
+        }
+
+        internal static Java.Lang.Object GetService(string name) => name switch
+        {
+            Context.AlarmService => Service(name, () => new AlarmManager()),
+            Context.AudioService => Service(name, () => new Android.Media.AudioManager()),
+            Context.LocationService => Service(name, () => new Android.Locations.LocationManager()),
+            Context.TelephonyService => Service(name, () => new Android.Telephony.TelephonyManager()),
+            Context.NotificationService => Service(name, () => new NotificationManager()),
+            Context.WifiService => Service(name, () => new Android.Net.Wifi.WifiManager()),
+            Context.VibratorService => Service(name, () => new Android.OS.Vibrator()),
+            Context.PowerService => Service(name, () => new Android.OS.PowerManager()),
+            Context.BatteryService => Service(name, () => new Android.OS.BatteryManager()),
+            _ => null
+        };
+
+        internal static Intent Register(BroadcastReceiver receiver, IntentFilter filter)
+        {
+            Intent sticky;
+            lock (_lock)
+            {
+                if (receiver != null)
+                    _registered.Add((receiver, filter));
+                sticky = _sticky.Values.LastOrDefault(i => filter.Matches(i));
+            }
+            if (receiver != null && sticky != null)
+                RunOnMain(() => receiver.OnReceive(Application.Context, sticky));
+            return sticky;
+        }
+
+        internal static void Unregister(BroadcastReceiver receiver)
+        {
+            lock (_lock)
+            {
+                if (_registered.RemoveAll(r => r.Receiver == receiver) == 0)
+                    throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
+            }
+        }
+
+        /// <summary>Delivers on the main thread: explicit intents to their class, others to every matching receiver.</summary>
+        internal static void SendBroadcast(Intent intent, bool sticky)
+        {
+            var receivers = new List<BroadcastReceiver>();
+            lock (_lock)
+            {
+                if (sticky)
+                    _sticky[intent.Action] = intent;
+                if (intent.ComponentType != null)
+                {
+                    receivers.Add((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType));
+                }
+                else
+                {
+                    receivers.AddRange(_registered.Where(r => r.Filter.Matches(intent)).Select(r => r.Receiver));
+                    receivers.AddRange(manifestReceivers().Where(r => r.Actions.Contains(intent.Action))
+                        .Select(r => (BroadcastReceiver)Activator.CreateInstance(r.Type)));
+                }
+            }
+            RunOnMain(() =>
+            {
+                foreach (var receiver in receivers)
+                    receiver.OnReceive(Application.Context, intent);
+            });
+        }
+
+        /// <summary>
+        /// Receivers the package declares: enabled [BroadcastReceiver]s with an [IntentFilter], and the
+        /// &lt;receiver&gt; entries of the AndroidManifest.xml next to the app (these override the attributes).
+        /// </summary>
+        static List<(Type Type, string[] Actions)> manifestReceivers()
+        {
+            if (_manifestReceivers != null)
+                return _manifestReceivers;
+
+            var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+                .Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract).ToList();
+            var result = new Dictionary<Type, string[]>();
+            foreach (var type in types)
+            {
+                var declared = type.GetCustomAttribute<BroadcastReceiverAttribute>();
+                var actions = type.GetCustomAttributes<IntentFilterAttribute>().SelectMany(f => f.Actions).ToArray();
+                if (declared != null && declared.Enabled && actions.Length > 0)
+                    result[type] = actions;
+            }
+
+            var manifest = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+            if (File.Exists(manifest))
+            {
+                XNamespace android = "http://schemas.android.com/apk/res/android";
+                foreach (var receiver in XDocument.Load(manifest).Descendants("receiver"))
+                {
+                    var name = (string)receiver.Attribute(android + "name");
+                    var type = types.FirstOrDefault(t => t.GetCustomAttribute<RegisterAttribute>()?.Name == name || t.FullName == name || "." + t.Name == name);
+                    if (type == null)
+                        continue;
+                    result.Remove(type);
+                    if ((string)receiver.Attribute(android + "enabled") != "false")
+                        result[type] = receiver.Descendants("action").Select(a => (string)a.Attribute(android + "name")).ToArray();
+                }
+            }
+            return _manifestReceivers = result.Select(r => (r.Key, r.Value)).ToList();
+        }
+
+        internal static Activity Top => Activities.LastOrDefault();
+
+        /// <summary>Runs the activity lifecycle on the main thread; intents without a class go to the system apps.</summary>
+        internal static void StartActivity(Intent intent, Activity caller = null, int requestCode = -1)
+        {
+            RunOnMain(() =>
+            {
+                if (intent.ComponentType == null)
+                {
+                    SystemIntents.Add(intent);
+                    // The system apps: the dialer calls, the settings screens get the user's consent.
+                    switch (intent.Action)
+                    {
+                        case Intent.ActionCall:
+                            ((Android.Telephony.TelephonyManager)GetService(Context.TelephonyService)).Dial(intent.Data?.SchemeSpecificPart);
+                            break;
+                        case Android.Provider.Settings.ActionManageOverlayPermission:
+                            lock (GrantedPermissions) GrantedPermissions.Add(Android.Manifest.Permission.SystemAlertWindow);
+                            break;
+                        case Android.Provider.Settings.ActionManageWriteSettings:
+                            lock (GrantedPermissions) GrantedPermissions.Add(Android.Manifest.Permission.WriteSettings);
+                            break;
+                        case Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations:
+                            ((Android.OS.PowerManager)GetService(Context.PowerService)).SetIgnoringBatteryOptimizations(Application.PackageNameOfApp);
+                            break;
+                    }
+                    return;
+                }
+
+                var previous = Top;
+                var launchMode = intent.ComponentType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
+                var existing = Activities.LastOrDefault(a => a.GetType() == intent.ComponentType);
+                if (existing != null && (launchMode != LaunchMode.Multiple || (existing == previous && intent.Flags.HasFlag(ActivityFlags.SingleTop))))
+                {
+                    if (existing != previous)
+                    {
+                        previous?.PerformPause();
+                        Activities.Remove(existing);
+                        Activities.Add(existing);
+                        existing.PerformNewIntent(intent);
+                        existing.PerformStart();
+                        existing.PerformResume();
+                        previous?.PerformStop();
+                    }
+                    else
+                    {
+                        existing.PerformPause();
+                        existing.PerformNewIntent(intent);
+                        existing.PerformResume();
+                    }
+                    return;
+                }
+
+                previous?.PerformPause();
+                var activity = (Activity)Activator.CreateInstance(intent.ComponentType);
+                activity.Intent = intent;
+                activity.Caller = requestCode >= 0 ? caller : null;
+                activity.RequestCode = requestCode;
+                Activities.Add(activity);
+                activity.PerformCreate();
+                activity.PerformStart();
+                activity.PerformResume();
+                if (previous != null)
+                {
+                    previous.PerformStop();
+                    if (previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true)
+                        previous.Finish();
+                }
+            });
+        }
+
+        internal static void Finish(Activity activity)
+        {
+            RunOnMain(() =>
+            {
+                if (!Activities.Contains(activity))
+                    return;
+                var wasTop = activity == Top;
+                if (wasTop)
+                    activity.PerformPause();
+                Activities.Remove(activity);
+                if (wasTop && Top != null)
+                {
+                    if (activity.Caller != null && activity.Caller == Top)
+                        Top.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
+                    Top.PerformStart();
+                    Top.PerformResume();
+                }
+                if (wasTop)
+                    activity.PerformStop();
+                activity.PerformDestroy();
+            });
+        }
+    }
+}
