@@ -117,12 +117,10 @@ namespace VALSAFEN.StubServer
             app.MapGet("/resolver/users/device", (HttpContext c, string deviceId) =>
             {
                 lock (_lock)
-                    return _deviceCountries.TryGetValue(deviceId, out var id)
-                        ? Results.Json(new { DeviceId = deviceId, OldDeviceId = (string)null, Country = countries(c).First(x => (int)x["ID"] == id) })
-                        : error(404, 5);
+                    return Results.Json(new { DeviceId = deviceId, OldDeviceId = (string)null, Country = _deviceCountries.TryGetValue(deviceId, out var id) ? countries(c).First(x => (int)x["ID"] == id) : null });
             });
-            app.MapPut("/resolver/users/device", (HttpContext c, JsonObject r) => moveResolverDevice(c, str(r, "OldDeviceId"), str(r, "DeviceId")));
-            app.MapPut("/resolver/users/device/revert", (HttpContext c, JsonObject r) => moveResolverDevice(c, str(r, "DeviceId"), str(r, "OldDeviceId")));
+            app.MapPut("/resolver/users/device", (HttpContext c, string deviceId, string oldDeviceId) => moveResolverDevice(c, oldDeviceId, deviceId));
+            app.MapPut("/resolver/users/device/revert", (HttpContext c, string deviceId, string oldDeviceId) => moveResolverDevice(c, deviceId, oldDeviceId));
             app.MapGet("/resolver/version", (string version) =>
             {
                 var v = Version.Parse(version);
@@ -132,16 +130,16 @@ namespace VALSAFEN.StubServer
 
             // ---- portal ----
             var portal = app.MapGroup("/portal/api");
-            portal.MapPost("/devices/register", (JsonObject r) =>
+            portal.MapPost("/devices/register", (string deviceId) =>
             {
                 lock (_lock)
                 {
-                    if (!_deviceMembers.ContainsKey(str(r, "DeviceId")))
+                    if (!_deviceMembers.ContainsKey(deviceId))
                         return error(404, 5);
-                    return Results.Json(new { AuthToken = issueToken(str(r, "DeviceId")) });
+                    return Results.Json(new { AuthToken = issueToken(deviceId) });
                 }
             });
-            portal.MapPost("/users", (JsonObject u) =>
+            portal.MapPost("/users", (string deviceId, JsonObject u) =>
             {
                 lock (_lock)
                 {
@@ -161,41 +159,43 @@ namespace VALSAFEN.StubServer
                     foreach (var key in new[] { "FirstName", "LastName", "Email", "PhoneNumber" })
                         if (str(u, key) != null)
                             member[key] = str(u, key);
-                    _deviceMembers[str(u, "DeviceId")] = member;
-                    _deviceCountries[str(u, "DeviceId")] = (int)org["CountryId"];
+                    _deviceMembers[deviceId] = member;
+                    _deviceCountries[deviceId] = (int)org["CountryId"];
                     return Results.Json(true);
                 }
             });
-            portal.MapPut("/devices/id", (JsonObject r) =>
+            portal.MapPut("/devices/id", (string phoneNumber, string deviceId, string oldDeviceId) =>
             {
                 lock (_lock)
                 {
-                    if (!_deviceMembers.Remove(str(r, "OldDeviceId"), out var member) || str(member, "PhoneNumber") != str(r, "PhoneNumber"))
+                    if (!_deviceMembers.TryGetValue(oldDeviceId, out var member) || str(member, "PhoneNumber") != phoneNumber)
                         return error(404, 5);
-                    _deviceMembers[str(r, "DeviceId")] = member;
-                    _removedDevices.Add(str(r, "OldDeviceId"));
-                    foreach (var t in _tokens.Where(t => t.Value == str(r, "OldDeviceId")).ToList())
+                    _deviceMembers.Remove(oldDeviceId);
+                    _deviceMembers[deviceId] = member;
+                    _removedDevices.Add(oldDeviceId);
+                    foreach (var t in _tokens.Where(t => t.Value == oldDeviceId).ToList())
                         _tokens.Remove(t.Key);
-                    return Results.Json(new { AuthToken = issueToken(str(r, "DeviceId")) });
+                    return Results.Json(new { AuthToken = issueToken(deviceId) });
                 }
             });
             portal.MapGet("/account/status", (string deviceId) =>
             {
                 lock (_lock)
-                    return Results.Json(new { IsDeleted = _removedDevices.Contains(deviceId) && !_deviceMembers.ContainsKey(deviceId) });
+                    return Results.Json(_removedDevices.Contains(deviceId) && !_deviceMembers.ContainsKey(deviceId));
             });
             portal.MapGet("/profile", (HttpContext c) => authorized(c, (d, m) => Results.Json(profile(m))));
             portal.MapPut("/profile", (HttpContext c, JsonObject p) => authorized(c, (d, m) =>
             {
-                foreach (var key in new[] { "FirstName", "LastName", "PhoneNumber", "IsLifecheckOnDisconnection", "LifecheckOnDisconnectionInterval", "MaxGroupSize", "OrganizationName" })
-                    if (p[key] != null)
-                        m[key] = p[key].DeepClone();
+                foreach (var key in new[] { "FirstName", "LastName", "IsLifecheckOnDisconnection", "LifecheckOnDisconnectionInterval", "MaxGroupSize" })
+                    m[key] = p[key]?.DeepClone();
+                m["PhoneNumber"] = str(p, "DeviceGsmNumber");
                 return Results.Json(true);
             }));
             portal.MapPut("/profile/sync", (HttpContext c, JsonObject p) => authorized(c, (d, m) =>
             {
-                foreach (var key in new[] { "FirstName", "LastName", "PhoneNumber" })
+                foreach (var key in new[] { "FirstName", "LastName" })
                     m[key] = p[key]?.DeepClone();
+                m["PhoneNumber"] = str(p, "DeviceGsmNumber");
                 return Results.Json(true);
             }));
             portal.MapPost("/confirmations", (HttpContext c, JsonObject r) => authorized(c, (d, m) => store(_log, r)));
