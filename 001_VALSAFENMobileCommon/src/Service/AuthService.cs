@@ -190,9 +190,17 @@ namespace VALSAFEN.Mobile.Common.Service
             return request;
         }
 
-        private void setProfile(UserProfileDto profile)
+        private static void setProfile(UserProfileDto profile)
         {
-            // TODO after core
+            var settings = Config.Account.UserProfile;
+            settings.FirstName = profile.FirstName;
+            settings.LastName = profile.LastName;
+            settings.PhoneNumber = profile.DeviceGsmNumber;
+            settings.Organization = profile.OrganizationName;
+            settings.IsMobileLoneworkerEnabled = profile.IsMobileLoneworkerEnabled;
+            settings.BeaconUuid = profile.BeaconUuid;
+            settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
+            settings.BeaconPassword = profile.BeaconPassword;
         }
     }
 }

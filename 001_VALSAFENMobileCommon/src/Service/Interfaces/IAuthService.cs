@@ -5,6 +5,7 @@ using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Models.Notifications;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using UserProfileDto = VALSAFEN.Mobile.Common.Server.Proxies.Dto.UserProfileDto;
 
 namespace VALSAFEN.Mobile.Common.Service.Interfaces
 {
