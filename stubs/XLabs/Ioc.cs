@@ -12,6 +12,8 @@ namespace XLabs.Ioc
     {
         T Resolve<T>() where T : class;
 
+        object Resolve(Type type);
+
         IEnumerable<T> ResolveAll<T>() where T : class;
 
         bool IsRegistered<T>() where T : class;
@@ -60,6 +62,11 @@ namespace XLabs.Ioc
         public static T Resolve<T>() where T : class
         {
             return Current.Resolve<T>();
+        }
+
+        public static object Resolve(Type type)
+        {
+            return Current.Resolve(type);
         }
 
         public static IEnumerable<T> ResolveAll<T>() where T : class
@@ -118,6 +125,11 @@ namespace XLabs.Ioc.Autofac
         public T Resolve<T>() where T : class
         {
             return _container.ResolveOptional<T>();
+        }
+
+        public object Resolve(Type type)
+        {
+            return _container.ResolveOptional(type);
         }
 
         public IEnumerable<T> ResolveAll<T>() where T : class
