@@ -16,7 +16,6 @@ using VALSAFEN.Mobile.Common.Server.Intf;
 using VALSAFEN.Mobile.Common.Server.NetworkErrors;
 using VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers;
 using VALSAFEN.Mobile.Common.Server.Proxies;
-using VALSAFEN.Mobile.Common.Server.Service;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
@@ -17,8 +18,8 @@ namespace VALSAFEN.Mobile.Common.Service
     /// <summary>
     /// Base of the event services. Sends ValsafenEventDto with battery, GPS, beacon and Wi-Fi data
     /// through IEventProxy, keeps events the server did not take and sends them again in order
-    /// (before the next event, and on each EventRetryObserver tick), and runs the alarm: initial
-    /// tracking, the calling observer and the alarm sound.
+    /// (before the next event, and on each EventRetryObserver tick; one queue for all the event
+    /// services), and runs the alarm: initial tracking, the calling observer and the alarm sound.
     /// </summary>
     public abstract class EventService : IEventService
     {
@@ -43,8 +44,8 @@ namespace VALSAFEN.Mobile.Common.Service
         protected readonly IBatteryService _batteryService;
         protected readonly IWifiManager _wifiManager;
 
-        private readonly List<ValsafenEventDto> _unsentEvents = new List<ValsafenEventDto>();
-        private readonly System.Threading.SemaphoreSlim _sendLock = new System.Threading.SemaphoreSlim(1);
+        private static readonly List<ValsafenEventDto> _unsentEvents = new List<ValsafenEventDto>();
+        private static readonly System.Threading.SemaphoreSlim _sendLock = new System.Threading.SemaphoreSlim(1);
         private ISoundPlayer _alarmPlayer;
 
         protected EventService(IEventProxy eventProxy, IBeaconDataProvider beaconDataProvider, IApplicationStatusService applicationStatusService, ISoundPlayerBuilder soundPlayerBuilder, IDateTimeService dateTimeService, IDialogService dialogService, ICallingObserver callingObserver, IEventRetryObserver eventRetryObserver, ITimerService repeatEventTimer, IGpsDataProvider gpsDataProvider, IPermissionService permissionService, IBatteryService batteryService, IWifiManager wifiManager)
@@ -219,6 +220,7 @@ namespace VALSAFEN.Mobile.Common.Service
                 _unsentEvents.RemoveAt(0);
             }
 
+            Config.Events.IsNeedResendEvent = false;
             _eventRetryObserver.Stop();
             return true;
         }
@@ -226,6 +228,7 @@ namespace VALSAFEN.Mobile.Common.Service
         private void enqueue(ValsafenEventDto eventDto)
         {
             _unsentEvents.Add(eventDto);
+            Config.Events.IsNeedResendEvent = true;
             Ioc.Resolve<IStatusBarService>()?.ShowAlarmNotSentProblems();
             _eventRetryObserver.Run();
         }

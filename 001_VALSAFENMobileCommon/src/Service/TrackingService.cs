@@ -10,16 +10,13 @@ using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Tracking;
-using VALSAFEN.Mobile.Common.Service.Tracking.Models;
-using VALSAFEN.Mobile.Common.Common;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.Enums.ApplicationStatus;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using Plugin.Settings;
 
 namespace VALSAFEN.Mobile.Common.Service
 {
-	public class TrackingService : EventService, ITrackingService
+	public class TrackingService : EventService, ITrackingService, ITrackingDataProvider
 	{
 		public TrackingService(IEventProxy eventProxy, IBeaconDataProvider beaconDataProvider, ISoundPlayerBuilder soundPlayerBuilder, IDateTimeService dateTimeService, IApplicationStatusService applicationStatusService, IDialogService dialogService, ICallingObserver callingObserver, IEventRetryObserver eventRetryObserver, ITimerService repeatEventTimer, IGpsDataProvider gpsDataProvider, IPermissionService permissionService, IBatteryService batteryService, IWifiManager wifiManager)
 			: base(eventProxy, beaconDataProvider, applicationStatusService, soundPlayerBuilder, dateTimeService, dialogService, callingObserver, eventRetryObserver, repeatEventTimer, gpsDataProvider, permissionService, batteryService, wifiManager)

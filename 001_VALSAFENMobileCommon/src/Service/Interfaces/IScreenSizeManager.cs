@@ -1,4 +1,5 @@
 using System;
+using Xamarin.Forms;
 
 namespace VALSAFEN.Mobile.Common.Service.Interfaces
 {
@@ -12,5 +13,7 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         FbParams GetFbParams();
 
         void OnTopFeatureBarChanged();
+
+        NamedSize FbMainTextNamedSize { get; }
     }
 }
