@@ -1,9 +1,12 @@
 namespace VALSAFEN.Mobile.Common.Service.Interfaces
 {
+    /// <summary>
+    /// The organisation's alarms shown on this device.
+    /// </summary>
     public interface IAlarmManager
     {
         /// <summary>
-        /// Whether the profile shows the organisation's alarm list.
+        /// The alarm list tab is shown.
         /// </summary>
         bool IsAlarmViewEnabled { get; }
     }

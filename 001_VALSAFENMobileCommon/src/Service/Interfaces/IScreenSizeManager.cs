@@ -1,5 +1,4 @@
 using System;
-using Xamarin.Forms;
 
 namespace VALSAFEN.Mobile.Common.Service.Interfaces
 {
@@ -13,7 +12,9 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         FbParams GetFbParams();
 
         void OnTopFeatureBarChanged();
-
-        NamedSize FbMainTextNamedSize { get; }
+        /// <summary>
+        /// Text size of the feature bar for this screen.
+        /// </summary>
+        Xamarin.Forms.NamedSize FbMainTextNamedSize { get; }
     }
 }
