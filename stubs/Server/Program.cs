@@ -139,7 +139,7 @@ namespace VALSAFEN.StubServer
                     return Results.Json(new { AuthToken = issueToken(deviceId) });
                 }
             });
-            portal.MapPost("/users", (string deviceId, JsonObject u) =>
+            portal.MapPost("/users", (JsonObject u) =>
             {
                 lock (_lock)
                 {
@@ -159,8 +159,8 @@ namespace VALSAFEN.StubServer
                     foreach (var key in new[] { "FirstName", "LastName", "Email", "PhoneNumber" })
                         if (str(u, key) != null)
                             member[key] = str(u, key);
-                    _deviceMembers[deviceId] = member;
-                    _deviceCountries[deviceId] = (int)org["CountryId"];
+                    _deviceMembers[str(u, "DeviceId")] = member;
+                    _deviceCountries[str(u, "DeviceId")] = (int)org["CountryId"];
                     return Results.Json(true);
                 }
             });

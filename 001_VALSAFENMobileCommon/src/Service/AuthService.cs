@@ -80,7 +80,7 @@ namespace VALSAFEN.Mobile.Common.Service
         public async Task<bool> RegisterUser(UserDto data)
         {
             var request = _restClient.Post("api/users");
-            request.Params["deviceId"] = Config.Application.DeviceId;
+            data.DeviceId = data.DeviceId ?? Config.Application.DeviceId;
             request.Data = data;
             return (await request.ExecuteAsync<bool>().ConfigureAwait(false)).Content;
         }
