@@ -166,7 +166,6 @@ namespace VALSAFEN.Mobile.Tests
             container.RegisterType<ServiceUnavailableErrorHandler>().AsSelf();
             container.RegisterType<UnknownErrorHandler>().AsSelf().As<IDefaultNetworkErrorHandler>();
             container.RegisterType<EmptyUrlErrorHandler>().AsSelf();
-            container.RegisterType<ForbiddenErrorHandler>().AsSelf();
             container.RegisterType<AuthService>().As<IAuthService>().SingleInstance();
 
             container.Register(ctx => DispatchProxy.Create<ILogger, Recorder>());

@@ -18,7 +18,6 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
         private readonly IDefaultNetworkErrorHandler _defaultHandler;
 
         public NetworkErrorFacade(UnauthorizedErrorHandler unauthorizedErrorHandler,
-            ForbiddenErrorHandler forbiddenErrorHandler,
             ServiceUnavailableErrorHandler serviceUnavailableErrorHandler,
             NoConnectionErrorHandler noConnectionErrorHandler,
             EmptyUrlErrorHandler emptyUrlErrorHandler,
@@ -28,7 +27,6 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
             _handlers = new List<BaseNetworkErrorHandler>
             {
                 unauthorizedErrorHandler,
-                forbiddenErrorHandler,
                 serviceUnavailableErrorHandler,
                 noConnectionErrorHandler,
                 emptyUrlErrorHandler,

@@ -35,10 +35,9 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
     }
 
     /// <summary>
-    /// async void: the caller regains control at the first await. So Handled is set before the
-    /// await, where the caller can see it, while Retry is only set after the URL check ends.
+    /// Waits for the URL check, so the caller sees Retry as the check set it.
     /// </summary>
-    public override async void Handle(NetworkErrorEventArgs args)
+    public override void Handle(NetworkErrorEventArgs args)
     {
       WriteError(args.Exception);
 
@@ -50,7 +49,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
 
       try
       {
-        ok = await Ioc.Resolve<UserProxy>().CheckAndUpdateBaseUrl();
+        ok = Ioc.Resolve<UserProxy>().CheckAndUpdateBaseUrl().Result;
       }
       catch (System.Exception)
       {

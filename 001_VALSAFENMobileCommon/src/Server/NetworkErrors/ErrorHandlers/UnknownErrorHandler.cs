@@ -3,7 +3,7 @@ using VALSAFEN.Mobile.Common.Service.Interfaces;
 
 namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
 {
-  public class UnknownErrorHandler : BaseNetworkErrorHandler
+  public class UnknownErrorHandler : BaseNetworkErrorHandler, IDefaultNetworkErrorHandler
   {
     private IStatusBarService _statusBarService;
 
