@@ -252,6 +252,11 @@ namespace Android.App
 
         public bool Cancelable { get; private set; } = true;
 
+        public Android.Views.View View { get; private set; }
+
+        /// <summary>The list of a dialog built with SetItems; clicking an item dismisses the dialog.</summary>
+        public Android.Widget.ListView ListView { get; private set; }
+
         /// <summary>The dialog button; clicking it runs its handler and dismisses the dialog.</summary>
         public Android.Widget.Button GetButton(int whichButton) => _buttons.TryGetValue((DialogButtonType)whichButton, out var b) ? b : null;
 
@@ -286,6 +291,14 @@ namespace Android.App
             public Builder SetMessage(string message) => step(d => d.Message = message);
 
             public Builder SetCancelable(bool cancelable) => step(d => d.Cancelable = cancelable);
+
+            public Builder SetView(Android.Views.View view) => step(d => d.View = view);
+
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => step(d => d.ListView = new Android.Widget.ListView(d.Context, items, position =>
+            {
+                d.Dismiss();
+                handler?.Invoke(d, new DialogClickEventArgs(position));
+            }));
 
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => step(d => d.addButton(DialogButtonType.Positive, text, handler));
 

@@ -32,6 +32,9 @@ namespace Android.Content
 
         public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
 
+        /// <summary>The app's private files folder.</summary>
+        public Java.IO.File FilesDir => new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), Application.PackageNameOfApp, "files"));
+
         public Java.Lang.Object GetSystemService(string name) => Os.GetService(name);
 
         public virtual void StartActivity(Intent intent)
@@ -242,15 +245,30 @@ namespace Android.Content.PM
         public long LongVersionCode { get; set; }
     }
 
-    /// <summary>The installed packages: only the app itself.</summary>
+    /// <summary>The installed packages: the app and the phone's system apps.</summary>
     public class PackageManager : Java.Lang.Object
     {
+        static readonly string[] _installed = { Application.PackageNameOfApp, "com.google.android.gms", "com.android.settings", "com.android.dialer" };
+
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
-            if (packageName != Application.PackageNameOfApp)
+            if (!_installed.Contains(packageName))
                 throw new NameNotFoundException(packageName);
+            if (packageName != Application.PackageNameOfApp)
+                return new PackageInfo { PackageName = packageName, VersionName = "1.0" };
             var version = Application.Context.GetType().Assembly.GetName().Version ?? new Version(1, 0);
             return new PackageInfo { PackageName = packageName, VersionName = version.ToString(3), LongVersionCode = version.Major * 10000 + version.Minor * 100 + version.Build };
+        }
+
+        /// <summary>The app's MainLauncher activity.</summary>
+        public Intent GetLaunchIntentForPackage(string packageName)
+        {
+            if (packageName != Application.PackageNameOfApp)
+                return null;
+            var launcher = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
+                .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && ((ActivityAttribute)Attribute.GetCustomAttribute(t, typeof(ActivityAttribute)))?.MainLauncher == true);
+            return launcher == null ? null : new Intent(Application.Context, launcher).SetAction(Intent.ActionMain);
         }
 
         public class NameNotFoundException : Java.Lang.Exception

@@ -64,6 +64,17 @@ namespace Java.Lang
 
 namespace Java.IO
 {
+    public class File : Java.Lang.Object
+    {
+        public File(string path)
+        {
+            AbsolutePath = System.IO.Path.GetFullPath(path);
+            System.IO.Directory.CreateDirectory(AbsolutePath);
+        }
+
+        public string AbsolutePath { get; }
+    }
+
     public class IOException : Java.Lang.Exception
     {
         public IOException(string message, System.Exception inner = null) : base(message, inner) { }

@@ -125,6 +125,24 @@ namespace Android.OS
     /// <summary>Reads the sticky ACTION_BATTERY_CHANGED state.</summary>
     public class BatteryManager : Java.Lang.Object
     {
+        /// <summary>
+        /// What the battery and charger hardware report: a new sticky ACTION_BATTERY_CHANGED, and
+        /// ACTION_POWER_CONNECTED/DISCONNECTED when the charger is plugged in or out.
+        /// </summary>
+        public void SetState(int level, BatteryPlugged plugged)
+        {
+            var context = Application.Context;
+            var before = (BatteryPlugged)context.RegisterReceiver(null, new IntentFilter(Intent.ActionBatteryChanged)).GetIntExtra(ExtraPlugged, 0);
+            var battery = new Intent(Intent.ActionBatteryChanged);
+            battery.PutExtra(ExtraLevel, level);
+            battery.PutExtra(ExtraScale, 100);
+            battery.PutExtra(ExtraPlugged, (int)plugged);
+            battery.PutExtra(ExtraStatus, (int)(plugged == BatteryPlugged.None ? BatteryStatus.Discharging : level >= 100 ? BatteryStatus.Full : BatteryStatus.Charging));
+            context.SendStickyBroadcast(battery);
+            if ((before == BatteryPlugged.None) != (plugged == BatteryPlugged.None))
+                context.SendBroadcast(new Intent(plugged == BatteryPlugged.None ? Intent.ActionPowerDisconnected : Intent.ActionPowerConnected));
+        }
+
         public const string ExtraLevel = "level";
         public const string ExtraScale = "scale";
         public const string ExtraPlugged = "plugged";

@@ -420,6 +420,17 @@ namespace Android.Bluetooth
 
         public bool IsDiscovering { get; private set; }
 
+        public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => IsEnabled ? _leScanner : null;
+
+        readonly Android.Bluetooth.LE.BluetoothLeScanner _leScanner = new Android.Bluetooth.LE.BluetoothLeScanner();
+
+        readonly List<BluetoothDevice> _bonded = new List<BluetoothDevice>();
+
+        public ICollection<BluetoothDevice> BondedDevices
+        {
+            get { lock (_bonded) return _bonded.ToList(); }
+        }
+
         void setState(State state)
         {
             var intent = new Intent(ActionStateChanged);
@@ -481,6 +492,11 @@ namespace Android.Bluetooth
         /// <summary>A Bluetooth headset connects or disconnects: it becomes an audio output and is broadcast.</summary>
         public void HeadsetConnection(BluetoothDevice device, bool connected)
         {
+            lock (_bonded)
+            {
+                if (!_bonded.Any(d => d.Address == device.Address))
+                    _bonded.Add(device);
+            }
             var audio = (Android.Media.AudioManager)Os.GetService(Context.AudioService);
             audio.Connect(new Android.Media.AudioDeviceInfo(Android.Media.AudioDeviceType.BluetoothA2dp, device.Address, device.Name), connected);
             var intent = new Intent(BluetoothHeadset.ActionConnectionStateChanged);
@@ -488,6 +504,73 @@ namespace Android.Bluetooth
             intent.PutExtra(BluetoothHeadset.ExtraState, (int)(connected ? State.Connected : State.Disconnected));
             intent.PutExtra(BluetoothDevice.ExtraDevice, device);
             Application.Context.SendBroadcast(intent);
+        }
+    }
+}
+
+namespace Android.Bluetooth.LE
+{
+    public enum ScanCallbackType
+    {
+        AllMatches = 1
+    }
+
+    public class ScanRecord : Java.Lang.Object
+    {
+        readonly Dictionary<int, byte[]> _manufacturerData;
+
+        internal ScanRecord(Dictionary<int, byte[]> manufacturerData) => _manufacturerData = manufacturerData;
+
+        public byte[] GetManufacturerSpecificData(int manufacturerId) => _manufacturerData.TryGetValue(manufacturerId, out var d) ? d : null;
+    }
+
+    public class ScanResult : Java.Lang.Object
+    {
+        internal ScanResult(BluetoothDevice device, int rssi, ScanRecord record)
+        {
+            Device = device;
+            Rssi = rssi;
+            ScanRecord = record;
+        }
+
+        public BluetoothDevice Device { get; }
+
+        public int Rssi { get; }
+
+        public ScanRecord ScanRecord { get; }
+    }
+
+    public abstract class ScanCallback : Java.Lang.Object
+    {
+        public virtual void OnScanResult(ScanCallbackType callbackType, ScanResult result) { }
+    }
+
+    /// <summary>BLE scans; advertisements in range reach every running scan on the main thread.</summary>
+    public class BluetoothLeScanner : Java.Lang.Object
+    {
+        readonly List<ScanCallback> _scans = new List<ScanCallback>();
+
+        public void StartScan(ScanCallback callback)
+        {
+            lock (_scans) _scans.Add(callback);
+        }
+
+        public void StopScan(ScanCallback callback)
+        {
+            lock (_scans) _scans.Remove(callback);
+        }
+
+        /// <summary>A device in range advertises manufacturer data.</summary>
+        public void Advertisement(BluetoothDevice device, int rssi, int manufacturerId, byte[] data)
+        {
+            ScanCallback[] scans;
+            lock (_scans) scans = _scans.ToArray();
+            var result = new ScanResult(device, rssi, new ScanRecord(new Dictionary<int, byte[]> { [manufacturerId] = data }));
+            Os.RunOnMain(() =>
+            {
+                foreach (var scan in scans)
+                    scan.OnScanResult(ScanCallbackType.AllMatches, result);
+            });
         }
     }
 }

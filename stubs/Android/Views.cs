@@ -71,6 +71,42 @@ namespace Android.Widget
         public Button(Context context) : base(context) { }
     }
 
+    public class EditText : TextView
+    {
+        public EditText(Context context) : base(context) { }
+
+        public string Hint { get; set; }
+    }
+
+    public class CheckBox : Button
+    {
+        public CheckBox(Context context) : base(context) => Click += (s, e) => Checked = !Checked;
+
+        public bool Checked { get; set; }
+    }
+
+    public class ListView : ViewGroup
+    {
+        readonly string[] _items;
+        readonly Action<int> _itemClick;
+
+        internal ListView(Context context, string[] items, Action<int> itemClick) : base(context)
+        {
+            _items = items;
+            _itemClick = itemClick;
+        }
+
+        public int Count => _items.Length;
+
+        public Java.Lang.Object GetItemAtPosition(int position) => _items[position];
+
+        public bool PerformItemClick(View view, int position, long id)
+        {
+            _itemClick(position);
+            return true;
+        }
+    }
+
     public class ProgressBar : View
     {
         public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context) => StyleAttribute = defStyleAttr;
