@@ -30,9 +30,12 @@ namespace VALSAFEN.Mobile.Common.Service
             _dateTimeService = dateTimeService;
         }
 
-        public Task<bool> SendStatusCheck(bool onlyIfChanged)
+        /// <summary>
+        /// Unless forced, a status equal to the last one sent (StatusDto.Equals) is not sent again.
+        /// </summary>
+        public Task<bool> SendStatusCheck(bool isForced)
         {
-            return send(EventKind.StatusCheck, onlyIfChanged);
+            return send(EventKind.StatusCheck, !isForced);
         }
 
         public Task<bool> SendStatusAppStart()
@@ -45,7 +48,7 @@ namespace VALSAFEN.Mobile.Common.Service
             return send(EventKind.AppStop, false);
         }
 
-        public Task<bool> SendStatusLowBattery()
+        public Task SendStatusLowBattery()
         {
             return send(EventKind.LowBattery, false);
         }

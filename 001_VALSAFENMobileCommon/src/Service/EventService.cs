@@ -19,7 +19,7 @@ namespace VALSAFEN.Mobile.Common.Service
     /// Base of the event services. Sends ValsafenEventDto with battery, GPS, beacon and Wi-Fi data
     /// through IEventProxy, keeps events the server did not take and sends them again in order
     /// (before the next event, and on each EventRetryObserver tick; one queue for all the event
-    /// services), and runs the alarm: initial tracking, the calling observer and the alarm sound.
+    /// services), and runs the alarm: the calling observer and the alarm sound.
     /// </summary>
     public abstract class EventService : IEventService
     {
@@ -98,8 +98,9 @@ namespace VALSAFEN.Mobile.Common.Service
 
         /// <summary>
         /// Sends the event (unless restoring one sent before a restart). An alarm also starts the
-        /// initial tracking, the calling observer and, when that does not run, the alarm sound.
-        /// Returns true when the server took the event.
+        /// calling observer and, when that does not run, the alarm sound. Returns true when the
+        /// alarm is raised (sent or waiting to be sent again), for other events when the server
+        /// took it.
         /// </summary>
         protected async Task<bool> FireEvent(EventKind eventKind, long timestamp, bool isAlarm, bool isRestore)
         {
@@ -114,16 +115,11 @@ namespace VALSAFEN.Mobile.Common.Service
             }
 
             var state = await SendEvent(eventKind, timestamp).ConfigureAwait(false);
-            return state != EventState.Unknown;
+            return isAlarm || state != EventState.Unknown;
         }
 
         protected void StartAlarm()
         {
-            if (!(this is ITrackingService))
-            {
-                Ioc.Resolve<ITrackingService>()?.StartInitialTracking();
-            }
-
             _callingObserver.Run();
             if (!_callingObserver.IsRunning)
             {
@@ -136,10 +132,6 @@ namespace VALSAFEN.Mobile.Common.Service
             _callingObserver.Stop();
             _alarmPlayer?.Stop();
             _alarmPlayer = null;
-            if (!(this is ITrackingService))
-            {
-                Ioc.Resolve<ITrackingService>()?.StopInitialTracking();
-            }
         }
 
         /// <summary>

@@ -8,19 +8,16 @@ using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
-using VALSAFEN.Mobile.Common.Statemachine;
 
 namespace VALSAFEN.Mobile.Common.Service
 {
     /// <summary>
-    /// Man-down: a pre-alarm countdown (sound and vibration) of PreMandownTimeoutIntervalSeconds,
-    /// then the man-down alarm through the state machine unless it was stopped or reset first.
+    /// Man-down: the pre-alarm (sound, vibration, and the server told how long it lasts) while the
+    /// state machine counts down, then the man-down alarm.
     /// </summary>
     public class ManDownService : EventService, IManDownService
     {
-        private ITimerService _preAlarmTimer;
         private ISoundPlayer _preAlarmPlayer;
-        private int _secondsLeft;
 
         public ManDownService(IEventProxy eventProxy, IBeaconDataProvider beaconDataProvider, ISoundPlayerBuilder soundPlayerBuilder, IDateTimeService dateTimeService, IApplicationStatusService applicationStatusService, IDialogService dialogService, ICallingObserver callingObserver, IEventRetryObserver eventRetryObserver, ITimerService repeatEventTimer, IGpsDataProvider gpsDataProvider, IPermissionService permissionService, IBatteryService batteryService, IWifiManager wifiManager)
             : base(eventProxy, beaconDataProvider, applicationStatusService, soundPlayerBuilder, dateTimeService, dialogService, callingObserver, eventRetryObserver, repeatEventTimer, gpsDataProvider, permissionService, batteryService, wifiManager)
@@ -41,7 +38,6 @@ namespace VALSAFEN.Mobile.Common.Service
             }
 
             IsPreAlarmRunning = true;
-            _secondsLeft = Config.Application.PreMandownTimeoutIntervalSeconds;
             _preAlarmPlayer = _soundPlayerBuilder
                 .SetPlaySound(r => r.PlayPreAlarmAudio())
                 .SetStopSound(r => r.StopPreAlarmAudio())
@@ -51,16 +47,12 @@ namespace VALSAFEN.Mobile.Common.Service
             _preAlarmPlayer.Vibrate(VibrationPower.High);
 
             // The server learns how many minutes are left before the man-down alarm.
-            _ = SendEvent(EventKind.ManDownPreAlarm, _dateTimeService.GetUtcNowUnixMilliseconds(), (_secondsLeft + 59) / 60);
-
-            _preAlarmTimer = _preAlarmTimer ?? Ioc.Resolve<ITimerService>();
-            _preAlarmTimer.StartTimer(1000, preAlarmTick);
+            _ = SendEvent(EventKind.ManDownPreAlarm, _dateTimeService.GetUtcNowUnixMilliseconds(), (Config.Application.PreMandownTimeoutIntervalSeconds + 59) / 60);
         }
 
         public void StopPreAlarm()
         {
             IsPreAlarmRunning = false;
-            _preAlarmTimer?.StopTimer();
             _preAlarmPlayer?.Stop();
             _preAlarmPlayer = null;
         }
@@ -112,17 +104,6 @@ namespace VALSAFEN.Mobile.Common.Service
         {
             ResetMandownEvent();
             _soundPlayerBuilder.SetPlaySound(r => r.PlayCustomNotificationAudio()).SetAutoReleae(true).Build().Play();
-        }
-
-        private void preAlarmTick()
-        {
-            if (--_secondsLeft > 0)
-            {
-                return;
-            }
-
-            StopPreAlarm();
-            StateMachine.Manager.ChangeMandownState().RunMandown();
         }
     }
 }

@@ -217,14 +217,6 @@ namespace JetBrains.Annotations
     }
 
     /// <summary>
-    /// Marks a path to a file or folder; base of the view attributes below.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Field)]
-    public class PathReferenceAttribute : Attribute
-    {
-    }
-
-    /// <summary>
     /// Unlike most of its siblings, this derives from PathReferenceAttribute, so it takes on that
     /// type's members.
     /// </summary>
