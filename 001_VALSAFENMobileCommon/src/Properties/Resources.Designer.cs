@@ -22,6 +22,8 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string AcceptAlarmButton => ResourceManager.GetString("AcceptAlarmButton", Culture);
 
+        public static string Active => ResourceManager.GetString("Active", Culture);
+
         public static string AgreementButtonText => ResourceManager.GetString("AgreementButtonText", Culture);
 
         public static string AgreementText => ResourceManager.GetString("AgreementText", Culture);
