@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
+using VALSAFEN.Mobile.Common.Utilities;
 
 namespace VALSAFEN.Mobile.Common.Statemachine
 {
@@ -12,6 +13,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
     /// </summary>
     public class LifecheckManager : ILifecheckManager
     {
+        private const string _Tag = nameof(LifecheckManager);
         private const string _IntervalKey = "LifecheckInterval";
 
         /// <summary>
@@ -95,9 +97,19 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             _manager.Notify(StateKind.LifecheckCountdownTick, timeLeft);
         }
 
+        /// <summary>
+        /// The timer's alarm callback; a failure is logged, as nobody awaits it.
+        /// </summary>
         private async void fire(bool isRestore)
         {
-            await fireLifecheck(isRestore);
+            try
+            {
+                await fireLifecheck(isRestore);
+            }
+            catch (Exception ex)
+            {
+                Lo.Error(_Tag, ex, "Lifecheck alarm failed");
+            }
         }
 
         private async Task<bool> fireLifecheck(bool isRestore)
@@ -149,7 +161,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         {
             if (current != LifecheckState.None && !ApplicationStateManager.Services.LifecheckTimerService2.IsRunning)
             {
-                fire(current == LifecheckState.Alarm);
+                _ = RestoreLifecheck();
             }
         }
 

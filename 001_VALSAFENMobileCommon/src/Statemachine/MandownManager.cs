@@ -5,6 +5,7 @@ using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
+using VALSAFEN.Mobile.Common.Utilities;
 
 namespace VALSAFEN.Mobile.Common.Statemachine
 {
@@ -14,6 +15,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
     /// </summary>
     public class MandownManager : IMandownManager
     {
+        private const string _Tag = nameof(MandownManager);
         private readonly ApplicationStateManager _manager;
         private int _secondsLeft;
 
@@ -54,7 +56,14 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             }
 
             stopCountdown();
-            await RunMandown();
+            try
+            {
+                await RunMandown();
+            }
+            catch (Exception ex)
+            {
+                Lo.Error(_Tag, ex, "Man-down alarm failed");
+            }
         }
 
         private void stopCountdown()
