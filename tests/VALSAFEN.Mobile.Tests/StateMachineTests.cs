@@ -6,10 +6,14 @@ using Autofac;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using Xunit;
 
@@ -24,6 +28,8 @@ namespace VALSAFEN.Mobile.Tests
         private readonly string _settingsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
         private readonly FakeEvents _events = new FakeEvents();
         private readonly FakeLifecheckTimer _timer = new FakeLifecheckTimer();
+        private readonly FakeTimer _countdown = new FakeTimer();
+        private readonly FakeGpsTracker _gps = new FakeGpsTracker();
         private readonly List<string> _heard = new List<string>();
 
         public StateMachineTests()
@@ -31,10 +37,14 @@ namespace VALSAFEN.Mobile.Tests
             Ioc.ResetResolver();
             Ioc.EnsureInitialized(b =>
             {
-                b.RegisterInstance<ISettings>(new FileSettings(_settingsPath));
+                var settings = new FileSettings(_settingsPath);
+                b.RegisterInstance<ISettings>(settings);
+                b.RegisterInstance<IApplicationSettings>(new ApplicationSettings(settings) { PreMandownTimeoutIntervalSeconds = 2 });
                 b.RegisterType<ServiceContainer>().As<IServiceContainer>().SingleInstance();
-                b.RegisterInstance(_events).As<IEmergencyService>().As<ILifecheckService>().As<ITrackingService>();
+                b.RegisterInstance(_events).As<IEmergencyService>().As<ILifecheckService>().As<ITrackingService>().As<IManDownService>();
                 b.RegisterInstance<ILifecheckTimerService2>(_timer);
+                b.RegisterInstance<ITimerService>(_countdown);
+                b.RegisterInstance<IGpsTracker>(_gps);
             });
         }
 
@@ -103,6 +113,38 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public void Man_down_pre_alarm_counts_down_to_the_alarm()
+        {
+            var manager = new ApplicationStateManager();
+            listen(manager, StateKind.PreAlarm, StateKind.MandownFired, StateKind.Alarming);
+            var ticks = new List<int>();
+            manager.AddListener<int>(StateKind.MandownCountdownTick, ticks.Add);
+
+            manager.ChangeMandownState().RunPreAlarm();
+            Assert.True(_events.IsPreAlarmRunning);
+            _countdown.Elapsed();
+            _countdown.Elapsed();
+
+            Assert.Equal(new[] { 2, 1 }, ticks);
+            Assert.False(_countdown.IsRunning);
+            Assert.True(EventHelper.IsMandownFired);
+            Assert.Equal(new[] { "PreAlarm", "Alarming", "MandownFired" }, _heard);
+        }
+
+        [Fact]
+        public void Gps_of_an_alarm_stays_on_until_the_alarm_stops_it()
+        {
+            var tracking = new ApplicationStateManager().ChangeLocationTrackingStatus();
+
+            tracking.StartTracking(true);
+            tracking.StopTracking(false);
+            Assert.True(_gps.IsTracking);
+
+            tracking.StopTracking(true);
+            Assert.False(_gps.IsTracking);
+        }
+
+        [Fact]
         public async Task Running_emergency_is_raised_again_after_a_restart()
         {
             await new ApplicationStateManager().ChangeEmergencyState().RunEmergency();
@@ -125,7 +167,7 @@ namespace VALSAFEN.Mobile.Tests
             Assert.True(StateMachineHelper.IsMasterConfigMode);
         }
 
-        private class FakeEvents : IEmergencyService, ILifecheckService, ITrackingService
+        private class FakeEvents : IEmergencyService, ILifecheckService, ITrackingService, IManDownService
         {
             public bool Fires = true;
             public long EmergencyStartedAt;
@@ -165,6 +207,76 @@ namespace VALSAFEN.Mobile.Tests
             public Task RepeatEvent(EventKind eventType) => Task.CompletedTask;
 
             public void StartAlarmtSound()
+            {
+            }
+
+            public bool IsPreAlarmRunning { get; private set; }
+
+            public void StartPreAlarm() => IsPreAlarmRunning = true;
+
+            public void StopPreAlarm() => IsPreAlarmRunning = false;
+
+            public Task<bool> FireManDown(bool isRestore = false) => Task.FromResult(Fires);
+
+            public event Action OnManDownEventCancel;
+
+            public event Action OnManDownEventResetTimer;
+
+            public Task<bool> FireTestManDown() => throw new NotSupportedException();
+
+            public void PreventManDownWithNotifier() => throw new NotSupportedException();
+
+            public Task RepeatManDown() => Task.CompletedTask;
+
+            public void ResetMandownEvent() => throw new NotSupportedException();
+
+            public void ResetTimerForManDown() => throw new NotSupportedException();
+        }
+
+        private class FakeTimer : ITimerService
+        {
+            public Action Elapsed;
+
+            public void StartTimer(long intervalMs, Action elapsedAction)
+            {
+                Elapsed = elapsedAction;
+                IsRunning = true;
+            }
+
+            public void StopTimer() => IsRunning = false;
+
+            public void Restart()
+            {
+            }
+
+            public bool IsRunning { get; private set; }
+        }
+
+        private class FakeGpsTracker : IGpsTracker
+        {
+            public void Start() => IsTracking = true;
+
+            public void Stop() => IsTracking = false;
+
+            public bool IsTracking { get; private set; }
+
+            public event EventHandler<GpsLocation> TrackingUpdated;
+
+            public event EventHandler<bool> LocationAccuracyChanged;
+
+            public event EventHandler<GpsLocation> PermamentLocationUpdated;
+
+            public event EventHandler<GpsLocation> LocationUpdated;
+
+            public event EventHandler<GpsLocation> SingleLocationUpdated;
+
+            public event Action FailedToStartTracking;
+
+            public void StartFunctionTest()
+            {
+            }
+
+            public void StopFunctionTest()
             {
             }
         }
