@@ -794,7 +794,7 @@ namespace VALSAFEN.Mobile.Common.UI
             if (_translater == null)
                 _translater = new TranslateExtension();
 
-            return _translater.ProvideValue(resourse).ToString();
+            return _translater.Translate(resourse).ToString();
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace VALSAFEN.Mobile.Common.Service.Interfaces
+{
+    /// <summary>
+    /// Follows incoming calls (the platform's phone state listener).
+    /// </summary>
+    public interface IIncomingCallLisetener
+    {
+    }
+}
