@@ -43,8 +43,6 @@ namespace VALSAFEN.Mobile.Common
         /// </summary>
         private int callTimeout = 120;
 
-        private enum ContactType { PhoneNumber, Skype }
-
         private struct Contact
         {
             public ContactType Type { get; set; }
@@ -246,7 +244,7 @@ namespace VALSAFEN.Mobile.Common
 
             if (!string.IsNullOrEmpty(Config.Application.PhoneNumber1))
             {
-                contactList.Add(new Contact { Type = ContactType.PhoneNumber, Account = Config.Application.PhoneNumber1 });
+                contactList.Add(new Contact { Type = ContactType.GSMNumber, Account = Config.Application.PhoneNumber1 });
             }
             else if (!string.IsNullOrEmpty(Config.Application.Skype1) && _isSkypeInstalled)
             {
@@ -255,7 +253,7 @@ namespace VALSAFEN.Mobile.Common
 
             if (!string.IsNullOrEmpty(Config.Application.PhoneNumber2))
             {
-                contactList.Add(new Contact { Type = ContactType.PhoneNumber, Account = Config.Application.PhoneNumber2 });
+                contactList.Add(new Contact { Type = ContactType.GSMNumber, Account = Config.Application.PhoneNumber2 });
             }
             else if (!string.IsNullOrEmpty(Config.Application.Skype2) && _isSkypeInstalled)
             {
@@ -264,7 +262,7 @@ namespace VALSAFEN.Mobile.Common
 
             if (!string.IsNullOrEmpty(Config.Application.PhoneNumber3))
             {
-                contactList.Add(new Contact { Type = ContactType.PhoneNumber, Account = Config.Application.PhoneNumber3 });
+                contactList.Add(new Contact { Type = ContactType.GSMNumber, Account = Config.Application.PhoneNumber3 });
             }
             else if (!string.IsNullOrEmpty(Config.Application.Skype3) && _isSkypeInstalled)
             {
@@ -278,7 +276,7 @@ namespace VALSAFEN.Mobile.Common
         {
             switch (contact.Type)
             {
-                case ContactType.PhoneNumber:
+                case ContactType.GSMNumber:
                     _phoneService.Call(contact.Account);
                     break;
                 case ContactType.Skype:
