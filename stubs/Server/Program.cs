@@ -57,12 +57,13 @@ namespace VALSAFEN.StubServer
         private readonly List<JsonObject> _events = new();
         private readonly List<JsonObject> _alarms = new();
         private readonly List<JsonNode> _log = new();
+        private readonly List<JsonNode> _confirmations = new();
         private readonly Random _random = new();
 
         public Backend()
         {
             using var seed = typeof(Backend).Assembly.GetManifestResourceStream("seed.json");
-            _seed = JsonNode.Parse(seed).AsObject();
+            _seed = JsonNode.Parse(seed, documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
             _orgs = _seed["Organisations"].AsArray().Select(o => o.AsObject()).ToList();
             _members = new List<JsonObject>();
             foreach (var org in _orgs)
@@ -139,14 +140,14 @@ namespace VALSAFEN.StubServer
                     return Results.Json(new { AuthToken = issueToken(deviceId) });
                 }
             });
-            portal.MapPost("/users", (JsonObject u) =>
+            portal.MapPost("/users", (HttpContext c, JsonObject u) =>
             {
                 lock (_lock)
                 {
                     var org = _orgs.FirstOrDefault(o => string.Equals(str(o, "Name"), str(u, "Organization"), StringComparison.OrdinalIgnoreCase));
                     if (org == null)
                     {
-                        org = new JsonObject { ["Name"] = str(u, "Organization"), ["CountryId"] = (int?)u["CountryId"] ?? 1, ["IsMobileLoneworkerEnabled"] = true, ["Members"] = new JsonArray() };
+                        org = new JsonObject { ["Name"] = str(u, "Organization"), ["CountryId"] = countries(c).Any(x => (int)x["ID"] == (int?)u["CountryId"]) ? (int)u["CountryId"] : 1, ["IsMobileLoneworkerEnabled"] = true, ["Members"] = new JsonArray() };
                         _orgs.Add(org);
                     }
                     var member = _members.FirstOrDefault(m => str(m, "Organisation") == str(org, "Name")
@@ -198,7 +199,7 @@ namespace VALSAFEN.StubServer
                 m["PhoneNumber"] = str(p, "DeviceGsmNumber");
                 return Results.Json(true);
             }));
-            portal.MapPost("/confirmations", (HttpContext c, JsonObject r) => authorized(c, (d, m) => store(_log, r)));
+            portal.MapPost("/confirmations", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { _confirmations.Add(r); return Results.Json(true); }));
             portal.MapPost("/devices/pushtoken", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { m["PushToken"] = r.DeepClone(); return Results.Json(true); }));
             portal.MapPost("/status", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { _status[d] = r; return Results.Json(true); }));
             portal.MapPost("/devices/battery", (HttpContext c, JsonArray r) => authorized(c, (d, m) => { m["Beacons"] = r.DeepClone(); return Results.Json(true); }));
@@ -358,12 +359,6 @@ namespace VALSAFEN.StubServer
         }
 
         private JsonObject org(JsonObject member) => _orgs.First(o => str(o, "Name") == str(member, "Organisation"));
-
-        private static IResult store(List<JsonNode> list, JsonNode item)
-        {
-            list.Add(item);
-            return Results.Json(true);
-        }
 
         private static IResult error(int status, int errorCode) => Results.Json(new { ErrorCode = errorCode }, statusCode: status);
 
