@@ -73,60 +73,6 @@ namespace VALSAFEN.Mobile.Common.Configuration
             set => _settings.AddOrUpdateValue(nameof(BeaconPassword), value);
         }
 
-        public bool IsUserRestricted
-        {
-            get => _settings.GetValueOrDefault(nameof(IsUserRestricted), false);
-            set => _settings.AddOrUpdateValue(nameof(IsUserRestricted), value);
-        }
-
-        public bool IsMobileAlarmViewEnabled
-        {
-            get => _settings.GetValueOrDefault(nameof(IsMobileAlarmViewEnabled), false);
-            set => _settings.AddOrUpdateValue(nameof(IsMobileAlarmViewEnabled), value);
-        }
-
-        public bool IsMasterConfiguration
-        {
-            get => _settings.GetValueOrDefault(nameof(IsMasterConfiguration), false);
-            set => _settings.AddOrUpdateValue(nameof(IsMasterConfiguration), value);
-        }
-
-        public bool IsTrackingEnabled
-        {
-            get => _settings.GetValueOrDefault(nameof(IsTrackingEnabled), false);
-            set => _settings.AddOrUpdateValue(nameof(IsTrackingEnabled), value);
-        }
-
-        public bool IsLifecheckOnDisconnection
-        {
-            get => _settings.GetValueOrDefault(nameof(IsLifecheckOnDisconnection), false);
-            set => _settings.AddOrUpdateValue(nameof(IsLifecheckOnDisconnection), value);
-        }
-
-        public int LifecheckOnDisconnectionInterval
-        {
-            get => _settings.GetValueOrDefault(nameof(LifecheckOnDisconnectionInterval), 0);
-            set => _settings.AddOrUpdateValue(nameof(LifecheckOnDisconnectionInterval), value);
-        }
-
-        public bool GroupEnabled
-        {
-            get => _settings.GetValueOrDefault(nameof(GroupEnabled), false);
-            set => _settings.AddOrUpdateValue(nameof(GroupEnabled), value);
-        }
-
-        public int MaxGroupSize
-        {
-            get => _settings.GetValueOrDefault(nameof(MaxGroupSize), 0);
-            set => _settings.AddOrUpdateValue(nameof(MaxGroupSize), value);
-        }
-
-        public string DeviceGsmNumber
-        {
-            get => _settings.GetValueOrDefault(nameof(DeviceGsmNumber), "");
-            set => _settings.AddOrUpdateValue(nameof(DeviceGsmNumber), value);
-        }
-
         public void RaiseUserProfileUpdated()
         {
             UserProfileUpdated?.Invoke(this, EventArgs.Empty);

@@ -20,15 +20,6 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         Guid BeaconUuid { get; set; }
         bool IsBeaconConfigEnabled { get; set; }
         string BeaconPassword { get; set; }
-        bool IsUserRestricted { get; set; }
-        bool IsMobileAlarmViewEnabled { get; set; }
-        bool IsMasterConfiguration { get; set; }
-        bool IsTrackingEnabled { get; set; }
-        bool IsLifecheckOnDisconnection { get; set; }
-        int LifecheckOnDisconnectionInterval { get; set; }
-        bool GroupEnabled { get; set; }
-        int MaxGroupSize { get; set; }
-        string DeviceGsmNumber { get; set; }
 
         void RaiseUserProfileUpdated();
     }
