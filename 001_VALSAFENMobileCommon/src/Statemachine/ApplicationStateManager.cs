@@ -81,7 +81,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             _limitedMode = new StateUpdater<LimitedMode>(this, StateKind.LimitedMode);
             _restrictedMode = new StateUpdater<RestrictedMode>(this, StateKind.RestrictedMode);
             _configurationMode = new StateUpdater<ConfigurationMode>(this, StateKind.ConfigurationMode);
-            _callingState = new StateUpdater<CallingState>(this, s => s == CallingState.None ? StateKind.CallEnded : StateKind.CallStarted);
+            _callingState = new StateUpdater<CallingState>(this,
+                s => s == CallingState.None || s == CallingState.NotCalling ? StateKind.CallEnded : StateKind.CallStarted);
             _emergency = new EmergencyManager(this);
             _lifecheck = new LifecheckManager(this);
             _mandown = new MandownManager(this);
