@@ -178,13 +178,17 @@ namespace VALSAFEN.Mobile.Common.Statemachine
 
             var services = ApplicationStateManager.Services;
             services.LifecheckTimerService2.StopTimer();
-            var isCanceled = state != LifecheckState.Alarm || await services.LifecheckService.CancelEvent();
-            end();
-            if (state == LifecheckState.Alarm)
+            if (state != LifecheckState.Alarm)
             {
-                _manager.EventEnded();
+                end();
+                return true;
             }
 
+            var isCanceled = await services.LifecheckService.CancelEvent();
+            _manager.Holder.Set(LifecheckState.None);
+            startedAt = 0;
+            _manager.Notify(StateKind.LifecheckCanceled);
+            _manager.EventEnded();
             return isCanceled;
         }
 
@@ -202,6 +206,9 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             return true;
         }
 
+        /// <summary>
+        /// Ends a countdown that did not fire.
+        /// </summary>
         private void end()
         {
             _manager.Holder.Set(LifecheckState.None);
