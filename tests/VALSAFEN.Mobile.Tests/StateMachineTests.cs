@@ -218,9 +218,9 @@ namespace VALSAFEN.Mobile.Tests
 
             public Task<bool> FireManDown(bool isRestore = false) => Task.FromResult(Fires);
 
-            public event Action OnManDownEventCancel;
+            public event Action OnManDownEventCancel { add { } remove { } }
 
-            public event Action OnManDownEventResetTimer;
+            public event Action OnManDownEventResetTimer { add { } remove { } }
 
             public Task<bool> FireTestManDown() => throw new NotSupportedException();
 
@@ -260,17 +260,17 @@ namespace VALSAFEN.Mobile.Tests
 
             public bool IsTracking { get; private set; }
 
-            public event EventHandler<GpsLocation> TrackingUpdated;
+            public event EventHandler<GpsLocation> TrackingUpdated { add { } remove { } }
 
-            public event EventHandler<bool> LocationAccuracyChanged;
+            public event EventHandler<bool> LocationAccuracyChanged { add { } remove { } }
 
-            public event EventHandler<GpsLocation> PermamentLocationUpdated;
+            public event EventHandler<GpsLocation> PermamentLocationUpdated { add { } remove { } }
 
-            public event EventHandler<GpsLocation> LocationUpdated;
+            public event EventHandler<GpsLocation> LocationUpdated { add { } remove { } }
 
-            public event EventHandler<GpsLocation> SingleLocationUpdated;
+            public event EventHandler<GpsLocation> SingleLocationUpdated { add { } remove { } }
 
-            public event Action FailedToStartTracking;
+            public event Action FailedToStartTracking { add { } remove { } }
 
             public void StartFunctionTest()
             {
