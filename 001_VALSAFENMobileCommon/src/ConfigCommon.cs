@@ -128,7 +128,7 @@ namespace VALSAFEN.Mobile.Common
             container.RegisterType<AlarmManager>().As<IAlarmManager>().SingleInstance().AsSelf();
             container.RegisterType<ApplicationStatusService>().As<IApplicationStatusService>().SingleInstance();
             container.RegisterType<FileService>().As<IFileService>().SingleInstance();
-            container.RegisterType<NetworkStateListener>().As<INetworkStateListener>().SingleInstance();
+            container.Register(x => NetworkStateListener.Instance).As<INetworkStateListener>().SingleInstance();
            
             container.RegisterType<SettingServise>().AsSelf();
 

@@ -1,0 +1,146 @@
+using System;
+using System.Windows.Input;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Properties;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
+using Xamarin.Forms;
+
+namespace VALSAFEN.Mobile.Common.ViewModels
+{
+    /// <summary>
+    /// The feature bar of the emergency tab: audio device, alarm list, and one icon each for beacon,
+    /// GPS, lifecheck, man-down, the VALSAFEN button and the Drager detector, lit while the feature
+    /// is on. Layout sizes come from the screen size manager.
+    /// </summary>
+    public class FeatureBarViewModel : BaseViewModel
+    {
+        private static readonly Color _ActiveColor = Color.FromHex("#4CAF50");
+        private static readonly Color _InactiveColor = Color.FromHex("#9F9F9F");
+
+        private readonly IScreenSizeManager _screenSizeManager;
+        private readonly IAudioDeviceManager _audioDeviceManager;
+        private readonly IAlarmManager _alarmManager;
+        private readonly IStatusBarService _statusBarService;
+        private FbParams _fbParams;
+
+        public FeatureBarViewModel(IScreenSizeManager screenSizeManager, IAudioDeviceManager audioDeviceManager, IAlarmManager alarmManager, IStatusBarService statusBarService)
+        {
+            _screenSizeManager = screenSizeManager;
+            _audioDeviceManager = audioDeviceManager;
+            _alarmManager = alarmManager;
+            _statusBarService = statusBarService;
+            _fbParams = _screenSizeManager.GetFbParams();
+
+            BeaconHintMessageCommand = new Command(() => _statusBarService.ShowBeaconScannerView());
+            ReconnectionCommand = new Command(() => _statusBarService.ShowButtonReconnection());
+            DragerReconnectionCommand = new Command(() => StateMachine.Manager.ChangeDragerEventState().ConnectCurrentDevice(Config.Application.DragerAddress));
+
+            _screenSizeManager.TopFeatureBarChanged += (s, fbParams) =>
+            {
+                _fbParams = fbParams;
+                NotifyPropertyChanged(string.Empty);
+            };
+            _audioDeviceManager.OnAudioDeviceStateChanged += (s, e) => NotifyPropertyChanged(string.Empty);
+            StateMachine.Manager.AddListener<BleScanMode>(StateKind.BleScanModeChanged, mode =>
+            {
+                NotifyPropertyChanged(string.Empty);
+                OnFeaturBarChanged?.Invoke(this, mode);
+            }, true);
+            foreach (var stateKind in new[] { StateKind.LifecheckCountdownStart, StateKind.LifecheckCountdownStop, StateKind.LocationTrackingStarted,
+                StateKind.LocationTrackingStopped, StateKind.BeaconTrackingStarted, StateKind.BeaconTrackingStopped, StateKind.DragerStateChanged })
+            {
+                StateMachine.Manager.AddListener(stateKind, () => NotifyPropertyChanged(string.Empty), true);
+            }
+        }
+
+        public event EventHandler<BleScanMode> OnFeaturBarChanged;
+
+        public ICommand BeaconHintMessageCommand { get; }
+
+        public ICommand ReconnectionCommand { get; }
+
+        public ICommand DragerReconnectionCommand { get; }
+
+        public Rectangle TopLayoutBounds => _fbParams.TopLayoutBounds;
+
+        public Rectangle MainLayoutBounds => _fbParams.MainLayoutBounds;
+
+        public Rectangle BottomLayoutBounds => _fbParams.BottomLayoutBounds;
+
+        public bool IsTopFrameVisible => _fbParams.IsTopFrameVisible;
+
+        public bool IsBottomFrameVisible => !IsTopFrameVisible;
+
+        public double TopIconSize => _fbParams.TopIconSize;
+
+        public double MainIconSize => _fbParams.MainIconSize;
+
+        public double UnderlineSize => _fbParams.UnderlineSize;
+
+        public bool IsWiredHeadset => _audioDeviceManager.IsWiredHeadset;
+
+        public bool IsWirelessHeadsetOn => _audioDeviceManager.IsWirelessHeadset;
+
+        public bool IsAudioSystem => _audioDeviceManager.IsCarSystem;
+
+        public bool IsDeviceConnected => _audioDeviceManager.ConnectedDevice != null;
+
+        public string ConnectedDeviceName => _audioDeviceManager.ConnectedDevice?.Name1;
+
+        public bool IsAlarmsVisible => _alarmManager.IsAlarmViewEnabled;
+
+        public bool IsBeaconScanningEnabled => Config.Application.IsBeaconScanningEnabled;
+
+        public string BeaconWifiIcon => "ic_beacon_24px.png";
+
+        public Color BeaconUnderlineColor => colorOf(StateMachine.StateHolder.CurrentBeaconTracking == BeaconTracking.On);
+
+        public bool IsGpsScanningEnabled => Config.Application.IsGpsScanningEnabled;
+
+        public string LocationIcon => "ic_location_24px.png";
+
+        public Color LocationUnderlineColor => colorOf(StateMachine.StateHolder.CurrentLocationTracking == LocationTracking.On);
+
+        public string GpsScanningHint => Resources.LocationTrackingTitle;
+
+        public bool IsLifecheckCoundownStarted => StateMachine.StateHolder.CurrentLifecheckState == LifecheckState.Countdown;
+
+        public string LifecheckIcon => "ic_lifecheck_24px.png";
+
+        public string LifecheckCoundownStartedHint => Resources.LifecheckTitle;
+
+        public bool MandownMode => Config.Application.IsMandownEnabled;
+
+        public string MandownIcon => "ic_mandown_24px.png";
+
+        public Color MandownUnderlineColor => colorOf(MandownMode);
+
+        public string MandownHint => Resources.MandownTitle;
+
+        public bool IsValsafenButtonControlEnabled => Config.Application.IsValsafenButtonControlEnabled;
+
+        public bool IsValsafenButtonConnected => (StateMachine.StateHolder.CurrentBleScanMode & BleScanMode.Emergency) != 0;
+
+        public bool IsReconnection => IsValsafenButtonControlEnabled && !IsValsafenButtonConnected;
+
+        public string ValsafenButtonControlHint => Resources.BluetoothButtonsSettingsTitle;
+
+        public Color ValsafenButtonActiveColor => colorOf(IsValsafenButtonConnected);
+
+        public bool IsDragerSupported => Config.Application.IsDragerEnabled;
+
+        public bool IsDragerEnabled => StateMachine.StateHolder.CurrentDragerState == DragerState.On;
+
+        public bool IsDragerConnectionLost => IsDragerEnabled && (StateMachine.StateHolder.CurrentBleScanMode & BleScanMode.Drager) == 0;
+
+        public string DragerHint => Resources.DragerSettingsTitle;
+
+        public string DragerIcon => "ic_drager_24px.png";
+
+        public Color DragerActiveColor => colorOf(IsDragerEnabled);
+
+        private static Color colorOf(bool isActive) => isActive ? _ActiveColor : _InactiveColor;
+    }
+}
