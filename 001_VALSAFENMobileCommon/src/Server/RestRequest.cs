@@ -84,8 +84,13 @@ namespace VALSAFEN.Mobile.Common.Server
 
                     if (IncludeAuthToken)
                     {
+                        // No token yet: the Unauthorized handler registers the device and retries.
+                        var token = Config.Account.AuthToken;
+                        if (string.IsNullOrEmpty(token))
+                            throw new UnauthorizedAccessException("No auth token");
+
                         var authHeaders = new WebHeaderCollection();
-                        authHeaders.SetAuthToken(Config.Account.AuthToken);
+                        authHeaders.SetAuthToken(token);
                         foreach (var key in authHeaders.AllKeys)
                             message.Headers.TryAddWithoutValidation(key, authHeaders[key]);
                     }
