@@ -7,7 +7,6 @@ using VALSAFEN.Mobile.Common.UI;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using Xamarin.Forms;
 
 
 

@@ -6,8 +6,6 @@ using Android.Runtime;
 using AndroidX.AppCompat.App;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models.Notifications;
-using VALSAFEN.Mobile.Common.Services.Interfaces;
-using VALSAFEN.Mobile.Common.Services.NotificationServices;
 using VALSAFEN.Mobile.Droid.Helpers;
 using VALSAFEN.Mobile.Droid.Services;
 using XLabs;

@@ -105,7 +105,7 @@ namespace VALSAFEN.Mobile.Droid.Alert
 			}
 			catch (Exception exc)
 			{
-				Lo.Error("DroidAlertTask", exc);
+				Lo.Error("DroidAlertTask", exc, "invokeOnUi");
 				// Rethrown after logging, so callers still see a scheduling failure.
 				throw;
 			}

@@ -22,7 +22,7 @@ namespace VALSAFEN.Mobile.Droid.FunctionTest
         {
             var run = ++_run;
             IsTestRunning = true;
-            new Handler(Looper.MainLooper).PostDelayed(() =>
+            new Android.OS.Handler(Looper.MainLooper).PostDelayed(() =>
             {
                 if (run == _run)
                 {

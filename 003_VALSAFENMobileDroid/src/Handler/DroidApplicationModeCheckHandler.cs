@@ -67,7 +67,7 @@ namespace VALSAFEN.Mobile.Droid.Handler {
 
 			// CancelCurrent replaces any earlier intent with the same request code, so only the
 			// newest pending intent can fire.
-			_pendingIntent = PendingIntent.GetBroadcast(getContext(), AlarmID, intent, PendingIntentFlags.CancelCurrent);
+			_pendingIntent = PendingIntent.GetBroadcast(getContext(), AlarmID, intent, PendingIntentFlags.CancelCurrent | PendingIntentFlags.Immutable);
 		}
 
 		void startFunctionTestNotifier()

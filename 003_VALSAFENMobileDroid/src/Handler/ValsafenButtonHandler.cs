@@ -5,7 +5,7 @@ using System;
 using Android.Content;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using ActivityFlags = Android.Content.ActivityFlags;
-using VALSAFEN.Mobile.Common.EventArgs;
+using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Common.Configuration.Intf;

@@ -6,7 +6,7 @@ using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.Statemachine.StateMachine;
+using static VALSAFEN.Mobile.Common.Statemachine.StateMachine;
 using System;
 using XLabs;
 

@@ -1,3 +1,4 @@
+using Android.App;
 using Android.Bluetooth;
 using Android.Content;
 using Android.Media;
@@ -10,8 +11,7 @@ using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking;
-using VALSAFEN.Mobile.Common.Statemachine.StateMachine;
-using VALSAFEN.Mobile.Common.TDI;
+using static VALSAFEN.Mobile.Common.Statemachine.StateMachine;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Droid.Handler;
 using System;
@@ -156,7 +156,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
             {
 
                 var localOutputs = ((IEnumerable<AudioDeviceInfo>)((AudioManager)(CrossCurrentActivity.Current.Activity.GetSystemService(Context.AudioService)))!.GetDevices(GetDevicesTargets.Outputs))!.
-                    Where(x => x.Type == AudioDeviceType.BluetoothA2dp || x.Type == AudioDeviceType.BluetoothSco).
+                    Where(x => x.Type == Android.Media.AudioDeviceType.BluetoothA2dp || x.Type == Android.Media.AudioDeviceType.BluetoothSco).
                     Select(x => new KeyValuePair<string, string>(x.Address, x.ProductName));
 
                 var list = new Dictionary<string, string>();

@@ -4,7 +4,6 @@ using Xamarin.Forms.Platform.Android;
 using Context = Android.Content.Context;
 using ProgressBar = Android.Widget.ProgressBar;
 using RelativeLayout = Android.Widget.RelativeLayout;
-using Resource = Android.Resource;
 
 namespace VALSAFEN.Mobile.Droid.Renderers
 {
@@ -27,7 +26,7 @@ public ProgressBarExRenderer(Context context) : base(context) { }
             {
                 // The platform's default progress bar style draws an indeterminate circular
                 // spinner, so no progress value is ever set.
-                var circularProgressBar = new ProgressBar(Context, null, Resource.Attribute.ProgressBarStyle);
+                var circularProgressBar = new ProgressBar(Context, null, Android.Resource.Attribute.ProgressBarStyle);
                 circularProgressBar.Visibility = Android.Views.ViewStates.Visible;
                 SetNativeControl(circularProgressBar); // Sets Circular loading progress bar as a native control   
             }

@@ -12,7 +12,7 @@ namespace VALSAFEN.Mobile.Droid.Services
     public class DroidLifecheckTimerService2 : ILifecheckTimerService2
     {
         private const long _TickMs = 1000;
-        private readonly Handler _handler = new Handler(Looper.MainLooper);
+        private readonly Android.OS.Handler _handler = new Android.OS.Handler(Looper.MainLooper);
         private int _run;
 
         public bool IsRunning { get; private set; }

@@ -9,7 +9,7 @@ namespace VALSAFEN.Mobile.Droid.Services
     /// </summary>
     public class DroidTimerService : ITimerService
     {
-        private readonly Handler _handler = new Handler(Looper.MainLooper);
+        private readonly Android.OS.Handler _handler = new Android.OS.Handler(Looper.MainLooper);
         private long _intervalMs;
         private Action _elapsedAction;
         private int _run;

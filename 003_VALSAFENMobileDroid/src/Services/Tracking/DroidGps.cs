@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Locations;
 using AndroidX.Core.Content;
 using Plugin.CurrentActivity;
-using VALSAFEN.Mobile.Common.Dependency;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Service.Tracking;
