@@ -71,7 +71,7 @@ namespace VALSAFEN.Mobile.Droid.Services
         public async Task<ICustomDialog> ShowDialog(string title, string message, string okText, Action OnOk = null, string cancelText = null,
             Action OnCancel = null, string abortText = null, Action OnAbort = null, Action<bool> OnDontShow = null)
         {
-            CheckBox dontShow = null;
+            Android.Widget.CheckBox dontShow = null;
             void answer(Action action)
             {
                 if (dontShow != null)
@@ -87,7 +87,7 @@ namespace VALSAFEN.Mobile.Droid.Services
                 if (abortText != null)
                     b.SetNeutralButton(abortText, (s, a) => answer(OnAbort));
                 if (OnDontShow != null)
-                    b.SetView(dontShow = new CheckBox(context));
+                    b.SetView(dontShow = new Android.Widget.CheckBox(context));
                 return b;
             });
             return new CustomDialog(dialog);

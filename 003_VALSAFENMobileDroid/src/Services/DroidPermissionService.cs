@@ -140,6 +140,11 @@ namespace VALSAFEN.Mobile.Droid.Services
             return (int)Build.VERSION.SdkInt < 31 ? Task.CompletedTask : request(Manifest.Permission.BluetoothScan, Manifest.Permission.BluetoothConnect);
         }
 
+        public Task CheckBluetoothScanPermission()
+        {
+            return (int)Build.VERSION.SdkInt < 31 ? Task.CompletedTask : request(Manifest.Permission.BluetoothScan);
+        }
+
         public void SetIgnoreBatteryOptimization()
         {
             if (!GetIgnoreBatteryOptimization())
