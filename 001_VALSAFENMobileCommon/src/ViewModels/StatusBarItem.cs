@@ -1,7 +1,7 @@
 namespace VALSAFEN.Mobile.Common.ViewModels
 {
     /// <summary>
-    /// An item a view model asks the status bar to show.
+    /// One item a view model shows in the status bar.
     /// </summary>
     public class StatusBarItem
     {
