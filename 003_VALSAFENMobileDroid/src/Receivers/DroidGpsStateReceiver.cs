@@ -13,7 +13,7 @@ using XLabs;
 namespace VALSAFEN.Mobile.Droid.Receivers
 {
     [BroadcastReceiver(Enabled = false)]
-    [IntentFilter(new[] { Intent.ActionProviderChanged })]
+    [IntentFilter(new[] { LocationManager.ProvidersChangedAction })]
     public class DroidGpsStateReceiver : BroadcastReceiver, ISystemGpsProvider
     {
         public static DroidGpsStateReceiver Instance { get; } = new DroidGpsStateReceiver();

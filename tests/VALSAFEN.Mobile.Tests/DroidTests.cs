@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Locations;
+using Android.OS;
+using Autofac;
+using Plugin.Settings;
+using Plugin.Settings.Abstractions;
+using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Configuration.Intf;
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Models.Notifications;
+using VALSAFEN.Mobile.Common.Observers.Interfaces;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.Utilities;
+using VALSAFEN.Mobile.Droid.Receivers;
+using VALSAFEN.Mobile.Droid.Services;
+using Xunit;
+using Application = Android.App.Application;
+
+namespace VALSAFEN.Mobile.Tests
+{
+    /// <summary>
+    /// The Android part on the Android stand-in: broadcasts, receivers, timers and the confirmation answer.
+    /// </summary>
+    [Collection("Global")]
+    public class DroidTests : IDisposable
+    {
+        private static readonly TimeSpan _Wait = TimeSpan.FromSeconds(5);
+        private readonly string _settingsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        private readonly Context _context = Application.Context;
+
+        public DroidTests()
+        {
+            Ioc.ResetResolver();
+            Xamarin.Forms.Forms.Init(_context, null);
+        }
+
+        public void Dispose()
+        {
+            Ioc.ResetResolver();
+            File.Delete(_settingsPath);
+        }
+
+        /// <summary>
+        /// Records the calls made to an interface; tasks of bool answer true.
+        /// </summary>
+        public class Recorder : DispatchProxy
+        {
+            public readonly List<(string Method, object[] Args)> Calls = new List<(string, object[])>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                Calls.Add((method.Name, args));
+                return method.ReturnType == typeof(Task<bool>) ? Task.FromResult(true)
+                    : method.ReturnType == typeof(Task) ? Task.CompletedTask
+                    : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+            }
+        }
+
+        private static T record<T>() where T : class => DispatchProxy.Create<T, Recorder>();
+
+        /// <summary>
+        /// Stands for the app's launcher activity (SplashScreen is not in the build yet).
+        /// </summary>
+        [Activity(MainLauncher = true)]
+        public class LauncherActivity : Activity
+        {
+        }
+
+        private void initIoc(Action<ContainerBuilder> register)
+        {
+            Ioc.EnsureInitialized(b =>
+            {
+                b.RegisterInstance<ISettings>(new FileSettings(_settingsPath));
+                b.RegisterInstance(record<ILogger>());
+                register(b);
+            });
+        }
+
+        [Fact]
+        public async Task Power_connected_broadcast_reaches_the_charging_receiver()
+        {
+            var connected = new TaskCompletionSource<bool>();
+            EventHandler onConnected = (s, e) => connected.TrySetResult(true);
+            DroidChargingReceiver.OnPowerConnected += onConnected;
+            _context.RegisterReceiver(DroidChargingReceiver.Instance, new IntentFilter(Intent.ActionPowerConnected));
+            var battery = (BatteryManager)_context.GetSystemService(Context.BatteryService);
+            try
+            {
+                battery.SetState(80, BatteryPlugged.Ac);
+
+                Assert.True(await connected.Task.WaitAsync(_Wait));
+            }
+            finally
+            {
+                DroidChargingReceiver.OnPowerConnected -= onConnected;
+                _context.UnregisterReceiver(DroidChargingReceiver.Instance);
+                battery.SetState(100, BatteryPlugged.None);
+            }
+        }
+
+        private class NoObserver : IInactiveTimeoutObserver, ILifecheckDisconnectObserver, IPermamentLocationTrackingObserver
+        {
+            public event EventHandler OnInactiveTimeoutPassed;
+            public event EventHandler OnPermamentTrackingDataSend;
+            public bool IsRunning => false;
+            public void Run() { }
+            public void Stop() { }
+        }
+
+        [Fact]
+        public async Task Gps_switched_off_while_idle_moves_the_application_mode_to_alert()
+        {
+            initIoc(b =>
+            {
+                b.RegisterType<ServiceContainer>().As<IServiceContainer>().SingleInstance();
+                b.RegisterInstance(new NoObserver()).As<IInactiveTimeoutObserver>().As<ILifecheckDisconnectObserver>().As<IPermamentLocationTrackingObserver>();
+            });
+            StateMachine.Manager.ChangeApplicationModeGpsBehaviorState().To(ApplicationModeGpsBehavior.Location, false);
+            StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Idle, false);
+            var mode = new TaskCompletionSource<ApplicationMode>();
+            Action<ApplicationMode> onMode = m => mode.TrySetResult(m);
+            StateMachine.Manager.AddListener(StateKind.ApplicationMode, onMode);
+            _context.RegisterReceiver(DroidGpsStateReceiver.Instance, new IntentFilter(LocationManager.ProvidersChangedAction));
+            var locationManager = (LocationManager)_context.GetSystemService(Context.LocationService);
+            try
+            {
+                locationManager.SetTestProviderEnabled(LocationManager.GpsProvider, false);
+
+                Assert.Equal(ApplicationMode.Alert, await mode.Task.WaitAsync(_Wait));
+                Assert.False(DroidGpsStateReceiver.Instance.IsSystemGpsProviderEnabled);
+            }
+            finally
+            {
+                StateMachine.Manager.RemoveListener(StateKind.ApplicationMode, onMode);
+                locationManager.SetTestProviderEnabled(LocationManager.GpsProvider, true);
+                await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => _context.UnregisterReceiver(DroidGpsStateReceiver.Instance));
+            }
+        }
+
+        [Fact]
+        public async Task Timer_service_fires_on_the_main_thread_until_stopped()
+        {
+            var timer = new DroidTimerService();
+            var fired = 0;
+            var twice = new TaskCompletionSource<bool>();
+            timer.StartTimer(20, () =>
+            {
+                Assert.False(Xamarin.Forms.Device.IsInvokeRequired);
+                if (++fired == 2)
+                {
+                    timer.StopTimer();
+                    twice.TrySetResult(true);
+                }
+            });
+
+            Assert.True(await twice.Task.WaitAsync(_Wait));
+            await Task.Delay(100);
+            Assert.Equal(2, fired);
+            Assert.False(timer.IsRunning);
+        }
+
+        [Fact]
+        public async Task Accepting_the_confirmation_notification_sends_the_answer()
+        {
+            var auth = record<IAuthService>();
+            initIoc(b =>
+            {
+                b.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
+                b.RegisterInstance(auth);
+                b.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
+            });
+            Config.Application.ConfirmationNotificationId = "confirmation-7";
+            var notifications = (NotificationManager)_context.GetSystemService(Context.NotificationService);
+            Ioc.Resolve<INotificationService>().ShowConfirmationNotification(new DialogData
+            {
+                Title = "Check", Message = "All right?", AcceptBtnCaption = "Yes", DeclineBtnCaption = "No"
+            });
+            var accept = notifications.GetActiveNotifications().Single(n => n.Id == DroidNotificationService.ConfirmationNotificationId)
+                .Notification.Actions.Single(a => a.Title == "Yes");
+
+            accept.ActionIntent.Send();
+
+            var calls = ((Recorder)(object)auth).Calls;
+            for (var i = 0; i < 100 && Config.Application.ConfirmationNotificationId != null; i++)
+            {
+                await Task.Delay(50);
+            }
+            Assert.Equal(("Confirm", "confirmation-7", ConfirmationOption.Yes), calls.Select(c => (c.Method, (string)c.Args[0], (ConfirmationOption)c.Args[1])).Single());
+            Assert.Null(Config.Application.ConfirmationNotificationId);
+            Assert.DoesNotContain(notifications.GetActiveNotifications(), n => n.Id == DroidNotificationService.ConfirmationNotificationId);
+        }
+    }
+}
