@@ -82,10 +82,7 @@ namespace VALSAFEN.StubServer
             app.MapPost("/resolver/log", (JsonObject log) =>
             {
                 lock (_lock)
-                {
                     _log.Add(log);
-                    _deviceCountries[str(log, "DeviceId")] = (int)log["SelectedCountryId"];
-                }
                 return Results.Ok();
             });
             app.MapPost("/resolver/email/code", (JsonObject r) =>
@@ -109,22 +106,19 @@ namespace VALSAFEN.StubServer
             app.MapPost("/resolver/email/status", (JsonObject r) =>
             {
                 lock (_lock)
-                {
-                    if (!_emailCodes.TryGetValue(email(r), out var sent))
-                        return Results.NotFound();
-                    return Results.Json(emailAnswer(r, sent.Confirmed));
-                }
+                    return Results.Json(emailAnswer(r, _emailCodes.TryGetValue(email(r), out var sent) && sent.Confirmed));
             });
             app.MapGet("/resolver/users/device", (HttpContext c, string deviceId) =>
             {
                 lock (_lock)
-                    return Results.Json(new { DeviceId = deviceId, OldDeviceId = (string)null, Country = _deviceCountries.TryGetValue(deviceId, out var id) ? countries(c).First(x => (int)x["ID"] == id) : null });
+                    return Results.Json(new { DeviceId = deviceId, OldDeviceId = (string)null, Country = _deviceCountries.TryGetValue(deviceId, out var id) ? countries(c).FirstOrDefault(x => (int)x["ID"] == id) : null });
             });
             app.MapPut("/resolver/users/device", (HttpContext c, string deviceId, string oldDeviceId) => moveResolverDevice(c, oldDeviceId, deviceId));
             app.MapPut("/resolver/users/device/revert", (HttpContext c, string deviceId, string oldDeviceId) => moveResolverDevice(c, deviceId, oldDeviceId));
             app.MapGet("/resolver/version", (string version) =>
             {
-                var v = Version.Parse(version);
+                if (!Version.TryParse(version, out var v))
+                    return Results.BadRequest();
                 var latest = Version.Parse(str(_seed, "LatestVersion"));
                 return Results.Json(new { Version = latest.ToString(), IsUpToDate = v >= latest, CanBeUpdated = v < latest, IsForbidden = v < Version.Parse(str(_seed, "MinVersion")) });
             });
@@ -189,14 +183,13 @@ namespace VALSAFEN.StubServer
             {
                 foreach (var key in new[] { "FirstName", "LastName", "IsLifecheckOnDisconnection", "LifecheckOnDisconnectionInterval", "MaxGroupSize" })
                     m[key] = p[key]?.DeepClone();
-                m["PhoneNumber"] = str(p, "DeviceGsmNumber");
+                m["PhoneNumber"] = str(p, "PhoneNumber");
                 return Results.Json(true);
             }));
             portal.MapPut("/profile/sync", (HttpContext c, JsonObject p) => authorized(c, (d, m) =>
             {
-                foreach (var key in new[] { "FirstName", "LastName" })
+                foreach (var key in new[] { "FirstName", "LastName", "PhoneNumber" })
                     m[key] = p[key]?.DeepClone();
-                m["PhoneNumber"] = str(p, "DeviceGsmNumber");
                 return Results.Json(true);
             }));
             portal.MapPost("/confirmations", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { _confirmations.Add(r); return Results.Json(true); }));
@@ -263,7 +256,7 @@ namespace VALSAFEN.StubServer
                 if (!_deviceCountries.Remove(from, out var id))
                     return error(404, 5);
                 _deviceCountries[to] = id;
-                return Results.Json(new { DeviceId = to, OldDeviceId = from, Country = countries(context).First(x => (int)x["ID"] == id) });
+                return Results.Json(new { DeviceId = to, OldDeviceId = from, Country = countries(context).FirstOrDefault(x => (int)x["ID"] == id) });
             }
         }
 

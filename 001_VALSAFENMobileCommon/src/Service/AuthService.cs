@@ -120,12 +120,12 @@ namespace VALSAFEN.Mobile.Common.Service
         {
             var request = _restClient.Put("api/profile");
             request.IncludeAuthToken = true;
-            request.Data = new UserProfileDto
+            request.Data = new
             {
                 FirstName = firstName,
                 LastName = lastName,
-                DeviceGsmNumber = phoneNumber,
-                IsLifecheckOnDisconnection = IsLifecheckOnDisconnection,
+                PhoneNumber = phoneNumber,
+                IsLifecheckOnDisconnection,
                 LifecheckOnDisconnectionInterval = lifecheckDurationSeconds / 60,
                 MaxGroupSize = groupSize
             };
@@ -152,7 +152,7 @@ namespace VALSAFEN.Mobile.Common.Service
         {
             var request = _restClient.Put("api/profile/sync");
             request.IncludeAuthToken = true;
-            request.Data = new UserProfileDto { FirstName = firstName, LastName = lastName, DeviceGsmNumber = phoneNumber, OrganizationName = organization };
+            request.Data = new { FirstName = firstName, LastName = lastName, PhoneNumber = phoneNumber, Organization = organization };
             return (await request.ExecuteAsync<bool>().ConfigureAwait(false)).Content;
         }
 
