@@ -120,12 +120,12 @@ namespace VALSAFEN.Mobile.Common.Service
         {
             var request = _restClient.Put("api/profile");
             request.IncludeAuthToken = true;
-            request.Data = new UserProfileDto
+            request.Data = new
             {
                 FirstName = firstName,
                 LastName = lastName,
-                DeviceGsmNumber = phoneNumber,
-                IsLifecheckOnDisconnection = IsLifecheckOnDisconnection,
+                PhoneNumber = phoneNumber,
+                IsLifecheckOnDisconnection,
                 LifecheckOnDisconnectionInterval = lifecheckDurationSeconds / 60,
                 MaxGroupSize = groupSize
             };
@@ -152,7 +152,7 @@ namespace VALSAFEN.Mobile.Common.Service
         {
             var request = _restClient.Put("api/profile/sync");
             request.IncludeAuthToken = true;
-            request.Data = new UserProfileDto { FirstName = firstName, LastName = lastName, DeviceGsmNumber = phoneNumber, OrganizationName = organization };
+            request.Data = new { FirstName = firstName, LastName = lastName, PhoneNumber = phoneNumber, Organization = organization };
             return (await request.ExecuteAsync<bool>().ConfigureAwait(false)).Content;
         }
 
@@ -201,6 +201,15 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.BeaconUuid = profile.BeaconUuid;
             settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
             settings.BeaconPassword = profile.BeaconPassword;
+            settings.IsUserRestricted = profile.IsUserRestricted;
+            settings.IsMobileAlarmViewEnabled = profile.IsMobileAlarmViewEnabled;
+            settings.IsMasterConfiguration = profile.IsMasterConfiguration;
+            settings.IsTrackingEnabled = profile.IsTrackingEnabled;
+            settings.IsLifecheckOnDisconnection = profile.IsLifecheckOnDisconnection;
+            settings.LifecheckOnDisconnectionInterval = profile.LifecheckOnDisconnectionInterval;
+            settings.GroupEnabled = profile.GroupEnabled;
+            settings.MaxGroupSize = profile.MaxGroupSize;
+            settings.DeviceGsmNumber = profile.DeviceGsmNumber;
         }
     }
 }

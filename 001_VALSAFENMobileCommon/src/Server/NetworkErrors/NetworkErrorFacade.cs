@@ -18,6 +18,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
         private readonly IDefaultNetworkErrorHandler _defaultHandler;
 
         public NetworkErrorFacade(UnauthorizedErrorHandler unauthorizedErrorHandler,
+            ForbiddenErrorHandler forbiddenErrorHandler,
             ServiceUnavailableErrorHandler serviceUnavailableErrorHandler,
             NoConnectionErrorHandler noConnectionErrorHandler,
             EmptyUrlErrorHandler emptyUrlErrorHandler,
@@ -27,6 +28,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
             _handlers = new List<BaseNetworkErrorHandler>
             {
                 unauthorizedErrorHandler,
+                forbiddenErrorHandler,
                 serviceUnavailableErrorHandler,
                 noConnectionErrorHandler,
                 emptyUrlErrorHandler,
