@@ -164,7 +164,7 @@ namespace VALSAFEN.Mobile.Tests
             container.RegisterType<NoConnectionErrorHandler>().AsSelf();
             container.RegisterType<InternalServerErrorHandler>().AsSelf();
             container.RegisterType<ServiceUnavailableErrorHandler>().AsSelf();
-            container.RegisterType<UnknownErrorHandler>().AsSelf().As<IDefaultNetworkErrorHandler>();
+            container.RegisterType<UnknownErrorHandler>().AsSelf();
             container.RegisterType<EmptyUrlErrorHandler>().AsSelf();
             container.RegisterType<ForbiddenErrorHandler>().AsSelf();
             container.RegisterType<AuthService>().As<IAuthService>().SingleInstance();

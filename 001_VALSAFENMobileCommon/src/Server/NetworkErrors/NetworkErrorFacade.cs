@@ -8,7 +8,8 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
 {
     /// <summary>
     /// Hands a failed request to the first error handler that can handle it, else to the
-    /// default handler. A handler sets Retry when the request should be sent once more.
+    /// default handler (UnknownErrorHandler). A handler sets Retry when the request should be
+    /// sent once more.
     /// </summary>
     public class NetworkErrorFacade
     {
@@ -23,7 +24,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
             NoConnectionErrorHandler noConnectionErrorHandler,
             EmptyUrlErrorHandler emptyUrlErrorHandler,
             InternalServerErrorHandler internalServerErrorHandler,
-            IDefaultNetworkErrorHandler defaultHandler)
+            UnknownErrorHandler defaultHandler)
         {
             _handlers = new List<BaseNetworkErrorHandler>
             {
