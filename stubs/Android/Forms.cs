@@ -30,7 +30,14 @@ namespace Xamarin.Forms
             Device.PlatformServices = new AndroidPlatformServices();
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             IsInitialized = true;
+        }
+
+        /// <summary>The platform's resources: no styles of its own.</summary>
+        class SystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
         }
 
         class AndroidDeviceInfo : DeviceInfo

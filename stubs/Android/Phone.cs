@@ -99,6 +99,7 @@ namespace Android.Runtime
         static readonly Dictionary<string, Intent> _sticky = new Dictionary<string, Intent>();
         static readonly Dictionary<string, Java.Lang.Object> _services = new Dictionary<string, Java.Lang.Object>();
         static List<(Type Type, string[] Actions)> _manifestReceivers;
+        static int _scannedAssemblies;
         internal static readonly List<Activity> Activities = new List<Activity>();
         internal static readonly List<Intent> SystemIntents = new List<Intent>();
         internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
@@ -202,10 +203,12 @@ namespace Android.Runtime
         /// </summary>
         static List<(Type Type, string[] Actions)> manifestReceivers()
         {
-            if (_manifestReceivers != null)
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (_manifestReceivers != null && _scannedAssemblies == assemblies.Length)
                 return _manifestReceivers;
 
-            var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            _scannedAssemblies = assemblies.Length;
+            var types = assemblies.Where(a => !a.IsDynamic)
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
                 .Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract).ToList();
             var result = new Dictionary<Type, string[]>();
