@@ -201,15 +201,6 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.BeaconUuid = profile.BeaconUuid;
             settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
             settings.BeaconPassword = profile.BeaconPassword;
-            settings.IsUserRestricted = profile.IsUserRestricted;
-            settings.IsMobileAlarmViewEnabled = profile.IsMobileAlarmViewEnabled;
-            settings.IsMasterConfiguration = profile.IsMasterConfiguration;
-            settings.IsTrackingEnabled = profile.IsTrackingEnabled;
-            settings.IsLifecheckOnDisconnection = profile.IsLifecheckOnDisconnection;
-            settings.LifecheckOnDisconnectionInterval = profile.LifecheckOnDisconnectionInterval;
-            settings.GroupEnabled = profile.GroupEnabled;
-            settings.MaxGroupSize = profile.MaxGroupSize;
-            settings.DeviceGsmNumber = profile.DeviceGsmNumber;
         }
     }
 }
