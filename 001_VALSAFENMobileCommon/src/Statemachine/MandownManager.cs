@@ -1,7 +1,11 @@
+using System;
 using System.Threading.Tasks;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Properties;
+using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
+using VALSAFEN.Mobile.Common.Utilities;
 
 namespace VALSAFEN.Mobile.Common.Statemachine
 {
@@ -11,6 +15,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
     /// </summary>
     public class MandownManager : IMandownManager
     {
+        private const string _Tag = nameof(MandownManager);
         private readonly ApplicationStateManager _manager;
         private int _secondsLeft;
 
@@ -35,6 +40,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             services.ManDownService.StartPreAlarm();
             _secondsLeft = Config.Application.PreMandownTimeoutIntervalSeconds;
             _manager.Notify(StateKind.CountdownStarted, _secondsLeft);
+            _manager.Notify(StateKind.PreAlarm, _secondsLeft);
+            _manager.Notify(StateKind.Emergency, Tuple.Create(EventKind.ManDownPreAlarm, _secondsLeft));
             _manager.Notify(StateKind.MandownCountdownTick, _secondsLeft);
             services.MandownCountdownTimerService.StartTimer(1000, countdownTick);
         }
@@ -49,7 +56,14 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             }
 
             stopCountdown();
-            await RunMandown();
+            try
+            {
+                await RunMandown();
+            }
+            catch (Exception ex)
+            {
+                Lo.Error(_Tag, ex, "Man-down alarm failed");
+            }
         }
 
         private void stopCountdown()
@@ -146,6 +160,11 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         {
             var settings = Config.Application;
             var isValid = !settings.IsMandownEnabled || !settings.IsRestPositionEnabled || settings.IsCalibrated;
+            if (!isValid && showDialog)
+            {
+                ApplicationStateManager.Services.DialogService.ShowDialog(Resources.MandownTitle, Resources.MandownRestPositionHintForIs655, Resources.OK);
+            }
+
             return isValid;
         }
     }
