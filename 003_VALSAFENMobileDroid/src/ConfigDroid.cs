@@ -49,7 +49,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidPhoneService>().As<IPhoneService>().SingleInstance();
             container.RegisterType<DroidBatteryService>().As<IBatteryService>().SingleInstance();
             container.RegisterType<DroidWifiManager>().As<IWifiManager>().SingleInstance();
-            container.RegisterInstance(DroidRingtoneService.Instance).As<IRingtoneService>();
+            container.Register(c => DroidRingtoneService.Instance).As<IRingtoneService>();
             container.RegisterInstance(DroidSoundPlayManager.Instance).As<ISoundPlayerManager>();
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();
