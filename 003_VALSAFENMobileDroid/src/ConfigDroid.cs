@@ -35,7 +35,6 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidLocationHandler>().As<ILocationHandler>().SingleInstance();
             container.RegisterType<DroidGps>().As<IGps>().SingleInstance();
             container.RegisterInstance(DroidHeadsetStateReceiver.Instance).As<IAudioDeviceChecker>();
-            container.RegisterType<ConnectionChecker>().As<IConnectionChecker>().SingleInstance();
             container.RegisterType<DroidConnectionCheckObserver>().As<IConnectionCheckObserver>().SingleInstance();
             container.RegisterType<DroidAlertTask>().As<IAlertTask>().SingleInstance();
 
@@ -50,7 +49,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidPhoneService>().As<IPhoneService>().SingleInstance();
             container.RegisterType<DroidBatteryService>().As<IBatteryService>().SingleInstance();
             container.RegisterType<DroidWifiManager>().As<IWifiManager>().SingleInstance();
-            container.RegisterInstance(DroidRingtoneService.Instance).As<IRingtoneService>();
+            container.Register(c => DroidRingtoneService.Instance).As<IRingtoneService>();
             container.RegisterInstance(DroidSoundPlayManager.Instance).As<ISoundPlayerManager>();
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();

@@ -6,14 +6,14 @@ using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.Statemachine.StateMachine;
+using static VALSAFEN.Mobile.Common.Statemachine.StateMachine;
 using System;
 using XLabs;
 
 namespace VALSAFEN.Mobile.Droid.Receivers
 {
     [BroadcastReceiver(Enabled = false)]
-    [IntentFilter(new[] { Intent.ActionProviderChanged })]
+    [IntentFilter(new[] { LocationManager.ProvidersChangedAction })]
     public class DroidGpsStateReceiver : BroadcastReceiver, ISystemGpsProvider
     {
         public static DroidGpsStateReceiver Instance { get; } = new DroidGpsStateReceiver();
