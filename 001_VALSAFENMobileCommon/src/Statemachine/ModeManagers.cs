@@ -148,7 +148,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
 
         public override void To(NetworkState newState, bool needNotification = true)
         {
-            if (newState == NetworkState.Connected || newState == NetworkState.Online)
+            if (newState == NetworkState.Connected)
             {
                 IsDelayNotificationShown = false;
             }
