@@ -214,6 +214,8 @@ namespace Android.App
 
         public void Show()
         {
+            if (!Looper.MainLooper.IsCurrentThread)
+                throw new AndroidRuntimeException("Only the original thread that created a view hierarchy can touch its views.");
             if (Context is Activity activity && (activity.IsFinishing || activity.IsDestroyed))
                 throw new Android.Views.WindowManagerBadTokenException("Unable to add window -- activity is not running");
             IsShowing = true;
