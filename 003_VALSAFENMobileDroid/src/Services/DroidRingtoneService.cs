@@ -27,10 +27,12 @@ namespace VALSAFEN.Mobile.Droid.Services
         private int _settingsId;
         private bool _alarmPausedByCall;
         private int? _normalNotificationVolume;
+        private string _emergencySound;
+        private string _alarmChangeSound;
+        private string _newAlarmChangeSound;
 
         private DroidRingtoneService()
         {
-            UpdateSettings();
         }
 
         private static Context context => Application.Context;
@@ -43,20 +45,18 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         public List<string> NewAlarmChangeSounds { get; } = new List<string> { "gong", "chime", "ding" };
 
-        public string EmergencySound { get; private set; }
+        public string EmergencySound => _emergencySound ??= pick(EmergencySounds, Config.Application.EmergencySoundId);
 
-        public string AlarmChangeSound { get; private set; }
+        public string AlarmChangeSound => _alarmChangeSound ??= pick(AlarmChangeSounds, Config.Application.AlarmChangedNotificationSoundId);
 
-        public string NewAlarmChangeSound { get; private set; }
+        public string NewAlarmChangeSound => _newAlarmChangeSound ??= pick(NewAlarmChangeSounds, Config.Application.NewAlarmNotificationSoundId);
 
         /// <summary>
-        /// Takes the sounds chosen in the settings.
+        /// The sounds chosen in the settings are read again on next use.
         /// </summary>
         public void UpdateSettings()
         {
-            EmergencySound = pick(EmergencySounds, Config.Application.EmergencySoundId);
-            AlarmChangeSound = pick(AlarmChangeSounds, Config.Application.AlarmChangedNotificationSoundId);
-            NewAlarmChangeSound = pick(NewAlarmChangeSounds, Config.Application.NewAlarmNotificationSoundId);
+            _emergencySound = _alarmChangeSound = _newAlarmChangeSound = null;
         }
 
         private static string pick(List<string> sounds, int id) => sounds[Math.Clamp(id, 0, sounds.Count - 1)];
