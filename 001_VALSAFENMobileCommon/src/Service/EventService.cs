@@ -46,6 +46,7 @@ namespace VALSAFEN.Mobile.Common.Service
 
         private static readonly List<ValsafenEventDto> _unsentEvents = new List<ValsafenEventDto>();
         private static readonly System.Threading.SemaphoreSlim _sendLock = new System.Threading.SemaphoreSlim(1);
+        private static readonly List<IEventRetryObserver> _retryObservers = new List<IEventRetryObserver>();
         private ISoundPlayer _alarmPlayer;
 
         protected EventService(IEventProxy eventProxy, IBeaconDataProvider beaconDataProvider, IApplicationStatusService applicationStatusService, ISoundPlayerBuilder soundPlayerBuilder, IDateTimeService dateTimeService, IDialogService dialogService, ICallingObserver callingObserver, IEventRetryObserver eventRetryObserver, ITimerService repeatEventTimer, IGpsDataProvider gpsDataProvider, IPermissionService permissionService, IBatteryService batteryService, IWifiManager wifiManager)
@@ -64,12 +65,8 @@ namespace VALSAFEN.Mobile.Common.Service
             _batteryService = batteryService;
             _wifiManager = wifiManager;
             _eventRetryObserver.OnRetry += async (s, e) => await ResendUnsentEvents().ConfigureAwait(false);
+            _retryObservers.Add(_eventRetryObserver);
         }
-
-        /// <summary>
-        /// Events waiting to be sent again.
-        /// </summary>
-        public int UnsentEventCount => _unsentEvents.Count;
 
         /// <summary>
         /// The plain service has nothing to cancel; the alarm services send their cancel kind.
@@ -197,11 +194,6 @@ namespace VALSAFEN.Mobile.Common.Service
 
         private async Task<bool> sendQueued()
         {
-            if (_unsentEvents.Count == 0)
-            {
-                return true;
-            }
-
             while (_unsentEvents.Count > 0)
             {
                 if (await send(_unsentEvents[0]).ConfigureAwait(false) == EventState.Unknown)
@@ -212,8 +204,12 @@ namespace VALSAFEN.Mobile.Common.Service
                 _unsentEvents.RemoveAt(0);
             }
 
-            Config.Events.IsNeedResendEvent = false;
-            _eventRetryObserver.Stop();
+            if (Config.Events.IsNeedResendEvent)
+            {
+                Config.Events.IsNeedResendEvent = false;
+                _retryObservers.ForEach(o => o.Stop());
+            }
+
             return true;
         }
 

@@ -5,8 +5,9 @@ using VALSAFEN.Mobile.Common.Statemachine;
 namespace VALSAFEN.Mobile.Common.Service
 {
     /// <summary>
-    /// Keeps the network state the platform and the error handlers report and hands changes to
-    /// the state machine. One instance: ConfigCommon registers Instance itself.
+    /// Keeps the network state the platform and the error handlers report, hands changes to the
+    /// state machine and shows a lost connection in the status bar unless that notice is
+    /// discarded. One instance: ConfigCommon registers Instance itself.
     /// </summary>
     public class NetworkStateListener : INetworkStateListener
     {
@@ -30,7 +31,11 @@ namespace VALSAFEN.Mobile.Common.Service
             }
 
             CurrentNetworkState = state;
-            StateMachine.Manager.ChangeNetworkState().To(state, !_isNotificationDiscarded);
+            StateMachine.Manager.ChangeNetworkState().To(state);
+            if ((state == NetworkState.Disconnected || state == NetworkState.Offline) && !_isNotificationDiscarded)
+            {
+                Ioc.Resolve<IStatusBarService>()?.ShowConnectionProblems();
+            }
         }
 
         public void DiscardNotification()
