@@ -7,26 +7,19 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Autofac;
 using Microsoft.AspNetCore.Builder;
-using Newtonsoft.Json;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
-using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Server;
-using VALSAFEN.Mobile.Common.Server.Intf;
-using VALSAFEN.Mobile.Common.Server.NetworkErrors;
-using VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
-using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Storages;
 using VALSAFEN.Mobile.Common.Utilities;
 using Xunit;
-using JsonSerializer = XLabs.Serialization.JsonNET.JsonSerializer;
 
 namespace VALSAFEN.Mobile.Tests
 {
@@ -138,41 +131,17 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         /// <summary>
-        /// The registrations ConfigCommon makes for the server layer and the settings; the
-        /// platform's logger, status bar, alert and network listener are recorders.
+        /// The program's registrations (ConfigCommon); settings in a temp file, the resolver at the
+        /// test server, and the platform's logger, status bar and alert as recorders.
         /// </summary>
         private static void register(ContainerBuilder container, string resolverBaseUrl)
         {
+            ConfigCommon.IocRegister(container);
             container.RegisterInstance<ISettings>(new FileSettings(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json")));
-            container.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
-            container.RegisterType<AccountSettings>().As<IAccountSettings>().SingleInstance();
-            container.RegisterType<BeaconSettings>().As<IBeaconSettings>().SingleInstance();
             container.RegisterInstance<IConfigXmlParser>(new ResolverConfig(resolverBaseUrl));
-
-            var jsonSettings = new JsonSerializerSettings { DateFormatHandling = DateFormatHandling.MicrosoftDateFormat, MissingMemberHandling = MissingMemberHandling.Ignore };
-            container.Register<XLabs.Serialization.IJsonSerializer>(ctx => new JsonSerializer { Settings = jsonSettings }).SingleInstance();
-            container.RegisterType<EventProxy>().As<IEventProxy>();
-            container.RegisterType<StatusProxy>().As<IStatusProxy>();
-            container.RegisterType<AlarmProxy>().As<IAlarmProxy>();
-            container.RegisterType<EmailProxy>().As<EmailProxy>();
-            container.RegisterType<UserProxy>().AsSelf();
-            container.RegisterType<RestClient>().As<IRestClient>();
-            container.RegisterType<RestRequest>().As<IRestRequest>();
-            container.RegisterType<HttpClientFactory>().As<IHttpClientFactory>();
-            container.RegisterType<NetworkErrorFacade>().AsSelf();
-            container.RegisterType<UnauthorizedErrorHandler>().AsSelf();
-            container.RegisterType<NoConnectionErrorHandler>().AsSelf();
-            container.RegisterType<InternalServerErrorHandler>().AsSelf();
-            container.RegisterType<ServiceUnavailableErrorHandler>().AsSelf();
-            container.RegisterType<UnknownErrorHandler>().AsSelf();
-            container.RegisterType<EmptyUrlErrorHandler>().AsSelf();
-            container.RegisterType<ForbiddenErrorHandler>().AsSelf();
-            container.RegisterType<AuthService>().As<IAuthService>().SingleInstance();
-
             container.Register(ctx => DispatchProxy.Create<ILogger, Recorder>());
             container.Register(ctx => DispatchProxy.Create<IStatusBarService, Recorder>());
             container.Register(ctx => DispatchProxy.Create<IAlertTask, Recorder>());
-            container.Register(ctx => DispatchProxy.Create<INetworkStateListener, Recorder>());
         }
 
         private class ResolverConfig : IConfigXmlParser
