@@ -290,7 +290,7 @@ namespace VALSAFEN.StubServer
         }
 
         /// <summary>
-        /// Stores the event and answers its EventState: a cancel kind cancels the member's open
+        /// Stores the event and answers its EventState: CancelX cancels the member's open X
         /// alarms (4 Canceled); tracking, pre-alarm, test and cradle kinds are only stored (2 Ok);
         /// every other kind raises an alarm for the member's organisation (1 Created).
         /// </summary>
@@ -301,9 +301,9 @@ namespace VALSAFEN.StubServer
             e["Id"] = _events.Count + 1;
             _events.Add(e);
             var open = _alarms.Where(a => (int)a["MemberId"] == (int)member["MemberId"] && (int)a["StateCode"] < 5).ToList();
-            if (kind.Contains("Cancel"))
+            if (kind.StartsWith("Cancel"))
             {
-                open.ForEach(a => setState(a, 9));
+                open.Where(a => str(a, "Description") == kind.Substring("Cancel".Length)).ToList().ForEach(a => setState(a, 9));
                 return 4;
             }
             if (new[] { "Tracking", "PreAlarm", "Test", "Cradle", "Status" }.Any(kind.Contains))
