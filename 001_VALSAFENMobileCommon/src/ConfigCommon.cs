@@ -16,7 +16,6 @@ using VALSAFEN.Mobile.Common.Server.Intf;
 using VALSAFEN.Mobile.Common.Server.NetworkErrors;
 using VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers;
 using VALSAFEN.Mobile.Common.Server.Proxies;
-using VALSAFEN.Mobile.Common.Server.Service;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking;
@@ -129,7 +128,7 @@ namespace VALSAFEN.Mobile.Common
             container.RegisterType<AlarmManager>().As<IAlarmManager>().SingleInstance().AsSelf();
             container.RegisterType<ApplicationStatusService>().As<IApplicationStatusService>().SingleInstance();
             container.RegisterType<FileService>().As<IFileService>().SingleInstance();
-            container.RegisterType<NetworkStateListener>().As<INetworkStateListener>().SingleInstance();
+            container.Register(x => NetworkStateListener.Instance).As<INetworkStateListener>().SingleInstance();
            
             container.RegisterType<SettingServise>().AsSelf();
 
