@@ -121,12 +121,12 @@ namespace VALSAFEN.Mobile.Tests
         public async Task Lifecheck_confirmed_in_time_raises_no_alarm_and_unconfirmed_raises_one()
         {
             var lifecheck = StateMachine.Manager.ChangeLifecheckState();
-            Assert.True(await lifecheck.RunLifecheck(TimeSpan.FromSeconds(3)));
-            await Task.Delay(TimeSpan.FromSeconds(2));
+            Assert.True(await lifecheck.RunLifecheck(TimeSpan.FromSeconds(6)));
+            await Task.Delay(TimeSpan.FromSeconds(3));
             Assert.True(await lifecheck.ResetLifecheckCountdown());
 
-            // Past the first deadline: confirmed, so still counting down.
-            await Task.Delay(TimeSpan.FromSeconds(2));
+            // Past the first deadline (6 s), before the new one (9 s): confirmed, so still counting down.
+            await Task.Delay(TimeSpan.FromSeconds(4.2));
             Assert.Equal(LifecheckState.Countdown, StateMachine.StateHolder.CurrentLifecheckState);
             Assert.Empty(await Ioc.Resolve<IAlarmProxy>().GetAlarms());
 
