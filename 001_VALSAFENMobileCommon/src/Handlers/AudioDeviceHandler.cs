@@ -27,7 +27,7 @@ namespace VALSAFEN.Mobile.Common.Handlers
                 return;
             }
 
-            if (date.State == AudioDeviceState.Unplug)
+            if (date.State == AudioDeviceState.Unplug || date.State == AudioDeviceState.Disabled)
             {
                 _audioDeviceManager.DisconnectDevice(date);
             }
