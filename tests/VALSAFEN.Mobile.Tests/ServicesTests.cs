@@ -105,6 +105,12 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public void Alarm_list_is_shown_as_the_stored_profile_says()
+        {
+            Assert.True(Ioc.Resolve<IAlarmManager>().IsAlarmViewEnabled);
+        }
+
+        [Fact]
         public async Task Emergency_reaches_the_server_as_an_alarm_and_is_canceled()
         {
             Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());

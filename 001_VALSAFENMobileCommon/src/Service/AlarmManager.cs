@@ -4,8 +4,8 @@ using VALSAFEN.Mobile.Common.Service.Interfaces;
 namespace VALSAFEN.Mobile.Common.Service
 {
     /// <summary>
-    /// Whether the organisation's alarm list is shown, kept in the settings store under the
-    /// profile's name for it (UserProfileDto.IsMobileAlarmViewEnabled).
+    /// Whether the organisation's alarm list is shown: the profile's IsMobileAlarmViewEnabled,
+    /// which AuthService sets here whenever it stores a profile.
     /// </summary>
     public class AlarmManager : IAlarmManager
     {

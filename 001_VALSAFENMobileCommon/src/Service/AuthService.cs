@@ -201,6 +201,10 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.BeaconUuid = profile.BeaconUuid;
             settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
             settings.BeaconPassword = profile.BeaconPassword;
+            if (Ioc.Resolve<AlarmManager>() is AlarmManager alarmManager)
+            {
+                alarmManager.IsAlarmViewEnabled = profile.IsMobileAlarmViewEnabled;
+            }
         }
     }
 }
