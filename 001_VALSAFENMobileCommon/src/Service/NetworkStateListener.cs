@@ -32,7 +32,7 @@ namespace VALSAFEN.Mobile.Common.Service
 
             CurrentNetworkState = state;
             StateMachine.Manager.ChangeNetworkState().To(state);
-            if ((state == NetworkState.Disconnected || state == NetworkState.Offline) && !_isNotificationDiscarded)
+            if (state == NetworkState.Disconnected && !_isNotificationDiscarded)
             {
                 Ioc.Resolve<IStatusBarService>()?.ShowConnectionProblems();
             }
