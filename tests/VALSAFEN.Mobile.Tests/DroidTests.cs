@@ -15,11 +15,15 @@ using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models.Notifications;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
+using VALSAFEN.Mobile.Common.Server.Proxies;
+using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Utilities;
+using VALSAFEN.Mobile.Droid.Handler;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
 using Xunit;
@@ -66,14 +70,6 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         private static T record<T>() where T : class => DispatchProxy.Create<T, Recorder>();
-
-        /// <summary>
-        /// Stands for the app's launcher activity (SplashScreen is not in the build yet).
-        /// </summary>
-        [Activity(MainLauncher = true)]
-        public class LauncherActivity : Activity
-        {
-        }
 
         private void initIoc(Action<ContainerBuilder> register)
         {
@@ -197,6 +193,29 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(("Confirm", "confirmation-7", ConfirmationOption.Yes), calls.Select(c => (c.Method, (string)c.Args[0], (ConfirmationOption)c.Args[1])).Single());
             Assert.Null(Config.Application.ConfirmationNotificationId);
             Assert.DoesNotContain(notifications.GetActiveNotifications(), n => n.Id == DroidNotificationService.ConfirmationNotificationId);
+        }
+
+        [Fact]
+        public async Task Red_key_held_down_raises_an_emergency_through_the_main_screen()
+        {
+            var services = new ServicesTests();
+            await services.InitializeAsync();
+            try
+            {
+                StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Active, false);
+
+                new ValsafenButtonHandler().TriggerButtonAction(_context, true);
+
+                // The long press completes by itself on the third timer tick.
+                await ServicesTests.until(() => EventHelper.IsEmergencyFired);
+                Assert.Equal(nameof(EventKind.Emergency), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
+                Assert.False(new EventSettings(CrossSettings.Current).IsRedKeyPressed);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+                await services.DisposeAsync();
+            }
         }
     }
 }

@@ -183,7 +183,7 @@ namespace VALSAFEN.Mobile.Tests
             return port;
         }
 
-        private static async Task until(Func<bool> condition)
+        internal static async Task until(Func<bool> condition)
         {
             var end = DateTime.UtcNow + _Wait;
             while (!condition())

@@ -1,6 +1,5 @@
 using System;
 using VALSAFEN.Mobile.Common.Configuration;
-using VALSAFEN.Mobile.Common.Service.Implementations;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Utilities;
 using Xamarin.Forms;
