@@ -85,6 +85,13 @@ namespace Android.App
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
+        public virtual bool OnKeyDown(Android.Views.Keycode keyCode, Android.Views.KeyEvent e) => false;
+
+        public virtual bool OnKeyUp(Android.Views.Keycode keyCode, Android.Views.KeyEvent e) => false;
+
+        public virtual bool DispatchKeyEvent(Android.Views.KeyEvent e) =>
+            e.Action == Android.Views.KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
+
         public virtual void SetContentView(int layoutResID) => ContentViewId = layoutResID;
 
         public override void StartActivity(Intent intent) => Os.StartActivity(intent, this);
@@ -155,6 +162,30 @@ namespace Android.App
         }
 
         internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+    }
+
+    /// <summary>Drives the app as the user would: keys go to the activity in front.</summary>
+    public class Instrumentation : Java.Lang.Object
+    {
+        /// <summary>Delivers the key on the main thread and returns once it is handled.</summary>
+        public void SendKeySync(Android.Views.KeyEvent e)
+        {
+            using (var handled = new ManualResetEventSlim())
+            {
+                Os.RunOnMain(() =>
+                {
+                    try
+                    {
+                        Os.Top?.DispatchKeyEvent(e);
+                    }
+                    finally
+                    {
+                        handled.Set();
+                    }
+                });
+                handled.Wait();
+            }
+        }
     }
 
     public enum LaunchMode

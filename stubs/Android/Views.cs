@@ -53,6 +53,33 @@ namespace Android.Views
     {
         public WindowManagerBadTokenException(string message) : base(message) { }
     }
+
+    public enum Keycode
+    {
+        HeadsetHook = 79
+    }
+
+    public enum KeyEventActions
+    {
+        Down = 0,
+        Up = 1
+    }
+
+    /// <summary>A key pressed or released; RepeatCount counts the downs repeated while it is held.</summary>
+    public class KeyEvent : Java.Lang.Object
+    {
+        public KeyEvent(KeyEventActions action, Keycode code)
+        {
+            Action = action;
+            KeyCode = code;
+        }
+
+        public KeyEventActions Action { get; }
+
+        public Keycode KeyCode { get; }
+
+        public int RepeatCount { get; }
+    }
 }
 
 namespace Android.Widget

@@ -8,6 +8,7 @@ using Android.App;
 using Android.Content;
 using Android.Locations;
 using Android.OS;
+using Android.Views;
 using Autofac;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
@@ -23,7 +24,7 @@ using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Utilities;
-using VALSAFEN.Mobile.Droid.Handler;
+using VALSAFEN.Mobile.Droid;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
 using Xunit;
@@ -196,18 +197,20 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Red_key_held_down_raises_an_emergency_through_the_main_screen()
+        public async Task Red_key_held_down_on_the_main_screen_raises_an_emergency()
         {
             var services = new ServicesTests();
             await services.InitializeAsync();
             try
             {
                 StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Active, false);
+                _context.StartActivity(new Intent(_context, typeof(MainActivity)).AddFlags(ActivityFlags.NewTask));
 
-                new ValsafenButtonHandler().TriggerButtonAction(_context, true);
+                new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Down, MainActivity.RedKey));
 
-                // The long press completes by itself on the third timer tick.
+                // The long press completes by itself on the third timer tick, while the key is held.
                 await ServicesTests.until(() => EventHelper.IsEmergencyFired);
+                new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Up, MainActivity.RedKey));
                 Assert.Equal(nameof(EventKind.Emergency), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
                 Assert.False(new EventSettings(CrossSettings.Current).IsRedKeyPressed);
             }
