@@ -8,6 +8,7 @@ using Android.App;
 using Android.Content;
 using Android.Locations;
 using Android.OS;
+using Android.Views;
 using Autofac;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
@@ -15,11 +16,15 @@ using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models.Notifications;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
+using VALSAFEN.Mobile.Common.Server.Proxies;
+using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Utilities;
+using VALSAFEN.Mobile.Droid;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
 using Xunit;
@@ -66,14 +71,6 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         private static T record<T>() where T : class => DispatchProxy.Create<T, Recorder>();
-
-        /// <summary>
-        /// Stands for the app's launcher activity (SplashScreen is not in the build yet).
-        /// </summary>
-        [Activity(MainLauncher = true)]
-        public class LauncherActivity : Activity
-        {
-        }
 
         private void initIoc(Action<ContainerBuilder> register)
         {
@@ -197,6 +194,31 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(("Confirm", "confirmation-7", ConfirmationOption.Yes), calls.Select(c => (c.Method, (string)c.Args[0], (ConfirmationOption)c.Args[1])).Single());
             Assert.Null(Config.Application.ConfirmationNotificationId);
             Assert.DoesNotContain(notifications.GetActiveNotifications(), n => n.Id == DroidNotificationService.ConfirmationNotificationId);
+        }
+
+        [Fact]
+        public async Task Red_key_held_down_on_the_main_screen_raises_an_emergency()
+        {
+            var services = new ServicesTests();
+            await services.InitializeAsync();
+            try
+            {
+                StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Active, false);
+                _context.StartActivity(new Intent(_context, typeof(MainActivity)).AddFlags(ActivityFlags.NewTask));
+
+                new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Down, MainActivity.RedKey));
+
+                // The long press completes by itself on the third timer tick, while the key is held.
+                await ServicesTests.until(() => EventHelper.IsEmergencyFired);
+                new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Up, MainActivity.RedKey));
+                Assert.Equal(nameof(EventKind.Emergency), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
+                Assert.False(new EventSettings(CrossSettings.Current).IsRedKeyPressed);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+                await services.DisposeAsync();
+            }
         }
     }
 }

@@ -105,6 +105,12 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public void Alarm_list_is_shown_as_the_stored_profile_says()
+        {
+            Assert.True(Ioc.Resolve<IAlarmManager>().IsAlarmViewEnabled);
+        }
+
+        [Fact]
         public async Task Emergency_reaches_the_server_as_an_alarm_and_is_canceled()
         {
             Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
@@ -121,12 +127,12 @@ namespace VALSAFEN.Mobile.Tests
         public async Task Lifecheck_confirmed_in_time_raises_no_alarm_and_unconfirmed_raises_one()
         {
             var lifecheck = StateMachine.Manager.ChangeLifecheckState();
-            Assert.True(await lifecheck.RunLifecheck(TimeSpan.FromSeconds(3)));
-            await Task.Delay(TimeSpan.FromSeconds(2));
+            Assert.True(await lifecheck.RunLifecheck(TimeSpan.FromSeconds(6)));
+            await Task.Delay(TimeSpan.FromSeconds(3));
             Assert.True(await lifecheck.ResetLifecheckCountdown());
 
-            // Past the first deadline: confirmed, so still counting down.
-            await Task.Delay(TimeSpan.FromSeconds(2));
+            // Past the first deadline (6 s), before the new one (9 s): confirmed, so still counting down.
+            await Task.Delay(TimeSpan.FromSeconds(4.2));
             Assert.Equal(LifecheckState.Countdown, StateMachine.StateHolder.CurrentLifecheckState);
             Assert.Empty(await Ioc.Resolve<IAlarmProxy>().GetAlarms());
 
@@ -177,7 +183,7 @@ namespace VALSAFEN.Mobile.Tests
             return port;
         }
 
-        private static async Task until(Func<bool> condition)
+        internal static async Task until(Func<bool> condition)
         {
             var end = DateTime.UtcNow + _Wait;
             while (!condition())
