@@ -163,6 +163,7 @@ namespace VALSAFEN.Mobile.Common
             container.RegisterType<DragerSettingObserver>().As<IDragerSettingObserver>().SingleInstance();
 
             container.RegisterType<VersionValidationService>().As<IVersionValidationService>().SingleInstance();
+            container.RegisterType<AccountDeleteManager>().As<IAccountDeleteManager>().SingleInstance();
             container.RegisterType<StatusNotificationManager>().As<IStatusNotificationManager>().SingleInstance();
             container.RegisterType<ScreenSizeManager>().As<IScreenSizeManager>().SingleInstance();
             container.RegisterType<SoundPlayerBuilder>().As<ISoundPlayerBuilder>();
