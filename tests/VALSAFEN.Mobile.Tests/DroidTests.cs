@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -11,19 +8,16 @@ using Android.OS;
 using Android.Views;
 using Autofac;
 using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models.Notifications;
-using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Droid;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
@@ -38,49 +32,17 @@ namespace VALSAFEN.Mobile.Tests
     [Collection("Global")]
     public class DroidTests : IDisposable
     {
-        private static readonly TimeSpan _Wait = TimeSpan.FromSeconds(5);
-        private readonly string _settingsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
         private readonly Context _context = Application.Context;
+        private Global _global;
 
         public DroidTests()
         {
-            Ioc.ResetResolver();
             Xamarin.Forms.Forms.Init(_context, null);
         }
 
-        public void Dispose()
-        {
-            Ioc.ResetResolver();
-            File.Delete(_settingsPath);
-        }
+        public void Dispose() => _global?.Dispose();
 
-        /// <summary>
-        /// Records the calls made to an interface; tasks of bool answer true.
-        /// </summary>
-        public class Recorder : DispatchProxy
-        {
-            public readonly List<(string Method, object[] Args)> Calls = new List<(string, object[])>();
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                Calls.Add((method.Name, args));
-                return method.ReturnType == typeof(Task<bool>) ? Task.FromResult(true)
-                    : method.ReturnType == typeof(Task) ? Task.CompletedTask
-                    : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-            }
-        }
-
-        private static T record<T>() where T : class => DispatchProxy.Create<T, Recorder>();
-
-        private void initIoc(Action<ContainerBuilder> register)
-        {
-            Ioc.EnsureInitialized(b =>
-            {
-                b.RegisterInstance<ISettings>(new FileSettings(_settingsPath));
-                b.RegisterInstance(record<ILogger>());
-                register(b);
-            });
-        }
+        private void initIoc(Action<ContainerBuilder> register) => _global = Global.Init(register);
 
         [Fact]
         public async Task Power_connected_broadcast_reaches_the_charging_receiver()
@@ -94,7 +56,7 @@ namespace VALSAFEN.Mobile.Tests
             {
                 battery.SetState(80, BatteryPlugged.Ac);
 
-                Assert.True(await connected.Task.WaitAsync(_Wait));
+                Assert.True(await connected.Task.WaitAsync(Global.Wait));
             }
             finally
             {
@@ -104,23 +66,10 @@ namespace VALSAFEN.Mobile.Tests
             }
         }
 
-        private class NoObserver : IInactiveTimeoutObserver, ILifecheckDisconnectObserver, IPermamentLocationTrackingObserver
-        {
-            public event EventHandler OnInactiveTimeoutPassed;
-            public event EventHandler OnPermamentTrackingDataSend;
-            public bool IsRunning => false;
-            public void Run() { }
-            public void Stop() { }
-        }
-
         [Fact]
         public async Task Gps_switched_off_while_idle_moves_the_application_mode_to_alert()
         {
-            initIoc(b =>
-            {
-                b.RegisterType<ServiceContainer>().As<IServiceContainer>().SingleInstance();
-                b.RegisterInstance(new NoObserver()).As<IInactiveTimeoutObserver>().As<ILifecheckDisconnectObserver>().As<IPermamentLocationTrackingObserver>();
-            });
+            initIoc(Global.StateMachineWithoutObservers);
             StateMachine.Manager.ChangeApplicationModeGpsBehaviorState().To(ApplicationModeGpsBehavior.Location, false);
             StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Idle, false);
             var mode = new TaskCompletionSource<ApplicationMode>();
@@ -132,7 +81,7 @@ namespace VALSAFEN.Mobile.Tests
             {
                 locationManager.SetTestProviderEnabled(LocationManager.GpsProvider, false);
 
-                Assert.Equal(ApplicationMode.Alert, await mode.Task.WaitAsync(_Wait));
+                Assert.Equal(ApplicationMode.Alert, await mode.Task.WaitAsync(Global.Wait));
                 Assert.False(DroidGpsStateReceiver.Instance.IsSystemGpsProviderEnabled);
             }
             finally
@@ -148,10 +97,11 @@ namespace VALSAFEN.Mobile.Tests
         {
             var timer = new DroidTimerService();
             var fired = 0;
+            var offMain = false;
             var twice = new TaskCompletionSource<bool>();
             timer.StartTimer(20, () =>
             {
-                Assert.False(Xamarin.Forms.Device.IsInvokeRequired);
+                offMain |= Xamarin.Forms.Device.IsInvokeRequired;
                 if (++fired == 2)
                 {
                     timer.StopTimer();
@@ -159,16 +109,17 @@ namespace VALSAFEN.Mobile.Tests
                 }
             });
 
-            Assert.True(await twice.Task.WaitAsync(_Wait));
+            Assert.True(await twice.Task.WaitAsync(Global.Wait));
             await Task.Delay(100);
             Assert.Equal(2, fired);
+            Assert.False(offMain);
             Assert.False(timer.IsRunning);
         }
 
         [Fact]
         public async Task Accepting_the_confirmation_notification_sends_the_answer()
         {
-            var auth = record<IAuthService>();
+            var auth = Recorder.Create<IAuthService>();
             initIoc(b =>
             {
                 b.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
@@ -186,12 +137,8 @@ namespace VALSAFEN.Mobile.Tests
 
             accept.ActionIntent.Send();
 
-            var calls = ((Recorder)(object)auth).Calls;
-            for (var i = 0; i < 100 && Config.Application.ConfirmationNotificationId != null; i++)
-            {
-                await Task.Delay(50);
-            }
-            Assert.Equal(("Confirm", "confirmation-7", ConfirmationOption.Yes), calls.Select(c => (c.Method, (string)c.Args[0], (ConfirmationOption)c.Args[1])).Single());
+            await Global.Until(() => Config.Application.ConfirmationNotificationId == null);
+            Assert.Equal(("Confirm", "confirmation-7", ConfirmationOption.Yes), Recorder.Calls(auth).Select(c => (c.Method, (string)c.Args[0], (ConfirmationOption)c.Args[1])).Single());
             Assert.Null(Config.Application.ConfirmationNotificationId);
             Assert.DoesNotContain(notifications.GetActiveNotifications(), n => n.Id == DroidNotificationService.ConfirmationNotificationId);
         }
@@ -199,8 +146,8 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task Red_key_held_down_on_the_main_screen_raises_an_emergency()
         {
-            var services = new ServicesTests();
-            await services.InitializeAsync();
+            await using var app = await Global.StartApp();
+            await app.RegisterUser();
             try
             {
                 StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Active, false);
@@ -209,7 +156,7 @@ namespace VALSAFEN.Mobile.Tests
                 new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Down, MainActivity.RedKey));
 
                 // The long press completes by itself on the third timer tick, while the key is held.
-                await ServicesTests.until(() => EventHelper.IsEmergencyFired);
+                await Global.Until(() => EventHelper.IsEmergencyFired);
                 new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Up, MainActivity.RedKey));
                 Assert.Equal(nameof(EventKind.Emergency), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
                 Assert.False(new EventSettings(CrossSettings.Current).IsRedKeyPressed);
@@ -217,7 +164,6 @@ namespace VALSAFEN.Mobile.Tests
             finally
             {
                 await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
-                await services.DisposeAsync();
             }
         }
     }

@@ -3,8 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using Autofac;
 using PCLStorage;
-using Plugin.Settings;
-using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Service;
@@ -22,7 +20,7 @@ namespace VALSAFEN.Mobile.Tests
         public async Task Local_log_is_written_cleared_and_switched_off_after_its_timeout()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
-            Ioc.EnsureInitialized(b => b.RegisterInstance<IApplicationSettings>(new ApplicationSettings(new FileSettings(Path.Combine(dir, "settings.json")))));
+            var global = Global.Init(b => b.RegisterType<ApplicationSettings>().As<IApplicationSettings>());
             try
             {
                 Config.Application.IsLogLocal = true;
@@ -47,7 +45,7 @@ namespace VALSAFEN.Mobile.Tests
             }
             finally
             {
-                Ioc.ResetResolver();
+                global.Dispose();
                 Directory.Delete(dir, true);
             }
         }

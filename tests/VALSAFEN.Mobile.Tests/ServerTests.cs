@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Autofac;
-using Microsoft.AspNetCore.Builder;
-using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
@@ -17,41 +12,30 @@ using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
-using VALSAFEN.Mobile.Common.Storages;
-using VALSAFEN.Mobile.Common.Utilities;
+using VALSAFEN.Mobile.Common.ViewModels;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
 {
     /// <summary>
-    /// The proxies and AuthService against stubs/Server, started in-process on a free loopback port.
+    /// The proxies and AuthService in the app's container against stubs/Server.
     /// </summary>
     [Collection("Global")]
     public class ServerTests : IAsyncLifetime
     {
-        private WebApplication _server;
+        private Global _app;
 
         public async Task InitializeAsync()
         {
-            _server = VALSAFEN.StubServer.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            await _server.StartAsync();
-            var resolverBaseUrl = _server.Urls.First() + "/";
-
-            Recorder.Calls.Clear();
-            Ioc.ResetResolver();
-            Ioc.EnsureInitialized(builder => register(builder, resolverBaseUrl));
+            _app = await Global.StartApp();
         }
 
-        public async Task DisposeAsync()
-        {
-            Ioc.ResetResolver();
-            await _server.DisposeAsync();
-        }
+        public Task DisposeAsync() => _app.DisposeAsync().AsTask();
 
         [Fact]
         public async Task Registered_user_is_found_by_the_resolver_and_gets_the_profile()
         {
-            await registerUser();
+            await _app.RegisterUser();
             Config.Account.AuthToken = string.Empty;
             Config.Account.UserProfile.Organization = string.Empty;
 
@@ -60,12 +44,13 @@ namespace VALSAFEN.Mobile.Tests
             Assert.True(Ioc.Resolve<IAuthService>().IsAuthorized);
             Assert.Equal("Stadtwerke Nord", Config.Account.UserProfile.Organization);
             Assert.Equal("Anna", Config.Account.UserProfile.FirstName);
+            Assert.True(Ioc.Resolve<IAlarmManager>().IsAlarmViewEnabled);
         }
 
         [Fact]
         public async Task Emergency_event_comes_back_as_an_alarm_whose_state_can_be_changed()
         {
-            await registerUser();
+            await _app.RegisterUser();
             var gps = new LocationData { GpsData = new List<GpsPosition> { new GpsPosition { Latitude = 52.5, Longitude = 13.4 } } };
 
             var state = await Ioc.Resolve<IEventProxy>().SendEvent(new ValsafenEventDto { EventKind = EventKind.Emergency, Location = gps });
@@ -81,7 +66,7 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task Stale_token_answered_401_registers_again_and_retries()
         {
-            await registerUser();
+            await _app.RegisterUser();
             Config.Account.AuthToken = "stale";
 
             Assert.True(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
@@ -93,7 +78,7 @@ namespace VALSAFEN.Mobile.Tests
         {
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto()));
 
-            Assert.Contains(nameof(IStatusBarService.ShowEmptyUrlProblems), Recorder.Calls);
+            Assert.Contains(StatusBarViewModel.EmptyUrlProblem, Ioc.Resolve<StatusBarViewModel>().Problems);
         }
 
         [Fact]
@@ -111,64 +96,12 @@ namespace VALSAFEN.Mobile.Tests
             {
                 Console.SetOut(console);
             }
-            var code = Regex.Match(mail.ToString(), @"code: (\d+)").Groups[1].Value;
+            var code = Regex.Match(mail.ToString(), @"confirmation code: (\d+)").Groups[1].Value;
 
             Assert.NotEqual(EmailValidationStatus.Valid, (await emailProxy.ValidateCode("anna.berg@example.org", code == "111111" ? "222222" : "111111")).Status);
             var valid = await emailProxy.ValidateCode("anna.berg@example.org", code);
             Assert.Equal(EmailValidationStatus.Valid, valid.Status);
             Assert.Equal("Berg", valid.User.LastName);
-        }
-
-        /// <summary>
-        /// Picks the seed's first country (its portal) and registers Anna Berg of Stadtwerke Nord.
-        /// </summary>
-        private static async Task registerUser()
-        {
-            var authService = Ioc.Resolve<IAuthService>();
-            Config.Account.SelectedCountry = (await authService.GetCountries()).First();
-            Assert.True(await authService.RegisterUser(new UserDto { FirstName = "Anna", LastName = "Berg", Organization = "Stadtwerke Nord", PhoneNumber = "+4915100000001" }));
-            Assert.NotNull(await authService.RegisterAndGetProfile());
-        }
-
-        /// <summary>
-        /// The program's registrations (ConfigCommon); settings in a temp file, the resolver at the
-        /// test server, and the platform's logger, status bar and alert as recorders.
-        /// </summary>
-        private static void register(ContainerBuilder container, string resolverBaseUrl)
-        {
-            ConfigCommon.IocRegister(container);
-            container.RegisterInstance<ISettings>(new FileSettings(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json")));
-            container.RegisterInstance<IConfigXmlParser>(new ResolverConfig(resolverBaseUrl));
-            container.Register(ctx => DispatchProxy.Create<ILogger, Recorder>());
-            container.Register(ctx => DispatchProxy.Create<IStatusBarService, Recorder>());
-            container.Register(ctx => DispatchProxy.Create<IAlertTask, Recorder>());
-        }
-
-        private class ResolverConfig : IConfigXmlParser
-        {
-            private readonly string _resolverBaseUrl;
-
-            public ResolverConfig(string resolverBaseUrl)
-            {
-                _resolverBaseUrl = resolverBaseUrl;
-            }
-
-            public string Get(string key) => key == "ResolverBaseUrl" ? _resolverBaseUrl : null;
-        }
-
-        /// <summary>
-        /// Records the names of the methods called on a platform service.
-        /// </summary>
-        public class Recorder : DispatchProxy
-        {
-            public static readonly List<string> Calls = new List<string>();
-
-            protected override object Invoke(MethodInfo targetMethod, object[] args)
-            {
-                lock (Calls)
-                    Calls.Add(targetMethod.Name);
-                return targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void) ? Activator.CreateInstance(targetMethod.ReturnType) : null;
-            }
         }
     }
 }

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading.Tasks;
 using Autofac;
-using Plugin.Settings;
-using Plugin.Settings.Abstractions;
-using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
@@ -25,34 +21,28 @@ namespace VALSAFEN.Mobile.Tests
     [Collection("Global")]
     public class StateMachineTests : IDisposable
     {
-        private readonly string _settingsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
         private readonly FakeEvents _events = new FakeEvents();
         private readonly FakeLifecheckTimer _timer = new FakeLifecheckTimer();
         private readonly FakeTimer _countdown = new FakeTimer();
         private readonly FakeGpsTracker _gps = new FakeGpsTracker();
         private readonly List<string> _heard = new List<string>();
+        private readonly Global _global;
 
         public StateMachineTests()
         {
-            Ioc.ResetResolver();
-            Ioc.EnsureInitialized(b =>
+            _global = Global.Init(b =>
             {
-                var settings = new FileSettings(_settingsPath);
-                b.RegisterInstance<ISettings>(settings);
-                b.RegisterInstance<IApplicationSettings>(new ApplicationSettings(settings) { PreMandownTimeoutIntervalSeconds = 2 });
+                b.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
                 b.RegisterType<ServiceContainer>().As<IServiceContainer>().SingleInstance();
                 b.RegisterInstance(_events).As<IEmergencyService>().As<ILifecheckService>().As<ITrackingService>().As<IManDownService>();
                 b.RegisterInstance<ILifecheckTimerService2>(_timer);
                 b.RegisterInstance<ITimerService>(_countdown);
                 b.RegisterInstance<IGpsTracker>(_gps);
             });
+            Config.Application.PreMandownTimeoutIntervalSeconds = 2;
         }
 
-        public void Dispose()
-        {
-            Ioc.ResetResolver();
-            File.Delete(_settingsPath);
-        }
+        public void Dispose() => _global.Dispose();
 
         private void listen(ApplicationStateManager manager, params StateKind[] kinds)
         {
