@@ -42,8 +42,6 @@ namespace VALSAFEN.Mobile.Tests
 
         public void Dispose() => _global?.Dispose();
 
-        private void initIoc(Action<ContainerBuilder> register) => _global = Global.Init(register);
-
         [Fact]
         public async Task Power_connected_broadcast_reaches_the_charging_receiver()
         {
@@ -69,7 +67,7 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task Gps_switched_off_while_idle_moves_the_application_mode_to_alert()
         {
-            initIoc(Global.StateMachineWithoutObservers);
+            _global = Global.Init(Global.StateMachineWithoutObservers);
             StateMachine.Manager.ChangeApplicationModeGpsBehaviorState().To(ApplicationModeGpsBehavior.Location, false);
             StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Idle, false);
             var mode = new TaskCompletionSource<ApplicationMode>();
@@ -120,7 +118,7 @@ namespace VALSAFEN.Mobile.Tests
         public async Task Accepting_the_confirmation_notification_sends_the_answer()
         {
             var auth = Recorder.Create<IAuthService>();
-            initIoc(b =>
+            _global = Global.Init(b =>
             {
                 b.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
                 b.RegisterInstance(auth);
