@@ -108,7 +108,7 @@ namespace VALSAFEN.Mobile.Common.Service
             request.Data = new LogDto
             {
                 EventTime = DateTime.UtcNow,
-                ProfileFullName = $"{Config.Account.FirstName} {Config.Account.LastName}".Trim(),
+                ProfileFullName = $"{Config.Account.UserProfile.FirstName} {Config.Account.UserProfile.LastName}".Trim(),
                 DeviceId = Config.Application.DeviceId,
                 EventType = eventType,
                 SelectedCountryId = country.ID
