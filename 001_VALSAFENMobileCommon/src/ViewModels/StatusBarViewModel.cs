@@ -35,15 +35,6 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public event Action OnProtocolRefresh;
 
-        /// <summary>
-        /// Raised when the beacon scanner screen is asked for.
-        /// </summary>
-        public event Action BeaconScannerRequested;
-
-        public IReadOnlyCollection<string> Problems => _problems;
-
-        public bool HasProblems => _problems.Count > 0;
-
         public List<StatusBarItem> Items { get; private set; } = new List<StatusBarItem>();
 
         public IList<ToolbarItem> ToolbarItems { get; private set; }
@@ -120,9 +111,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             NotifyPropertyChanged(nameof(ToolbarItems));
         }
 
+        /// <summary>
+        /// Nothing to open: the beacon monitor has no view model in the fragment.
+        /// </summary>
         public void ShowBeaconScannerView()
         {
-            BeaconScannerRequested?.Invoke();
         }
 
         private void setItems(List<StatusBarItem> items)
@@ -143,9 +136,6 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 _soundPlayerBuilder.SetPlaySound(r => r.PlayCustomNotificationAudio()).SetAutoReleae(true).Build().Play();
             }
-
-            NotifyPropertyChanged(nameof(Problems));
-            NotifyPropertyChanged(nameof(HasProblems));
         }
     }
 }
