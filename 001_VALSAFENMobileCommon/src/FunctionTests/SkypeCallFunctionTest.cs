@@ -19,16 +19,16 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
 
         public string Name => Resources.SkypeTitle;
 
-        public bool IsCallStarted { get; private set; }
-
         public void Start()
         {
-            IsCallStarted = !string.IsNullOrEmpty(Config.Application.Skype1) && _phoneService.CallSkype(Config.Application.Skype1);
+            if (!string.IsNullOrEmpty(Config.Application.Skype1))
+            {
+                _phoneService.CallSkype(Config.Application.Skype1);
+            }
         }
 
         public void Stop()
         {
-            IsCallStarted = false;
         }
     }
 }

@@ -19,16 +19,16 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
 
         public string Name => Resources.CallingTitle;
 
-        public bool IsCallStarted { get; private set; }
-
         public void Start()
         {
-            IsCallStarted = !string.IsNullOrEmpty(Config.Application.PhoneNumber1) && _phoneService.Call(Config.Application.PhoneNumber1);
+            if (!string.IsNullOrEmpty(Config.Application.PhoneNumber1))
+            {
+                _phoneService.Call(Config.Application.PhoneNumber1);
+            }
         }
 
         public void Stop()
         {
-            IsCallStarted = false;
         }
     }
 }
