@@ -26,14 +26,15 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors
             InternalServerErrorHandler internalServerErrorHandler,
             UnknownErrorHandler defaultHandler)
         {
+            // A 500 goes to the internal-server-error handler, not to re-registration.
             _handlers = new List<BaseNetworkErrorHandler>
             {
+                internalServerErrorHandler,
                 unauthorizedErrorHandler,
                 forbiddenErrorHandler,
                 serviceUnavailableErrorHandler,
                 noConnectionErrorHandler,
-                emptyUrlErrorHandler,
-                internalServerErrorHandler
+                emptyUrlErrorHandler
             };
             _defaultHandler = defaultHandler;
         }
