@@ -12,7 +12,7 @@ using VALSAFEN.Mobile.Common.Utilities;
 namespace VALSAFEN.Mobile.Common.Observers
 {
     /// <summary>
-    /// In LoneWorker package mode, reads beacon battery levels and sends them to the server every
+    /// In Lone package mode, reads beacon battery levels and sends them to the server every
     /// 10 seconds with continuous scan or every 60 minutes without it.
     /// </summary>
     public class BeaconObserver : IBeaconObserver
