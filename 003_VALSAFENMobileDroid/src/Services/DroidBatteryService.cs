@@ -16,6 +16,9 @@ namespace VALSAFEN.Mobile.Droid.Services
     {
         public DroidBatteryService()
         {
+            var chargerFilter = new IntentFilter(Intent.ActionPowerConnected);
+            chargerFilter.AddAction(Intent.ActionPowerDisconnected);
+            Application.Context.RegisterReceiver(DroidChargingReceiver.Instance, chargerFilter);
             DroidChargingReceiver.OnPowerConnected += (s, e) => CheckBatteryState();
             DroidChargingReceiver.OnPowerDisconnected += (s, e) => CheckBatteryState();
         }
