@@ -1,11 +1,13 @@
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using Xamarin.Forms;
 
 namespace VALSAFEN.Mobile.Common.Service
 {
     /// <summary>
     /// Whether the organisation's alarm list is shown: the profile's IsMobileAlarmViewEnabled,
-    /// which AuthService sets here whenever it stores a profile.
+    /// which AuthService sets here whenever it stores a profile. A change is told to the home
+    /// screen ("AlarmViewVisibilityChanged"), which shows or hides the alarms tab.
     /// </summary>
     public class AlarmManager : IAlarmManager
     {
@@ -21,7 +23,16 @@ namespace VALSAFEN.Mobile.Common.Service
         public bool IsAlarmViewEnabled
         {
             get => _settings.GetValueOrDefault(_AlarmViewEnabledKey, false);
-            set => _settings.AddOrUpdateValue(_AlarmViewEnabledKey, value);
+            set
+            {
+                if (value == IsAlarmViewEnabled)
+                {
+                    return;
+                }
+
+                _settings.AddOrUpdateValue(_AlarmViewEnabledKey, value);
+                MessagingCenter.Send(new XLabs.EventArgs<bool>(value), "AlarmViewVisibilityChanged");
+            }
         }
     }
 }
