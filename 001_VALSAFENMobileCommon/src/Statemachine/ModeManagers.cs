@@ -281,7 +281,6 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         {
             return ApplicationStateManager.Services.DragerService.SendDragerState(new DragerEventDto
             {
-                Battery = device.Battery,
                 EventTimestamp = ApplicationStateManager.Now,
                 Kind = device.State.ToString(),
                 ExtraData = device.StateHex
