@@ -5,8 +5,8 @@ using VALSAFEN.Mobile.Common.Statemachine;
 namespace VALSAFEN.Mobile.Common.Service
 {
     /// <summary>
-    /// Keeps the network state the platform and the error handlers report, hands changes to the
-    /// state machine and shows a lost connection in the status bar unless that notice is
+    /// Hands the network state the platform and the error handlers report to the state machine,
+    /// which keeps it, and shows a lost connection in the status bar unless that notice is
     /// discarded. One instance: ConfigCommon registers Instance itself.
     /// </summary>
     public class NetworkStateListener : INetworkStateListener
@@ -21,7 +21,7 @@ namespace VALSAFEN.Mobile.Common.Service
 
         public static NetworkStateListener Instance => _instance ?? (_instance = new NetworkStateListener());
 
-        public NetworkState CurrentNetworkState { get; private set; }
+        public NetworkState CurrentNetworkState => StateMachine.StateHolder.CurrentNetworkState;
 
         public void NetworkStateChanged(NetworkState state)
         {
@@ -30,7 +30,6 @@ namespace VALSAFEN.Mobile.Common.Service
                 return;
             }
 
-            CurrentNetworkState = state;
             StateMachine.Manager.ChangeNetworkState().To(state);
             if (state == NetworkState.Disconnected && !_isNotificationDiscarded)
             {
