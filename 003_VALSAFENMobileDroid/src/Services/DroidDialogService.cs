@@ -148,7 +148,7 @@ namespace VALSAFEN.Mobile.Droid.Services
 
             var profile = Config.Account.UserProfile;
             await Ioc.Resolve<IAuthService>().UpdateUserProfile(profile.FirstName, profile.LastName, profile.PhoneNumber,
-                Config.Application.IsLifecheckOnDisconnection, Config.Application.LifecheckOnDisconnectionInterval, size);
+                Config.Application.IsLifecheckOnDisconnection, Config.Application.LifecheckOnDisconnectionInterval * 60, size);
         }
 
         public void ShowLowVolumeDialog()
