@@ -49,7 +49,7 @@ namespace VALSAFEN.Mobile.Common.Observers
             if (StateMachine.StateHolder.CurrentDragerState == DragerState.On)
             {
                 _signalCheckTimerService.StopTimer();
-                // The timer is stopped first so a repeated Connected state never leaves two signal
+                // The timer is stopped first so a repeated On state never leaves two signal
                 // checks running.
                 _signalCheckTimerService.StartTimer((long)_signalCheckInterval.TotalMilliseconds, singalCheck);
             }
@@ -141,7 +141,7 @@ namespace VALSAFEN.Mobile.Common.Observers
             {
                 signalResume();
 
-                // Default and STATUS_NOT_COMPLIANT count as no alarm; any other state starts one
+                // OK and STATUS_NOT_COMPLIANT count as no alarm; any other state starts one
                 // event, and _alarmDetected keeps repeated alarm packets from starting more.
                 if (!_alarmDetected && device.State != DragerEventType.OK && device.State != DragerEventType.STATUS_NOT_COMPLIANT)
                 {
