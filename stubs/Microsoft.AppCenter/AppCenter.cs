@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.AppCenter, Microsoft.AppCenter.Analytics and Microsoft.AppCenter.Crashes (not served
-// by NuGet): nothing is sent anywhere; starts, events and errors are only written to the trace log.
+// by NuGet): nothing is sent anywhere; starts and errors are only written to the trace log.
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
@@ -22,14 +21,10 @@ namespace Microsoft.AppCenter
 namespace Microsoft.AppCenter.Analytics
 {
     /// <summary>
-    /// Usage events.
+    /// Usage events (the app only names the service at the start).
     /// </summary>
     public static class Analytics
     {
-        public static void TrackEvent(string name, IDictionary<string, string> properties = null)
-        {
-            Trace.WriteLine("AppCenter event: " + name);
-        }
     }
 }
 
@@ -40,7 +35,7 @@ namespace Microsoft.AppCenter.Crashes
     /// </summary>
     public static class Crashes
     {
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
+        public static void TrackError(Exception exception)
         {
             Trace.WriteLine("AppCenter error: " + exception);
         }

@@ -6,17 +6,13 @@ namespace PCLStorage
 {
     public enum CreationCollisionOption
     {
-        GenerateUniqueName,
         ReplaceExisting,
-        FailIfExists,
         OpenIfExists
     }
 
     public enum NameCollisionOption
     {
-        GenerateUniqueName,
-        ReplaceExisting,
-        FailIfExists
+        ReplaceExisting
     }
 
     public interface IFile
@@ -29,15 +25,11 @@ namespace PCLStorage
 
         Task WriteAllTextAsync(string contents);
 
-        Task RenameAsync(string newName, NameCollisionOption collisionOption = NameCollisionOption.FailIfExists);
+        Task RenameAsync(string newName, NameCollisionOption collisionOption);
     }
 
     public interface IFolder
     {
-        string Name { get; }
-
-        string Path { get; }
-
         Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option);
     }
 
@@ -46,49 +38,22 @@ namespace PCLStorage
     /// </summary>
     public class FileSystemFolder : IFolder
     {
+        private readonly string _path;
+
         public FileSystemFolder(string path)
         {
-            Path = path;
+            _path = path;
             Directory.CreateDirectory(path);
         }
 
-        public string Name => System.IO.Path.GetFileName(Path);
-
-        public string Path { get; }
-
         public Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
         {
-            var path = System.IO.Path.Combine(Path, desiredName);
-            var exists = File.Exists(path);
-            if (exists && option == CreationCollisionOption.FailIfExists)
-            {
-                throw new IOException("File already exists: " + path);
-            }
-            if (exists && option == CreationCollisionOption.GenerateUniqueName)
-            {
-                path = UniqueName(path);
-                exists = false;
-            }
-            if (!exists || option == CreationCollisionOption.ReplaceExisting)
+            var path = Path.Combine(_path, desiredName);
+            if (option == CreationCollisionOption.ReplaceExisting || !File.Exists(path))
             {
                 File.WriteAllText(path, string.Empty);
             }
             return Task.FromResult<IFile>(new FileSystemFile(path));
-        }
-
-        internal static string UniqueName(string path)
-        {
-            var folder = System.IO.Path.GetDirectoryName(path);
-            var name = System.IO.Path.GetFileNameWithoutExtension(path);
-            var extension = System.IO.Path.GetExtension(path);
-            var number = 2;
-            string candidate;
-            do
-            {
-                candidate = System.IO.Path.Combine(folder, $"{name} ({number++}){extension}");
-            }
-            while (File.Exists(candidate));
-            return candidate;
         }
     }
 
@@ -116,13 +81,9 @@ namespace PCLStorage
             return File.WriteAllTextAsync(Path, contents);
         }
 
-        public Task RenameAsync(string newName, NameCollisionOption collisionOption = NameCollisionOption.FailIfExists)
+        public Task RenameAsync(string newName, NameCollisionOption collisionOption)
         {
             var target = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Path), newName);
-            if (File.Exists(target) && collisionOption == NameCollisionOption.GenerateUniqueName)
-            {
-                target = FileSystemFolder.UniqueName(target);
-            }
             File.Move(Path, target, collisionOption == NameCollisionOption.ReplaceExisting);
             Path = target;
             return Task.CompletedTask;

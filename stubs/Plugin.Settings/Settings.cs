@@ -14,33 +14,29 @@ namespace Plugin.Settings.Abstractions
     /// </summary>
     public interface ISettings
     {
-        string GetValueOrDefault(string key, string defaultValue, string fileName = null);
+        string GetValueOrDefault(string key, string defaultValue);
 
-        bool GetValueOrDefault(string key, bool defaultValue, string fileName = null);
+        bool GetValueOrDefault(string key, bool defaultValue);
 
-        int GetValueOrDefault(string key, int defaultValue, string fileName = null);
+        int GetValueOrDefault(string key, int defaultValue);
 
-        long GetValueOrDefault(string key, long defaultValue, string fileName = null);
+        long GetValueOrDefault(string key, long defaultValue);
 
-        double GetValueOrDefault(string key, double defaultValue, string fileName = null);
+        double GetValueOrDefault(string key, double defaultValue);
 
-        DateTime GetValueOrDefault(string key, DateTime defaultValue, string fileName = null);
+        DateTime GetValueOrDefault(string key, DateTime defaultValue);
 
-        bool AddOrUpdateValue(string key, string value, string fileName = null);
+        bool AddOrUpdateValue(string key, string value);
 
-        bool AddOrUpdateValue(string key, bool value, string fileName = null);
+        bool AddOrUpdateValue(string key, bool value);
 
-        bool AddOrUpdateValue(string key, int value, string fileName = null);
+        bool AddOrUpdateValue(string key, int value);
 
-        bool AddOrUpdateValue(string key, long value, string fileName = null);
+        bool AddOrUpdateValue(string key, long value);
 
-        bool AddOrUpdateValue(string key, double value, string fileName = null);
+        bool AddOrUpdateValue(string key, double value);
 
-        bool AddOrUpdateValue(string key, DateTime value, string fileName = null);
-
-        void Remove(string key, string fileName = null);
-
-        bool Contains(string key, string fileName = null);
+        bool AddOrUpdateValue(string key, DateTime value);
     }
 }
 
@@ -56,7 +52,7 @@ namespace Plugin.Settings
         /// <summary>
         /// The file is named by the environment variable PLUGIN_SETTINGS_FILE, else it lies in the user's data folder.
         /// </summary>
-        public static string DefaultPath => Environment.GetEnvironmentVariable("PLUGIN_SETTINGS_FILE")
+        private static string DefaultPath => Environment.GetEnvironmentVariable("PLUGIN_SETTINGS_FILE")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "VALSAFEN", "settings.json");
 
         public static ISettings Current => _current.Value;
@@ -79,48 +75,29 @@ namespace Plugin.Settings
                 : new Dictionary<string, string>();
         }
 
-        public string GetValueOrDefault(string key, string defaultValue, string fileName = null) => Get(key, defaultValue, s => s);
+        public string GetValueOrDefault(string key, string defaultValue) => Get(key, defaultValue, s => s);
 
-        public bool GetValueOrDefault(string key, bool defaultValue, string fileName = null) => Get(key, defaultValue, bool.Parse);
+        public bool GetValueOrDefault(string key, bool defaultValue) => Get(key, defaultValue, bool.Parse);
 
-        public int GetValueOrDefault(string key, int defaultValue, string fileName = null) => Get(key, defaultValue, s => int.Parse(s, CultureInfo.InvariantCulture));
+        public int GetValueOrDefault(string key, int defaultValue) => Get(key, defaultValue, s => int.Parse(s, CultureInfo.InvariantCulture));
 
-        public long GetValueOrDefault(string key, long defaultValue, string fileName = null) => Get(key, defaultValue, s => long.Parse(s, CultureInfo.InvariantCulture));
+        public long GetValueOrDefault(string key, long defaultValue) => Get(key, defaultValue, s => long.Parse(s, CultureInfo.InvariantCulture));
 
-        public double GetValueOrDefault(string key, double defaultValue, string fileName = null) => Get(key, defaultValue, s => double.Parse(s, CultureInfo.InvariantCulture));
+        public double GetValueOrDefault(string key, double defaultValue) => Get(key, defaultValue, s => double.Parse(s, CultureInfo.InvariantCulture));
 
-        public DateTime GetValueOrDefault(string key, DateTime defaultValue, string fileName = null) => Get(key, defaultValue, s => DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
+        public DateTime GetValueOrDefault(string key, DateTime defaultValue) => Get(key, defaultValue, s => DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
 
-        public bool AddOrUpdateValue(string key, string value, string fileName = null) => Set(key, value);
+        public bool AddOrUpdateValue(string key, string value) => Set(key, value);
 
-        public bool AddOrUpdateValue(string key, bool value, string fileName = null) => Set(key, value.ToString());
+        public bool AddOrUpdateValue(string key, bool value) => Set(key, value.ToString());
 
-        public bool AddOrUpdateValue(string key, int value, string fileName = null) => Set(key, value.ToString(CultureInfo.InvariantCulture));
+        public bool AddOrUpdateValue(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
 
-        public bool AddOrUpdateValue(string key, long value, string fileName = null) => Set(key, value.ToString(CultureInfo.InvariantCulture));
+        public bool AddOrUpdateValue(string key, long value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
 
-        public bool AddOrUpdateValue(string key, double value, string fileName = null) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
+        public bool AddOrUpdateValue(string key, double value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
 
-        public bool AddOrUpdateValue(string key, DateTime value, string fileName = null) => Set(key, value.ToString("O", CultureInfo.InvariantCulture));
-
-        public void Remove(string key, string fileName = null)
-        {
-            lock (_lock)
-            {
-                if (_values.Remove(key))
-                {
-                    Save();
-                }
-            }
-        }
-
-        public bool Contains(string key, string fileName = null)
-        {
-            lock (_lock)
-            {
-                return _values.ContainsKey(key);
-            }
-        }
+        public bool AddOrUpdateValue(string key, DateTime value) => Set(key, value.ToString("O", CultureInfo.InvariantCulture));
 
         private T Get<T>(string key, T defaultValue, Func<string, T> parse)
         {

@@ -30,8 +30,6 @@ namespace XLabs.Ioc
 
         IDependencyContainer Register<T, TImpl>() where T : class where TImpl : class, T;
 
-        IDependencyContainer RegisterSingle<T, TImpl>() where T : class where TImpl : class, T;
-
         IResolver GetResolver();
     }
 
@@ -115,11 +113,6 @@ namespace XLabs.Ioc.Autofac
         public IDependencyContainer Register<T, TImpl>() where T : class where TImpl : class, T
         {
             return Update(b => b.RegisterType<TImpl>().As<T>());
-        }
-
-        public IDependencyContainer RegisterSingle<T, TImpl>() where T : class where TImpl : class, T
-        {
-            return Update(b => b.RegisterType<TImpl>().As<T>().SingleInstance());
         }
 
         public T Resolve<T>() where T : class

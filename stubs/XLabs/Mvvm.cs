@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using XLabs.Ioc;
-using XLabs.Platform.Services;
 
 namespace XLabs.Forms.Mvvm
 {
@@ -18,8 +17,6 @@ namespace XLabs.Forms.Mvvm
     public interface IViewModel : INotifyPropertyChanged
     {
         ViewModelNavigation Navigation { get; set; }
-
-        bool IsBusy { get; set; }
 
         void OnViewAppearing();
 
@@ -39,11 +36,6 @@ namespace XLabs.Forms.Mvvm
         /// Navigation of the page this view model was last paired with by <see cref="ViewFactory"/>.
         /// </summary>
         public ViewModelNavigation Navigation { get; set; }
-
-        /// <summary>
-        /// The navigation service currently registered with the resolver (the app re-registers it per layout).
-        /// </summary>
-        public INavigationService NavigationService => Resolver.IsSet ? Resolver.Resolve<INavigationService>() : null;
 
         public bool IsBusy
         {

@@ -1,5 +1,4 @@
 // Stand-in for XLabs.Serialization and XLabs.Serialization.JsonNET (not served by NuGet): hands on to Newtonsoft.Json.
-using System;
 using Newtonsoft.Json;
 
 namespace XLabs.Serialization
@@ -12,8 +11,6 @@ namespace XLabs.Serialization
         string Serialize<T>(T obj);
 
         T Deserialize<T>(string data);
-
-        object Deserialize(string data, Type type);
     }
 }
 
@@ -34,11 +31,6 @@ namespace XLabs.Serialization.JsonNET
         public T Deserialize<T>(string data)
         {
             return JsonConvert.DeserializeObject<T>(data, Settings);
-        }
-
-        public object Deserialize(string data, Type type)
-        {
-            return JsonConvert.DeserializeObject(data, type, Settings);
         }
     }
 }

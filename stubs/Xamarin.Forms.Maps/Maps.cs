@@ -41,8 +41,6 @@ namespace Xamarin.Forms.Maps
 
         public double Meters { get; }
 
-        public double Kilometers => Meters / 1000.0;
-
         public static Distance FromMiles(double miles)
         {
             return new Distance(miles * _MetersPerMile);
@@ -71,7 +69,7 @@ namespace Xamarin.Forms.Maps
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
-            double latitudeDegrees = radius.Kilometers / _EarthCircumferenceKm * 360.0;
+            double latitudeDegrees = radius.Meters / 1000.0 / _EarthCircumferenceKm * 360.0;
             double longitudeDegrees = latitudeDegrees / Math.Cos(center.Latitude * Math.PI / 180.0);
             return new MapSpan(center, 2 * latitudeDegrees, 2 * longitudeDegrees);
         }

@@ -38,13 +38,8 @@ namespace ZXing.Net.Mobile.Forms
             var result = _reader.Decode(frame);
             if (result != null)
             {
-                RaiseScanResult(result);
+                OnScanResult?.Invoke(result);
             }
-        }
-
-        public void RaiseScanResult(Result result)
-        {
-            OnScanResult?.Invoke(result);
         }
     }
 }
