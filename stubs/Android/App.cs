@@ -41,47 +41,18 @@ namespace Android.App
         }
     }
 
-    public enum Result
-    {
-        Canceled = 0,
-        Ok = -1
-    }
-
     /// <summary>An activity; the stand-in OS creates it and runs its lifecycle on the main thread.</summary>
     public class Activity : ContextWrapper
     {
         public Intent Intent { get; set; }
 
-        public int ContentViewId { get; private set; }
-
-        public bool IsFinishing { get; private set; }
-
-        public bool IsDestroyed { get; private set; }
-
-        public bool IsResumed { get; private set; }
-
-        internal Activity Caller;
-        internal int RequestCode = -1;
-        internal Result ResultCode = Result.Canceled;
-        internal Intent ResultData;
-
         public Application Application => Application.Context as Application;
 
         protected internal virtual void OnCreate(Bundle savedInstanceState) { }
 
-        protected internal virtual void OnStart() { }
-
         protected internal virtual void OnResume() { }
 
         protected internal virtual void OnPause() { }
-
-        protected internal virtual void OnStop() { }
-
-        protected internal virtual void OnDestroy() { }
-
-        protected internal virtual void OnNewIntent(Intent intent) { }
-
-        protected internal virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
@@ -89,28 +60,17 @@ namespace Android.App
 
         public virtual bool OnKeyUp(Android.Views.Keycode keyCode, Android.Views.KeyEvent e) => false;
 
-        public virtual bool DispatchKeyEvent(Android.Views.KeyEvent e) =>
-            e.Action == Android.Views.KeyEventActions.Down ? OnKeyDown(e.KeyCode, e) : OnKeyUp(e.KeyCode, e);
-
-        public virtual void SetContentView(int layoutResID) => ContentViewId = layoutResID;
-
-        public override void StartActivity(Intent intent) => Os.StartActivity(intent, this);
-
-        public void StartActivityForResult(Intent intent, int requestCode) => Os.StartActivity(intent, this, requestCode);
-
-        public void SetResult(Result resultCode, Intent data = null)
+        internal void DispatchKeyEvent(Android.Views.KeyEvent e)
         {
-            ResultCode = resultCode;
-            ResultData = data;
+            if (e.Action == Android.Views.KeyEventActions.Down)
+                OnKeyDown(e.KeyCode, e);
+            else
+                OnKeyUp(e.KeyCode, e);
         }
 
-        public void Finish()
-        {
-            IsFinishing = true;
-            Os.Finish(this);
-        }
+        public virtual void SetContentView(int layoutResID) { }
 
-        public void MoveTaskToBack(bool nonRoot) => Os.RunOnMain(() => { if (IsResumed) { PerformPause(); PerformStop(); } });
+        public void Finish() => Os.Finish(this);
 
         public void RunOnUiThread(Action action) => Os.RunOnMain(action);
 
@@ -122,46 +82,23 @@ namespace Android.App
             each(c => c.OnActivityCreated(this, null));
         }
 
-        internal void PerformStart()
-        {
-            OnStart();
-            each(c => c.OnActivityStarted(this));
-        }
+        internal void PerformStart() => each(c => c.OnActivityStarted(this));
 
         internal void PerformResume()
         {
-            IsResumed = true;
             OnResume();
             each(c => c.OnActivityResumed(this));
         }
 
         internal void PerformPause()
         {
-            IsResumed = false;
             OnPause();
             each(c => c.OnActivityPaused(this));
         }
 
-        internal void PerformStop()
-        {
-            OnStop();
-            each(c => c.OnActivityStopped(this));
-        }
+        internal void PerformStop() => each(c => c.OnActivityStopped(this));
 
-        internal void PerformDestroy()
-        {
-            IsDestroyed = true;
-            OnDestroy();
-            each(c => c.OnActivityDestroyed(this));
-        }
-
-        internal void PerformNewIntent(Intent intent)
-        {
-            Intent = intent;
-            OnNewIntent(intent);
-        }
-
-        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+        internal void PerformDestroy() => each(c => c.OnActivityDestroyed(this));
     }
 
     /// <summary>Drives the app as the user would: keys go to the activity in front.</summary>
@@ -190,10 +127,7 @@ namespace Android.App
 
     public enum LaunchMode
     {
-        Multiple = 0,
-        SingleTop = 1,
-        SingleTask = 2,
-        SingleInstance = 3
+        SingleTask = 2
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -221,152 +155,54 @@ namespace Android.App
         public IntentFilterAttribute(string[] actions) => Actions = actions;
 
         public string[] Actions { get; }
-
-        public string[] Categories { get; set; }
     }
 
-    /// <summary>A window on the screen; <see cref="Shown"/> lists those showing, topmost last.</summary>
-    public class Dialog : Java.Lang.Object, IDialogInterface
+    /// <summary>A window on the screen; nobody presses its buttons here.</summary>
+    public class Dialog : Java.Lang.Object
     {
-        static readonly List<Dialog> _shown = new List<Dialog>();
-
-        public static IReadOnlyList<Dialog> Shown
-        {
-            get { lock (_shown) return _shown.ToList(); }
-        }
-
-        public Dialog(Context context) => Context = context;
-
-        public Context Context { get; }
-
         public bool IsShowing { get; private set; }
 
-        public event EventHandler CancelEvent;
+        public void Show() => IsShowing = true;
 
-        public void Show()
-        {
-            if (!Looper.MainLooper.IsCurrentThread)
-                throw new AndroidRuntimeException("Only the original thread that created a view hierarchy can touch its views.");
-            if (Context is Activity activity && (activity.IsFinishing || activity.IsDestroyed))
-                throw new Android.Views.WindowManagerBadTokenException("Unable to add window -- activity is not running");
-            IsShowing = true;
-            lock (_shown) _shown.Add(this);
-        }
-
-        public void Dismiss()
-        {
-            IsShowing = false;
-            lock (_shown) _shown.Remove(this);
-        }
-
-        public void Cancel()
-        {
-            Dismiss();
-            CancelEvent?.Invoke(this, EventArgs.Empty);
-        }
-    }
-
-    public enum DialogButtonType
-    {
-        Neutral = -3,
-        Negative = -2,
-        Positive = -1
+        public void Dismiss() => IsShowing = false;
     }
 
     public class AlertDialog : Dialog
     {
-        readonly Dictionary<DialogButtonType, Android.Widget.Button> _buttons = new Dictionary<DialogButtonType, Android.Widget.Button>();
-
-        protected AlertDialog(Context context) : base(context) { }
-
-        public string Title { get; private set; }
-
-        public string Message { get; set; }
-
-        public bool Cancelable { get; private set; } = true;
-
-        public Android.Views.View View { get; private set; }
-
-        /// <summary>The list of a dialog built with SetItems; clicking an item dismisses the dialog.</summary>
-        public Android.Widget.ListView ListView { get; private set; }
-
-        /// <summary>The dialog button; clicking it runs its handler and dismisses the dialog.</summary>
-        public Android.Widget.Button GetButton(int whichButton) => _buttons.TryGetValue((DialogButtonType)whichButton, out var b) ? b : null;
-
-        void addButton(DialogButtonType which, string text, EventHandler<DialogClickEventArgs> handler)
-        {
-            var button = new Android.Widget.Button(Context) { Text = text };
-            button.Click += (s, e) =>
-            {
-                Dismiss();
-                handler?.Invoke(this, new DialogClickEventArgs((int)which));
-            };
-            _buttons[which] = button;
-        }
-
         public class Builder : Java.Lang.Object
         {
-            readonly Context _context;
-            readonly List<Action<AlertDialog>> _steps = new List<Action<AlertDialog>>();
+            public Builder(Context context) { }
 
-            public Builder(Context context) => _context = context;
+            public Builder(Context context, int themeResId) { }
 
-            public Builder(Context context, int themeResId) => _context = context;
+            public Builder SetTitle(string title) => this;
 
-            Builder step(Action<AlertDialog> step)
-            {
-                _steps.Add(step);
-                return this;
-            }
+            public Builder SetMessage(string message) => this;
 
-            public Builder SetTitle(string title) => step(d => d.Title = title);
+            public Builder SetCancelable(bool cancelable) => this;
 
-            public Builder SetMessage(string message) => step(d => d.Message = message);
+            public Builder SetView(Android.Views.View view) => this;
 
-            public Builder SetCancelable(bool cancelable) => step(d => d.Cancelable = cancelable);
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => this;
 
-            public Builder SetView(Android.Views.View view) => step(d => d.View = view);
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
 
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => step(d => d.ListView = new Android.Widget.ListView(d.Context, items, position =>
-            {
-                d.Dismiss();
-                handler?.Invoke(d, new DialogClickEventArgs(position));
-            }));
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
 
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => step(d => d.addButton(DialogButtonType.Positive, text, handler));
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
 
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => step(d => d.addButton(DialogButtonType.Negative, text, handler));
-
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => step(d => d.addButton(DialogButtonType.Neutral, text, handler));
-
-            public AlertDialog Create()
-            {
-                var dialog = new AlertDialog(_context);
-                _steps.ForEach(s => s(dialog));
-                return dialog;
-            }
-
-            public AlertDialog Show()
-            {
-                var dialog = Create();
-                dialog.Show();
-                return dialog;
-            }
+            public AlertDialog Create() => new AlertDialog();
         }
     }
 
     public class ProgressDialog : AlertDialog
     {
-        public ProgressDialog(Context context) : base(context) { }
-
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable) =>
             Show(context, title, message, indeterminate, cancelable, null);
 
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable, EventHandler cancelListener)
         {
-            var dialog = new ProgressDialog(context) { Message = message };
-            if (cancelListener != null)
-                dialog.CancelEvent += cancelListener;
+            var dialog = new ProgressDialog();
             dialog.Show();
             return dialog;
         }
@@ -375,22 +211,17 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
-        OneShot = 0x40000000,
-        NoCreate = 0x20000000,
         CancelCurrent = 0x10000000,
         UpdateCurrent = 0x08000000,
-        Immutable = 0x04000000,
-        Mutable = 0x02000000
+        Immutable = 0x04000000
     }
 
     public class PendingIntent : Java.Lang.Object
     {
         readonly bool _broadcast;
 
-        PendingIntent(Context context, int requestCode, Intent intent, bool broadcast, PendingIntentFlags flags)
+        PendingIntent(Context context, int requestCode, Intent intent, bool broadcast)
         {
-            if ((int)Build.VERSION.SdkInt >= 31 && (flags & (PendingIntentFlags.Immutable | PendingIntentFlags.Mutable)) == 0)
-                throw new Java.Lang.IllegalArgumentException("Targeting S+ (version 31 and above) requires that one of FLAG_IMMUTABLE or FLAG_MUTABLE be specified when creating a PendingIntent.");
             Context = context;
             RequestCode = requestCode;
             Intent = intent;
@@ -404,10 +235,10 @@ namespace Android.App
         internal Intent Intent { get; }
 
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent(context, requestCode, intent, true, flags);
+            new PendingIntent(context, requestCode, intent, true);
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent(context, requestCode, intent, false, flags);
+            new PendingIntent(context, requestCode, intent, false);
 
         public void Send()
         {
@@ -422,13 +253,10 @@ namespace Android.App
 
     public enum AlarmType
     {
-        RtcWakeup = 0,
-        Rtc = 1,
-        ElapsedRealtimeWakeup = 2,
-        ElapsedRealtime = 3
+        ElapsedRealtimeWakeup = 2
     }
 
-    /// <summary>Fires pending intents at their time; one alarm per pending intent.</summary>
+    /// <summary>Fires pending intents at their time (on the elapsed-realtime clock); one alarm per pending intent.</summary>
     public class AlarmManager : Java.Lang.Object
     {
         readonly List<(PendingIntent Operation, Timer Timer)> _alarms = new List<(PendingIntent, Timer)>();
@@ -436,7 +264,6 @@ namespace Android.App
         public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
             Cancel(operation);
-            var now = type >= AlarmType.ElapsedRealtimeWakeup ? SystemClock.ElapsedRealtime() : Java.Lang.JavaSystem.CurrentTimeMillis();
             Timer timer = null;
             timer = new Timer(_ =>
             {
@@ -445,7 +272,7 @@ namespace Android.App
                 operation.Send();
             });
             lock (_alarms) _alarms.Add((operation, timer));
-            timer.Change(Math.Max(0, triggerAtMillis - now), Timeout.Infinite);
+            timer.Change(Math.Max(0, triggerAtMillis - SystemClock.ElapsedRealtime()), Timeout.Infinite);
         }
 
         public void SetExactAndAllowWhileIdle(AlarmType type, long triggerAtMillis, PendingIntent operation) => Set(type, triggerAtMillis, operation);
@@ -466,40 +293,19 @@ namespace Android.App
     public enum NotificationImportance
     {
         Low = 2,
-        Default = 3,
         High = 4
     }
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance)
-        {
-            Id = id;
-            Name = name;
-            Importance = importance;
-        }
+        public NotificationChannel(string id, string name, NotificationImportance importance) => Id = id;
 
-        public string Id { get; }
-
-        public string Name { get; }
-
-        public NotificationImportance Importance { get; }
+        internal string Id { get; }
     }
 
     public class Notification : Java.Lang.Object
     {
-        public const string ExtraTitle = "android.title";
-        public const string ExtraText = "android.text";
-
-        public Bundle Extras { get; } = new Bundle();
-
-        public string ChannelId { get; internal set; }
-
-        public PendingIntent ContentIntent { get; internal set; }
-
         public Action[] Actions { get; internal set; } = new Action[0];
-
-        public bool Ongoing { get; internal set; }
 
         public class Action : Java.Lang.Object
         {
@@ -518,35 +324,19 @@ namespace Android.App
         {
             readonly Notification _notification = new Notification();
 
-            public Builder(Context context, string channelId) => _notification.ChannelId = channelId;
+            public Builder(Context context, string channelId) { }
 
-            public Builder SetContentTitle(string title)
-            {
-                _notification.Extras.Put(ExtraTitle, title);
-                return this;
-            }
+            public Builder SetContentTitle(string title) => this;
 
-            public Builder SetContentText(string text)
-            {
-                _notification.Extras.Put(ExtraText, text);
-                return this;
-            }
+            public Builder SetContentText(string text) => this;
 
             public Builder SetSmallIcon(int icon) => this;
 
-            public Builder SetOngoing(bool ongoing)
-            {
-                _notification.Ongoing = ongoing;
-                return this;
-            }
+            public Builder SetOngoing(bool ongoing) => this;
 
             public Builder SetAutoCancel(bool autoCancel) => this;
 
-            public Builder SetContentIntent(PendingIntent intent)
-            {
-                _notification.ContentIntent = intent;
-                return this;
-            }
+            public Builder SetContentIntent(PendingIntent intent) => this;
 
             public Builder AddAction(int icon, string title, PendingIntent intent)
             {

@@ -37,16 +37,11 @@ namespace Android.Content
 
         public Java.Lang.Object GetSystemService(string name) => Os.GetService(name);
 
-        public virtual void StartActivity(Intent intent)
-        {
-            if (intent.ComponentType != null && !(this is Activity) && !intent.Flags.HasFlag(ActivityFlags.NewTask))
-                throw new AndroidRuntimeException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
-            Os.StartActivity(intent);
-        }
+        public void StartActivity(Intent intent) => Os.StartActivity(intent);
 
         public void SendBroadcast(Intent intent) => Os.SendBroadcast(intent, false);
 
-        public void SendStickyBroadcast(Intent intent) => Os.SendBroadcast(intent, true);
+        internal void SendStickyBroadcast(Intent intent) => Os.SendBroadcast(intent, true);
 
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Os.Register(receiver, filter);
 
@@ -57,38 +52,25 @@ namespace Android.Content
     {
     }
 
-    public class AndroidRuntimeException : Java.Lang.Exception
-    {
-        public AndroidRuntimeException(string message) : base(message) { }
-    }
-
     public class ContentResolver : Java.Lang.Object
     {
-        internal readonly Dictionary<string, string> Values = new Dictionary<string, string>();
     }
 
     [Flags]
     public enum ActivityFlags
     {
-        NoHistory = 0x40000000,
-        SingleTop = 0x20000000,
         NewTask = 0x10000000,
-        ClearTop = 0x04000000,
         ReorderToFront = 0x00020000,
-        NoAnimation = 0x00010000,
-        ClearTask = 0x00008000
+        NoAnimation = 0x00010000
     }
 
     public class Intent : Java.Lang.Object
     {
         public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
-        public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
         public const string ActionCall = "android.intent.action.CALL";
         public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionPowerConnected = "android.intent.action.ACTION_POWER_CONNECTED";
         public const string ActionPowerDisconnected = "android.intent.action.ACTION_POWER_DISCONNECTED";
-        public const string ActionProviderChanged = "android.intent.action.PROVIDER_CHANGED";
         public const string ActionView = "android.intent.action.VIEW";
 
         public Intent() { }
@@ -149,8 +131,6 @@ namespace Android.Content
 
         public int GetIntExtra(string name, int defaultValue) => Extras?.Read(name) is int i ? i : defaultValue;
 
-        public long GetLongExtra(string name, long defaultValue) => Extras?.Read(name) is long l ? l : defaultValue;
-
         public string GetStringExtra(string name) => Extras?.Read(name) as string;
 
         /// <summary>Same action, data and class: the identity Android gives pending intents.</summary>
@@ -188,14 +168,7 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) => Which = which;
-
         public int Which { get; }
-    }
-
-    public interface IDialogInterface
-    {
-        void Dismiss();
     }
 }
 
@@ -218,31 +191,23 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges
     {
-        Orientation = 0x80,
         ScreenSize = 0x400
     }
 
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1
     }
 
     [Flags]
     public enum PackageInfoFlags
     {
-        None = 0,
-        Activities = 1
+        None = 0
     }
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
-
         public string VersionName { get; set; }
-
-        public long LongVersionCode { get; set; }
     }
 
     /// <summary>The installed packages: the app and the phone's system apps.</summary>
@@ -255,9 +220,9 @@ namespace Android.Content.PM
             if (!_installed.Contains(packageName))
                 throw new NameNotFoundException(packageName);
             if (packageName != Application.PackageNameOfApp)
-                return new PackageInfo { PackageName = packageName, VersionName = "1.0" };
+                return new PackageInfo { VersionName = "1.0" };
             var version = Application.Context.GetType().Assembly.GetName().Version ?? new Version(1, 0);
-            return new PackageInfo { PackageName = packageName, VersionName = version.ToString(3), LongVersionCode = version.Major * 10000 + version.Minor * 100 + version.Build };
+            return new PackageInfo { VersionName = version.ToString(3) };
         }
 
         /// <summary>The app's MainLauncher activity.</summary>
@@ -268,7 +233,7 @@ namespace Android.Content.PM
             var launcher = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
                 .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
                 .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && ((ActivityAttribute)Attribute.GetCustomAttribute(t, typeof(ActivityAttribute)))?.MainLauncher == true);
-            return launcher == null ? null : new Intent(Application.Context, launcher).SetAction(Intent.ActionMain);
+            return launcher == null ? null : new Intent(Application.Context, launcher);
         }
 
         public class NameNotFoundException : Java.Lang.Exception

@@ -1,6 +1,6 @@
 // Stands in for Xamarin.Forms.Platform.Android: Forms.Init installs platform services (main-thread
 // queue, timers, named sizes, screen info) so Xamarin.Forms pages, bindings, commands and Application
-// run without a renderer; the renderer base classes keep their element and native control.
+// run without a renderer; the renderer base classes keep their native control.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -18,20 +18,20 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
+        static bool _initialized;
 
         public static Context Context { get; private set; }
 
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
-            if (IsInitialized)
+            if (_initialized)
                 return;
             Device.PlatformServices = new AndroidPlatformServices();
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-            IsInitialized = true;
+            _initialized = true;
         }
 
         /// <summary>The platform's resources: no styles of its own.</summary>
@@ -154,35 +154,17 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
-        {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
-
-        public TElement OldElement { get; }
-
-        public TElement NewElement { get; }
     }
 
-    /// <summary>Holds the Forms element and the native view standing for it.</summary>
+    /// <summary>Holds the native view standing for a Forms element; no renderer pipeline attaches elements here.</summary>
     public abstract class ViewRenderer<TView, TNativeView> : global::Android.Views.ViewGroup
         where TView : View where TNativeView : global::Android.Views.View
     {
         protected ViewRenderer(Context context) : base(context) { }
 
-        public TView Element { get; private set; }
-
         public TNativeView Control { get; private set; }
 
         protected new Context Context => base.Context ?? global::Android.App.Application.Context;
-
-        public void SetElement(TView element)
-        {
-            var old = Element;
-            Element = element;
-            OnElementChanged(new ElementChangedEventArgs<TView>(old, element));
-        }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e) { }
 

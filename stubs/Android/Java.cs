@@ -1,7 +1,6 @@
 // Stands in for Android's Java bridge (Mono.Android: Java.Lang, Java.IO, Java.Net): plain .NET objects, HTTP over HttpClient.
 using System;
 using System.Net.Http;
-using Android.Runtime;
 
 namespace Java.Lang
 {
@@ -9,12 +8,6 @@ namespace Java.Lang
     public class Object : IDisposable
     {
         internal object Value;
-
-        public Object() { }
-
-        public Object(IntPtr handle, JniHandleOwnership transfer) { }
-
-        public IntPtr Handle => IntPtr.Zero;
 
         public void Dispose()
         {
@@ -41,25 +34,9 @@ namespace Java.Lang
 
     public class Exception : System.Exception
     {
-        public Exception() { }
-
         public Exception(string message, System.Exception inner = null) : base(message, inner) { }
     }
 
-    public class IllegalArgumentException : Exception
-    {
-        public IllegalArgumentException(string message) : base(message) { }
-    }
-
-    public class SecurityException : Exception
-    {
-        public SecurityException(string message) : base(message) { }
-    }
-
-    public class JavaSystem
-    {
-        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-    }
 }
 
 namespace Java.IO
@@ -77,7 +54,7 @@ namespace Java.IO
 
     public class IOException : Java.Lang.Exception
     {
-        public IOException(string message, System.Exception inner = null) : base(message, inner) { }
+        public IOException(string message, System.Exception inner) : base(message, inner) { }
     }
 }
 
@@ -87,20 +64,9 @@ namespace Java.Net
     {
         readonly Uri _uri;
 
-        public URL(string spec)
-        {
-            if (!Uri.TryCreate(spec, UriKind.Absolute, out _uri))
-            {
-                throw new MalformedURLException(spec);
-            }
-        }
+        public URL(string spec) => _uri = new Uri(spec);
 
         public URLConnection OpenConnection() => new HttpURLConnection(_uri);
-    }
-
-    public class MalformedURLException : Java.IO.IOException
-    {
-        public MalformedURLException(string spec) : base("no protocol: " + spec) { }
     }
 
     public class URLConnection : Java.Lang.Object
@@ -115,14 +81,11 @@ namespace Java.Net
 
         internal HttpURLConnection(Uri uri) => _uri = uri;
 
-        public int ResponseCode { get; private set; }
-
         public Java.Lang.Object GetContent()
         {
             try
             {
                 using var response = _client.GetAsync(_uri).GetAwaiter().GetResult();
-                ResponseCode = (int)response.StatusCode;
                 return response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             }
             catch (System.Exception e) when (e is HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)

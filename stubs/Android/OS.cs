@@ -28,19 +28,10 @@ namespace Android.OS
         };
 
         public string GetString(string key) => Read(key) as string;
-
-        public void PutString(string key, string value) => Put(key, value);
     }
 
     public enum BuildVersionCodes
     {
-        Lollipop = 21,
-        M = 23,
-        O = 26,
-        P = 28,
-        Q = 29,
-        R = 30,
-        S = 31,
         Tiramisu = 33
     }
 
@@ -54,16 +45,12 @@ namespace Android.OS
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
-
-            public static string Release => "13";
         }
     }
 
     public static class StrictMode
     {
-        internal static VmPolicy Current { get; private set; }
-
-        public static void SetVmPolicy(VmPolicy policy) => Current = policy;
+        public static void SetVmPolicy(VmPolicy policy) { }
 
         public sealed class VmPolicy : Java.Lang.Object
         {
@@ -79,47 +66,27 @@ namespace Android.OS
         public static long ElapsedRealtime() => Environment.TickCount64;
     }
 
-    /// <summary>Runs DoInBackground on a worker thread and OnPostExecute on the main thread; runs once.</summary>
+    /// <summary>Runs DoInBackground on a worker thread.</summary>
     public abstract class AsyncTask : Java.Lang.Object
     {
         Task<Java.Lang.Object> _task;
 
         protected abstract Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params);
 
-        protected virtual void OnPostExecute(Java.Lang.Object result) { }
-
         public AsyncTask Execute(params Java.Lang.Object[] @params)
         {
-            if (_task != null)
-                throw new Java.Lang.IllegalArgumentException("Cannot execute task: the task has already been executed");
-            _task = Task.Run(() =>
-            {
-                var result = DoInBackground(@params);
-                Os.RunOnMain(() => OnPostExecute(result));
-                return result;
-            });
+            _task = Task.Run(() => DoInBackground(@params));
             return this;
         }
 
         public Task<Java.Lang.Object> GetAsync() => _task;
     }
 
-    public enum BatteryStatus
-    {
-        Unknown = 1,
-        Charging = 2,
-        Discharging = 3,
-        NotCharging = 4,
-        Full = 5
-    }
-
     [Flags]
     public enum BatteryPlugged
     {
         None = 0,
-        Ac = 1,
-        Usb = 2,
-        Wireless = 4
+        Ac = 1
     }
 
     /// <summary>Reads the sticky ACTION_BATTERY_CHANGED state.</summary>
@@ -137,7 +104,6 @@ namespace Android.OS
             battery.PutExtra(ExtraLevel, level);
             battery.PutExtra(ExtraScale, 100);
             battery.PutExtra(ExtraPlugged, (int)plugged);
-            battery.PutExtra(ExtraStatus, (int)(plugged == BatteryPlugged.None ? BatteryStatus.Discharging : level >= 100 ? BatteryStatus.Full : BatteryStatus.Charging));
             context.SendStickyBroadcast(battery);
             if ((before == BatteryPlugged.None) != (plugged == BatteryPlugged.None))
                 context.SendBroadcast(new Intent(plugged == BatteryPlugged.None ? Intent.ActionPowerDisconnected : Intent.ActionPowerConnected));
@@ -146,17 +112,6 @@ namespace Android.OS
         public const string ExtraLevel = "level";
         public const string ExtraScale = "scale";
         public const string ExtraPlugged = "plugged";
-        public const string ExtraStatus = "status";
-
-        public bool IsCharging
-        {
-            get
-            {
-                var state = Application.Context.RegisterReceiver(null, new IntentFilter(Intent.ActionBatteryChanged));
-                var status = (BatteryStatus)state.GetIntExtra(ExtraStatus, (int)BatteryStatus.Unknown);
-                return status == BatteryStatus.Charging || status == BatteryStatus.Full;
-            }
-        }
     }
 
     public class PowerManager : Java.Lang.Object
@@ -175,33 +130,10 @@ namespace Android.OS
         }
     }
 
-    /// <summary>Vibrates for a time or a pattern; IsVibrating tells whether it is running now.</summary>
+    /// <summary>The stand-in phone does not shake.</summary>
     public class Vibrator : Java.Lang.Object
     {
-        Timer _timer;
-
-        public bool HasVibrator => true;
-
-        public bool IsVibrating { get; private set; }
-
-        public void Vibrate(long milliseconds) => Vibrate(new[] { 0L, milliseconds }, -1);
-
-        public void Vibrate(long[] pattern, int repeat)
-        {
-            Cancel();
-            long total = 0;
-            foreach (var p in pattern)
-                total += p;
-            IsVibrating = true;
-            if (repeat < 0)
-                _timer = new Timer(_ => IsVibrating = false, null, total, Timeout.Infinite);
-        }
-
-        public void Cancel()
-        {
-            _timer?.Dispose();
-            IsVibrating = false;
-        }
+        public void Vibrate(long milliseconds) { }
     }
 }
 

@@ -28,8 +28,6 @@ namespace Android.OS
 
         public static Looper MainLooper { get; } = new Looper();
 
-        public static Looper MyLooper() => MainLooper.IsCurrentThread ? MainLooper : null;
-
         public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
         internal void Post(Action action) => _queue.Add(action);
@@ -75,9 +73,6 @@ namespace Android.Runtime
 {
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2
     }
 
     /// <summary>The Java name of a class, as the manifest refers to it.</summary>
@@ -101,7 +96,6 @@ namespace Android.Runtime
         static List<(Type Type, string[] Actions)> _manifestReceivers;
         static int _scannedAssemblies;
         internal static readonly List<Activity> Activities = new List<Activity>();
-        internal static readonly List<Intent> SystemIntents = new List<Intent>();
         internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
         internal static readonly List<Application.IActivityLifecycleCallbacks> LifecycleCallbacks = new List<Application.IActivityLifecycleCallbacks>();
 
@@ -112,7 +106,6 @@ namespace Android.Runtime
             battery.PutExtra(Android.OS.BatteryManager.ExtraLevel, 100);
             battery.PutExtra(Android.OS.BatteryManager.ExtraScale, 100);
             battery.PutExtra(Android.OS.BatteryManager.ExtraPlugged, 0);
-            battery.PutExtra(Android.OS.BatteryManager.ExtraStatus, (int)Android.OS.BatteryStatus.Discharging);
             _sticky[battery.Action] = battery;
         }
 
@@ -164,11 +157,7 @@ namespace Android.Runtime
 
         internal static void Unregister(BroadcastReceiver receiver)
         {
-            lock (_lock)
-            {
-                if (_registered.RemoveAll(r => r.Receiver == receiver) == 0)
-                    throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
-            }
+            lock (_lock) _registered.RemoveAll(r => r.Receiver == receiver);
         }
 
         /// <summary>Delivers on the main thread: explicit intents to their class, others to every matching receiver.</summary>
@@ -241,13 +230,12 @@ namespace Android.Runtime
         internal static Activity Top => Activities.LastOrDefault();
 
         /// <summary>Runs the activity lifecycle on the main thread; intents without a class go to the system apps.</summary>
-        internal static void StartActivity(Intent intent, Activity caller = null, int requestCode = -1)
+        internal static void StartActivity(Intent intent)
         {
             RunOnMain(() =>
             {
                 if (intent.ComponentType == null)
                 {
-                    SystemIntents.Add(intent);
                     // The system apps: the dialer calls, the settings screens get the user's consent.
                     switch (intent.Action)
                     {
@@ -257,9 +245,6 @@ namespace Android.Runtime
                         case Android.Provider.Settings.ActionManageOverlayPermission:
                             lock (GrantedPermissions) GrantedPermissions.Add(Android.Manifest.Permission.SystemAlertWindow);
                             break;
-                        case Android.Provider.Settings.ActionManageWriteSettings:
-                            lock (GrantedPermissions) GrantedPermissions.Add(Android.Manifest.Permission.WriteSettings);
-                            break;
                         case Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations:
                             ((Android.OS.PowerManager)GetService(Context.PowerService)).SetIgnoringBatteryOptimizations(Application.PackageNameOfApp);
                             break;
@@ -268,34 +253,26 @@ namespace Android.Runtime
                 }
 
                 var previous = Top;
-                var launchMode = intent.ComponentType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
+                var singleTask = intent.ComponentType.GetCustomAttribute<ActivityAttribute>()?.LaunchMode == LaunchMode.SingleTask;
                 var existing = Activities.LastOrDefault(a => a.GetType() == intent.ComponentType);
-                if (existing != null && (launchMode != LaunchMode.Multiple || (existing == previous && intent.Flags.HasFlag(ActivityFlags.SingleTop))))
+                if (existing != null && singleTask)
                 {
+                    // The running instance comes to the front with the new intent.
+                    previous.PerformPause();
+                    Activities.Remove(existing);
+                    Activities.Add(existing);
+                    existing.Intent = intent;
                     if (existing != previous)
-                    {
-                        previous?.PerformPause();
-                        Activities.Remove(existing);
-                        Activities.Add(existing);
-                        existing.PerformNewIntent(intent);
                         existing.PerformStart();
-                        existing.PerformResume();
-                        previous?.PerformStop();
-                    }
-                    else
-                    {
-                        existing.PerformPause();
-                        existing.PerformNewIntent(intent);
-                        existing.PerformResume();
-                    }
+                    existing.PerformResume();
+                    if (existing != previous)
+                        previous.PerformStop();
                     return;
                 }
 
                 previous?.PerformPause();
                 var activity = (Activity)Activator.CreateInstance(intent.ComponentType);
                 activity.Intent = intent;
-                activity.Caller = requestCode >= 0 ? caller : null;
-                activity.RequestCode = requestCode;
                 Activities.Add(activity);
                 activity.PerformCreate();
                 activity.PerformStart();
@@ -321,8 +298,6 @@ namespace Android.Runtime
                 Activities.Remove(activity);
                 if (wasTop && Top != null)
                 {
-                    if (activity.Caller != null && activity.Caller == Top)
-                        Top.PerformActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
                     Top.PerformStart();
                     Top.PerformResume();
                 }

@@ -1,5 +1,5 @@
 // Stands in for Android.Views, Android.Widget and Android.Resource (Mono.Android): views only keep
-// their state (there is no drawing), toasts are logged.
+// their state (there is no drawing), toasts are printed.
 using System;
 using Android.Content;
 using Android.Util;
@@ -8,9 +8,7 @@ namespace Android.Views
 {
     public enum ViewStates
     {
-        Visible = 0,
-        Invisible = 4,
-        Gone = 8
+        Visible = 0
     }
 
     public class View : Java.Lang.Object
@@ -19,17 +17,7 @@ namespace Android.Views
 
         public Context Context { get; }
 
-        public int Id { get; set; }
-
         public ViewStates Visibility { get; set; }
-
-        public event EventHandler Click;
-
-        public bool PerformClick()
-        {
-            Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
-        }
     }
 
     public class ViewGroup : View
@@ -45,13 +33,8 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        /// <summary>The layout's root view, carrying the layout id.</summary>
-        public View Inflate(int resource, ViewGroup root) => new ViewGroup(_context) { Id = resource };
-    }
-
-    public class WindowManagerBadTokenException : Java.Lang.Exception
-    {
-        public WindowManagerBadTokenException(string message) : base(message) { }
+        /// <summary>The layout's root view.</summary>
+        public View Inflate(int resource, ViewGroup root) => new ViewGroup(_context);
     }
 
     public enum Keycode
@@ -86,59 +69,25 @@ namespace Android.Widget
 {
     using Android.Views;
 
-    public class TextView : View
-    {
-        public TextView(Context context) : base(context) { }
-
-        public string Text { get; set; }
-    }
-
-    public class Button : TextView
-    {
-        public Button(Context context) : base(context) { }
-    }
-
-    public class EditText : TextView
+    public class EditText : View
     {
         public EditText(Context context) : base(context) { }
+
+        public string Text { get; set; }
 
         public string Hint { get; set; }
     }
 
-    public class CheckBox : Button
+    public class CheckBox : View
     {
-        public CheckBox(Context context) : base(context) => Click += (s, e) => Checked = !Checked;
+        public CheckBox(Context context) : base(context) { }
 
         public bool Checked { get; set; }
     }
 
-    public class ListView : ViewGroup
-    {
-        readonly string[] _items;
-        readonly Action<int> _itemClick;
-
-        internal ListView(Context context, string[] items, Action<int> itemClick) : base(context)
-        {
-            _items = items;
-            _itemClick = itemClick;
-        }
-
-        public int Count => _items.Length;
-
-        public Java.Lang.Object GetItemAtPosition(int position) => _items[position];
-
-        public bool PerformItemClick(View view, int position, long id)
-        {
-            _itemClick(position);
-            return true;
-        }
-    }
-
     public class ProgressBar : View
     {
-        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context) => StyleAttribute = defStyleAttr;
-
-        public int StyleAttribute { get; }
+        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context) { }
     }
 
     public class RelativeLayout : ViewGroup
@@ -148,17 +97,17 @@ namespace Android.Widget
 
     public enum ToastLength
     {
-        Short = 0,
-        Long = 1
+        Short = 0
     }
 
+    /// <summary>A short message; written to standard output.</summary>
     public class Toast : Java.Lang.Object
     {
         string _text;
 
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { _text = text };
 
-        public void Show() => Log.Info("Toast", _text);
+        public void Show() => Console.WriteLine("Toast: " + _text);
     }
 }
 
@@ -187,7 +136,6 @@ namespace Android
             public const string ReadPhoneState = "android.permission.READ_PHONE_STATE";
             public const string SystemAlertWindow = "android.permission.SYSTEM_ALERT_WINDOW";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
-            public const string WriteSettings = "android.permission.WRITE_SETTINGS";
         }
     }
 }

@@ -53,11 +53,8 @@ namespace VALSAFEN.StubServer
         private readonly HashSet<string> _removedDevices = new();
         private readonly Dictionary<string, (string Code, bool Confirmed)> _emailCodes = new();
         private readonly Dictionary<string, JsonNode> _settings = new();          // device id -> settings
-        private readonly Dictionary<string, JsonNode> _status = new();
         private readonly List<JsonObject> _events = new();
         private readonly List<JsonObject> _alarms = new();
-        private readonly List<JsonNode> _log = new();
-        private readonly List<JsonNode> _confirmations = new();
         private readonly Random _random = new();
 
         public Backend()
@@ -79,12 +76,7 @@ namespace VALSAFEN.StubServer
         {
             // ---- resolver ----
             app.MapGet("/resolver/countries", (HttpContext c) => Results.Json(countries(c)));
-            app.MapPost("/resolver/log", (JsonObject log) =>
-            {
-                lock (_lock)
-                    _log.Add(log);
-                return Results.Ok();
-            });
+            app.MapPost("/resolver/log", () => Results.Ok());
             app.MapPost("/resolver/email/code", (JsonObject r) =>
             {
                 var code = _random.Next(100000, 1000000).ToString();
@@ -192,10 +184,9 @@ namespace VALSAFEN.StubServer
                     m[key] = p[key]?.DeepClone();
                 return Results.Json(true);
             }));
-            portal.MapPost("/confirmations", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { _confirmations.Add(r); return Results.Json(true); }));
-            portal.MapPost("/devices/pushtoken", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { m["PushToken"] = r.DeepClone(); return Results.Json(true); }));
-            portal.MapPost("/status", (HttpContext c, JsonObject r) => authorized(c, (d, m) => { _status[d] = r; return Results.Json(true); }));
-            portal.MapPost("/devices/battery", (HttpContext c, JsonArray r) => authorized(c, (d, m) => { m["Beacons"] = r.DeepClone(); return Results.Json(true); }));
+            // Confirmations, push tokens, status and beacon batteries are only accepted: nothing reads them back.
+            foreach (var path in new[] { "/confirmations", "/devices/pushtoken", "/status", "/devices/battery" })
+                portal.MapPost(path, (HttpContext c) => authorized(c, (d, m) => Results.Json(true)));
             portal.MapPost("/devices/cradle", (HttpContext c) => authorized(c, (d, m) => Results.Json(addEvent(d, m, new JsonObject { ["EventKind"] = "Cradle" }))));
             portal.MapGet("/settings", (HttpContext c) => authorized(c, (d, m) => _settings.TryGetValue(d, out var s) ? Results.Json(s) : Results.NoContent()));
             portal.MapPut("/settings", (HttpContext c, JsonObject s) => authorized(c, (d, m) => { _settings[d] = s; return Results.Json(true); }));
