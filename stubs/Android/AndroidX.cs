@@ -1,5 +1,5 @@
 // Stands in for the AndroidX libraries (AppCompat, Core) as the app calls them; permission state is
-// kept by the stand-in OS (Os.cs).
+// kept by the stand-in OS (Os, in Phone.cs).
 using System.Linq;
 using Android.App;
 using Android.Content;

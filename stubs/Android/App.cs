@@ -1,5 +1,5 @@
 // Stands in for Android.App (Mono.Android): application, activities with their lifecycle, dialogs,
-// pending intents, alarms and notifications; state is kept by the stand-in OS (Os.cs).
+// pending intents, alarms and notifications; state is kept by the stand-in OS (Os, in Phone.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 // Stands in for Android.Content and Android.Content.PM (Mono.Android): contexts, intents, receivers,
-// the package manager; delivery and state are kept by the stand-in OS (Os.cs).
+// the package manager; delivery and state are kept by the stand-in OS (Os, in Phone.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -210,10 +210,10 @@ namespace Android.Content.PM
         public string VersionName { get; set; }
     }
 
-    /// <summary>The installed packages: the app and the phone's system apps.</summary>
+    /// <summary>The installed packages: the app and Google Play services.</summary>
     public class PackageManager : Java.Lang.Object
     {
-        static readonly string[] _installed = { Application.PackageNameOfApp, "com.google.android.gms", "com.android.settings", "com.android.dialer" };
+        static readonly string[] _installed = { Application.PackageNameOfApp, "com.google.android.gms" };
 
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {

@@ -1,6 +1,6 @@
 // Stands in for the system services of Mono.Android (Android.Media, Android.Locations,
-// Android.Telephony, Android.Bluetooth, Android.Net, Android.Provider, Android.Util): each keeps the
-// phone's state and tells the app about changes the way Android does (broadcasts, listeners).
+// Android.Telephony, Android.Bluetooth, Android.Net, Android.Provider, Android.Util) of a phone with
+// GPS, Wi-Fi and Bluetooth on and nothing else around; what changes is told the way Android does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
