@@ -195,11 +195,9 @@ namespace Android.Telephony
 
     public class SignalStrength : Java.Lang.Object
     {
-        public SignalStrength(int gsmSignalStrength) => GsmSignalStrength = gsmSignalStrength;
-
         public bool IsGsm => true;
 
-        public int GsmSignalStrength { get; }
+        public int GsmSignalStrength => 20;
     }
 
     public class PhoneStateListener : Java.Lang.Object
@@ -215,15 +213,10 @@ namespace Android.Telephony
     public class TelephonyManager : Java.Lang.Object
     {
         readonly List<(PhoneStateListener Listener, PhoneStateListenerFlags Events)> _listeners = new List<(PhoneStateListener, PhoneStateListenerFlags)>();
+        CallState _callState = CallState.Idle;
         string _number = string.Empty;
 
-        public CallState CallState { get; private set; } = CallState.Idle;
-
-        public ServiceState ServiceState { get; } = new ServiceState();
-
-        public SignalStrength SignalStrength { get; } = new SignalStrength(20);
-
-        public string Line1Number { get; set; } = "+4915112345678";
+        public string Line1Number => "+4915112345678";
 
         public void Listen(PhoneStateListener listener, PhoneStateListenerFlags events)
         {
@@ -239,17 +232,17 @@ namespace Android.Telephony
         void notify(PhoneStateListener listener, PhoneStateListenerFlags events)
         {
             if (events.HasFlag(PhoneStateListenerFlags.ServiceState))
-                listener.OnServiceStateChanged(ServiceState);
+                listener.OnServiceStateChanged(new ServiceState());
             if (events.HasFlag(PhoneStateListenerFlags.SignalStrengths))
-                listener.OnSignalStrengthsChanged(SignalStrength);
+                listener.OnSignalStrengthsChanged(new SignalStrength());
             if (events.HasFlag(PhoneStateListenerFlags.CallState))
-                listener.OnCallStateChanged(CallState, _number);
+                listener.OnCallStateChanged(_callState, _number);
         }
 
         /// <summary>The dialer places the call: the phone goes off hook.</summary>
         internal void Dial(string number)
         {
-            CallState = CallState.Offhook;
+            _callState = CallState.Offhook;
             _number = number ?? string.Empty;
             (PhoneStateListener, PhoneStateListenerFlags)[] listeners;
             lock (_listeners) listeners = _listeners.Where(l => l.Events.HasFlag(PhoneStateListenerFlags.CallState)).ToArray();
