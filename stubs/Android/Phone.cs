@@ -117,7 +117,7 @@ namespace Android.Runtime
                 Android.OS.Looper.MainLooper.Post(action);
         }
 
-        internal static T Service<T>(string name, Func<T> create) where T : Java.Lang.Object
+        static T Service<T>(string name, Func<T> create) where T : Java.Lang.Object
         {
             lock (_lock)
             {
