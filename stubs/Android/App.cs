@@ -23,8 +23,6 @@ namespace Android.App
         /// <summary>The process's application context (a plain Application until the app's own is created).</summary>
         public static Context Context => _context ?? new Application();
 
-        public override Context ApplicationContext => this;
-
         public virtual void OnCreate() { }
 
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => Os.LifecycleCallbacks.Add(callback);
@@ -45,8 +43,6 @@ namespace Android.App
     public class Activity : ContextWrapper
     {
         public Intent Intent { get; set; }
-
-        public Application Application => Application.Context as Application;
 
         protected internal virtual void OnCreate(Bundle savedInstanceState) { }
 

@@ -22,7 +22,7 @@ namespace Android.Content
         public const string VibratorService = "vibrator";
         public const string WifiService = "wifi";
 
-        public virtual Context ApplicationContext => Application.Context;
+        public Context ApplicationContext => Application.Context;
 
         public string PackageName => Application.PackageNameOfApp;
 
@@ -230,9 +230,7 @@ namespace Android.Content.PM
         {
             if (packageName != Application.PackageNameOfApp)
                 return null;
-            var launcher = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && ((ActivityAttribute)Attribute.GetCustomAttribute(t, typeof(ActivityAttribute)))?.MainLauncher == true);
+            var launcher = Os.LoadedTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && ((ActivityAttribute)Attribute.GetCustomAttribute(t, typeof(ActivityAttribute)))?.MainLauncher == true);
             return launcher == null ? null : new Intent(Application.Context, launcher);
         }
 

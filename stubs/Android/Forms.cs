@@ -131,7 +131,7 @@ namespace Xamarin.Forms
         /// <summary>The app's private files folder.</summary>
         class AppFiles : IIsolatedStorageFile
         {
-            static readonly string _root = Path.Combine(Path.GetTempPath(), global::Android.App.Application.PackageNameOfApp, "files");
+            static readonly string _root = global::Android.App.Application.Context.FilesDir.AbsolutePath;
 
             string full(string path) => Path.Combine(_root, path);
 

@@ -186,6 +186,10 @@ namespace Android.Runtime
             });
         }
 
+        /// <summary>The classes of the assemblies loaded in the process (the app's package).</summary>
+        internal static IEnumerable<Type> LoadedTypes() => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } });
+
         /// <summary>
         /// Receivers the package declares: enabled [BroadcastReceiver]s with an [IntentFilter], and the
         /// &lt;receiver&gt; entries of the AndroidManifest.xml next to the app (these override the attributes).
@@ -197,9 +201,7 @@ namespace Android.Runtime
                 return _manifestReceivers;
 
             _scannedAssemblies = assemblies.Length;
-            var types = assemblies.Where(a => !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-                .Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract).ToList();
+            var types = LoadedTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract).ToList();
             var result = new Dictionary<Type, string[]>();
             foreach (var type in types)
             {
