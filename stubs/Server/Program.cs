@@ -53,7 +53,7 @@ namespace VALSAFEN.StubServer
         private readonly HashSet<string> _removedDevices = new();
         private readonly Dictionary<string, (string Code, bool Confirmed)> _emailCodes = new();
         private readonly Dictionary<string, JsonNode> _settings = new();          // device id -> settings
-        private readonly List<JsonObject> _events = new();
+        private int _eventCount;
         private readonly List<JsonObject> _alarms = new();
         private readonly Random _random = new();
 
@@ -281,16 +281,14 @@ namespace VALSAFEN.StubServer
         }
 
         /// <summary>
-        /// Stores the event and answers its EventState: CancelX cancels the member's open X
-        /// alarms (4 Canceled); tracking, pre-alarm, test and cradle kinds are only stored (2 Ok);
-        /// every other kind raises an alarm for the member's organisation (1 Created).
+        /// Numbers the event and answers its EventState: CancelX cancels the member's open X
+        /// alarms (4 Canceled); tracking, pre-alarm, test, cradle and status kinds only move the open
+        /// alarms to their position (2 Ok); every other kind raises an alarm for the member's organisation (1 Created).
         /// </summary>
         private int addEvent(string deviceId, JsonObject member, JsonObject e)
         {
             var kind = str(e, "EventKind") ?? "";
-            e["DeviceId"] = deviceId;
-            e["Id"] = _events.Count + 1;
-            _events.Add(e);
+            e["Id"] = ++_eventCount;
             var open = _alarms.Where(a => (int)a["MemberId"] == (int)member["MemberId"] && (int)a["StateCode"] < 5).ToList();
             if (kind.StartsWith("Cancel"))
             {
