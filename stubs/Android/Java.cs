@@ -21,15 +21,9 @@ namespace Java.Lang
 
         public static implicit operator Object(bool value) => new Object { Value = value };
 
-        public static implicit operator Object(int value) => new Object { Value = value };
-
         public static implicit operator Object(string value) => value == null ? null : new Object { Value = value };
 
         public static explicit operator bool(Object value) => (bool)value.Value;
-
-        public static explicit operator int(Object value) => (int)value.Value;
-
-        public static explicit operator string(Object value) => value?.ToString();
     }
 
     public class Exception : System.Exception
