@@ -121,11 +121,7 @@ namespace Android.Content
 
         public Intent PutExtra(string name, int value) => put(name, value);
 
-        public Intent PutExtra(string name, long value) => put(name, value);
-
         public Intent PutExtra(string name, string value) => put(name, value);
-
-        public Intent PutExtra(string name, Java.Lang.Object value) => put(name, value);
 
         public bool GetBooleanExtra(string name, bool defaultValue) => Extras?.Read(name) is bool b ? b : defaultValue;
 

@@ -18,16 +18,9 @@ namespace Android.OS
 
         internal object Read(string key) => _values.TryGetValue(key, out var v) ? v : null;
 
-        public bool ContainsKey(string key) => _values.ContainsKey(key);
+        internal bool ContainsKey(string key) => _values.ContainsKey(key);
 
-        public Java.Lang.Object Get(string key) => Read(key) switch
-        {
-            null => null,
-            Java.Lang.Object o => o,
-            var v => new Java.Lang.Object { Value = v }
-        };
-
-        public string GetString(string key) => Read(key) as string;
+        public Java.Lang.Object Get(string key) => Read(key) is { } v ? new Java.Lang.Object { Value = v } : null;
     }
 
     public enum BuildVersionCodes
