@@ -34,7 +34,7 @@ namespace Xamarin.Forms.Maps
     {
         private const double _MetersPerMile = 1609.344;
 
-        public Distance(double meters)
+        private Distance(double meters)
         {
             Meters = meters;
         }
@@ -54,7 +54,7 @@ namespace Xamarin.Forms.Maps
     {
         private const double _EarthCircumferenceKm = 40075.0;
 
-        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
+        private MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
         {
             Center = center;
             LatitudeDegrees = latitudeDegrees;
