@@ -76,7 +76,7 @@ namespace Android.Runtime
     }
 
     /// <summary>The Java name of a class, as the manifest refers to it.</summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Class)]
     public class RegisterAttribute : Attribute
     {
         public RegisterAttribute(string name) => Name = name;
