@@ -34,14 +34,12 @@ namespace Xamarin.Forms.Maps
     {
         private const double _MetersPerMile = 1609.344;
 
-        public Distance(double meters)
+        private Distance(double meters)
         {
             Meters = meters;
         }
 
         public double Meters { get; }
-
-        public double Kilometers => Meters / 1000.0;
 
         public static Distance FromMiles(double miles)
         {
@@ -56,7 +54,7 @@ namespace Xamarin.Forms.Maps
     {
         private const double _EarthCircumferenceKm = 40075.0;
 
-        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
+        private MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
         {
             Center = center;
             LatitudeDegrees = latitudeDegrees;
@@ -71,7 +69,7 @@ namespace Xamarin.Forms.Maps
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
-            double latitudeDegrees = radius.Kilometers / _EarthCircumferenceKm * 360.0;
+            double latitudeDegrees = radius.Meters / 1000.0 / _EarthCircumferenceKm * 360.0;
             double longitudeDegrees = latitudeDegrees / Math.Cos(center.Latitude * Math.PI / 180.0);
             return new MapSpan(center, 2 * latitudeDegrees, 2 * longitudeDegrees);
         }
