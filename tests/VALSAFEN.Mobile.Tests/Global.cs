@@ -95,7 +95,8 @@ namespace VALSAFEN.Mobile.Tests
             return global;
         }
 
-        public static async Task<Global> StartApp()
+        /// <param name="replace">Registrations that take the place of the app's own.</param>
+        public static async Task<Global> StartApp(Action<ContainerBuilder> replace = null)
         {
             var global = new Global();
             global._server = VALSAFEN.StubServer.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
@@ -107,7 +108,11 @@ namespace VALSAFEN.Mobile.Tests
                 ConfigDroid.IocRegister(b);
                 b.RegisterInstance<IConfigXmlParser>(global);
                 b.RegisterInstance<IHttpClientFactory>(global);
-            }, null, ConfigCommon.IocRegisterViewModel);
+            }, null, b =>
+            {
+                ConfigCommon.IocRegisterViewModel(b);
+                replace?.Invoke(b);
+            });
             return global;
         }
 

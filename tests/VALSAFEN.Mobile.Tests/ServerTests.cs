@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Autofac;
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
@@ -12,7 +13,6 @@ using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
-using VALSAFEN.Mobile.Common.ViewModels;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
@@ -23,11 +23,12 @@ namespace VALSAFEN.Mobile.Tests
     [Collection("Global")]
     public class ServerTests : IAsyncLifetime
     {
+        private readonly IStatusBarService _statusBar = Recorder.Create<IStatusBarService>();
         private Global _app;
 
         public async Task InitializeAsync()
         {
-            _app = await Global.StartApp();
+            _app = await Global.StartApp(b => b.RegisterInstance(_statusBar));
         }
 
         public Task DisposeAsync() => _app.DisposeAsync().AsTask();
@@ -78,7 +79,7 @@ namespace VALSAFEN.Mobile.Tests
         {
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto()));
 
-            Assert.Contains(StatusBarViewModel.EmptyUrlProblem, Ioc.Resolve<StatusBarViewModel>().Problems);
+            Assert.Contains(Recorder.Calls(_statusBar), c => c.Method == nameof(IStatusBarService.ShowEmptyUrlProblems));
         }
 
         [Fact]
