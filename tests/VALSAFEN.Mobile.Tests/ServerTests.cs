@@ -13,6 +13,8 @@ using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
@@ -23,12 +25,11 @@ namespace VALSAFEN.Mobile.Tests
     [Collection("Global")]
     public class ServerTests : IAsyncLifetime
     {
-        private readonly IStatusBarService _statusBar = Recorder.Create<IStatusBarService>();
         private Global _app;
 
         public async Task InitializeAsync()
         {
-            _app = await Global.StartApp(b => b.RegisterInstance(_statusBar));
+            _app = await Global.StartApp();
         }
 
         public Task DisposeAsync() => _app.DisposeAsync().AsTask();
@@ -77,9 +78,12 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task Empty_base_url_goes_to_the_empty_url_handler()
         {
+            var toolbar = new List<ToolbarItem>();
+            Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
+
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto()));
 
-            Assert.Contains(Recorder.Calls(_statusBar), c => c.Method == nameof(IStatusBarService.ShowEmptyUrlProblems));
+            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.EmptyUrlProblem);
         }
 
         [Fact]

@@ -52,6 +52,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public void CleanStatusBar()
         {
             _problems.Clear();
+            showProblems();
             CleanStatusBarItems();
         }
 
@@ -108,6 +109,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public void UpdateToolbarItems(IList<ToolbarItem> toolbarItems)
         {
             ToolbarItems = toolbarItems;
+            showProblems();
             NotifyPropertyChanged(nameof(ToolbarItems));
         }
 
@@ -124,6 +126,23 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             NotifyPropertyChanged(nameof(Items));
         }
 
+        /// <summary>
+        /// The problems are the items of the page's toolbar that App hands over.
+        /// </summary>
+        private void showProblems()
+        {
+            if (ToolbarItems == null)
+            {
+                return;
+            }
+
+            ToolbarItems.Clear();
+            foreach (var problem in _problems)
+            {
+                ToolbarItems.Add(new ToolbarItem { Text = problem });
+            }
+        }
+
         private void set(string problem, bool isShown, bool isNeedSound = false)
         {
             var isChanged = isShown ? _problems.Add(problem) : _problems.Remove(problem);
@@ -131,6 +150,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 return;
             }
+
+            showProblems();
 
             if (isNeedSound)
             {
