@@ -60,6 +60,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidApplicationInfoService>().As<IApplicationInfoService>().SingleInstance();
             container.RegisterType<DroidLogger>().As<ILogger>().SingleInstance();
             container.RegisterInstance(DroidFolder.Instance).As<IFolder>();
+            container.RegisterType<DroidBootManager>().As<IBootManager>().SingleInstance();
         }
     }
 }

@@ -52,6 +52,14 @@ namespace Android.Content
     {
     }
 
+    /// <summary>A component of the package, named by its class.</summary>
+    public class ComponentName : Java.Lang.Object
+    {
+        public ComponentName(Context context, Java.Lang.Class cls) => Type = cls.Type;
+
+        internal Type Type { get; }
+    }
+
     public class ContentResolver : Java.Lang.Object
     {
     }
@@ -206,6 +214,19 @@ namespace Android.Content.PM
         public string VersionName { get; set; }
     }
 
+    public enum ComponentEnabledState
+    {
+        Default = 0,
+        Enabled = 1,
+        Disabled = 2
+    }
+
+    [Flags]
+    public enum ComponentEnableOption
+    {
+        DontKillApp = 1
+    }
+
     /// <summary>The installed packages: the app and Google Play services.</summary>
     public class PackageManager : Java.Lang.Object
     {
@@ -228,6 +249,13 @@ namespace Android.Content.PM
                 return null;
             var launcher = Os.LoadedTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && ((ActivityAttribute)Attribute.GetCustomAttribute(t, typeof(ActivityAttribute)))?.MainLauncher == true);
             return launcher == null ? null : new Intent(Application.Context, launcher);
+        }
+
+        /// <summary>A receiver of the manifest that is disabled gets no broadcasts until it is enabled again.</summary>
+        public void SetComponentEnabledSetting(ComponentName componentName, ComponentEnabledState newState, ComponentEnableOption flags)
+        {
+            lock (Os.ComponentStates)
+                Os.ComponentStates[componentName.Type] = newState;
         }
 
         public class NameNotFoundException : Java.Lang.Exception

@@ -26,6 +26,14 @@ namespace Java.Lang
         public static explicit operator bool(Object value) => (bool)value.Value;
     }
 
+    /// <summary>The Java class of a .NET type.</summary>
+    public class Class : Object
+    {
+        internal System.Type Type;
+
+        public static Class FromType(System.Type type) => new Class { Type = type };
+    }
+
     public class Exception : System.Exception
     {
         public Exception(string message, System.Exception inner = null) : base(message, inner) { }

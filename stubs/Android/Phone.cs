@@ -97,6 +97,7 @@ namespace Android.Runtime
         static int _scannedAssemblies;
         internal static readonly List<Activity> Activities = new List<Activity>();
         internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        internal static readonly Dictionary<Type, Android.Content.PM.ComponentEnabledState> ComponentStates = new Dictionary<Type, Android.Content.PM.ComponentEnabledState>();
         internal static readonly List<Application.IActivityLifecycleCallbacks> LifecycleCallbacks = new List<Application.IActivityLifecycleCallbacks>();
 
         static Os()
@@ -175,7 +176,7 @@ namespace Android.Runtime
                 else
                 {
                     receivers.AddRange(_registered.Where(r => r.Filter.Matches(intent)).Select(r => r.Receiver));
-                    receivers.AddRange(manifestReceivers().Where(r => r.Actions.Contains(intent.Action))
+                    receivers.AddRange(manifestReceivers().Where(r => r.Actions.Contains(intent.Action) && isEnabled(r.Type))
                         .Select(r => (BroadcastReceiver)Activator.CreateInstance(r.Type)));
                 }
             }
@@ -184,6 +185,12 @@ namespace Android.Runtime
                 foreach (var receiver in receivers)
                     receiver.OnReceive(Application.Context, intent);
             });
+        }
+
+        static bool isEnabled(Type receiver)
+        {
+            lock (ComponentStates)
+                return !ComponentStates.TryGetValue(receiver, out var state) || state != Android.Content.PM.ComponentEnabledState.Disabled;
         }
 
         /// <summary>The classes of the assemblies loaded in the process (the app's package).</summary>

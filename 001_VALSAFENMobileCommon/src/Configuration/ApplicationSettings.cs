@@ -70,7 +70,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
         public bool IsMandownChargingMode { get => get(false); set => set(value); }
         public bool DontShowAgainCharging { get => get(false); set => set(value); }
         public bool IsRestPositionEnabled { get => get(false); set => set(value); }
-        public bool IsAutostartEnabled { get => get(false); set => set(value); }
+        public bool IsAutostartEnabled { get => get(true); set => set(value); }
         public bool IsGpsAccuracyFilterEnabled { get => get(false); set => set(value); }
         public bool IsLifecheckAccuracyFilterEnabled { get => get(false); set => set(value); }
         public BeaconMode BeaconModeOption { get => (BeaconMode)get(0); set => set((int)value); }
@@ -105,6 +105,14 @@ namespace VALSAFEN.Mobile.Common.Configuration
         public bool IsLowVolume { get => get(false); set => set(value); }
         public string ConfirmationNotificationId { get => get((string)null); set => set(value); }
         public DateTime ActiveExpirationDate { get => _settings.GetValueOrDefault(nameof(ActiveExpirationDate), DateTime.MinValue); set => _settings.AddOrUpdateValue(nameof(ActiveExpirationDate), value); }
+        public bool IsLifecheckOnDisconnectionActiveInCharger { get => get(true); set => set(value); }
+        public bool IsLoudNewAlarmToneEnabled { get => get(false); set => set(value); }
+        public bool IsLoudAlarmChangedToneEnabled { get => get(false); set => set(value); }
+        public bool IsUpdateNotificationEnabled { get => get(true); set => set(value); }
+        public bool HideOwnAlarms { get => get(false); set => set(value); }
+        public bool IsTrafficLightEnabled { get => get(false); set => set(value); }
+        public bool IsPttButtonEnabled { get => get(false); set => set(value); }
+        public bool IsXCoverEmergencyButtonEnabled { get => get(false); set => set(value); }
 
         private bool get(bool defaultValue, [CallerMemberName] string key = null) => _settings.GetValueOrDefault(key, defaultValue);
         private int get(int defaultValue, [CallerMemberName] string key = null) => _settings.GetValueOrDefault(key, defaultValue);

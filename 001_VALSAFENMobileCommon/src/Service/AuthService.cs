@@ -201,6 +201,9 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.BeaconUuid = profile.BeaconUuid;
             settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
             settings.BeaconPassword = profile.BeaconPassword;
+            // The settings screens read these modes: restricted users see but cannot change them.
+            Statemachine.StateMachine.Manager.ChangeRestrictedModeState().To(profile.IsUserRestricted ? Enums.RestrictedMode.On : Enums.RestrictedMode.Off);
+            Statemachine.StateMachine.Manager.ChangeConfigurationModeState().To(profile.IsMasterConfiguration ? Enums.ConfigurationMode.Master : Enums.ConfigurationMode.User);
             if (Ioc.Resolve<AlarmManager>() is AlarmManager alarmManager)
             {
                 alarmManager.IsAlarmViewEnabled = profile.IsMobileAlarmViewEnabled;

@@ -88,7 +88,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
 
     /// <summary>
     /// With the mode on, an inactive app that has lost the network starts a lifecheck
-    /// (LifecheckDisconnectObserver).
+    /// (LifecheckDisconnectObserver); while charging only if that is chosen too.
     /// </summary>
     public class LifecheckDisconnectModeManager : StateUpdater<LifecheckDisconnectMode>, ILifecheckDisconnectModeManager
     {
@@ -116,7 +116,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             var observer = ApplicationStateManager.Services.LifecheckDisconnectObserver;
             if (holder.CurrentLifecheckDisconnectMode == LifecheckDisconnectMode.On &&
                 holder.CurrentNetworkState == NetworkState.Disconnected &&
-                holder.CurrentApplicationMode == ApplicationMode.Inactive)
+                holder.CurrentApplicationMode == ApplicationMode.Inactive &&
+                (holder.CurrentChargingState != ChargingState.On || Config.Application.IsLifecheckOnDisconnectionActiveInCharger))
             {
                 observer.Run();
             }

@@ -42,5 +42,17 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         /// End of the active time of a test package.
         /// </summary>
         DateTime ActiveExpirationDate { get; set; }
+
+        /// <summary>
+        /// Choices of the settings screens that the portal does not keep.
+        /// </summary>
+        bool IsLifecheckOnDisconnectionActiveInCharger { get; set; }
+        bool IsLoudNewAlarmToneEnabled { get; set; }
+        bool IsLoudAlarmChangedToneEnabled { get; set; }
+        bool IsUpdateNotificationEnabled { get; set; }
+        bool HideOwnAlarms { get; set; }
+        bool IsTrafficLightEnabled { get; set; }
+        bool IsPttButtonEnabled { get; set; }
+        bool IsXCoverEmergencyButtonEnabled { get; set; }
     }
 }

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Autofac;
+using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Configuration.Intf;
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Models;
+using VALSAFEN.Mobile.Common.Observers.Interfaces;
+using VALSAFEN.Mobile.Common.Server.Proxies;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.ViewModels;
+using VALSAFEN.Mobile.Common.ViewModels.Settings;
+using VALSAFEN.Mobile.Droid;
+using Xunit;
+using Application = Android.App.Application;
+
+namespace VALSAFEN.Mobile.Tests
+{
+    /// <summary>
+    /// The settings screens' view models in the app's container against stubs/Server, with a
+    /// registered user: what a setting changes and how it reaches the server.
+    /// </summary>
+    [Collection("Global")]
+    public class SettingsTests : IAsyncLifetime
+    {
+        private const string _SettingsSent = "PUT /portal/api/settings 200";
+        private readonly IStatusObserver _statusObserver = Recorder.Create<IStatusObserver>();
+        private readonly ILifecheckDisconnectObserver _disconnectObserver = Recorder.Create<ILifecheckDisconnectObserver>();
+        private Global _app;
+
+        public async Task InitializeAsync()
+        {
+            _app = await Global.StartApp(b =>
+            {
+                foreach (var viewModel in new[] { typeof(LifecheckSettingsViewModel), typeof(MandownSettingsViewModel), typeof(LocationSettingsViewModel),
+                    typeof(SoundPickerViewModel), typeof(SoundSettingsViewModel), typeof(DeviceSettingsViewModel), typeof(ConnectivityViewModel),
+                    typeof(XCoverSettingsViewModel), typeof(ConfigurationViewModel), typeof(AudioDeviceViewModel) })
+                {
+                    b.RegisterType(viewModel);
+                }
+
+                b.RegisterInstance(_statusObserver);
+                b.RegisterInstance(_disconnectObserver);
+            });
+            await _app.RegisterUser();
+        }
+
+        public Task DisposeAsync() => _app.DisposeAsync().AsTask();
+
+        /// <summary>
+        /// The portal's copy of the settings, loaded over the local ones.
+        /// </summary>
+        private static async Task<IApplicationSettings> serverCopy()
+        {
+            Assert.True(await Ioc.Resolve<ISettingsProxy>().LoadSettings());
+            return Config.Application;
+        }
+
+        private static int indexOf<T>(List<KeyValuePair<string, T>> options, T value) => options.FindIndex(o => Equals(o.Value, value));
+
+        [Fact]
+        public async Task Lifecheck_duration_is_what_the_next_disconnect_lifecheck_runs_and_is_sent_at_once()
+        {
+            var viewModel = Ioc.Resolve<LifecheckSettingsViewModel>();
+
+            viewModel.LifecheckDurationIndex = indexOf(viewModel.LifecheckDurationOptions, 60);
+
+            Assert.Equal(60, StateMachine.Manager.ChangeLifecheckDisconnectMode().LifecheckOnDisconnectionInterval);
+            await Global.Until(() => _app.Answered.Contains(_SettingsSent));
+            Config.Application.LifecheckOnDisconnectionInterval = 15;
+            Assert.Equal(60, (await serverCopy()).LifecheckOnDisconnectionInterval);
+        }
+
+        [Fact]
+        public void Disconnect_lifecheck_waits_for_a_lost_network_while_charging_only_if_chosen()
+        {
+            var viewModel = Ioc.Resolve<LifecheckSettingsViewModel>();
+            StateMachine.Manager.ChangeNetworkState().To(NetworkState.Disconnected, false);
+            StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Inactive, false);
+            StateMachine.Manager.ChangeChargingState().To(ChargingState.On, false);
+
+            viewModel.IsLifecheckOnDisconnection = true;
+            var whileChosen = Recorder.Calls(_disconnectObserver).Last().Method;
+            viewModel.IsLifecheckOnDisconnectionActiveInCharger = false;
+
+            Assert.Equal(nameof(IObserver.Run), whileChosen);
+            Assert.Equal(nameof(IObserver.Stop), Recorder.Calls(_disconnectObserver).Last().Method);
+            Assert.True(Config.Application.IsLifecheckOnDisconnection);
+        }
+
+        [Fact]
+        public async Task Man_down_timeouts_set_the_pre_alarm_countdown_and_reach_the_server_when_the_screen_is_left()
+        {
+            var viewModel = Ioc.Resolve<MandownSettingsViewModel>();
+            var ticks = new List<int>();
+            Action<int> onTick = ticks.Add;
+            StateMachine.Manager.AddListener(StateKind.MandownCountdownTick, onTick);
+
+            viewModel.MandownTimeoutIndex = indexOf(viewModel.MandownTimeoutOptions, 120);
+            viewModel.PreMandownTimeoutIndex = indexOf(viewModel.PreMandownTimeoutOptions, 30);
+            StateMachine.Manager.ChangeMandownState().RunPreAlarm();
+            await StateMachine.Manager.ChangeMandownState().CancelEvent();
+            viewModel.OnViewDisappearing();
+
+            Assert.Equal(30, ticks.First());
+            await Global.Until(() => _app.Answered.Contains(_SettingsSent));
+            Config.Application.MandownTimeoutIntervalSeconds = 15;
+            Assert.Equal(120, (await serverCopy()).MandownTimeoutIntervalSeconds);
+        }
+
+        [Fact]
+        public async Task Location_interval_and_beacon_mode_are_stored_and_sent_when_the_screen_is_left()
+        {
+            var viewModel = Ioc.Resolve<LocationSettingsViewModel>();
+
+            viewModel.LocationUpdateTimeIndex = indexOf(viewModel.LocationUpdateOptions, 300);
+            viewModel.BeaconModeOptionIndex = indexOf(viewModel.BeaconModeOptions, BeaconMode.Room);
+            viewModel.OnViewDisappearing();
+
+            Assert.Equal(300, Config.Application.LocationUpdateIntervalSeconds);
+            await Global.Until(() => _app.Answered.Contains(_SettingsSent));
+            Config.Application.LocationUpdateIntervalSeconds = 10;
+            var server = await serverCopy();
+            Assert.Equal(300, server.LocationUpdateIntervalSeconds);
+            Assert.Equal(BeaconMode.Room, server.BeaconModeOption);
+        }
+
+        [Fact]
+        public async Task Index_off_the_picker_and_a_sound_that_is_none_of_the_list_are_refused()
+        {
+            var location = Ioc.Resolve<LocationSettingsViewModel>();
+            var picker = Ioc.Resolve<SoundPickerViewModel>();
+            picker.Init(Ioc.Resolve<IEmergencyRingtoneSettingsService>());
+
+            location.LocationUpdateTimeIndex = -1;
+            location.LocationUpdateTimeIndex = location.LocationUpdateOptions.Count;
+            picker.SelectedSound = "no such sound";
+            location.OnViewDisappearing();
+            picker.OnViewDisappearing();
+
+            Assert.Equal(60, Config.Application.LocationUpdateIntervalSeconds);
+            Assert.Equal(0, Config.Application.EmergencySoundId);
+            picker.SelectedSound = picker.Sounds.Last();
+            Assert.Equal(picker.Sounds.Count() - 1, Config.Application.EmergencySoundId);
+            Assert.Equal(picker.Sounds.Last(), Ioc.Resolve<IRingtoneService>().EmergencySound);
+            Assert.DoesNotContain(_SettingsSent, _app.Answered);
+        }
+
+        [Fact]
+        public async Task Contacts_keep_only_their_chosen_kind_for_the_alarm_calls()
+        {
+            var viewModel = Ioc.Resolve<SoundSettingsViewModel>();
+            viewModel.OnViewAppearing();
+            var first = viewModel.Contacts[0];
+
+            first.ContactType = ContactType.Skype;
+            first.Skype = " anna.berg ";
+            first.PhoneNumber = "+4915100000009";
+            Assert.Equal("anna.berg", Config.Application.Skype1);
+            Assert.Null(Config.Application.PhoneNumber1);
+            first.ContactType = ContactType.GSMNumber;
+            viewModel.IsCallingEnabled = true;
+            viewModel.OnViewDisappearing();
+
+            Assert.Equal("+4915100000009", Config.Application.PhoneNumber1);
+            Assert.Null(Config.Application.Skype1);
+            await Global.Until(() => _app.Answered.Contains(_SettingsSent));
+            Config.Application.PhoneNumber1 = null;
+            Assert.Equal("+4915100000009", (await serverCopy()).PhoneNumber1);
+        }
+
+        [Fact]
+        public async Task Autostart_switched_off_keeps_the_app_from_starting_at_boot()
+        {
+            var viewModel = Ioc.Resolve<DeviceSettingsViewModel>();
+            var started = new List<Activity>();
+            ((Application)Application.Context).RegisterActivityLifecycleCallbacks(new Started(started));
+
+            viewModel.IsAutostartEnabled = false;
+            Application.Context.SendBroadcast(new Intent("android.intent.action.BOOT_COMPLETED"));
+            viewModel.IsAutostartEnabled = true;
+            Application.Context.SendBroadcast(new Intent("android.intent.action.BOOT_COMPLETED"));
+
+            await Global.Until(() => started.OfType<SplashScreen>().Any());
+            Assert.Single(started.OfType<SplashScreen>());
+        }
+
+        [Fact]
+        public async Task Package_mode_and_heartbeat_interval_go_to_the_status_job_but_the_test_package_stays()
+        {
+            var viewModel = Ioc.Resolve<ConnectivityViewModel>();
+
+            viewModel.PackageModeIntervalIndex = indexOf(viewModel.PackageModeIntervalOptions, 600);
+            viewModel.SelectedActiveTimeoutIndex = 0;
+            viewModel.PackageModeOptionIndex = indexOf(viewModel.PackageModeOptions, PackageMode.Normal);
+            Assert.Equal(PackageMode.Normal, StateMachine.StateHolder.CurrentPackageMode);
+            StateMachine.Manager.ChangePackageModeState().To(PackageMode.Test);
+            viewModel.PackageModeOptionIndex = indexOf(viewModel.PackageModeOptions, PackageMode.Connected);
+
+            Assert.Equal(PackageMode.Test, StateMachine.StateHolder.CurrentPackageMode);
+            Assert.Equal(600, Config.Application.PackageModeUpdateIntervalSeconds);
+            Assert.Contains(Recorder.Calls(_statusObserver), c => c.Method == nameof(IStatusObserver.Restart));
+            Assert.Equal(InactiveIntervalMode.Off, StateMachine.StateHolder.CurrentInactiveIntervalMode);
+            viewModel.OnViewDisappearing();
+            await Global.Until(() => _app.Answered.Contains(_SettingsSent));
+        }
+
+        /// <summary>
+        /// Notes the activities the phone creates.
+        /// </summary>
+        private class Started : Java.Lang.Object, Application.IActivityLifecycleCallbacks
+        {
+            private readonly List<Activity> _started;
+
+            public Started(List<Activity> started) => _started = started;
+
+            public void OnActivityCreated(Activity activity, Bundle savedInstanceState)
+            {
+                lock (_started)
+                {
+                    _started.Add(activity);
+                }
+            }
+
+            public void OnActivityDestroyed(Activity activity) { }
+            public void OnActivityPaused(Activity activity) { }
+            public void OnActivityResumed(Activity activity) { }
+            public void OnActivitySaveInstanceState(Activity activity, Bundle outState) { }
+            public void OnActivityStarted(Activity activity) { }
+            public void OnActivityStopped(Activity activity) { }
+        }
+    }
+}
