@@ -28,9 +28,9 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
             if (view == null)
                 return buttons;
             var layout = (Grid)view.Content;
-            if(layout?.Children == null || layout.Children.Count < 4)
+            if(layout?.Children == null || layout.Children.Count < 3)
                 return buttons;
-            var stack = (StackLayout)layout.Children[3];
+            var stack = (StackLayout)layout.Children[2];
             if(stack?.Children == null)
                 return buttons;
 
