@@ -73,6 +73,24 @@ namespace VALSAFEN.Mobile.Common.Configuration
             set => _settings.AddOrUpdateValue(nameof(BeaconPassword), value);
         }
 
+        public bool IsTrackingEnabled
+        {
+            get => _settings.GetValueOrDefault(nameof(IsTrackingEnabled), false);
+            set => _settings.AddOrUpdateValue(nameof(IsTrackingEnabled), value);
+        }
+
+        public bool GroupEnabled
+        {
+            get => _settings.GetValueOrDefault(nameof(GroupEnabled), false);
+            set => _settings.AddOrUpdateValue(nameof(GroupEnabled), value);
+        }
+
+        public int MaxGroupSize
+        {
+            get => _settings.GetValueOrDefault(nameof(MaxGroupSize), 0);
+            set => _settings.AddOrUpdateValue(nameof(MaxGroupSize), value);
+        }
+
         public void RaiseUserProfileUpdated()
         {
             UserProfileUpdated?.Invoke(this, EventArgs.Empty);

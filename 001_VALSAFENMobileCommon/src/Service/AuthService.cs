@@ -201,6 +201,9 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.BeaconUuid = profile.BeaconUuid;
             settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
             settings.BeaconPassword = profile.BeaconPassword;
+            settings.IsTrackingEnabled = profile.IsTrackingEnabled;
+            settings.GroupEnabled = profile.GroupEnabled;
+            settings.MaxGroupSize = profile.MaxGroupSize;
             if (Ioc.Resolve<AlarmManager>() is AlarmManager alarmManager)
             {
                 alarmManager.IsAlarmViewEnabled = profile.IsMobileAlarmViewEnabled;

@@ -36,6 +36,11 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         Dictionary<string, string> HeadsetNames { get; set; }
 
         bool IsLowVolume { get; set; }
+
+        /// <summary>
+        /// The feature bar shows the traffic light (the app's state as a coloured banner).
+        /// </summary>
+        bool IsTrafficLightEnabled { get; set; }
         string ConfirmationNotificationId { get; set; }
 
         /// <summary>

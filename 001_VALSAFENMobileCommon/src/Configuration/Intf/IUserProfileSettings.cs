@@ -20,6 +20,13 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         Guid BeaconUuid { get; set; }
         bool IsBeaconConfigEnabled { get; set; }
         string BeaconPassword { get; set; }
+        bool IsTrackingEnabled { get; set; }
+        bool GroupEnabled { get; set; }
+
+        /// <summary>
+        /// The user's group size.
+        /// </summary>
+        int MaxGroupSize { get; set; }
 
         void RaiseUserProfileUpdated();
     }

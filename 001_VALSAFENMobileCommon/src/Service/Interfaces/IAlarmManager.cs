@@ -1,3 +1,5 @@
+using System;
+
 namespace VALSAFEN.Mobile.Common.Service.Interfaces
 {
     /// <summary>
@@ -9,5 +11,12 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         /// The alarm list tab is shown.
         /// </summary>
         bool IsAlarmViewEnabled { get; }
+
+        /// <summary>
+        /// The number of the organisation's open alarms, as the alarm list last loaded them.
+        /// </summary>
+        int AlarmCount { get; set; }
+
+        event EventHandler AlarmCountChanged;
     }
 }
