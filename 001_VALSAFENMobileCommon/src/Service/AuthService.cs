@@ -201,6 +201,9 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.BeaconUuid = profile.BeaconUuid;
             settings.IsBeaconConfigEnabled = profile.IsBeaconConfigEnabled;
             settings.BeaconPassword = profile.BeaconPassword;
+            settings.IsTrackingEnabled = profile.IsTrackingEnabled;
+            settings.GroupEnabled = profile.GroupEnabled;
+            settings.MaxGroupSize = profile.MaxGroupSize;
             // The settings screens read these modes: restricted users see but cannot change them.
             Statemachine.StateMachine.Manager.ChangeRestrictedModeState().To(profile.IsUserRestricted ? Enums.RestrictedMode.On : Enums.RestrictedMode.Off);
             Statemachine.StateMachine.Manager.ChangeConfigurationModeState().To(profile.IsMasterConfiguration ? Enums.ConfigurationMode.Master : Enums.ConfigurationMode.User);

@@ -36,6 +36,11 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         Dictionary<string, string> HeadsetNames { get; set; }
 
         bool IsLowVolume { get; set; }
+
+        /// <summary>
+        /// The feature bar shows the traffic light (the app's state as a coloured banner).
+        /// </summary>
+        bool IsTrafficLightEnabled { get; set; }
         string ConfirmationNotificationId { get; set; }
 
         /// <summary>
@@ -51,7 +56,6 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         bool IsLoudAlarmChangedToneEnabled { get; set; }
         bool IsUpdateNotificationEnabled { get; set; }
         bool HideOwnAlarms { get; set; }
-        bool IsTrafficLightEnabled { get; set; }
         bool IsPttButtonEnabled { get; set; }
         bool IsXCoverEmergencyButtonEnabled { get; set; }
     }
