@@ -72,11 +72,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         /// <summary>
         /// Stores the option at the index as a changed setting. An index off the list (a picker
-        /// without items gives -1) is refused and false returned.
+        /// without items gives -1) is refused, the current one ignored; both return false.
         /// </summary>
-        protected bool Select<T>(List<KeyValuePair<string, T>> options, int index, Action<T> store, [CallerMemberName] string propertyName = null)
+        protected bool Select<T>(List<KeyValuePair<string, T>> options, int index, int currentIndex, Action<T> store, [CallerMemberName] string propertyName = null)
         {
-            if (index < 0 || index >= options.Count)
+            if (index < 0 || index >= options.Count || index == currentIndex)
             {
                 return false;
             }

@@ -40,7 +40,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 if (StateMachine.StateHolder.CurrentPackageMode != PackageMode.Test)
                 {
-                    Select(PackageModeOptions, value, v => StateMachine.Manager.ChangePackageModeState().To(v));
+                    Select(PackageModeOptions, value, PackageModeOptionIndex, v => StateMachine.Manager.ChangePackageModeState().To(v));
                 }
             }
         }
@@ -58,7 +58,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             get => IndexOf(PackageModeIntervalOptions, Config.Application.PackageModeUpdateIntervalSeconds);
             set
             {
-                if (Select(PackageModeIntervalOptions, value, v => Config.Application.PackageModeUpdateIntervalSeconds = v))
+                if (Select(PackageModeIntervalOptions, value, PackageModeIntervalIndex, v => Config.Application.PackageModeUpdateIntervalSeconds = v))
                 {
                     _statusObserver.Restart();
                 }
@@ -70,7 +70,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public int ConnectionLostIntervalIndex
         {
             get => IndexOf(ConnectionLostIntervalOptions, Config.Application.ConnectionLostDelaySeconds);
-            set => Select(ConnectionLostIntervalOptions, value, v => Config.Application.ConnectionLostDelaySeconds = v);
+            set => Select(ConnectionLostIntervalOptions, value, ConnectionLostIntervalIndex, v => Config.Application.ConnectionLostDelaySeconds = v);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public int SelectedActiveTimeoutIndex
         {
             get => StateMachine.StateHolder.CurrentInactiveIntervalMode == InactiveIntervalMode.Off ? 0 : IndexOf(ActiveTimeoutOptions, Config.Application.InactiveTimeout);
-            set => Select(ActiveTimeoutOptions, value, minutes =>
+            set => Select(ActiveTimeoutOptions, value, SelectedActiveTimeoutIndex, minutes =>
             {
                 if (minutes > 0)
                 {

@@ -23,7 +23,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public int MandownTimeoutIndex
         {
             get => IndexOf(MandownTimeoutOptions, Config.Application.MandownTimeoutIntervalSeconds);
-            set => Select(MandownTimeoutOptions, value, v => Config.Application.MandownTimeoutIntervalSeconds = v);
+            set => Select(MandownTimeoutOptions, value, MandownTimeoutIndex, v => Config.Application.MandownTimeoutIntervalSeconds = v);
         }
 
         public List<KeyValuePair<string, int>> PreMandownTimeoutOptions { get; } = TimeOptions(false, 10, 15, 30, 60);
@@ -31,7 +31,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public int PreMandownTimeoutIndex
         {
             get => IndexOf(PreMandownTimeoutOptions, Config.Application.PreMandownTimeoutIntervalSeconds);
-            set => Select(PreMandownTimeoutOptions, value, v => Config.Application.PreMandownTimeoutIntervalSeconds = v);
+            set => Select(PreMandownTimeoutOptions, value, PreMandownTimeoutIndex, v => Config.Application.PreMandownTimeoutIntervalSeconds = v);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 {
-    [XamlFilePath("ViewsXaml\\DragerView.xaml")]
     public partial class DragerView : BaseView<DragerViewModel>
     {
         public DragerView()

@@ -6,7 +6,6 @@ using XLabs.Ioc;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 {
-    [XamlFilePath( "ViewsXaml\\SoundPickerView.xaml" )]
     public partial class SoundPickerView : BaseView<SoundPickerViewModel>
     {
         public SoundPickerView()

@@ -58,7 +58,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
             get => IndexOf(LifecheckDurationOptions, Config.Application.LifecheckOnDisconnectionInterval);
             set
             {
-                if (value >= 0 && value < LifecheckDurationOptions.Count)
+                if (value >= 0 && value < LifecheckDurationOptions.Count && value != LifecheckDurationIndex)
                 {
                     StateMachine.Manager.ChangeLifecheckDisconnectMode().SetLifecheckOnDisconnectionInterval(LifecheckDurationOptions[value].Value, true);
                     NotifyPropertyChanged();

@@ -36,7 +36,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
         public int LocationUpdateTimeIndex
         {
             get => IndexOf(LocationUpdateOptions, Config.Application.LocationUpdateIntervalSeconds);
-            set => Select(LocationUpdateOptions, value, v => Config.Application.LocationUpdateIntervalSeconds = v);
+            set => Select(LocationUpdateOptions, value, LocationUpdateTimeIndex, v => Config.Application.LocationUpdateIntervalSeconds = v);
         }
 
         public List<KeyValuePair<string, BeaconMode>> BeaconModeOptions { get; } =
@@ -45,7 +45,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
         public int BeaconModeOptionIndex
         {
             get => IndexOf(BeaconModeOptions, Config.Application.BeaconModeOption);
-            set => Select(BeaconModeOptions, value, v => Config.Application.BeaconModeOption = v);
+            set => Select(BeaconModeOptions, value, BeaconModeOptionIndex, v => Config.Application.BeaconModeOption = v);
         }
 
         /// <summary>

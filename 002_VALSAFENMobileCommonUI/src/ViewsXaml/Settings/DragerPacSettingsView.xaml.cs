@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 {
-    [XamlFilePath("ViewsXaml\\Settings\\DragerPacSettingsView.xaml")]
     public partial class DragerPacSettingsView : BaseView<DragerPacSettingsViewModel>
     {
         public DragerPacSettingsView()
