@@ -1,5 +1,5 @@
 // Stands in for Android.OS (Mono.Android): bundles, build info, strict mode, async tasks, clocks,
-// power, vibrator and battery services of the stand-in phone.
+// power, vibrator and battery services of the stand-in phone; Bluetooth's UUIDs.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -21,6 +21,18 @@ namespace Android.OS
         internal bool ContainsKey(string key) => _values.ContainsKey(key);
 
         public Java.Lang.Object Get(string key) => Read(key) is { } v ? new Java.Lang.Object { Value = v } : null;
+    }
+
+    /// <summary>A UUID, as Bluetooth names services with it.</summary>
+    public sealed class ParcelUuid : Java.Lang.Object
+    {
+        readonly Guid _uuid;
+
+        ParcelUuid(Guid uuid) => _uuid = uuid;
+
+        public static ParcelUuid FromString(string uuid) => new ParcelUuid(Guid.Parse(uuid));
+
+        public override string ToString() => _uuid.ToString();
     }
 
     public enum BuildVersionCodes

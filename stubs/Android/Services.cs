@@ -1,6 +1,7 @@
 // Stands in for the system services of Mono.Android (Android.Media, Android.Locations,
 // Android.Telephony, Android.Bluetooth, Android.Net, Android.Provider, Android.Util) of a phone with
-// GPS, Wi-Fi and Bluetooth on and nothing else around; what changes is told the way Android does.
+// GPS, Wi-Fi and Bluetooth on and nothing else around but what a test or the host puts there (hooks
+// named on the services); what changes is told the way Android does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -267,6 +268,12 @@ namespace Android.Bluetooth
     {
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 
+        internal BluetoothDevice(string address, string name)
+        {
+            Address = address;
+            Name = name;
+        }
+
         public string Address { get; }
 
         public string Name { get; }
@@ -281,11 +288,13 @@ namespace Android.Bluetooth
         public const string ExtraPreviousState = "android.bluetooth.profile.extra.PREVIOUS_STATE";
     }
 
-    /// <summary>The phone's Bluetooth radio: on, discovering when asked, nothing paired or in range.</summary>
+    /// <summary>The phone's Bluetooth radio: on, discovering when asked, nothing paired; the devices in range advertise.</summary>
     public class BluetoothAdapter : Java.Lang.Object
     {
         public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
         public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
+
+        readonly Dictionary<string, Android.Bluetooth.LE.ScanResult> _inRange = new Dictionary<string, Android.Bluetooth.LE.ScanResult>();
 
         public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
 
@@ -310,6 +319,26 @@ namespace Android.Bluetooth
             IsDiscovering = false;
             return true;
         }
+
+        /// <summary>
+        /// A device comes in range, sending these advertisement bytes (AD structures, scan response
+        /// included) at this signal strength; null bytes take it out of range.
+        /// </summary>
+        public void SetDeviceInRange(string address, byte[] advertisement, int rssi)
+        {
+            lock (_inRange)
+            {
+                if (advertisement == null)
+                    _inRange.Remove(address);
+                else
+                    _inRange[address] = new Android.Bluetooth.LE.ScanResult(address, advertisement, rssi);
+            }
+        }
+
+        internal Android.Bluetooth.LE.ScanResult[] InRange()
+        {
+            lock (_inRange) return _inRange.Values.ToArray();
+        }
     }
 }
 
@@ -320,13 +349,49 @@ namespace Android.Bluetooth.LE
         AllMatches = 1
     }
 
+    /// <summary>An advertisement as Android parses it: local name, manufacturer data by company id, service data by UUID.</summary>
     public class ScanRecord : Java.Lang.Object
     {
-        public byte[] GetManufacturerSpecificData(int manufacturerId) => null;
+        readonly Dictionary<int, byte[]> _manufacturerData = new Dictionary<int, byte[]>();
+        readonly Dictionary<string, byte[]> _serviceData = new Dictionary<string, byte[]>();
+
+        internal ScanRecord(byte[] bytes)
+        {
+            for (var i = 0; i + 1 < bytes.Length && bytes[i] > 0; i += bytes[i] + 1)
+            {
+                var data = bytes.Skip(i + 2).Take(bytes[i] - 1).ToArray();
+                switch (bytes[i + 1])
+                {
+                    case 0x08:
+                    case 0x09:
+                        DeviceName = System.Text.Encoding.UTF8.GetString(data);
+                        break;
+                    case 0x16:
+                        _serviceData[$"0000{data[1]:x2}{data[0]:x2}-0000-1000-8000-00805f9b34fb"] = data.Skip(2).ToArray();
+                        break;
+                    case 0xFF:
+                        _manufacturerData[data[0] | data[1] << 8] = data.Skip(2).ToArray();
+                        break;
+                }
+            }
+        }
+
+        public string DeviceName { get; }
+
+        public byte[] GetManufacturerSpecificData(int manufacturerId) => _manufacturerData.TryGetValue(manufacturerId, out var d) ? d : null;
+
+        public byte[] GetServiceData(Android.OS.ParcelUuid serviceDataUuid) => _serviceData.TryGetValue(serviceDataUuid.ToString(), out var d) ? d : null;
     }
 
     public class ScanResult : Java.Lang.Object
     {
+        internal ScanResult(string address, byte[] advertisement, int rssi)
+        {
+            ScanRecord = new ScanRecord(advertisement);
+            Device = new BluetoothDevice(address, ScanRecord.DeviceName);
+            Rssi = rssi;
+        }
+
         public BluetoothDevice Device { get; }
 
         public int Rssi { get; }
@@ -339,12 +404,43 @@ namespace Android.Bluetooth.LE
         public virtual void OnScanResult(ScanCallbackType callbackType, ScanResult result) { }
     }
 
-    /// <summary>BLE scans; no device advertises in range.</summary>
+    /// <summary>BLE scans: each running scan hears every device in range about once a second, on the main thread.</summary>
     public class BluetoothLeScanner : Java.Lang.Object
     {
-        public void StartScan(ScanCallback callback) { }
+        const int AdvertisingIntervalMs = 1000;
+        readonly List<ScanCallback> _callbacks = new List<ScanCallback>();
+        Timer _timer;
 
-        public void StopScan(ScanCallback callback) { }
+        public void StartScan(ScanCallback callback)
+        {
+            lock (_callbacks)
+            {
+                if (!_callbacks.Contains(callback))
+                    _callbacks.Add(callback);
+                _timer ??= new Timer(_ => Os.RunOnMain(advertise), null, 0, AdvertisingIntervalMs);
+            }
+        }
+
+        public void StopScan(ScanCallback callback)
+        {
+            lock (_callbacks)
+            {
+                _callbacks.Remove(callback);
+                if (_callbacks.Count > 0)
+                    return;
+                _timer?.Dispose();
+                _timer = null;
+            }
+        }
+
+        void advertise()
+        {
+            ScanCallback[] callbacks;
+            lock (_callbacks) callbacks = _callbacks.ToArray();
+            foreach (var result in BluetoothAdapter.DefaultAdapter.InRange())
+                foreach (var callback in callbacks)
+                    callback.OnScanResult(ScanCallbackType.AllMatches, result);
+        }
     }
 }
 
