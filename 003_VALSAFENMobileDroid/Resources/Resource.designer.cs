@@ -14,6 +14,27 @@ namespace VALSAFEN.Mobile.Droid
             public const int splash_screen = 0x7f040001;
         }
 
+        public partial class Raw
+        {
+            public const int alarm_bell = 0x7f070000;
+            public const int beep = 0x7f070001;
+            public const int chime = 0x7f070002;
+            public const int ding = 0x7f070003;
+            public const int functiontest_accept = 0x7f070004;
+            public const int functiontest_reject = 0x7f070005;
+            public const int functiontest_require = 0x7f070006;
+            public const int gong = 0x7f070007;
+            public const int horn = 0x7f070008;
+            public const int lifecheck_prealarm = 0x7f070009;
+            public const int no_inet = 0x7f07000a;
+            public const int no_service = 0x7f07000b;
+            public const int pling = 0x7f07000c;
+            public const int prealarm = 0x7f07000d;
+            public const int reject = 0x7f07000e;
+            public const int reject_canceled = 0x7f07000f;
+            public const int siren = 0x7f070010;
+        }
+
         public partial class String
         {
             public const int app_name = 0x7f050000;

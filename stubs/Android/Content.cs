@@ -18,6 +18,7 @@ namespace Android.Content
         public const string LocationService = "location";
         public const string NotificationService = "notification";
         public const string PowerService = "power";
+        public const string SensorService = "sensor";
         public const string TelephonyService = "phone";
         public const string VibratorService = "vibrator";
         public const string WifiService = "wifi";
@@ -173,6 +174,14 @@ namespace Android.Content.Res
     public class Resources : Java.Lang.Object
     {
         public Android.Util.DisplayMetrics DisplayMetrics => Android.Util.DisplayMetrics.Device;
+
+        /// <summary>The id of the package's resource of that type and name, from the Resource class generated beside its launcher; 0 when it has none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            var launcher = Application.Context.PackageManager.GetLaunchIntentForPackage(defPackage)?.ComponentType;
+            var type = launcher?.Assembly.GetTypes().FirstOrDefault(t => t.Name == "Resource")?.GetNestedType(char.ToUpperInvariant(defType[0]) + defType.Substring(1));
+            return type?.GetField(name)?.GetRawConstantValue() is int id ? id : 0;
+        }
     }
 }
 

@@ -137,6 +137,7 @@ namespace Android.Runtime
             Context.WifiService => Service(name, () => new Android.Net.Wifi.WifiManager()),
             Context.VibratorService => Service(name, () => new Android.OS.Vibrator()),
             Context.PowerService => Service(name, () => new Android.OS.PowerManager()),
+            Context.SensorService => Service(name, () => new Android.Hardware.SensorManager()),
             Context.BatteryService => Service(name, () => new Android.OS.BatteryManager()),
             _ => null
         };

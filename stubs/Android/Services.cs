@@ -1,4 +1,4 @@
-// Stands in for the system services of Mono.Android (Android.Media, Android.Locations,
+// Stands in for the system services of Mono.Android (Android.Media, Android.Locations, Android.Hardware,
 // Android.Telephony, Android.Bluetooth, Android.Net, Android.Provider, Android.Util) of a phone with
 // GPS, Wi-Fi and Bluetooth on and nothing else around but what a test or the host puts there (hooks
 // named on the services); what changes is told the way Android does.
@@ -77,7 +77,12 @@ namespace Android.Media
 
         public event EventHandler Completion;
 
-        public static MediaPlayer Create(Context context, Android.Net.Uri uri) => new MediaPlayer();
+        /// <summary>A player for the app's resource android.resource://package/type/name; null when the app has no such resource.</summary>
+        public static MediaPlayer Create(Context context, Android.Net.Uri uri)
+        {
+            var path = uri.ToString().Split('/');
+            return path.Length == 5 && context.Resources.GetIdentifier(path[4], path[3], path[2]) != 0 ? new MediaPlayer() : null;
+        }
 
         public void SetAudioStreamType(Stream streamType) { }
 
@@ -97,11 +102,15 @@ namespace Android.Locations
 {
     public class Location : Java.Lang.Object
     {
-        public double Latitude { get; }
+        public Location(string provider) => Provider = provider;
 
-        public double Longitude { get; }
+        public string Provider { get; }
 
-        public float Accuracy { get; }
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+
+        public float Accuracy { get; set; }
     }
 
     public interface ILocationListener
@@ -111,13 +120,18 @@ namespace Android.Locations
         void OnProviderEnabled(string provider);
     }
 
-    /// <summary>Providers on/off (PROVIDERS_CHANGED is broadcast on a change) and listeners; no fix comes in.</summary>
+    /// <summary>
+    /// Providers on/off (PROVIDERS_CHANGED is broadcast on a change) and listeners; the position set
+    /// as on Android's test provider is the fix an enabled provider's listeners get when they register
+    /// and when it changes.
+    /// </summary>
     public class LocationManager : Java.Lang.Object
     {
         public const string GpsProvider = "gps";
         public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
 
         readonly Dictionary<string, bool> _enabled = new Dictionary<string, bool> { [GpsProvider] = true };
+        readonly Dictionary<string, Location> _locations = new Dictionary<string, Location>();
         readonly List<(string Provider, ILocationListener Listener)> _listeners = new List<(string, ILocationListener)>();
 
         public bool IsProviderEnabled(string provider)
@@ -125,11 +139,15 @@ namespace Android.Locations
             lock (_enabled) return _enabled.TryGetValue(provider, out var on) && on;
         }
 
-        public Location GetLastKnownLocation(string provider) => null;
+        public Location GetLastKnownLocation(string provider)
+        {
+            lock (_locations) return _locations.TryGetValue(provider, out var location) ? location : null;
+        }
 
         public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
         {
             lock (_listeners) _listeners.Add((provider, listener));
+            report(provider, new[] { listener });
         }
 
         public void RemoveUpdates(ILocationListener listener)
@@ -137,9 +155,16 @@ namespace Android.Locations
             lock (_listeners) _listeners.RemoveAll(l => l.Listener == listener);
         }
 
-        (string Provider, ILocationListener Listener)[] listeners(string provider)
+        ILocationListener[] listeners(string provider)
         {
-            lock (_listeners) return _listeners.Where(l => l.Provider == provider).ToArray();
+            lock (_listeners) return _listeners.Where(l => l.Provider == provider).Select(l => l.Listener).ToArray();
+        }
+
+        void report(string provider, ILocationListener[] to)
+        {
+            var location = GetLastKnownLocation(provider);
+            if (location != null && IsProviderEnabled(provider))
+                Os.RunOnMain(() => Array.ForEach(to, l => l.OnLocationChanged(location)));
         }
 
         /// <summary>Switches a provider on or off, as the user does in the quick settings.</summary>
@@ -156,12 +181,107 @@ namespace Android.Locations
                 foreach (var l in listeners(provider))
                 {
                     if (enabled)
-                        l.Listener.OnProviderEnabled(provider);
+                        l.OnProviderEnabled(provider);
                     else
-                        l.Listener.OnProviderDisabled(provider);
+                        l.OnProviderDisabled(provider);
                 }
             });
             Application.Context.SendBroadcast(new Intent(ProvidersChangedAction));
+        }
+
+        /// <summary>Where the phone is now, as the provider finds it.</summary>
+        public void SetTestProviderLocation(string provider, Location location)
+        {
+            lock (_locations) _locations[provider] = location;
+            report(provider, listeners(provider));
+        }
+    }
+}
+
+namespace Android.Hardware
+{
+    public enum SensorType
+    {
+        Accelerometer = 1
+    }
+
+    public enum SensorDelay
+    {
+        Normal = 3
+    }
+
+    public enum SensorStatus
+    {
+        AccuracyHigh = 3
+    }
+
+    public class Sensor : Java.Lang.Object
+    {
+        internal Sensor(SensorType type) => Type = type;
+
+        public SensorType Type { get; }
+    }
+
+    public class SensorEvent : Java.Lang.Object
+    {
+        internal SensorEvent(Sensor sensor, float[] values)
+        {
+            Sensor = sensor;
+            Values = values;
+        }
+
+        public Sensor Sensor { get; }
+
+        public IList<float> Values { get; }
+    }
+
+    public interface ISensorEventListener
+    {
+        void OnAccuracyChanged(Sensor sensor, SensorStatus accuracy);
+        void OnSensorChanged(SensorEvent e);
+    }
+
+    /// <summary>
+    /// The accelerometer: the acceleration the phone is under in m/s² (lying still: gravity on Z),
+    /// reported on the main thread to each listener when it registers and whenever it changes.
+    /// </summary>
+    public class SensorManager : Java.Lang.Object
+    {
+        public const float StandardGravity = 9.80665f;
+
+        readonly Sensor _accelerometer = new Sensor(SensorType.Accelerometer);
+        readonly List<ISensorEventListener> _listeners = new List<ISensorEventListener>();
+        float[] _acceleration = { 0, 0, StandardGravity };
+
+        public Sensor GetDefaultSensor(SensorType type) => type == SensorType.Accelerometer ? _accelerometer : null;
+
+        public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay samplingPeriod)
+        {
+            lock (_listeners)
+            {
+                if (!_listeners.Contains(listener))
+                    _listeners.Add(listener);
+            }
+            report(new[] { listener });
+            return true;
+        }
+
+        public void UnregisterListener(ISensorEventListener listener)
+        {
+            lock (_listeners) _listeners.Remove(listener);
+        }
+
+        void report(ISensorEventListener[] to)
+        {
+            var values = _acceleration;
+            Os.RunOnMain(() => Array.ForEach(to, l => l.OnSensorChanged(new SensorEvent(_accelerometer, values.ToArray()))));
+        }
+
+        /// <summary>The phone is laid still or moved: the acceleration it is under now.</summary>
+        public void SetAcceleration(float x, float y, float z)
+        {
+            _acceleration = new[] { x, y, z };
+            lock (_listeners) report(_listeners.ToArray());
         }
     }
 }
