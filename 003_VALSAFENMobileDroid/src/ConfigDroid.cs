@@ -54,6 +54,8 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();
             container.RegisterType<DroidDragerScanCallbackHandler>().As<IDragerScanCallbackHandler>().SingleInstance();
+            container.RegisterType<DroidAccelerometerService>().AsSelf().As<IAccelerometerService>().SingleInstance();
+            container.RegisterBuildCallback(c => c.Resolve<DroidAccelerometerService>().Run());
             container.RegisterType<DroidBrightnessManager>().As<IBrightnessManager>().SingleInstance();
             container.RegisterType<DroidDeviceStatusService>().As<IDeviceStatusService>().SingleInstance();
             container.RegisterType<DroidApplicationService>().As<IApplicationService>().SingleInstance();

@@ -1,4 +1,5 @@
 using System;
+using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Handlers;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
@@ -11,11 +12,13 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
     public class MovementFunctionTest : DeviceFunctionTest
     {
         private readonly FunctionTestDevicePositionHandler _positionHandler;
+        private readonly IAccelerometerService _accelerometer;
 
-        public MovementFunctionTest(FunctionTestDevicePositionHandler positionHandler, ITimerService timeoutTimer)
+        public MovementFunctionTest(FunctionTestDevicePositionHandler positionHandler, IAccelerometerService accelerometer, ITimerService timeoutTimer)
             : base(timeoutTimer, TimeSpan.FromMinutes(1))
         {
             _positionHandler = positionHandler;
+            _accelerometer = accelerometer;
         }
 
         public override string Name => Resources.MandownTitle;
@@ -25,10 +28,12 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
         protected override void OnStart()
         {
             _positionHandler.MovementChanged += onMovementChanged;
+            _accelerometer.StartFunctionTest(AccelerometerMode.MovingFunctionTest);
         }
 
         protected override void OnStop()
         {
+            _accelerometer.StopFunctionTest();
             _positionHandler.MovementChanged -= onMovementChanged;
         }
 

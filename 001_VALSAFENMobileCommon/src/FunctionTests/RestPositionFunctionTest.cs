@@ -1,4 +1,5 @@
 using System;
+using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Handlers;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
@@ -13,12 +14,14 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
         private const int _RestSamples = 10;
 
         private readonly FunctionTestDevicePositionHandler _positionHandler;
+        private readonly IAccelerometerService _accelerometer;
         private int _restCount;
 
-        public RestPositionFunctionTest(FunctionTestDevicePositionHandler positionHandler, ITimerService timeoutTimer)
+        public RestPositionFunctionTest(FunctionTestDevicePositionHandler positionHandler, IAccelerometerService accelerometer, ITimerService timeoutTimer)
             : base(timeoutTimer, TimeSpan.FromMinutes(1))
         {
             _positionHandler = positionHandler;
+            _accelerometer = accelerometer;
         }
 
         public override string Name => Resources.RestPositionTitle;
@@ -29,10 +32,12 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
         {
             _restCount = 0;
             _positionHandler.MovementChanged += onMovementChanged;
+            _accelerometer.StartFunctionTest(AccelerometerMode.RestFunctionTest);
         }
 
         protected override void OnStop()
         {
+            _accelerometer.StopFunctionTest();
             _positionHandler.MovementChanged -= onMovementChanged;
         }
 
