@@ -54,6 +54,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();
             container.RegisterType<DroidDragerScanCallbackHandler>().As<IDragerScanCallbackHandler>().SingleInstance();
+            container.RegisterType<DroidBeaconScanCallbackHandler>().As<IBeaconScanCallbackHandler>().SingleInstance();
             container.RegisterType<DroidAccelerometerService>().AsSelf().As<IAccelerometerService>().SingleInstance();
             container.RegisterBuildCallback(c => c.Resolve<DroidAccelerometerService>().Run());
             container.RegisterType<DroidBrightnessManager>().As<IBrightnessManager>().SingleInstance();
