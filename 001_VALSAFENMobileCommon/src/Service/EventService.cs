@@ -104,10 +104,17 @@ namespace VALSAFEN.Mobile.Common.Service
             if (isAlarm)
             {
                 StartAlarm();
+                _repeatEventTimer.StartTimer(Config.Application.LocationUpdateIntervalSeconds * 1000L, () => repeatAlarm(eventKind));
             }
 
             if (isRestore)
             {
+                // Unsent events are kept in memory only: after a restart the restored alarm is sent again.
+                if (Config.Events.IsNeedResendEvent && _unsentEvents.Count == 0)
+                {
+                    await RepeatEvent(eventKind).ConfigureAwait(false);
+                }
+
                 return true;
             }
 
@@ -124,8 +131,21 @@ namespace VALSAFEN.Mobile.Common.Service
             }
         }
 
+        /// <summary>
+        /// While the alarm runs, it is sent again at each location interval with the latest location,
+        /// unless earlier events still wait to be sent.
+        /// </summary>
+        private async void repeatAlarm(EventKind eventKind)
+        {
+            if (_unsentEvents.Count == 0)
+            {
+                await RepeatEvent(eventKind).ConfigureAwait(false);
+            }
+        }
+
         protected void StopAlarm()
         {
+            _repeatEventTimer.StopTimer();
             _callingObserver.Stop();
             _alarmPlayer?.Stop();
             _alarmPlayer = null;
