@@ -127,6 +127,12 @@ namespace VALSAFEN.Mobile.Common.Statemachine
                 return false;
             }
 
+            if (!isRestore)
+            {
+                // From now on the start is the alarm's, which the event observer ends after an hour.
+                startedAt = ApplicationStateManager.Now;
+            }
+
             _manager.Holder.Set(LifecheckState.Alarm);
             _manager.Notify(StateKind.LifecheckFired);
             _manager.EventFired();
