@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace VALSAFEN.Mobile.Common.Enums
 {
     /// <summary>
-    /// Two-valued switch with Off as the default zero value.
+    /// How the app mode follows the system GPS; Off is the default zero value.
     /// </summary>
     public enum ApplicationModeGpsBehavior
     {

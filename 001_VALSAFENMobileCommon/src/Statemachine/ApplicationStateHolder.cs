@@ -46,6 +46,21 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             return setting(s => Convert.ToInt64(get(s) ? on : off), (s, v) => set(s, v == Convert.ToInt64(on)));
         }
 
+        /// <summary>
+        /// IsActiveDuringGpsOn, which the portal's settings carry, holds On; Location is kept beside it.
+        /// </summary>
+        private static SettingState gpsBehavior()
+        {
+            const string key = _KeyPrefix + nameof(ApplicationModeGpsBehavior);
+            const long on = (long)ApplicationModeGpsBehavior.On, location = (long)ApplicationModeGpsBehavior.Location;
+            return setting(s => s.IsActiveDuringGpsOn ? on : settings?.GetValueOrDefault(key, 0L) ?? 0L,
+                (s, v) =>
+                {
+                    s.IsActiveDuringGpsOn = v == on;
+                    settings?.AddOrUpdateValue(key, v == location ? v : 0L);
+                });
+        }
+
         private static readonly Dictionary<Type, SettingState> _settingStates = new Dictionary<Type, SettingState>
         {
             [typeof(PackageMode)] = setting(s => Convert.ToInt64(Enum.TryParse(s.PackageModeOption, out PackageMode mode) ? mode : PackageMode.Connected),
@@ -55,7 +70,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             [typeof(InactiveIntervalMode)] = flag(s => s.InactiveIntervalMode, (s, on) => s.InactiveIntervalMode = on, InactiveIntervalMode.On, InactiveIntervalMode.Off),
             [typeof(PermamentLocationTracking)] = flag(s => s.PermamentLocationTracking, (s, on) => s.PermamentLocationTracking = on, PermamentLocationTracking.On, PermamentLocationTracking.Off),
             [typeof(LifecheckDisconnectMode)] = flag(s => s.IsLifecheckOnDisconnection, (s, on) => s.IsLifecheckOnDisconnection = on, LifecheckDisconnectMode.On, LifecheckDisconnectMode.Off),
-            [typeof(ApplicationModeGpsBehavior)] = flag(s => s.IsActiveDuringGpsOn, (s, on) => s.IsActiveDuringGpsOn = on, ApplicationModeGpsBehavior.On, ApplicationModeGpsBehavior.Off),
+            [typeof(ApplicationModeGpsBehavior)] = gpsBehavior(),
             [typeof(DragerState)] = flag(s => s.IsDragerEnabled, (s, on) => s.IsDragerEnabled = on, DragerState.On, DragerState.Off),
         };
 
