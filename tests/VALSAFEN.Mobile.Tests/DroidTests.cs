@@ -124,11 +124,10 @@ namespace VALSAFEN.Mobile.Tests
                 b.RegisterInstance(auth);
                 b.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             });
-            Config.Application.ConfirmationNotificationId = "confirmation-7";
             var notifications = (NotificationManager)_context.GetSystemService(Context.NotificationService);
             Ioc.Resolve<INotificationService>().ShowConfirmationNotification(new DialogData
             {
-                Title = "Check", Message = "All right?", AcceptBtnCaption = "Yes", DeclineBtnCaption = "No"
+                Title = "Check", Message = "All right?", AcceptBtnCaption = "Yes", DeclineBtnCaption = "No", ConfirmationId = "confirmation-7"
             });
             var accept = notifications.GetActiveNotifications().Single(n => n.Id == DroidNotificationService.ConfirmationNotificationId)
                 .Notification.Actions.Single(a => a.Title == "Yes");

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Models.Notifications;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
@@ -58,8 +59,12 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         public void ClearConfirmationNotification() => ClearNotification(ConfirmationNotificationId);
 
+        /// <summary>
+        /// The request's id is kept until the answer is sent.
+        /// </summary>
         public void ShowConfirmationNotification(DialogData data)
         {
+            Config.Application.ConfirmationNotificationId = data.ConfirmationId;
             var notification = builder(Channels.ConfirmationChannel, data.Title, data.Message)
                 .SetContentIntent(ConfirmationIntentHelper.GetTapIntent(context, data))
                 .AddAction(0, data.AcceptBtnCaption, ConfirmationIntentHelper.GetActionIntent(context, DroidConfirmationNotificationReceiver.AcceptAction, 1))

@@ -12,5 +12,10 @@ namespace VALSAFEN.Mobile.Common.Models.Notifications
         public string AcceptBtnCaption { get; set; }
         
         public string DeclineBtnCaption { get; set; }
+
+        /// <summary>
+        /// The server's confirmation request the answer goes to.
+        /// </summary>
+        public string ConfirmationId { get; set; }
     }
 }
