@@ -282,24 +282,27 @@ namespace VALSAFEN.StubServer
 
         /// <summary>
         /// Numbers the event and answers its EventState: CancelX cancels the member's open X
-        /// alarms (4 Canceled); tracking, pre-alarm, test, cradle and status kinds only move the open
-        /// alarms to their position (2 Ok); every other kind raises an alarm for the member's organisation (1 Created).
+        /// alarms, and a Dräger OK (or not compliant) the open Dräger ones (4 Canceled); tracking, pre-alarm, test, cradle
+        /// and status kinds only move the open alarms to their position, an alarm kind already open
+        /// (sent again) only that alarm (2 Ok); every other kind raises an alarm for the member's organisation (1 Created).
         /// </summary>
         private int addEvent(string deviceId, JsonObject member, JsonObject e)
         {
             var kind = str(e, "EventKind") ?? "";
             e["Id"] = ++_eventCount;
             var open = _alarms.Where(a => (int)a["MemberId"] == (int)member["MemberId"] && (int)a["StateCode"] < 5).ToList();
-            if (kind.StartsWith("Cancel"))
+            // The Dräger states that are no alarm are what DragerManager.Stop sends.
+            var endsDrager = kind == "DragerOK" || kind == "DragerSTATUS_NOT_COMPLIANT";
+            if (kind.StartsWith("Cancel") || endsDrager)
             {
-                open.Where(a => str(a, "Description") == kind.Substring("Cancel".Length)).ToList().ForEach(a => setState(a, 9));
+                open.Where(a => endsDrager ? str(a, "Description").StartsWith("Drager") : str(a, "Description") == kind.Substring("Cancel".Length))
+                    .ToList().ForEach(a => setState(a, 9));
                 return 4;
             }
-            if (new[] { "Tracking", "PreAlarm", "Test", "Cradle", "Status" }.Any(kind.Contains))
+            var repeated = open.Where(a => str(a, "Description") == kind).ToList();
+            if (repeated.Count > 0 || new[] { "Tracking", "PreAlarm", "Test", "Cradle", "Status" }.Any(kind.Contains))
             {
-                var gps = e["Location"]?["GpsData"]?.AsArray().LastOrDefault();
-                if (gps != null)
-                    open.ForEach(a => setPosition(a, gps));
+                (repeated.Count > 0 ? repeated : open).ForEach(a => setPosition(a, e["Location"]));
                 return 2;
             }
             var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -320,9 +323,7 @@ namespace VALSAFEN.StubServer
                 ["OrganisationId"] = _orgs.IndexOf(org(member)) + 1
             };
             setState(alarm, 1);
-            var fix = e["Location"]?["GpsData"]?.AsArray().LastOrDefault();
-            if (fix != null)
-                setPosition(alarm, fix);
+            setPosition(alarm, e["Location"]);
             _alarms.Add(alarm);
             return 1;
         }
@@ -333,11 +334,25 @@ namespace VALSAFEN.StubServer
             alarm["State"] = state >= 0 && state < _AlarmStates.Length ? _AlarmStates[state] : state.ToString();
         }
 
-        private static void setPosition(JsonObject alarm, JsonNode gps)
+        /// <summary>
+        /// The event's GPS fix places the alarm; a Bluetooth beacon heard with it names the spot indoors
+        /// (Inhouse when there is no fix).
+        /// </summary>
+        private static void setPosition(JsonObject alarm, JsonNode location)
         {
-            alarm["Position"] = $"{gps["Latitude"]},{gps["Longitude"]}";
-            alarm["Location"] = (string)alarm["Position"];
-            alarm["PositionType"] = "GPS";
+            var beacon = location?["BeaconData"]?.AsArray().FirstOrDefault(b => str(b.AsObject(), "Type") == "Bluetooth");
+            if (beacon != null)
+            {
+                alarm["LocationDetail"] = $"{str(beacon.AsObject(), "BeaconId")} {beacon["Major"]}/{beacon["Minor"]}";
+                alarm["PositionType"] = "Inhouse";
+            }
+            var gps = location?["GpsData"]?.AsArray().LastOrDefault();
+            if (gps != null)
+            {
+                alarm["Position"] = $"{gps["Latitude"]},{gps["Longitude"]}";
+                alarm["Location"] = (string)alarm["Position"];
+                alarm["PositionType"] = "GPS";
+            }
         }
 
         private JsonObject org(JsonObject member) => _orgs.First(o => str(o, "Name") == str(member, "Organisation"));
