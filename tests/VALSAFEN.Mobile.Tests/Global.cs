@@ -162,6 +162,16 @@ namespace VALSAFEN.Mobile.Tests
             }
         }
 
+        public static async Task Until(Func<Task<bool>> condition)
+        {
+            var end = DateTime.UtcNow + Wait;
+            while (!await condition())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out");
+                await Task.Delay(50);
+            }
+        }
+
         /// <summary>
         /// The state machine is one for the process: what earlier containers' services told it goes.
         /// </summary>

@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.Bluetooth;
+using Android.Content;
+using Android.Hardware;
+using Android.Locations;
+using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Common.Observers.Interfaces;
+using VALSAFEN.Mobile.Common.Server.Proxies;
+using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Statemachine;
+using Xunit;
+using Application = Android.App.Application;
+
+namespace VALSAFEN.Mobile.Tests
+{
+    /// <summary>
+    /// Jobs the phone's sensors drive (accelerometer, GPS, Bluetooth LE), set through the Android
+    /// stand-in's hooks, in the app's container against stubs/Server with a registered user.
+    /// </summary>
+    [Collection("Global")]
+    public class SensorsTests : IAsyncLifetime
+    {
+        private readonly Context _context = Application.Context;
+        private Global _app;
+
+        public async Task InitializeAsync()
+        {
+            _app = await Global.StartApp();
+            await _app.RegisterUser();
+        }
+
+        public Task DisposeAsync() => _app.DisposeAsync().AsTask();
+
+        private static async Task<AlarmDto> alarm() => (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single();
+
+        [Fact]
+        public async Task Phone_lying_still_raises_the_man_down_pre_alarm_which_a_movement_stops_and_else_the_alarm()
+        {
+            var sensors = (SensorManager)_context.GetSystemService(Context.SensorService);
+            Config.Application.MandownTimeoutIntervalSeconds = 1;
+            Config.Application.PreMandownTimeoutIntervalSeconds = 3;
+            Config.Application.IsMandownEnabled = true;
+            try
+            {
+                await Global.Until(() => StateMachine.StateHolder.CurrentMandownState == MandownState.PreAlarm);
+                sensors.SetAcceleration(4, 3, 12);
+                await Global.Until(() => StateMachine.StateHolder.CurrentMandownState == MandownState.None);
+                sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
+
+                await Global.Until(() => EventHelper.IsMandownFired);
+                Assert.Equal(nameof(EventKind.ManDown), (await alarm()).Description);
+            }
+            finally
+            {
+                Config.Application.IsMandownEnabled = false;
+                sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
+                await StateMachine.Manager.ChangeMandownState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public async Task Gps_position_of_the_phone_reaches_the_server_with_the_running_emergency()
+        {
+            Config.Application.LocationUpdateIntervalSeconds = 1;
+            var locationManager = (LocationManager)_context.GetSystemService(Context.LocationService);
+            locationManager.SetTestProviderLocation(LocationManager.GpsProvider, new Location(LocationManager.GpsProvider) { Latitude = 53.55, Longitude = 9.99, Accuracy = 5 });
+            try
+            {
+                Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+
+                await Global.Until(async () => (await alarm()).Position == "53.55,9.99");
+                Assert.Equal(nameof(PositionType.GPS), (await alarm()).PositionType);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public async Task Beacon_in_range_reaches_the_server_with_the_running_emergency()
+        {
+            Config.Application.LocationUpdateIntervalSeconds = 1;
+            // iBeacon f7826da6-4fa2-4e98-8024-bc5b71e0893e, major 1, minor 2, with 87 % in its battery service data.
+            var advertisement = new byte[] { 0x1A, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(Convert.FromHexString("f7826da64fa24e988024bc5b71e0893e"))
+                .Concat(new byte[] { 0x00, 0x01, 0x00, 0x02, 0xC5, 0x04, 0x16, 0x0F, 0x18, 87 }).ToArray();
+            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", advertisement, -60);
+            try
+            {
+                Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+
+                await Global.Until(async () => (await alarm()).LocationDetail == "f7826da6-4fa2-4e98-8024-bc5b71e0893e 1/2");
+            }
+            finally
+            {
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", null, 0);
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public async Task Gas_alarm_of_the_detector_ends_on_the_server_when_it_reports_ok()
+        {
+            const string detector = "D8:00:00:00:00:01";
+            Config.Application.DragerAddress = detector;
+            var observer = Ioc.Resolve<IDragerObserver>();
+            observer.Run();
+            try
+            {
+                // Manufacturer data of the detector: status byte (gas alarm, then OK) and battery.
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, new byte[] { 0x05, 0xFF, 0x57, 0x01, 0x02, 90 }, -55);
+                await Global.Until(async () => (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Any());
+                Assert.Equal("DragerSTATUS_ALARM_GAS", (await alarm()).Description);
+
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, new byte[] { 0x05, 0xFF, 0x57, 0x01, 0x00, 90 }, -55);
+
+                await Global.Until(async () => (await alarm()).StateCode == (int)AlarmState.Canceled);
+            }
+            finally
+            {
+                observer.Stop();
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, null, 0);
+            }
+        }
+    }
+}
