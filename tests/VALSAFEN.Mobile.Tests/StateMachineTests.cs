@@ -96,9 +96,13 @@ namespace VALSAFEN.Mobile.Tests
             Assert.True(await manager.ChangeLifecheckState().ResetLifecheckCountdown());
             Assert.Equal(TimeSpan.FromMinutes(5), _timer.AlarmInterval);
 
+            await Task.Delay(50);
+            var firedAt = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             _timer.AlarmStart();
             Assert.True(EventHelper.IsLifecheckFired);
-            Assert.Equal(StateMachine.StateHolder.LifecheckStartedTimeSpan, _events.LifecheckStartedAt);
+            // The service gets the countdown's start; from then on the alarm's start is kept.
+            Assert.InRange(_events.LifecheckStartedAt, 1, firedAt - 1);
+            Assert.InRange(StateMachine.StateHolder.LifecheckStartedTimeSpan, firedAt, long.MaxValue);
             Assert.Equal(new[] { "LifecheckReset", "LifecheckFired" }, _heard);
         }
 
@@ -132,6 +136,17 @@ namespace VALSAFEN.Mobile.Tests
 
             tracking.StopTracking(true);
             Assert.False(_gps.IsTracking);
+        }
+
+        [Fact]
+        public void Gps_behaviour_location_is_kept_beside_the_portal_setting_for_on()
+        {
+            new ApplicationStateManager().ChangeApplicationModeGpsBehaviorState().To(ApplicationModeGpsBehavior.Location);
+            Assert.Equal(ApplicationModeGpsBehavior.Location, StateMachine.StateHolder.CurrentGpsBehavior);
+            Assert.False(Config.Application.IsActiveDuringGpsOn);
+
+            Config.Application.IsActiveDuringGpsOn = true;
+            Assert.Equal(ApplicationModeGpsBehavior.On, StateMachine.StateHolder.CurrentGpsBehavior);
         }
 
         [Fact]
