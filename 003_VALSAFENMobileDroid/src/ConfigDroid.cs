@@ -47,6 +47,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidDeviceInfoService>().As<IDeviceInfoService>().SingleInstance();
             container.RegisterType<DroidPermissionService>().As<IPermissionService>().SingleInstance();
             container.RegisterType<DroidPhoneService>().As<IPhoneService>().SingleInstance();
+            container.RegisterType<DroidPlatformFeatureService>().As<IPlatformFeatureService>().SingleInstance();
             container.RegisterType<DroidBatteryService>().As<IBatteryService>().SingleInstance();
             container.RegisterType<DroidWifiManager>().As<IWifiManager>().SingleInstance();
             container.Register(c => DroidRingtoneService.Instance).As<IRingtoneService>();

@@ -71,6 +71,7 @@ namespace Android.Content
         public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
         public const string ActionPowerConnected = "android.intent.action.ACTION_POWER_CONNECTED";
         public const string ActionPowerDisconnected = "android.intent.action.ACTION_POWER_DISCONNECTED";
+        public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionView = "android.intent.action.VIEW";
 
         public Intent() { }

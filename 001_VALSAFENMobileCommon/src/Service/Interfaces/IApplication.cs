@@ -1,3 +1,5 @@
+using VALSAFEN.Domain.Resolver.Dtos;
+
 namespace VALSAFEN.Mobile.Common.Service.Interfaces
 {
     /// <summary>
@@ -9,5 +11,15 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         /// Replaces the introduction with the main pages.
         /// </summary>
         void ShowMainContent();
+
+        /// <summary>
+        /// Replaces the introduction with the e-mail validation page.
+        /// </summary>
+        void ShowValidationContent();
+
+        /// <summary>
+        /// Replaces the e-mail validation with the registration form, filled from the resolver's user.
+        /// </summary>
+        void ShowRegistrationContent(UserResponseDto user);
     }
 }

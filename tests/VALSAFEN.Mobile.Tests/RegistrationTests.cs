@@ -1,0 +1,159 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Autofac;
+using VALSAFEN.Domain.Resolver.Dtos;
+using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.ViewModels;
+using VALSAFEN.Mobile.Common.ViewModels.Introductions;
+using VALSAFEN.Mobile.Common.ViewModels.Registration;
+using Xamarin.Forms;
+using Xunit;
+
+namespace VALSAFEN.Mobile.Tests
+{
+    /// <summary>
+    /// The way in: introduction, e-mail code, registration form and profile, through their view models
+    /// in the app's container against stubs/Server; the app's page changes are noted by <see cref="Pages"/>.
+    /// </summary>
+    [Collection("Global")]
+    public class RegistrationTests : IAsyncLifetime
+    {
+        private Global _app;
+        private Pages _pages;
+
+        /// <summary>
+        /// The app as the view models call it.
+        /// </summary>
+        private class Pages : Application, IApplication
+        {
+            public bool Main;
+            public bool Validation;
+            public UserResponseDto Registration;
+
+            public void ShowMainContent() => Main = true;
+
+            public void ShowValidationContent() => Validation = true;
+
+            public void ShowRegistrationContent(UserResponseDto user) => Registration = user;
+        }
+
+        public async Task InitializeAsync()
+        {
+            _app = await Global.StartApp(b =>
+            {
+                b.RegisterType<Introduction2ViewModel>();
+                b.RegisterType<AgreementViewModel>();
+                b.RegisterType<EmailConformationViewModel>();
+                b.RegisterType<RegistrationViewModel>();
+                b.RegisterType<ProfileViewModel>();
+            });
+            Application.Current = _pages = new Pages();
+        }
+
+        public Task DisposeAsync()
+        {
+            Application.Current = null;
+            return _app.DisposeAsync().AsTask();
+        }
+
+        [Fact]
+        public void Introduction_and_agreement_lead_to_the_email_validation()
+        {
+            Ioc.Resolve<Introduction2ViewModel>().OpenRegistrationCommand.Execute(null);
+            Assert.True(_pages.Validation);
+
+            _pages.Validation = false;
+            Ioc.Resolve<AgreementViewModel>().RegisterUserCommand.Execute(null);
+            Assert.True(_pages.Validation);
+        }
+
+        [Fact]
+        public async Task Wrong_email_code_is_refused_and_the_right_one_fills_the_registration_form()
+        {
+            var email = Ioc.Resolve<EmailConformationViewModel>();
+            email.Email = "anna.berg@example.org";
+            var console = Console.Out;
+            var mail = new StringWriter();
+            Console.SetOut(mail);
+            try
+            {
+                email.SendValidationCodeCommand.Execute(null);
+                await Global.Until(() => email.IsWaitingForValidation);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            var code = Regex.Match(mail.ToString(), @"confirmation code: (\d+)").Groups[1].Value;
+
+            email.Code = code == "111111" ? "222222" : "111111";
+            email.ValidateCommand.Execute(null);
+            await Global.Until(() => !email.IsValidateCommandEnabled);
+            Assert.Null(_pages.Registration);
+            Assert.True(email.IsWaitingForValidation);
+
+            email.Code = code;
+            email.ValidateCommand.Execute(null);
+            await Global.Until(() => _pages.Registration != null);
+            var form = Ioc.Resolve<RegistrationViewModel>();
+            form.UserFromDomainResolver = _pages.Registration;
+            form.OnViewAppearing();
+            await Global.Until(() => form.IsUserFormVisible);
+            Assert.Equal("Berg", form.LastName);
+            Assert.Equal("Stadtwerke Nord", form.Organization);
+            Assert.Equal(1, form.Countries[form.SelectedCountryIndex].ID);
+        }
+
+        [Fact]
+        public async Task New_user_registers_once_the_required_fields_are_filled_and_gets_a_token_and_profile()
+        {
+            var form = Ioc.Resolve<RegistrationViewModel>();
+            form.UserFromDomainResolver = new UserResponseDto { Email = "tom.wagner@example.org" };
+            form.OnViewAppearing();
+            await Global.Until(() => form.IsUserFormVisible);
+            form.FirstName = "Tom";
+            form.LastName = "Wagner";
+            form.PhoneNumber = "+4366400000009";
+            form.SelectedCountryIndex = form.Countries.FindIndex(c => c.ID == 2);
+            form.CanHandlePersonalData = true;
+
+            Assert.False(form.SendCommand.CanExecute(null));
+            form.SendCommand.Execute(null);
+            Assert.DoesNotContain(_app.Answered, a => a.StartsWith("POST /portal/api/users"));
+
+            form.Organization = "Bauhof Ost";
+            Assert.True(form.SendCommand.CanExecute(null));
+            form.SendCommand.Execute(null);
+            await Global.Until(() => _pages.Main);
+            Assert.True(Ioc.Resolve<IAuthService>().IsAuthorized);
+            Assert.Equal(form.Countries[form.SelectedCountryIndex].RegionUrl, Config.Account.ServerBaseUrl);
+            Assert.Equal("Bauhof Ost", Config.Account.UserProfile.Organization);
+            Assert.Equal("Wagner", Config.Account.UserProfile.LastName);
+        }
+
+        [Fact]
+        public async Task Profile_change_and_country_choice_reach_the_server_and_the_resolver()
+        {
+            await _app.RegisterUser();
+            var profile = Ioc.Resolve<ProfileViewModel>();
+            profile.OnViewAppearing();
+            await Global.Until(() => profile.Countries != null);
+            Assert.Equal("Anna", profile.FirstName);
+            Assert.Equal(0, profile.SelectedCountryIndex);
+
+            profile.LastName = "Berg-Nord";
+            profile.SendCommand.Execute(null);
+            await Global.Until(() => Config.Account.UserProfile.LastName == "Berg-Nord");
+            Assert.Equal("Berg-Nord", (await Ioc.Resolve<IAuthService>().GetProfile()).LastName);
+
+            profile.SelectedCountryIndex = 1;
+            Assert.Equal(profile.Countries[1].ID, Config.Account.SelectedCountry.ID);
+            await Global.Until(() => _app.Answered.Contains("POST /resolver/log 200"));
+        }
+    }
+}
