@@ -1,5 +1,4 @@
 using VALSAFEN.Mobile.Common.ViewModels;
-using VALSAFEN.Mobile.Common.Resources;
 using XLabs.Ioc;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Common.ViewModels;
-using VALSAFEN.Mobile.Common.UIInterfaces;
 
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -13,7 +12,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using XLabs.Ioc;
-using VALSAFEN.Mobile.Common.UI.Messages;
 using VALSAFEN.Mobile.Common.UI.Controls;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml

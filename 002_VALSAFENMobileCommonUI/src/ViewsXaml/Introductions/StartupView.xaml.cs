@@ -23,6 +23,14 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions
         }
 
         /// <summary>
+        /// The introduction slides, in the order the carousel shows them.
+        /// </summary>
+        public void SetItems(params ContentView[] items)
+        {
+            CarouselView.ItemsSource = items;
+        }
+
+        /// <summary>
         /// Called when [appearing].
         /// </summary>
         protected override void OnAppearing()
