@@ -3,22 +3,26 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Autofac;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml.Registration;
 using VALSAFEN.Mobile.Common.ViewModels;
 using VALSAFEN.Mobile.Common.ViewModels.Introductions;
 using VALSAFEN.Mobile.Common.ViewModels.Registration;
 using Xamarin.Forms;
+using XLabs.Forms.Mvvm;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
 {
     /// <summary>
     /// The way in: introduction, e-mail code, registration form and profile, through their view models
-    /// in the app's container against stubs/Server; the app's page changes are noted by <see cref="Pages"/>.
+    /// paired with their views and resolved from the app's container as the view factory gets them,
+    /// against stubs/Server; the app's page changes are noted by <see cref="Pages"/>.
     /// </summary>
     [Collection("Global")]
     public class RegistrationTests : IAsyncLifetime
@@ -44,14 +48,13 @@ namespace VALSAFEN.Mobile.Tests
 
         public async Task InitializeAsync()
         {
-            _app = await Global.StartApp(b =>
-            {
-                b.RegisterType<Introduction2ViewModel>();
-                b.RegisterType<AgreementViewModel>();
-                b.RegisterType<EmailConformationViewModel>();
-                b.RegisterType<RegistrationViewModel>();
-                b.RegisterType<ProfileViewModel>();
-            });
+            _app = await Global.StartApp();
+            // The pairs of ConfigCommonUi.RegisterViewModels these tests use.
+            ViewFactory.Register<Introduction2View, Introduction2ViewModel>();
+            ViewFactory.Register<AgreementView, AgreementViewModel>();
+            ViewFactory.Register<EmailConformationView, EmailConformationViewModel>();
+            ViewFactory.Register<RegistrationView, RegistrationViewModel>();
+            ViewFactory.Register<ProfileView, ProfileViewModel>();
             Application.Current = _pages = new Pages();
         }
 

@@ -19,15 +19,17 @@ namespace VALSAFEN.Mobile.Common.ViewModels
     {
         private const string _Tag = nameof(ProfileViewModel);
 
+        /// <summary>
+        /// The largest group size offered; the portal sends only the user's own.
+        /// </summary>
+        private const int _GroupSizeLimit = 10;
+
         private readonly IAuthService _authService;
         private readonly IDialogService _dialogService;
         private int _selectedCountryIndex = -1;
         private string _firstName;
         private string _lastName;
         private string _phoneNumber;
-        private int _groupSize;
-        private int _maxGroupSize;
-        private bool _isGroupEnabled;
 
         public ProfileViewModel(IAuthService authService, IDialogService dialogService)
         {
@@ -94,17 +96,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public string ProfileId => Config.Application.DeviceId;
 
-        public int GroupSize
-        {
-            get => _groupSize;
-            private set => SetProperty(ref _groupSize, value);
-        }
+        public int GroupSize => Config.Account.UserProfile.MaxGroupSize;
 
-        public bool IsGroupEnabled
-        {
-            get => _isGroupEnabled;
-            private set => SetProperty(ref _isGroupEnabled, value);
-        }
+        public bool IsGroupEnabled => Config.Account.UserProfile.GroupEnabled;
 
         /// <summary>
         /// Sends name and phone number to the portal.
@@ -140,6 +134,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             LastName = profile.LastName;
             PhoneNumber = profile.PhoneNumber;
             NotifyPropertyChanged(nameof(Organization));
+            NotifyPropertyChanged(nameof(GroupSize));
+            NotifyPropertyChanged(nameof(IsGroupEnabled));
         }
 
         /// <summary>
@@ -147,13 +143,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         /// </summary>
         private async Task loadProfile()
         {
-            var profile = await _authService.GetProfile();
-            if (profile != null)
+            if (await _authService.GetProfile() != null)
             {
                 showStoredProfile();
-                _maxGroupSize = profile.MaxGroupSize;
-                GroupSize = profile.MaxGroupSize;
-                IsGroupEnabled = profile.GroupEnabled;
             }
         }
 
@@ -184,7 +176,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         private async Task showGroupSizePicker()
         {
-            await _dialogService.ShowGroupSizeAndSendToServerDialog(GroupSize, _maxGroupSize);
+            await _dialogService.ShowGroupSizeAndSendToServerDialog(GroupSize, Math.Max(GroupSize, _GroupSizeLimit));
             await loadProfile();
         }
     }

@@ -16,7 +16,6 @@ using VALSAFEN.Mobile.Common.UI.Controls;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 {
-    [XamlFilePath("ViewsXaml\\ProfileView.xaml")]
     public partial class ProfileView : BaseView<ProfileViewModel>
     {
         public ProfileView()

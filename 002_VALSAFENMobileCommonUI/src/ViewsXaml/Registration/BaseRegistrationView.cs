@@ -1,4 +1,5 @@
 using VALSAFEN.Mobile.Common.UI.Controls;
+using VALSAFEN.Mobile.Common.ViewModels.Registration;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
 
@@ -6,7 +7,8 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Registration
 {
     /// <summary>
     /// Base page of the registration screens. It starts as a welcome page without navigation bar; the
-    /// bar comes back (HideTriggerAction, through <see cref="Instance"/>) when the user form shows.
+    /// bar comes back (HideTriggerAction, through <see cref="Instance"/>) when the user form shows. The
+    /// country picker gets the view model's countries once they are loaded.
     /// </summary>
     public class BaseRegistrationView<TViewModel> : BaseView<TViewModel> where TViewModel : ViewModel
     {
@@ -27,6 +29,24 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Registration
         {
             Instance = this;
             NavigationPage.SetHasNavigationBar(this, false);
+            BindingContextChanged += (s, e) =>
+            {
+                if (BindingContext is SimpleRegistrationViewModel viewModel)
+                {
+                    viewModel.RegionsLoaded = () => fillRegions(viewModel);
+                }
+            };
+        }
+
+        /// <summary>
+        /// The picker hands its index to the view model, so the chosen index is put back after the items.
+        /// </summary>
+        private void fillRegions(SimpleRegistrationViewModel viewModel)
+        {
+            var selectedIndex = viewModel.SelectedCountryIndex;
+            PickerRegion.Items.Clear();
+            viewModel.Countries.ForEach(c => PickerRegion.Items.Add(c.Name));
+            PickerRegion.SelectedIndex = selectedIndex;
         }
     }
 }
