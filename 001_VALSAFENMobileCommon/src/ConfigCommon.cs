@@ -75,6 +75,7 @@ namespace VALSAFEN.Mobile.Common
             container.RegisterType<SettingsProxy>().As<ISettingsProxy>();
             container.RegisterType<DeviceProxy>().As<IDeviceProxy>();
             container.RegisterType<AlarmProxy>().As<IAlarmProxy>();
+            container.RegisterType<MessageProxy>().As<IMessageProxy>();
             // This is registered under the concrete type only, so it must be resolved as
             // EmailProxy, not through an interface.
             container.RegisterType<EmailProxy>().As<EmailProxy>();

@@ -209,6 +209,7 @@ namespace VALSAFEN.StubServer
                 alarm["ActionText"] = str(s, "ActionText");
                 return Results.Json(alarm);
             }));
+            portal.MapGet("/messages", (HttpContext c) => authorized(c, (d, m) => Results.Json(org(m)["Messages"] ?? new JsonArray())));
         }
 
         private IResult authorized(HttpContext context, Func<string, JsonObject, IResult> action)
@@ -317,6 +318,7 @@ namespace VALSAFEN.StubServer
                 ["MemberId"] = (int)member["MemberId"],
                 ["MemberName"] = $"{str(member, "FirstName")} {str(member, "LastName")}",
                 ["Organisation"] = str(member, "Organisation"),
+                ["RescuePlanUrl"] = str(org(member), "RescuePlanUrl"),
                 ["OrganisationId"] = _orgs.IndexOf(org(member)) + 1
             };
             setState(alarm, 1);
@@ -338,6 +340,7 @@ namespace VALSAFEN.StubServer
             alarm["Position"] = $"{gps["Latitude"]},{gps["Longitude"]}";
             alarm["Location"] = (string)alarm["Position"];
             alarm["PositionType"] = "GPS";
+            alarm["LocationUrl"] = $"https://www.openstreetmap.org/?mlat={gps["Latitude"]}&mlon={gps["Longitude"]}";
         }
 
         private JsonObject org(JsonObject member) => _orgs.First(o => str(o, "Name") == str(member, "Organisation"));

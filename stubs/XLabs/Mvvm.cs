@@ -106,6 +106,17 @@ namespace XLabs.Forms.Mvvm
         {
             return _navigation.PopToRootAsync(animated);
         }
+
+        /// <summary>
+        /// Pushes the page paired with the view model (see <see cref="ViewFactory"/>), after the
+        /// initialiser has prepared its view model.
+        /// </summary>
+        public Task PushAsync<TViewModel>(Action<TViewModel, Page> initialiser = null, bool animated = true) where TViewModel : class, IViewModel
+        {
+            var page = (Page)ViewFactory.CreatePage(typeof(TViewModel));
+            initialiser?.Invoke((TViewModel)page.BindingContext, page);
+            return _navigation.PushAsync(page, animated);
+        }
     }
 
     /// <summary>

@@ -103,6 +103,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
         public Dictionary<string, string> CarSystemNames { get => _settings.GetDeserialized(nameof(CarSystemNames), new Dictionary<string, string>()); set => _settings.SetWithSerializing(nameof(CarSystemNames), value); }
         public Dictionary<string, string> HeadsetNames { get => _settings.GetDeserialized(nameof(HeadsetNames), new Dictionary<string, string>()); set => _settings.SetWithSerializing(nameof(HeadsetNames), value); }
         public bool IsLowVolume { get => get(false); set => set(value); }
+        public bool HideOwnAlarms { get => get(false); set => set(value); }
         public string ConfirmationNotificationId { get => get((string)null); set => set(value); }
         public DateTime ActiveExpirationDate { get => _settings.GetValueOrDefault(nameof(ActiveExpirationDate), DateTime.MinValue); set => _settings.AddOrUpdateValue(nameof(ActiveExpirationDate), value); }
 

@@ -36,6 +36,12 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         Dictionary<string, string> HeadsetNames { get; set; }
 
         bool IsLowVolume { get; set; }
+
+        /// <summary>
+        /// The alarm list leaves out the alarms this device raised.
+        /// </summary>
+        bool HideOwnAlarms { get; set; }
+
         string ConfirmationNotificationId { get; set; }
 
         /// <summary>
