@@ -25,12 +25,12 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         /// <summary>
         /// Runs on every binding-context change, so Init can run repeatedly; with the parameterless
-        /// constructor, item stays null.
+        /// constructor, item stays null and Init is skipped.
         /// </summary>
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            ViewModel.Init(item);
+            if (item != null) ViewModel.Init(item);
         }
     }
 }
