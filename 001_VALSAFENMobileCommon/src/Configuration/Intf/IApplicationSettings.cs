@@ -42,6 +42,10 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         /// </summary>
         bool HideOwnAlarms { get; set; }
 
+        /// <summary>
+        /// The feature bar shows the traffic light (the app's state as a coloured banner).
+        /// </summary>
+        bool IsTrafficLightEnabled { get; set; }
         string ConfirmationNotificationId { get; set; }
 
         /// <summary>
