@@ -59,10 +59,12 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(new[] { ("Jonas Keller", false), ("Anna Berg", true) }, alarms.AlarmsList.Select(a => (a.UserName, a.IsOwnAlarm)));
             Assert.Equal(AlarmState.Raised, alarms.AlarmsList[0].AlarmState);
             Assert.Equal(PositionType.GPS, alarms.AlarmsList[0].PositionType);
+            Assert.Equal(2, Ioc.Resolve<IAlarmManager>().AlarmCount);
             Config.Application.HideOwnAlarms = true;
             await alarms.LoadAlarms();
             Assert.False(alarms.IsOwnAlarmNeeded);
             Assert.Equal("Jonas Keller", Assert.Single(alarms.AlarmsList).UserName);
+            Assert.Equal(1, Ioc.Resolve<IAlarmManager>().AlarmCount);
         }
 
         [Fact]
@@ -90,10 +92,10 @@ namespace VALSAFEN.Mobile.Tests
             details.SendProtocolCommand.Execute(null);
             var onOk = (Action<string>)Recorder.Calls(_dialogService).Single(c => c.Method == nameof(IDialogService.ShowInputDialog)).Args[3];
             onOk("valve shut, no injuries");
-            await Global.Until(() => details.State == AlarmState.ProtocolWritten);
             var http = new HttpClient();
             http.DefaultRequestHeaders.Add("AuthTokenHeadersKey", Config.Account.AuthToken);
-            Assert.Contains("\"ActionText\":\"valve shut, no injuries\"", await http.GetStringAsync(_app.ServerUrl + "portal/api/alarms"));
+            await Global.Until(() => http.GetStringAsync(_app.ServerUrl + "portal/api/alarms").Result.Contains("\"ActionText\":\"valve shut, no injuries\""));
+            Assert.Equal(AlarmState.Closed, details.AlarmState);
         }
 
         [Fact]

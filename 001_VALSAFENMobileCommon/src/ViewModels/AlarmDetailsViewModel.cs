@@ -61,9 +61,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public string LocationName => _alarm.Location;
 
         /// <summary>
-        /// The state as the server holds it.
+        /// The list shows what can be done with the alarm too.
         /// </summary>
-        public AlarmState State => (AlarmState)_alarm.StateCode;
+        public AlarmState State => AlarmState;
 
         public PositionType PositionType => Enum.TryParse(_alarm.PositionType, out PositionType type) ? type : PositionType.NotAvailable;
 
@@ -73,14 +73,16 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public bool IsOwnAlarm => _alarm.Identifier == Config.Application.DeviceId;
 
         /// <summary>
-        /// What can be done with the alarm: Raised (accept), Accepted (rescue plan), Closed and
-        /// Resolved (cancelled by its member) take a protocol; other states as they are.
+        /// What can be done with the alarm in the state the server holds: Raised (accept), Accepted
+        /// (rescue plan), Closed and Resolved (cancelled by its member) take a protocol; other states
+        /// as they are.
         /// </summary>
         public AlarmState AlarmState
         {
             get
             {
-                switch (State)
+                var state = (AlarmState)_alarm.StateCode;
+                switch (state)
                 {
                     case AlarmState.Received:
                     case AlarmState.Open:
@@ -100,7 +102,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
                     case AlarmState.Canceled:
                         return AlarmState.Resolved;
                     default:
-                        return State;
+                        return state;
                 }
             }
         }

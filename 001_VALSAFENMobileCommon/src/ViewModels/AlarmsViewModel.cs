@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
@@ -64,7 +65,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         }
 
         /// <summary>
-        /// A failed call keeps the list shown.
+        /// The feature bar gets the number of open alarms (not closed yet); a failed call keeps the
+        /// list shown.
         /// </summary>
         public async Task LoadAlarms()
         {
@@ -72,6 +74,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             if (alarms != null)
             {
                 AlarmsList = alarms.Select(a => new AlarmDetailsViewModel(a)).Where(a => !(a.IsOwnAlarm && Config.Application.HideOwnAlarms)).ToList();
+                _alarmManager.AlarmCount = AlarmsList.Count(a => a.AlarmState == AlarmState.Raised || a.AlarmState == AlarmState.Accepted);
             }
         }
 
