@@ -38,6 +38,11 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         bool IsLowVolume { get; set; }
 
         /// <summary>
+        /// The alarm list leaves out the alarms this device raised.
+        /// </summary>
+        bool HideOwnAlarms { get; set; }
+
+        /// <summary>
         /// The feature bar shows the traffic light (the app's state as a coloured banner).
         /// </summary>
         bool IsTrafficLightEnabled { get; set; }
