@@ -47,6 +47,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidDeviceInfoService>().As<IDeviceInfoService>().SingleInstance();
             container.RegisterType<DroidPermissionService>().As<IPermissionService>().SingleInstance();
             container.RegisterType<DroidPhoneService>().As<IPhoneService>().SingleInstance();
+            container.RegisterType<DroidPlatformFeatureService>().As<IPlatformFeatureService>().SingleInstance();
             container.RegisterType<DroidBatteryService>().As<IBatteryService>().SingleInstance();
             container.RegisterType<DroidWifiManager>().As<IWifiManager>().SingleInstance();
             container.Register(c => DroidRingtoneService.Instance).As<IRingtoneService>();
@@ -54,6 +55,9 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();
             container.RegisterType<DroidDragerScanCallbackHandler>().As<IDragerScanCallbackHandler>().SingleInstance();
+            container.RegisterType<DroidBeaconScanCallbackHandler>().As<IBeaconScanCallbackHandler>().SingleInstance();
+            container.RegisterType<DroidAccelerometerService>().AsSelf().As<IAccelerometerService>().SingleInstance();
+            container.RegisterBuildCallback(c => c.Resolve<DroidAccelerometerService>().Run());
             container.RegisterType<DroidBrightnessManager>().As<IBrightnessManager>().SingleInstance();
             container.RegisterType<DroidDeviceStatusService>().As<IDeviceStatusService>().SingleInstance();
             container.RegisterType<DroidApplicationService>().As<IApplicationService>().SingleInstance();

@@ -1,6 +1,7 @@
-// Stands in for the system services of Mono.Android (Android.Media, Android.Locations,
+// Stands in for the system services of Mono.Android (Android.Media, Android.Locations, Android.Hardware,
 // Android.Telephony, Android.Bluetooth, Android.Net, Android.Provider, Android.Util) of a phone with
-// GPS, Wi-Fi and Bluetooth on and nothing else around; what changes is told the way Android does.
+// GPS, Wi-Fi and Bluetooth on and nothing else around but what a test or the host puts there (hooks
+// named on the services); what changes is told the way Android does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -76,7 +77,12 @@ namespace Android.Media
 
         public event EventHandler Completion;
 
-        public static MediaPlayer Create(Context context, Android.Net.Uri uri) => new MediaPlayer();
+        /// <summary>A player for the app's resource android.resource://package/type/name; null when the app has no such resource.</summary>
+        public static MediaPlayer Create(Context context, Android.Net.Uri uri)
+        {
+            var path = uri.ToString().Split('/');
+            return path.Length == 5 && context.Resources.GetIdentifier(path[4], path[3], path[2]) != 0 ? new MediaPlayer() : null;
+        }
 
         public void SetAudioStreamType(Stream streamType) { }
 
@@ -96,11 +102,15 @@ namespace Android.Locations
 {
     public class Location : Java.Lang.Object
     {
-        public double Latitude { get; }
+        public Location(string provider) => Provider = provider;
 
-        public double Longitude { get; }
+        public string Provider { get; }
 
-        public float Accuracy { get; }
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+
+        public float Accuracy { get; set; }
     }
 
     public interface ILocationListener
@@ -110,13 +120,18 @@ namespace Android.Locations
         void OnProviderEnabled(string provider);
     }
 
-    /// <summary>Providers on/off (PROVIDERS_CHANGED is broadcast on a change) and listeners; no fix comes in.</summary>
+    /// <summary>
+    /// Providers on/off (PROVIDERS_CHANGED is broadcast on a change) and listeners; the position set
+    /// as on Android's test provider is the fix an enabled provider's listeners get when they register
+    /// and when it changes.
+    /// </summary>
     public class LocationManager : Java.Lang.Object
     {
         public const string GpsProvider = "gps";
         public const string ProvidersChangedAction = "android.location.PROVIDERS_CHANGED";
 
         readonly Dictionary<string, bool> _enabled = new Dictionary<string, bool> { [GpsProvider] = true };
+        readonly Dictionary<string, Location> _locations = new Dictionary<string, Location>();
         readonly List<(string Provider, ILocationListener Listener)> _listeners = new List<(string, ILocationListener)>();
 
         public bool IsProviderEnabled(string provider)
@@ -124,11 +139,15 @@ namespace Android.Locations
             lock (_enabled) return _enabled.TryGetValue(provider, out var on) && on;
         }
 
-        public Location GetLastKnownLocation(string provider) => null;
+        public Location GetLastKnownLocation(string provider)
+        {
+            lock (_locations) return _locations.TryGetValue(provider, out var location) ? location : null;
+        }
 
         public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
         {
             lock (_listeners) _listeners.Add((provider, listener));
+            report(provider, new[] { listener });
         }
 
         public void RemoveUpdates(ILocationListener listener)
@@ -136,9 +155,16 @@ namespace Android.Locations
             lock (_listeners) _listeners.RemoveAll(l => l.Listener == listener);
         }
 
-        (string Provider, ILocationListener Listener)[] listeners(string provider)
+        ILocationListener[] listeners(string provider)
         {
-            lock (_listeners) return _listeners.Where(l => l.Provider == provider).ToArray();
+            lock (_listeners) return _listeners.Where(l => l.Provider == provider).Select(l => l.Listener).ToArray();
+        }
+
+        void report(string provider, ILocationListener[] to)
+        {
+            var location = GetLastKnownLocation(provider);
+            if (location != null && IsProviderEnabled(provider))
+                Os.RunOnMain(() => Array.ForEach(to, l => l.OnLocationChanged(location)));
         }
 
         /// <summary>Switches a provider on or off, as the user does in the quick settings.</summary>
@@ -155,12 +181,107 @@ namespace Android.Locations
                 foreach (var l in listeners(provider))
                 {
                     if (enabled)
-                        l.Listener.OnProviderEnabled(provider);
+                        l.OnProviderEnabled(provider);
                     else
-                        l.Listener.OnProviderDisabled(provider);
+                        l.OnProviderDisabled(provider);
                 }
             });
             Application.Context.SendBroadcast(new Intent(ProvidersChangedAction));
+        }
+
+        /// <summary>Where the phone is now, as the provider finds it.</summary>
+        public void SetTestProviderLocation(string provider, Location location)
+        {
+            lock (_locations) _locations[provider] = location;
+            report(provider, listeners(provider));
+        }
+    }
+}
+
+namespace Android.Hardware
+{
+    public enum SensorType
+    {
+        Accelerometer = 1
+    }
+
+    public enum SensorDelay
+    {
+        Normal = 3
+    }
+
+    public enum SensorStatus
+    {
+        AccuracyHigh = 3
+    }
+
+    public class Sensor : Java.Lang.Object
+    {
+        internal Sensor(SensorType type) => Type = type;
+
+        public SensorType Type { get; }
+    }
+
+    public class SensorEvent : Java.Lang.Object
+    {
+        internal SensorEvent(Sensor sensor, float[] values)
+        {
+            Sensor = sensor;
+            Values = values;
+        }
+
+        public Sensor Sensor { get; }
+
+        public IList<float> Values { get; }
+    }
+
+    public interface ISensorEventListener
+    {
+        void OnAccuracyChanged(Sensor sensor, SensorStatus accuracy);
+        void OnSensorChanged(SensorEvent e);
+    }
+
+    /// <summary>
+    /// The accelerometer: the acceleration the phone is under in m/s² (lying still: gravity on Z),
+    /// reported on the main thread to each listener when it registers and whenever it changes.
+    /// </summary>
+    public class SensorManager : Java.Lang.Object
+    {
+        public const float StandardGravity = 9.80665f;
+
+        readonly Sensor _accelerometer = new Sensor(SensorType.Accelerometer);
+        readonly List<ISensorEventListener> _listeners = new List<ISensorEventListener>();
+        float[] _acceleration = { 0, 0, StandardGravity };
+
+        public Sensor GetDefaultSensor(SensorType type) => type == SensorType.Accelerometer ? _accelerometer : null;
+
+        public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay samplingPeriod)
+        {
+            lock (_listeners)
+            {
+                if (!_listeners.Contains(listener))
+                    _listeners.Add(listener);
+            }
+            report(new[] { listener });
+            return true;
+        }
+
+        public void UnregisterListener(ISensorEventListener listener)
+        {
+            lock (_listeners) _listeners.Remove(listener);
+        }
+
+        void report(ISensorEventListener[] to)
+        {
+            var values = _acceleration;
+            Os.RunOnMain(() => Array.ForEach(to, l => l.OnSensorChanged(new SensorEvent(_accelerometer, values.ToArray()))));
+        }
+
+        /// <summary>The phone is laid still or moved: the acceleration it is under now.</summary>
+        public void SetAcceleration(float x, float y, float z)
+        {
+            _acceleration = new[] { x, y, z };
+            lock (_listeners) report(_listeners.ToArray());
         }
     }
 }
@@ -267,6 +388,12 @@ namespace Android.Bluetooth
     {
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 
+        internal BluetoothDevice(string address, string name)
+        {
+            Address = address;
+            Name = name;
+        }
+
         public string Address { get; }
 
         public string Name { get; }
@@ -281,11 +408,13 @@ namespace Android.Bluetooth
         public const string ExtraPreviousState = "android.bluetooth.profile.extra.PREVIOUS_STATE";
     }
 
-    /// <summary>The phone's Bluetooth radio: on, discovering when asked, nothing paired or in range.</summary>
+    /// <summary>The phone's Bluetooth radio: on, discovering when asked, nothing paired; the devices in range advertise.</summary>
     public class BluetoothAdapter : Java.Lang.Object
     {
         public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
         public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
+
+        readonly Dictionary<string, Android.Bluetooth.LE.ScanResult> _inRange = new Dictionary<string, Android.Bluetooth.LE.ScanResult>();
 
         public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter();
 
@@ -310,6 +439,26 @@ namespace Android.Bluetooth
             IsDiscovering = false;
             return true;
         }
+
+        /// <summary>
+        /// A device comes in range, sending these advertisement bytes (AD structures, scan response
+        /// included) at this signal strength; null bytes take it out of range.
+        /// </summary>
+        public void SetDeviceInRange(string address, byte[] advertisement, int rssi)
+        {
+            lock (_inRange)
+            {
+                if (advertisement == null)
+                    _inRange.Remove(address);
+                else
+                    _inRange[address] = new Android.Bluetooth.LE.ScanResult(address, advertisement, rssi);
+            }
+        }
+
+        internal Android.Bluetooth.LE.ScanResult[] InRange()
+        {
+            lock (_inRange) return _inRange.Values.ToArray();
+        }
     }
 }
 
@@ -320,13 +469,49 @@ namespace Android.Bluetooth.LE
         AllMatches = 1
     }
 
+    /// <summary>An advertisement as Android parses it: local name, manufacturer data by company id, service data by UUID.</summary>
     public class ScanRecord : Java.Lang.Object
     {
-        public byte[] GetManufacturerSpecificData(int manufacturerId) => null;
+        readonly Dictionary<int, byte[]> _manufacturerData = new Dictionary<int, byte[]>();
+        readonly Dictionary<string, byte[]> _serviceData = new Dictionary<string, byte[]>();
+
+        internal ScanRecord(byte[] bytes)
+        {
+            for (var i = 0; i + 1 < bytes.Length && bytes[i] > 0; i += bytes[i] + 1)
+            {
+                var data = bytes.Skip(i + 2).Take(bytes[i] - 1).ToArray();
+                switch (bytes[i + 1])
+                {
+                    case 0x08:
+                    case 0x09:
+                        DeviceName = System.Text.Encoding.UTF8.GetString(data);
+                        break;
+                    case 0x16:
+                        _serviceData[$"0000{data[1]:x2}{data[0]:x2}-0000-1000-8000-00805f9b34fb"] = data.Skip(2).ToArray();
+                        break;
+                    case 0xFF:
+                        _manufacturerData[data[0] | data[1] << 8] = data.Skip(2).ToArray();
+                        break;
+                }
+            }
+        }
+
+        public string DeviceName { get; }
+
+        public byte[] GetManufacturerSpecificData(int manufacturerId) => _manufacturerData.TryGetValue(manufacturerId, out var d) ? d : null;
+
+        public byte[] GetServiceData(Android.OS.ParcelUuid serviceDataUuid) => _serviceData.TryGetValue(serviceDataUuid.ToString(), out var d) ? d : null;
     }
 
     public class ScanResult : Java.Lang.Object
     {
+        internal ScanResult(string address, byte[] advertisement, int rssi)
+        {
+            ScanRecord = new ScanRecord(advertisement);
+            Device = new BluetoothDevice(address, ScanRecord.DeviceName);
+            Rssi = rssi;
+        }
+
         public BluetoothDevice Device { get; }
 
         public int Rssi { get; }
@@ -339,12 +524,43 @@ namespace Android.Bluetooth.LE
         public virtual void OnScanResult(ScanCallbackType callbackType, ScanResult result) { }
     }
 
-    /// <summary>BLE scans; no device advertises in range.</summary>
+    /// <summary>BLE scans: each running scan hears every device in range about once a second, on the main thread.</summary>
     public class BluetoothLeScanner : Java.Lang.Object
     {
-        public void StartScan(ScanCallback callback) { }
+        const int AdvertisingIntervalMs = 1000;
+        readonly List<ScanCallback> _callbacks = new List<ScanCallback>();
+        Timer _timer;
 
-        public void StopScan(ScanCallback callback) { }
+        public void StartScan(ScanCallback callback)
+        {
+            lock (_callbacks)
+            {
+                if (!_callbacks.Contains(callback))
+                    _callbacks.Add(callback);
+                _timer ??= new Timer(_ => Os.RunOnMain(advertise), null, 0, AdvertisingIntervalMs);
+            }
+        }
+
+        public void StopScan(ScanCallback callback)
+        {
+            lock (_callbacks)
+            {
+                _callbacks.Remove(callback);
+                if (_callbacks.Count > 0)
+                    return;
+                _timer?.Dispose();
+                _timer = null;
+            }
+        }
+
+        void advertise()
+        {
+            ScanCallback[] callbacks;
+            lock (_callbacks) callbacks = _callbacks.ToArray();
+            foreach (var result in BluetoothAdapter.DefaultAdapter.InRange())
+                foreach (var callback in callbacks)
+                    callback.OnScanResult(ScanCallbackType.AllMatches, result);
+        }
     }
 }
 

@@ -38,6 +38,11 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         bool IsLowVolume { get; set; }
 
         /// <summary>
+        /// The alarm list leaves out the alarms this device raised.
+        /// </summary>
+        bool HideOwnAlarms { get; set; }
+
+        /// <summary>
         /// The feature bar shows the traffic light (the app's state as a coloured banner).
         /// </summary>
         bool IsTrafficLightEnabled { get; set; }
@@ -55,7 +60,6 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         bool IsLoudNewAlarmToneEnabled { get; set; }
         bool IsLoudAlarmChangedToneEnabled { get; set; }
         bool IsUpdateNotificationEnabled { get; set; }
-        bool HideOwnAlarms { get; set; }
         bool IsPttButtonEnabled { get; set; }
         bool IsXCoverEmergencyButtonEnabled { get; set; }
     }
