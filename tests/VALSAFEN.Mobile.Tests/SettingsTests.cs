@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
+using Android.Hardware;
 using Android.OS;
 using Autofac;
 using VALSAFEN.Mobile.Common;
@@ -18,6 +19,10 @@ using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.ViewModels;
 using VALSAFEN.Mobile.Common.ViewModels.Settings;
 using VALSAFEN.Mobile.Droid;
+using Xamarin.Forms;
+using XLabs.Forms.Mvvm;
+using XLabs.Forms.Services;
+using XLabs.Platform.Services;
 using Xunit;
 using Application = Android.App.Application;
 
@@ -33,6 +38,7 @@ namespace VALSAFEN.Mobile.Tests
         private const string _SettingsSent = "PUT /portal/api/settings 200";
         private readonly IStatusObserver _statusObserver = Recorder.Create<IStatusObserver>();
         private readonly ILifecheckDisconnectObserver _disconnectObserver = Recorder.Create<ILifecheckDisconnectObserver>();
+        private readonly NavigationPage _navigation = new NavigationPage(new ContentPage());
         private Global _app;
 
         public async Task InitializeAsync()
@@ -41,12 +47,13 @@ namespace VALSAFEN.Mobile.Tests
             {
                 foreach (var viewModel in new[] { typeof(LifecheckSettingsViewModel), typeof(MandownSettingsViewModel), typeof(LocationSettingsViewModel),
                     typeof(SoundPickerViewModel), typeof(SoundSettingsViewModel), typeof(DeviceSettingsViewModel), typeof(ConnectivityViewModel),
-                    typeof(XCoverSettingsViewModel), typeof(ConfigurationViewModel), typeof(AudioDeviceViewModel) })
+                    typeof(XCoverSettingsViewModel), typeof(ConfigurationViewModel), typeof(AudioDeviceViewModel), typeof(MandownRestPositionViewModel), typeof(SettingsViewModel) })
                 {
                     b.RegisterType(viewModel);
                 }
 
                 b.RegisterInstance(_statusObserver);
+                b.RegisterInstance<INavigationService>(new NavigationService(_navigation.Navigation));
                 b.RegisterInstance(_disconnectObserver);
             });
             await _app.RegisterUser();
@@ -64,6 +71,34 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         private static int indexOf<T>(List<KeyValuePair<string, T>> options, T value) => options.FindIndex(o => Equals(o.Value, value));
+
+        [Fact]
+        public async Task Hub_opens_each_settings_screen_and_the_sound_screen_the_emergency_sound_picker()
+        {
+            var screens = new Dictionary<Func<SettingsViewModel, System.Windows.Input.ICommand>, Type>
+            {
+                [h => h.ProfileCommand] = typeof(ProfileViewModel), [h => h.LocationTrackingCommand] = typeof(LocationSettingsViewModel),
+                [h => h.MandownCommand] = typeof(MandownSettingsViewModel), [h => h.LifecheckCommand] = typeof(LifecheckSettingsViewModel),
+                [h => h.SoundsCommand] = typeof(SoundSettingsViewModel), [h => h.ConnectivityCommand] = typeof(ConnectivityViewModel),
+                [h => h.DragerCommand] = typeof(DragerPacSettingsViewModel), [h => h.AlarmSettingsCommand] = typeof(AlarmSettingsViewModel),
+                [h => h.AudioDeviceCommand] = typeof(AudioDeviceViewModel), [h => h.DeviceSettingsCommand] = typeof(DeviceSettingsViewModel)
+            };
+            foreach (var viewModel in screens.Values.Append(typeof(SoundPickerViewModel)))
+            {
+                typeof(ViewFactory).GetMethod(nameof(ViewFactory.Register)).MakeGenericMethod(typeof(ContentPage), viewModel).Invoke(null, null);
+            }
+
+            var hub = Ioc.Resolve<SettingsViewModel>();
+            foreach (var screen in screens)
+            {
+                screen.Key(hub).Execute(null);
+                await Global.Until(() => screen.Value.IsInstanceOfType(_navigation.CurrentPage.BindingContext));
+            }
+
+            ((SoundSettingsViewModel)_navigation.Navigation.NavigationStack.Single(p => p.BindingContext is SoundSettingsViewModel).BindingContext).EmergencySoundCommand.Execute(null);
+            await Global.Until(() => _navigation.CurrentPage.BindingContext is SoundPickerViewModel);
+            Assert.Equal(Ioc.Resolve<IRingtoneService>().EmergencySounds, ((SoundPickerViewModel)_navigation.CurrentPage.BindingContext).Sounds);
+        }
 
         [Fact]
         public async Task Lifecheck_duration_is_what_the_next_disconnect_lifecheck_runs_and_is_sent_at_once()
@@ -113,6 +148,31 @@ namespace VALSAFEN.Mobile.Tests
             await Global.Until(() => _app.Answered.Contains(_SettingsSent));
             Config.Application.MandownTimeoutIntervalSeconds = 15;
             Assert.Equal(120, (await serverCopy()).MandownTimeoutIntervalSeconds);
+        }
+
+        [Fact]
+        public async Task Rest_position_is_calibrated_only_while_the_phone_lies_still()
+        {
+            var sensors = (SensorManager)Application.Context.GetSystemService(Context.SensorService);
+            var viewModel = Ioc.Resolve<MandownRestPositionViewModel>();
+            viewModel.OnViewAppearing();
+            try
+            {
+                await Global.Until(() => viewModel.IsRestPosition);
+                viewModel.CalibrateAccelerometerCommand.Execute(null);
+                Assert.True(Config.Application.IsCalibrated && Config.Application.IsRestPositionEnabled);
+
+                sensors.SetAcceleration(4, 3, 12);
+                await Global.Until(() => !viewModel.IsRestPosition);
+                viewModel.ResetAccelerometerCalibrationCommand.Execute(null);
+                viewModel.CalibrateAccelerometerCommand.Execute(null);
+                Assert.False(Config.Application.IsCalibrated);
+            }
+            finally
+            {
+                sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
+                viewModel.OnViewDisappearing();
+            }
         }
 
         [Fact]

@@ -22,6 +22,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public SettingsViewModel(IStatusBarService statusBarService, IAlarmManager alarmManager) : base(statusBarService)
         {
             _alarmManager = alarmManager;
+            ProfileCommand = navigateTo<ProfileViewModel>();
             LocationTrackingCommand = navigateTo<LocationSettingsViewModel>();
             MandownCommand = navigateTo<MandownSettingsViewModel>();
             LifecheckCommand = navigateTo<LifecheckSettingsViewModel>();
@@ -60,6 +61,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         /// The function test belongs to the BGR139 package.
         /// </summary>
         public bool IsBGR => StateMachine.StateHolder.CurrentPackageMode == PackageMode.BGR139;
+
+        public ICommand ProfileCommand { get; }
 
         public ICommand LocationTrackingCommand { get; }
 

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
-using Xamarin.Forms;
-using XLabs.Forms.Mvvm;
 
 namespace VALSAFEN.Mobile.Common.ViewModels
 {
@@ -20,15 +17,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         }
 
         /// <summary>
-        /// Opens the picker for the sound the service stands for.
+        /// The picker is for the sound the service stands for.
         /// </summary>
-        public static Task Show(IRingtoneSettingsService ringtoneSettingsService)
-        {
-            var page = ViewFactory.CreatePage<SoundPickerViewModel, Page>();
-            ((SoundPickerViewModel)page.BindingContext).Init(ringtoneSettingsService);
-            return Ioc.Resolve<INavigation>().PushAsync(page);
-        }
-
         public void Init(IRingtoneSettingsService ringtoneSettingsService)
         {
             _ringtoneSettingsService = ringtoneSettingsService;

@@ -17,8 +17,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
         {
             _newAlarmRingtone = newAlarmRingtone;
             _alarmChangeRingtone = alarmChangeRingtone;
-            NewAlarmToneCommand = new Command(async () => await SoundPickerViewModel.Show(_newAlarmRingtone));
-            ChangeAlarmToneCommand = new Command(async () => await SoundPickerViewModel.Show(_alarmChangeRingtone));
+            NewAlarmToneCommand = new Command(async () => await Navigation.PushAsync<SoundPickerViewModel>((picker, page) => picker.Init(_newAlarmRingtone)));
+            ChangeAlarmToneCommand = new Command(async () => await Navigation.PushAsync<SoundPickerViewModel>((picker, page) => picker.Init(_alarmChangeRingtone)));
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
         public SoundSettingsViewModel(IStatusBarService statusBarService, IEmergencyRingtoneSettingsService emergencyRingtone) : base(statusBarService)
         {
             _emergencyRingtone = emergencyRingtone;
-            EmergencySoundCommand = new Command(async () => await SoundPickerViewModel.Show(_emergencyRingtone));
+            EmergencySoundCommand = new Command(async () => await Navigation.PushAsync<SoundPickerViewModel>((picker, page) => picker.Init(_emergencyRingtone)));
             Contacts = Enumerable.Range(1, 3).Select(slot => new ContactItem(slot, () => Changed(nameof(Contacts)))).ToList();
         }
 
