@@ -45,9 +45,10 @@ namespace VALSAFEN.Mobile.Tests
         {
             _app = await Global.StartApp(b =>
             {
-                foreach (var viewModel in new[] { typeof(LifecheckSettingsViewModel), typeof(MandownSettingsViewModel), typeof(LocationSettingsViewModel),
-                    typeof(SoundPickerViewModel), typeof(SoundSettingsViewModel), typeof(DeviceSettingsViewModel), typeof(ConnectivityViewModel),
-                    typeof(XCoverSettingsViewModel), typeof(ConfigurationViewModel), typeof(AudioDeviceViewModel), typeof(MandownRestPositionViewModel), typeof(SettingsViewModel) })
+                foreach (var viewModel in new[] { typeof(SettingsViewModel), typeof(LifecheckSettingsViewModel), typeof(MandownSettingsViewModel),
+                    typeof(MandownRestPositionViewModel), typeof(LocationSettingsViewModel), typeof(SoundPickerViewModel), typeof(SoundSettingsViewModel),
+                    typeof(AlarmSettingsViewModel), typeof(DeviceSettingsViewModel), typeof(ConnectivityViewModel), typeof(XCoverSettingsViewModel),
+                    typeof(ConfigurationViewModel), typeof(AudioDeviceViewModel), typeof(DragerPacSettingsViewModel) })
                 {
                     b.RegisterType(viewModel);
                 }
@@ -270,6 +271,89 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(InactiveIntervalMode.Off, StateMachine.StateHolder.CurrentInactiveIntervalMode);
             viewModel.OnViewDisappearing();
             await Global.Until(() => _app.Answered.Contains(_SettingsSent));
+        }
+
+        [Fact]
+        public async Task Alarm_tones_picked_and_switched_off_are_what_the_ringtones_use_and_reach_the_server()
+        {
+            var viewModel = Ioc.Resolve<AlarmSettingsViewModel>();
+            var picker = Ioc.Resolve<SoundPickerViewModel>();
+            picker.Init(Ioc.Resolve<INewAlarmRingtoneSettingsService>());
+
+            picker.SelectedSound = picker.Sounds.Last();
+            picker.OnViewDisappearing();
+            viewModel.OnViewAppearing();
+            viewModel.IsAlarmChangedToneEnabled = false;
+            viewModel.OnViewDisappearing();
+
+            Assert.Equal(picker.Sounds.Last(), viewModel.NewAlarmTone);
+            Assert.Equal(picker.Sounds.Last(), Ioc.Resolve<IRingtoneService>().NewAlarmChangeSound);
+            await Global.Until(() => _app.Answered.Count(a => a == _SettingsSent) == 2);
+            Config.Application.IsAlarmChangedToneEnabled = true;
+            var server = await serverCopy();
+            Assert.False(server.IsAlarmChangedToneEnabled);
+            Assert.Equal(picker.Sounds.Count() - 1, server.NewAlarmNotificationSoundId);
+        }
+
+        [Fact]
+        public void Forgotten_headset_is_no_longer_saved()
+        {
+            var viewModel = Ioc.Resolve<AudioDeviceViewModel>();
+            Ioc.Resolve<IAudioDeviceManager>().SaveAndConnectDevice(new AudioDeviceData { Id = "00:11", Name1 = "Headset" }, AudioDeviceType.Headset);
+            Assert.True(viewModel.IsHeadsetSaved);
+
+            viewModel.ForgetCommand.Execute(AudioDeviceType.Headset);
+
+            Assert.False(viewModel.IsHeadsetSaved);
+            Assert.Empty(Config.Application.HeadsetNames);
+            Assert.False(Ioc.Resolve<IAudioDeviceManager>().IsWirelessHeadset);
+        }
+
+        [Fact]
+        public async Task Side_key_test_sends_a_test_emergency_only_for_a_key_switched_on()
+        {
+            var viewModel = Ioc.Resolve<XCoverSettingsViewModel>();
+            viewModel.IsEmergencyButtonEnabled = true;
+
+            viewModel.TestPttCommand.Execute(null);
+            viewModel.TestEmergencyCommand.Execute(null);
+
+            await Global.Until(() => _app.Answered.Contains("POST /portal/api/events 200"));
+            Assert.Single(_app.Answered, a => a.StartsWith("POST /portal/api/events"));
+            Assert.Empty(await Ioc.Resolve<IAlarmProxy>().GetAlarms());
+        }
+
+        [Fact]
+        public async Task Refresh_loads_the_configuration_the_portal_keeps()
+        {
+            Config.Application.InactiveTimeout = 120;
+            Assert.True(await Ioc.Resolve<ISettingsProxy>().SendSettings());
+            Config.Application.InactiveTimeout = 30;
+
+            Ioc.Resolve<ConfigurationViewModel>().RefreshCommand.Execute(null);
+
+            await Global.Until(() => Config.Application.InactiveTimeout == 120);
+        }
+
+        [Fact]
+        public async Task Tapped_Drager_PAC_is_paired_as_the_detector_the_app_watches()
+        {
+            var viewModel = Ioc.Resolve<DragerPacSettingsViewModel>();
+            var device = new DragerDeviceViewModel { DragerDevice = new DragerDevice { Address = "C4:00:00:00:00:01" } };
+            var pairing = new List<string>();
+            device.IsSelected = true;
+            device.PairingStart += (s, e) => pairing.Add("start");
+            device.PairingStop += (s, e) => pairing.Add("stop");
+
+            await Global.Until(() => device.IsConnected);
+
+            Assert.Equal(new[] { "start", "stop" }, pairing);
+            Assert.Equal("C4:00:00:00:00:01", Config.Application.DragerAddress);
+            Assert.Equal(DragerPacState.Connected, StateMachine.StateHolder.CurrentDragerPacState);
+            Assert.False(device.CanPair);
+            viewModel.OnViewAppearing();
+            Assert.True(viewModel.Devices.Single().IsConnected);
+            viewModel.OnViewDisappearing();
         }
 
         /// <summary>
