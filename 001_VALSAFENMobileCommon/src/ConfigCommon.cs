@@ -208,6 +208,7 @@ namespace VALSAFEN.Mobile.Common
             container.RegisterType<LifecheckViewModel>().AsSelf().SingleInstance();
             container.RegisterType<EmergencyViewModel>().AsSelf().SingleInstance();
             container.RegisterType<FeatureBarViewModel>().AsSelf().SingleInstance();
+            container.RegisterType<TrackingViewModel>().AsSelf().SingleInstance();
             container.RegisterType<StatusBarViewModel>().AsSelf().As<IStatusBarService>().SingleInstance();
         }
     }

@@ -117,13 +117,13 @@ namespace XLabs.Forms.Mvvm
 
         /// <summary>
         /// Pairs the view with the view model and registers the view model with the container, so that
-        /// its constructor gets its services.
+        /// its constructor gets its services; a registration the app made (a singleton) is kept.
         /// </summary>
         public static void Register<TView, TViewModel>() where TView : class where TViewModel : class, IViewModel
         {
             _viewTypes[typeof(TViewModel)] = typeof(TView);
 
-            var container = Resolver.IsSet ? Resolver.Resolve<IDependencyContainer>() : null;
+            var container = Resolver.IsSet && !Resolver.IsRegistered<TViewModel>() ? Resolver.Resolve<IDependencyContainer>() : null;
             container?.Register<TViewModel, TViewModel>();
         }
 

@@ -1,30 +1,40 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Autofac;
 using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Service.Tracking;
+using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.UI.Controls;
 using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
 {
     /// <summary>
     /// The main screens' jobs through their view models (resolved from the app's container, as the views
-    /// get them) and the controls their views bind them to, against stubs/Server with a registered user.
+    /// get them) and the controls their views bind them to, against stubs/Server with a registered user;
+    /// the phone's GPS gives the fixes the test hands it.
     /// </summary>
     [Collection("Global")]
     public class ScreensTests : IAsyncLifetime
     {
+        private readonly Gps _gps = new Gps();
         private Global _app;
 
         public async Task InitializeAsync()
         {
-            _app = await Global.StartApp();
+            _app = await Global.StartApp(b => b.RegisterInstance<IGps>(_gps));
             await _app.RegisterUser();
             StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Active, false);
         }
@@ -49,6 +59,67 @@ namespace VALSAFEN.Mobile.Tests
             await Global.Until(() => !EventHelper.IsFired);
             Assert.Equal((int)AlarmState.Canceled, (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().StateCode);
             Assert.Equal(ButtonVisibility.Shown, emergency.ButtonVisibility);
+        }
+
+        [Fact]
+        public async Task Lifecheck_commands_start_confirm_and_cancel_the_countdown()
+        {
+            var lifecheck = Ioc.Resolve<LifecheckViewModel>();
+            lifecheck.CountdownTimeIndex = 0;
+
+            lifecheck.FireLifecheckCommand.Execute(null);
+            var countdown = lifecheck.CountdownOptions[0].Value;
+            await Global.Until(() => lifecheck.IsResetTimerEnabled && lifecheck.LifecheckTimeLeft < countdown - TimeSpan.FromSeconds(1));
+            Assert.True(Ioc.Resolve<FeatureBarViewModel>().IsLifecheckCoundownStarted);
+            var beforeReset = lifecheck.LifecheckTimeLeft;
+
+            lifecheck.ResetLifecheckTimerCommand.Execute(null);
+            await Global.Until(() => lifecheck.LifecheckTimeLeft > beforeReset);
+
+            lifecheck.CancelLifecheckCommand.Execute(null);
+            await Global.Until(() => !lifecheck.LifecheckRunning);
+            Assert.False(EventHelper.IsFired);
+        }
+
+        [Fact]
+        public async Task Tracking_commands_start_and_stop_the_gps_and_each_fix_is_drawn_and_sent()
+        {
+            var tracking = Ioc.Resolve<TrackingViewModel>();
+            var paths = new List<IList<Position>>();
+            tracking.PathUpdated = path => paths.Add(path);
+            Assert.True(tracking.IsTrackingEnabled);
+
+            tracking.RunTrackingCommand.Execute(null);
+            Assert.True(_gps.IsRunning);
+            _gps.Fix(53.55, 9.99);
+            await Global.Until(() => paths.Count == 1 && _app.Answered.Contains("POST /portal/api/events 200"));
+            Assert.Equal(53.55, paths[0].Single().Latitude);
+            Assert.Equal(9.99, Config.Application.LastMapLocation.Longitude);
+
+            tracking.StopTrackingCommand.Execute(null);
+            Assert.False(_gps.IsRunning);
+            Assert.True(tracking.IsTrackingEnabled);
+        }
+
+        private class Gps : IGps
+        {
+            public event EventHandler<GpsLocationEventArgs> OnLocationUpdated;
+
+            public bool IsRunning { get; private set; }
+
+            public bool IsAvailable => true;
+
+            public GpsLocation LastLocation => null;
+
+            public bool Start() => IsRunning = true;
+
+            public void Stop() => IsRunning = false;
+
+            public void Dispose()
+            {
+            }
+
+            public void Fix(double latitude, double longitude) => OnLocationUpdated?.Invoke(this, new GpsLocationEventArgs(new GpsLocation(latitude, longitude, 5)));
         }
     }
 }

@@ -5,6 +5,7 @@ using Plugin.Settings.Abstractions;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Extensions;
+using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.ViewModels;
 
 namespace VALSAFEN.Mobile.Common.Configuration
@@ -104,6 +105,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
         public Dictionary<string, string> HeadsetNames { get => _settings.GetDeserialized(nameof(HeadsetNames), new Dictionary<string, string>()); set => _settings.SetWithSerializing(nameof(HeadsetNames), value); }
         public bool IsLowVolume { get => get(false); set => set(value); }
         public bool IsTrafficLightEnabled { get => get(false); set => set(value); }
+        public GpsLocation LastMapLocation { get => _settings.GetDeserialized(nameof(LastMapLocation), new GpsLocation()); set => _settings.SetWithSerializing(nameof(LastMapLocation), value); }
         public string ConfirmationNotificationId { get => get((string)null); set => set(value); }
         public DateTime ActiveExpirationDate { get => _settings.GetValueOrDefault(nameof(ActiveExpirationDate), DateTime.MinValue); set => _settings.AddOrUpdateValue(nameof(ActiveExpirationDate), value); }
 

@@ -36,7 +36,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             ShowWarningActivateCommand = new Command(() => StopCountdown?.Invoke());
 
             foreach (var stateKind in new[] { StateKind.EmergencyFired, StateKind.EmergencyCanceled, StateKind.LifecheckFired, StateKind.LifecheckCanceled,
-                StateKind.MandownFired, StateKind.MandownCanceled, StateKind.ForbiddenStateChanged, StateKind.PackageMode, StateKind.ApplicationMode })
+                StateKind.MandownFired, StateKind.MandownCanceled, StateKind.ForbiddenStateChanged, StateKind.PackageMode, StateKind.ApplicationMode,
+                StateKind.RestrictedMode })
             {
                 StateMachine.Manager.AddListener(stateKind, refresh, true);
             }
@@ -80,6 +81,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public bool IsAppActive => ApplicationModeHelper.IsActive;
 
         public string ProfileName => $"{Config.Account.UserProfile.FirstName} {Config.Account.UserProfile.LastName}".Trim();
+
+        /// <summary>
+        /// The user may change the profile (not in restricted mode).
+        /// </summary>
+        public bool IsProfileEnabled => !StateMachineHelper.IsRestrictedMode;
 
         public string CountdownHint => EventType;
 

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Input;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
@@ -12,18 +13,23 @@ namespace VALSAFEN.Mobile.Common.ViewModels
     /// <summary>
     /// The feature bar of the emergency tab: audio device, alarm list, and one icon each for beacon,
     /// GPS, lifecheck, man-down, the VALSAFEN button and the Drager detector, lit while the feature
-    /// is on. Layout sizes come from the screen size manager.
+    /// is on. Layout sizes come from the screen size manager. The top row tells the alarm count and the
+    /// group size; the bottom row is the traffic light (where the setting shows it): the app's state as a
+    /// green (active), yellow or red (alarm) banner, whose text scrolls when tapped.
     /// </summary>
     public class FeatureBarViewModel : BaseViewModel
     {
         private static readonly Color _ActiveColor = Color.FromHex("#4CAF50");
         private static readonly Color _InactiveColor = Color.FromHex("#9F9F9F");
+        private static readonly Color _AlarmColor = Color.FromHex("#ED0D0D");
+        private static readonly Color _WarningColor = Color.FromHex("#FFC107");
 
         private readonly IScreenSizeManager _screenSizeManager;
         private readonly IAudioDeviceManager _audioDeviceManager;
         private readonly IAlarmManager _alarmManager;
         private readonly IStatusBarService _statusBarService;
         private FbParams _fbParams;
+        private bool _isTrafficLightMessageMarquee;
 
         public FeatureBarViewModel(IScreenSizeManager screenSizeManager, IAudioDeviceManager audioDeviceManager, IAlarmManager alarmManager, IStatusBarService statusBarService)
         {
@@ -36,6 +42,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             BeaconHintMessageCommand = new Command(() => _statusBarService.ShowBeaconScannerView());
             ReconnectionCommand = new Command(() => _statusBarService.ShowButtonReconnection());
             DragerReconnectionCommand = new Command(() => StateMachine.Manager.ChangeDragerEventState().ConnectCurrentDevice(Config.Application.DragerAddress));
+            MarqueeCommand = new Command(() => TrafficLightMessageMarquee = !TrafficLightMessageMarquee);
 
             _screenSizeManager.TopFeatureBarChanged += (s, fbParams) =>
             {
@@ -43,13 +50,17 @@ namespace VALSAFEN.Mobile.Common.ViewModels
                 NotifyPropertyChanged(string.Empty);
             };
             _audioDeviceManager.OnAudioDeviceStateChanged += (s, e) => NotifyPropertyChanged(string.Empty);
+            _alarmManager.AlarmCountChanged += (s, e) => NotifyPropertyChanged(nameof(AlarmCount));
+            Config.Account.UserProfile.UserProfileUpdated += (s, e) => NotifyPropertyChanged(string.Empty);
             StateMachine.Manager.AddListener<BleScanMode>(StateKind.BleScanModeChanged, mode =>
             {
                 NotifyPropertyChanged(string.Empty);
                 OnFeaturBarChanged?.Invoke(this, mode);
             }, true);
             foreach (var stateKind in new[] { StateKind.LifecheckCountdownStart, StateKind.LifecheckCountdownStop, StateKind.LocationTrackingStarted,
-                StateKind.LocationTrackingStopped, StateKind.BeaconTrackingStarted, StateKind.BeaconTrackingStopped, StateKind.DragerStateChanged })
+                StateKind.LocationTrackingStopped, StateKind.BeaconTrackingStarted, StateKind.BeaconTrackingStopped, StateKind.DragerStateChanged,
+                StateKind.ApplicationMode, StateKind.EmergencyFired, StateKind.EmergencyCanceled, StateKind.LifecheckFired, StateKind.LifecheckCanceled,
+                StateKind.MandownFired, StateKind.MandownCanceled })
             {
                 StateMachine.Manager.AddListener(stateKind, () => NotifyPropertyChanged(string.Empty), true);
             }
@@ -63,6 +74,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public ICommand DragerReconnectionCommand { get; }
 
+        public ICommand MarqueeCommand { get; }
+
         public Rectangle TopLayoutBounds => _fbParams.TopLayoutBounds;
 
         public Rectangle MainLayoutBounds => _fbParams.MainLayoutBounds;
@@ -71,7 +84,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public bool IsTopFrameVisible => _fbParams.IsTopFrameVisible;
 
-        public bool IsBottomFrameVisible => !IsTopFrameVisible;
+        public bool IsBottomFrameVisible => Config.Application.IsTrafficLightEnabled && !IsTopFrameVisible;
 
         public double TopIconSize => _fbParams.TopIconSize;
 
@@ -90,6 +103,27 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public string ConnectedDeviceName => _audioDeviceManager.ConnectedDevice?.Name1;
 
         public bool IsAlarmsVisible => _alarmManager.IsAlarmViewEnabled;
+
+        public int AlarmCount => _alarmManager.AlarmCount;
+
+        public bool IsGroupSizeEnabled => Config.Account.UserProfile.GroupEnabled;
+
+        public int GroupSize => Config.Account.UserProfile.MaxGroupSize;
+
+        public Color TrafficLightColor => EventHelper.IsFired ? _AlarmColor : ApplicationModeHelper.IsActive ? _ActiveColor : _WarningColor;
+
+        public Color TrafficLightTextColor => TrafficLightColor == _WarningColor ? Color.Black : Color.White;
+
+        public string TrafficLightMessage => EventHelper.IsEmergencyFired ? Resources.EmergencyTitle
+            : EventHelper.IsLifecheckFired ? Resources.LifecheckTitle
+            : EventHelper.IsMandownFired ? Resources.MandownTitle
+            : ApplicationModeHelper.NotificationHint;
+
+        public bool TrafficLightMessageMarquee
+        {
+            get => _isTrafficLightMessageMarquee;
+            private set => SetProperty(ref _isTrafficLightMessageMarquee, value);
+        }
 
         public bool IsBeaconScanningEnabled => Config.Application.IsBeaconScanningEnabled;
 

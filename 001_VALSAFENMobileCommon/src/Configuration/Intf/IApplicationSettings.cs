@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALSAFEN.Mobile.Common.Models;
 
 namespace VALSAFEN.Mobile.Common.Configuration.Intf
 {
@@ -41,6 +42,11 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         /// The feature bar shows the traffic light (the app's state as a coloured banner).
         /// </summary>
         bool IsTrafficLightEnabled { get; set; }
+
+        /// <summary>
+        /// Where the map opens: the last tracking fix.
+        /// </summary>
+        GpsLocation LastMapLocation { get; set; }
         string ConfirmationNotificationId { get; set; }
 
         /// <summary>
