@@ -54,6 +54,7 @@ namespace VALSAFEN.Mobile.Tests
             ((IButtonController)button).SendReleased();
             Assert.Equal(nameof(EventKind.Emergency), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
             Assert.Equal(ButtonVisibility.Canceling, emergency.ButtonVisibility);
+            Assert.Equal(Color.FromHex("#ED0D0D"), Ioc.Resolve<FeatureBarViewModel>().TrafficLightColor);
 
             emergency.CancelEmergencyCommand.Execute(null);
             await Global.Until(() => !EventHelper.IsFired);
@@ -66,15 +67,16 @@ namespace VALSAFEN.Mobile.Tests
         {
             var lifecheck = Ioc.Resolve<LifecheckViewModel>();
             lifecheck.CountdownTimeIndex = 0;
+            var countdown = lifecheck.CountdownOptions[0].Value;
 
             lifecheck.FireLifecheckCommand.Execute(null);
-            var countdown = lifecheck.CountdownOptions[0].Value;
-            await Global.Until(() => lifecheck.IsResetTimerEnabled && lifecheck.LifecheckTimeLeft < countdown - TimeSpan.FromSeconds(1));
+            await Global.Until(() => lifecheck.LifecheckTimeLeft > TimeSpan.Zero && lifecheck.LifecheckTimeLeft <= countdown - TimeSpan.FromSeconds(2));
+            Assert.True(lifecheck.IsResetTimerEnabled);
             Assert.True(Ioc.Resolve<FeatureBarViewModel>().IsLifecheckCoundownStarted);
-            var beforeReset = lifecheck.LifecheckTimeLeft;
 
+            // Confirmed: the countdown starts again from the whole time.
             lifecheck.ResetLifecheckTimerCommand.Execute(null);
-            await Global.Until(() => lifecheck.LifecheckTimeLeft > beforeReset);
+            await Global.Until(() => lifecheck.LifecheckTimeLeft > countdown - TimeSpan.FromSeconds(1));
 
             lifecheck.CancelLifecheckCommand.Execute(null);
             await Global.Until(() => !lifecheck.LifecheckRunning);

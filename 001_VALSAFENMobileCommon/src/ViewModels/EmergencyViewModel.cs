@@ -34,6 +34,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             StartEmergencyTouchDownCommand = new Command(() => StartCountdown?.Invoke());
             StartDemoEmergencyTouchDownCommand = new Command(() => StartCountdown?.Invoke());
             ShowWarningActivateCommand = new Command(() => StopCountdown?.Invoke());
+            ProfileChangeCommand = new Command(() => MessagingCenter.Send<object>(this, ProfileChangeMessage), () => IsProfileEnabled);
 
             foreach (var stateKind in new[] { StateKind.EmergencyFired, StateKind.EmergencyCanceled, StateKind.LifecheckFired, StateKind.LifecheckCanceled,
                 StateKind.MandownFired, StateKind.MandownCanceled, StateKind.ForbiddenStateChanged, StateKind.PackageMode, StateKind.ApplicationMode,
@@ -56,6 +57,13 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public Command SendTestEmergencyCommand { get; }
 
         public Command StartDemoEmergencyTouchDownCommand { get; }
+
+        /// <summary>
+        /// Opens the profile (the menu, which owns the navigation, listens to <see cref="ProfileChangeMessage"/>).
+        /// </summary>
+        public Command ProfileChangeCommand { get; }
+
+        public const string ProfileChangeMessage = "OnProfileChange";
 
         /// <summary>
         /// Set by the view: start and stop the blinking of the timer while the button is held.

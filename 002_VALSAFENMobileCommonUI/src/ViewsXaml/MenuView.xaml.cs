@@ -62,6 +62,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 				}
 			});
 			MessagingCenter.Subscribe<object>(this, "OnPreAlarmStarted", _ => { MoveToEmergencyPage(); });
+			MessagingCenter.Subscribe<object>(this, EmergencyViewModel.ProfileChangeMessage, async _ => await navigateTo((Page)ViewFactory.CreatePage<ProfileViewModel, ProfileView>()));
 
 			_scrollView.Scrolled += onScrolled;
 
