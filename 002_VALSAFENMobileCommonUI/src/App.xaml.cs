@@ -36,7 +36,6 @@ using VALSAFEN.Mobile.Common.UI.ViewsXaml.NewControls;
 
 namespace VALSAFEN.Mobile.Common.UI
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application, IApplication
     {
         private const string _Tag = "App";
@@ -166,7 +165,7 @@ namespace VALSAFEN.Mobile.Common.UI
         /// </summary>
         private FlyoutPage createAlarmView()
         {
-            var detail = new NavigationPage { Title = Properties.Resources.ApplicationNameTitle };
+            var detail = new NavigationPage { Title = Common.Properties.Resources.ApplicationNameTitle };
 
             var menu = (AlarmMenuView)ViewFactory.CreatePage<AlarmMenuViewModel, AlarmMenuView>();
             menu.SetNavigationPage(detail);
@@ -702,9 +701,9 @@ namespace VALSAFEN.Mobile.Common.UI
         public void ShowValidationContent()
         {
             var view = (EmailConformationView)ViewFactory.CreatePage<EmailConformationViewModel, EmailConformationView>();
-            view.Title = Properties.Resources.ApplicationNameTitle;
+            view.Title = Common.Properties.Resources.ApplicationNameTitle;
 
-            var page = new NavigationPage(view) { Title = Properties.Resources.ApplicationNameTitle };
+            var page = new NavigationPage(view) { Title = Common.Properties.Resources.ApplicationNameTitle };
 
             replaceIntroView(page);
         }
@@ -714,7 +713,7 @@ namespace VALSAFEN.Mobile.Common.UI
             var regView = (RegistrationView)ViewFactory.CreatePage<RegistrationViewModel, RegistrationView>();
             regView.ViewModel.UserFromDomainResolver = user;
 
-            var page = new NavigationPage(regView) { Title = Properties.Resources.ApplicationNameTitle };
+            var page = new NavigationPage(regView) { Title = Common.Properties.Resources.ApplicationNameTitle };
 
             replaceIntroView(page);
         }

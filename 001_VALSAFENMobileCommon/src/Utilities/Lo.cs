@@ -8,6 +8,8 @@ namespace VALSAFEN.Mobile.Common.Utilities
     /// </summary>
     public static class Lo
     {
+        private const string _AppCenterTag = "AppCenter";
+
         /// <summary>
         /// Resolved once, on the first call that runs after the resolver is ready. Later calls
         /// reuse that instance.
@@ -71,6 +73,19 @@ namespace VALSAFEN.Mobile.Common.Utilities
             {
                 _logger.Value.Trace(tag, template, args);
             }
+        }
+
+        /// <summary>
+        /// A message for the app's crash and analytics reports (tag AppCenter in the log).
+        /// </summary>
+        public static void TraceAppCenter(string message)
+        {
+            Info(_AppCenterTag, "{0}", message);
+        }
+
+        public static void TraceAppCenter(Exception exception)
+        {
+            Error(_AppCenterTag, exception, "{0}", exception.Message);
         }
     }
 }
