@@ -56,7 +56,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 			//Sender kan ikke tilgåes i android
 			MessagingCenter.Subscribe<Tuple<EventKind, int>>(this, "CountdownStarted", e =>
 			{
-				if (e.Item1 == EventKind.VALSAFENPreAlarm)
+				if (e.Item1 == EventKind.ValsafenEvent)
 				{
 					MoveToEmergencyPage();
 				}
