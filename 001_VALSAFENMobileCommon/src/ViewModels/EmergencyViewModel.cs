@@ -34,9 +34,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             StartEmergencyTouchDownCommand = new Command(() => StartCountdown?.Invoke());
             StartDemoEmergencyTouchDownCommand = new Command(() => StartCountdown?.Invoke());
             ShowWarningActivateCommand = new Command(() => StopCountdown?.Invoke());
+            ProfileChangeCommand = new Command(() => MessagingCenter.Send<object>(this, ProfileChangeMessage), () => IsProfileEnabled);
 
             foreach (var stateKind in new[] { StateKind.EmergencyFired, StateKind.EmergencyCanceled, StateKind.LifecheckFired, StateKind.LifecheckCanceled,
-                StateKind.MandownFired, StateKind.MandownCanceled, StateKind.ForbiddenStateChanged, StateKind.PackageMode, StateKind.ApplicationMode })
+                StateKind.MandownFired, StateKind.MandownCanceled, StateKind.ForbiddenStateChanged, StateKind.PackageMode, StateKind.ApplicationMode,
+                StateKind.RestrictedMode })
             {
                 StateMachine.Manager.AddListener(stateKind, refresh, true);
             }
@@ -55,6 +57,13 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public Command SendTestEmergencyCommand { get; }
 
         public Command StartDemoEmergencyTouchDownCommand { get; }
+
+        /// <summary>
+        /// Opens the profile (the menu, which owns the navigation, listens to <see cref="ProfileChangeMessage"/>).
+        /// </summary>
+        public Command ProfileChangeCommand { get; }
+
+        public const string ProfileChangeMessage = "OnProfileChange";
 
         /// <summary>
         /// Set by the view: start and stop the blinking of the timer while the button is held.
@@ -80,6 +89,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public bool IsAppActive => ApplicationModeHelper.IsActive;
 
         public string ProfileName => $"{Config.Account.UserProfile.FirstName} {Config.Account.UserProfile.LastName}".Trim();
+
+        /// <summary>
+        /// The user may change the profile (not in restricted mode).
+        /// </summary>
+        public bool IsProfileEnabled => !StateMachineHelper.IsRestrictedMode;
 
         public string CountdownHint => EventType;
 
