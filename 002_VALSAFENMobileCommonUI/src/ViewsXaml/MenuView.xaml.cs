@@ -56,12 +56,13 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 			//Sender kan ikke tilgåes i android
 			MessagingCenter.Subscribe<Tuple<EventKind, int>>(this, "CountdownStarted", e =>
 			{
-				if (e.Item1 == EventKind.VALSAFENPreAlarm)
+				if (e.Item1 == EventKind.ValsafenEvent)
 				{
 					MoveToEmergencyPage();
 				}
 			});
 			MessagingCenter.Subscribe<object>(this, "OnPreAlarmStarted", _ => { MoveToEmergencyPage(); });
+			MessagingCenter.Subscribe<object>(this, EmergencyViewModel.ProfileChangeMessage, async _ => await navigateTo((Page)ViewFactory.CreatePage<ProfileViewModel, ProfileView>()));
 
 			_scrollView.Scrolled += onScrolled;
 

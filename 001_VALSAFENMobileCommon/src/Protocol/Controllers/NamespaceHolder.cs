@@ -1,9 +1,0 @@
-namespace VALSAFEN.Mobile.Common.Protocol.Controllers
-{
-    /// <summary>
-    /// Keeps the namespace TrafficLightSettingsView imports; no type of it is used.
-    /// </summary>
-    internal static class NamespaceHolder
-    {
-    }
-}
