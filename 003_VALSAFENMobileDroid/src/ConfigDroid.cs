@@ -3,11 +3,13 @@ using Android.Content;
 using Android.Telephony;
 using Autofac;
 using PCLStorage;
+using VALSAFEN.Mobile.Common.FunctionTests.Interface;
 using VALSAFEN.Mobile.Common.Service.Bluetooth.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Droid.Alert;
+using VALSAFEN.Mobile.Droid.FunctionTest;
 using VALSAFEN.Mobile.Droid.Handler;
 using VALSAFEN.Mobile.Droid.Observers;
 using VALSAFEN.Mobile.Droid.Receivers;
@@ -60,6 +62,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidApplicationInfoService>().As<IApplicationInfoService>().SingleInstance();
             container.RegisterType<DroidLogger>().As<ILogger>().SingleInstance();
             container.RegisterInstance(DroidFolder.Instance).As<IFolder>();
+            container.RegisterType<RedButtonFunctionTest>().As<IFunctionTest>().As<IDeviceFunctionTest>();
         }
     }
 }

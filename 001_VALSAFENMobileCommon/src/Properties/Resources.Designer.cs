@@ -130,6 +130,10 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string ForgetDragerDevice => ResourceManager.GetString("ForgetDragerDevice", Culture);
 
+        public static string FunctionTestFailed => ResourceManager.GetString("FunctionTestFailed", Culture);
+
+        public static string FunctionTestPassed => ResourceManager.GetString("FunctionTestPassed", Culture);
+
         public static string FunctionTestTitle => ResourceManager.GetString("FunctionTestTitle", Culture);
 
         public static string GSMNumberTitle => ResourceManager.GetString("GSMNumberTitle", Culture);

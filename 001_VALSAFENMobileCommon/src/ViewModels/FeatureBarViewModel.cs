@@ -34,7 +34,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             _fbParams = _screenSizeManager.GetFbParams();
 
             BeaconHintMessageCommand = new Command(() => _statusBarService.ShowBeaconScannerView());
-            ReconnectionCommand = new Command(() => _statusBarService.ShowButtonReconnection());
+            ReconnectionCommand = new Command(reconnectButton);
             DragerReconnectionCommand = new Command(() => StateMachine.Manager.ChangeDragerEventState().ConnectCurrentDevice(Config.Application.DragerAddress));
 
             _screenSizeManager.TopFeatureBarChanged += (s, fbParams) =>
@@ -140,6 +140,19 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public string DragerIcon => "ic_drager_24px.png";
 
         public Color DragerActiveColor => colorOf(IsDragerEnabled);
+
+        /// <summary>
+        /// Connects the button again whose connection was lost.
+        /// </summary>
+        private void reconnectButton()
+        {
+            var buttonManager = Ioc.Resolve<IBluetoothButtonManager2>();
+            if (buttonManager.ConnectedButton != null && !buttonManager.IsButtonConnected)
+            {
+                _statusBarService.ShowButtonReconnection();
+                buttonManager.Connect(buttonManager.ConnectedButton);
+            }
+        }
 
         private static Color colorOf(bool isActive) => isActive ? _ActiveColor : _InactiveColor;
     }

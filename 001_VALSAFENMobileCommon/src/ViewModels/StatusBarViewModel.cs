@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using Xamarin.Forms;
+using XLabs.Platform.Services;
 
 namespace VALSAFEN.Mobile.Common.ViewModels
 {
@@ -114,10 +115,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         }
 
         /// <summary>
-        /// Nothing to open: the beacon monitor has no view model in the fragment.
+        /// Opens the beacon monitor on the current navigation.
         /// </summary>
         public void ShowBeaconScannerView()
         {
+            Ioc.Resolve<INavigationService>().NavigateTo<BeaconMonitorViewModel>();
         }
 
         private void setItems(List<StatusBarItem> items)

@@ -1,16 +1,42 @@
+using System;
+using VALSAFEN.Mobile.Common.FunctionTests;
+using VALSAFEN.Mobile.Common.Properties;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+
 namespace VALSAFEN.Mobile.Droid.FunctionTest
 {
     /// <summary>
-    /// The red-button self-test: while it runs, button presses go to the test handler, and a
-    /// release passes it. The function test screen that starts it is not in the fragment.
+    /// The red-button self-test: while it runs, red-key presses go to the test handler, and a
+    /// release passes it; without one within a minute it fails.
     /// </summary>
-    public static class RedButtonFunctionTest
+    public class RedButtonFunctionTest : DeviceFunctionTest
     {
-        public static bool IsTestRunning { get; private set; }
+        private static RedButtonFunctionTest _running;
+
+        public RedButtonFunctionTest(ITimerService timeoutTimer)
+            : base(timeoutTimer, TimeSpan.FromMinutes(1))
+        {
+        }
+
+        public static bool IsTestRunning => _running != null;
+
+        public override string Name => Resources.BluetoothButtonsSettingsTitle;
+
+        public override string Text => Resources.BluetoothButtonsSettingsTitle;
 
         public static void TestPassed()
         {
-            IsTestRunning = false;
+            _running?.Passed();
+        }
+
+        protected override void OnStart()
+        {
+            _running = this;
+        }
+
+        protected override void OnStop()
+        {
+            _running = null;
         }
     }
 }
