@@ -56,6 +56,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();
             container.RegisterType<DroidDragerScanCallbackHandler>().As<IDragerScanCallbackHandler>().SingleInstance();
+            container.RegisterType<DroidBluetoothButtonManager>().As<IBluetoothButtonManager2>().SingleInstance();
             container.RegisterType<DroidBrightnessManager>().As<IBrightnessManager>().SingleInstance();
             container.RegisterType<DroidDeviceStatusService>().As<IDeviceStatusService>().SingleInstance();
             container.RegisterType<DroidApplicationService>().As<IApplicationService>().SingleInstance();

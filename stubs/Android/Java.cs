@@ -1,4 +1,5 @@
-// Stands in for Android's Java bridge (Mono.Android: Java.Lang, Java.IO, Java.Net): plain .NET objects, HTTP over HttpClient.
+// Stands in for Android's Java bridge (Mono.Android: Java.Lang, Java.IO, Java.Net, Java.Util): plain .NET objects, HTTP over
+// HttpClient.
 using System;
 using System.Net.Http;
 
@@ -89,5 +90,24 @@ namespace Java.Net
         }
 
         public void Disconnect() { }
+    }
+}
+
+namespace Java.Util
+{
+    /// <summary>A UUID, as GATT names services, characteristics and descriptors.</summary>
+    public sealed class UUID : Java.Lang.Object
+    {
+        readonly Guid _uuid;
+
+        UUID(Guid uuid) => _uuid = uuid;
+
+        public static UUID FromString(string uuid) => new UUID(Guid.Parse(uuid));
+
+        public override bool Equals(object obj) => obj is UUID other && other._uuid == _uuid;
+
+        public override int GetHashCode() => _uuid.GetHashCode();
+
+        public override string ToString() => _uuid.ToString();
     }
 }

@@ -264,7 +264,7 @@ namespace Android.Bluetooth
         On = 12
     }
 
-    public class BluetoothDevice : Java.Lang.Object
+    public partial class BluetoothDevice : Java.Lang.Object
     {
         public const string ExtraDevice = "android.bluetooth.device.extra.DEVICE";
 
@@ -289,7 +289,7 @@ namespace Android.Bluetooth
     }
 
     /// <summary>The phone's Bluetooth radio: on, discovering when asked, nothing paired; the devices in range advertise.</summary>
-    public class BluetoothAdapter : Java.Lang.Object
+    public partial class BluetoothAdapter : Java.Lang.Object
     {
         public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
         public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
@@ -333,6 +333,9 @@ namespace Android.Bluetooth
                 else
                     _inRange[address] = new Android.Bluetooth.LE.ScanResult(address, advertisement, rssi);
             }
+
+            if (advertisement == null)
+                OutOfRange(address);
         }
 
         internal Android.Bluetooth.LE.ScanResult[] InRange()

@@ -4,7 +4,6 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 
-	[XamlFilePath("ViewsXaml\\AboutView.xaml")]
 	public partial class AboutView : BaseView<AboutViewModel>
 	{
 		public AboutView()

@@ -5,7 +5,6 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
     /// <summary>
     ///     View tests
     /// </summary>
-    [Xamarin.Forms.Xaml.XamlFilePath("ViewsXaml\\FunctionTestView.xaml")]
     public partial class FunctionTestView : BaseView<FunctionTestViewModel>
     {
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Common.ViewModels;
-using VALSAFEN.Mobile.Common.UIInterfaces;
 
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -11,11 +10,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using XLabs.Ioc;
-using VALSAFEN.Mobile.Common.UI.Messages;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 {
-    [XamlFilePath("ViewsXaml\\RemoteButtonScanView.xaml")]
     public partial class RemoteButtonScanView : BaseView<RemoteButtonScanViewModel>
     {
         public RemoteButtonScanView()
