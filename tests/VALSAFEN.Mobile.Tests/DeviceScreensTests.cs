@@ -53,7 +53,7 @@ namespace VALSAFEN.Mobile.Tests
             await using var app = await Global.StartApp(b => b.RegisterType<FunctionTestViewModel>());
             var viewModel = Ioc.Resolve<FunctionTestViewModel>();
             var sound = viewModel.UserTests.Single();
-            var redKey = viewModel.DeviceTests.Single(t => t.Name == Resources.BluetoothButtonsSettingsTitle);
+            var redKey = viewModel.DeviceTests.Single(t => t.Name == Resources.RedButtonTitle);
 
             sound.StartCommand.Execute(null);
             sound.NoCommand.Execute(null);

@@ -64,6 +64,8 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string BackgroundHint => ResourceManager.GetString("BackgroundHint", Culture);
 
+        public static string BeaconMonitorTitle => ResourceManager.GetString("BeaconMonitorTitle", Culture);
+
         public static string BluetoothButtonsSettingsTitle => ResourceManager.GetString("BluetoothButtonsSettingsTitle", Culture);
 
         public static string CalibrateAccelerometerTitle => ResourceManager.GetString("CalibrateAccelerometerTitle", Culture);
@@ -73,6 +75,8 @@ namespace VALSAFEN.Mobile.Common.Properties
         public static string Cancel => ResourceManager.GetString("Cancel", Culture);
 
         public static string CheckStatus => ResourceManager.GetString("CheckStatus", Culture);
+
+        public static string Clear => ResourceManager.GetString("Clear", Culture);
 
         public static string CloseAlarmButton => ResourceManager.GetString("CloseAlarmButton", Culture);
 
@@ -109,6 +113,8 @@ namespace VALSAFEN.Mobile.Common.Properties
         public static string EnableUpdateNotification => ResourceManager.GetString("EnableUpdateNotification", Culture);
 
         public static string Enabled => ResourceManager.GetString("Enabled", Culture);
+
+        public static string ErrorLogTitle => ResourceManager.GetString("ErrorLogTitle", Culture);
 
         public static string FendemexMail => ResourceManager.GetString("FendemexMail", Culture);
 
@@ -186,7 +192,11 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string LifecheckTitle => ResourceManager.GetString("LifecheckTitle", Culture);
 
+        public static string LocalLogTitle => ResourceManager.GetString("LocalLogTitle", Culture);
+
         public static string LocationTrackingTitle => ResourceManager.GetString("LocationTrackingTitle", Culture);
+
+        public static string LogTitle => ResourceManager.GetString("LogTitle", Culture);
 
         public static string LoudNotification => ResourceManager.GetString("LoudNotification", Culture);
 
@@ -239,6 +249,10 @@ namespace VALSAFEN.Mobile.Common.Properties
         public static string QrTitle => ResourceManager.GetString("QrTitle", Culture);
 
         public static string Quit => ResourceManager.GetString("Quit", Culture);
+
+        public static string RedButtonTestText => ResourceManager.GetString("RedButtonTestText", Culture);
+
+        public static string RedButtonTitle => ResourceManager.GetString("RedButtonTitle", Culture);
 
         public static string RefreshTitle => ResourceManager.GetString("RefreshTitle", Culture);
 

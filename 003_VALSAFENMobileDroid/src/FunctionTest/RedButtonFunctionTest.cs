@@ -20,9 +20,9 @@ namespace VALSAFEN.Mobile.Droid.FunctionTest
 
         public static bool IsTestRunning => _running != null;
 
-        public override string Name => Resources.BluetoothButtonsSettingsTitle;
+        public override string Name => Resources.RedButtonTitle;
 
-        public override string Text => Resources.BluetoothButtonsSettingsTitle;
+        public override string Text => Resources.RedButtonTestText;
 
         public static void TestPassed()
         {
