@@ -177,13 +177,13 @@ namespace VALSAFEN.Mobile.Tests
                 await Global.Until(() => manager.IsButtonConnected);
 
                 _bluetooth.SetDeviceInRange(_ButtonAddress, null, 0);
-                await Global.Until(() => problems.Any(p => p.Text == StatusBarViewModel.ButtonNotConnectedProblem));
-                Assert.Equal(ButtonState.Disconnected, manager.ConnectedButton.State);
+                await Global.Until(() => manager.ConnectedButton.State == ButtonState.Disconnected);
+                await Device.InvokeOnMainThreadAsync(() => Assert.Contains(problems, p => p.Text == StatusBarViewModel.ButtonNotConnectedProblem));
 
                 buttonInRange();
                 Ioc.Resolve<FeatureBarViewModel>().ReconnectionCommand.Execute(null);
                 await Global.Until(() => manager.IsButtonConnected);
-                Assert.Empty(problems);
+                await Device.InvokeOnMainThreadAsync(() => Assert.Empty(problems));
             }
             finally
             {

@@ -123,7 +123,7 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         public override void OnConnectionStateChange(BluetoothGatt gatt, GattStatus status, ProfileState newState)
         {
-            if (gatt != _gatt)
+            if (!isConnecting(gatt))
                 return;
 
             if (newState == ProfileState.Connected)
@@ -134,7 +134,7 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         public override void OnServicesDiscovered(BluetoothGatt gatt, GattStatus status)
         {
-            if (gatt != _gatt)
+            if (!isConnecting(gatt))
                 return;
 
             _click = gatt.GetService(UUID.FromString(ButtonService))?.GetCharacteristic(UUID.FromString(ClickCharacteristic));
@@ -157,7 +157,7 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         public override void OnCharacteristicChanged(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic)
         {
-            if (gatt != _gatt || !IsClickEnabled)
+            if (!isConnecting(gatt) || !IsClickEnabled)
                 return;
 
             int click = characteristic.GetValue()[0];
@@ -169,6 +169,12 @@ namespace VALSAFEN.Mobile.Droid.Services
         {
             _callbackSent?.TrySetResult(status == GattStatus.Success);
         }
+
+        /// <summary>
+        /// The connection of the button being connected: a callback may come before ConnectGatt has
+        /// returned it, and a closed connection calls back no more.
+        /// </summary>
+        private bool isConnecting(BluetoothGatt gatt) => gatt.Device.Address == ConnectedButton?.Address;
 
         private void lost()
         {
