@@ -106,6 +106,17 @@ namespace XLabs.Forms.Mvvm
         {
             return _navigation.PopToRootAsync(animated);
         }
+
+        /// <summary>
+        /// Pushes the page paired with the view model (see <see cref="ViewFactory"/>), after the
+        /// initialiser has prepared its view model.
+        /// </summary>
+        public Task PushAsync<TViewModel>(Action<TViewModel, Page> initialiser = null, bool animated = true) where TViewModel : class, IViewModel
+        {
+            var page = (Page)ViewFactory.CreatePage(typeof(TViewModel));
+            initialiser?.Invoke((TViewModel)page.BindingContext, page);
+            return _navigation.PushAsync(page, animated);
+        }
     }
 
     /// <summary>
@@ -117,13 +128,13 @@ namespace XLabs.Forms.Mvvm
 
         /// <summary>
         /// Pairs the view with the view model and registers the view model with the container, so that
-        /// its constructor gets its services.
+        /// its constructor gets its services; a registration the app made (a singleton) is kept.
         /// </summary>
         public static void Register<TView, TViewModel>() where TView : class where TViewModel : class, IViewModel
         {
             _viewTypes[typeof(TViewModel)] = typeof(TView);
 
-            var container = Resolver.IsSet ? Resolver.Resolve<IDependencyContainer>() : null;
+            var container = Resolver.IsSet && !Resolver.IsRegistered<TViewModel>() ? Resolver.Resolve<IDependencyContainer>() : null;
             container?.Register<TViewModel, TViewModel>();
         }
 

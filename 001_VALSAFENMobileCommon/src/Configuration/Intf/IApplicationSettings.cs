@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALSAFEN.Mobile.Common.Models;
 
 namespace VALSAFEN.Mobile.Common.Configuration.Intf
 {
@@ -38,9 +39,19 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         bool IsLowVolume { get; set; }
 
         /// <summary>
+        /// The alarm list leaves out the alarms this device raised.
+        /// </summary>
+        bool HideOwnAlarms { get; set; }
+
+        /// <summary>
         /// The feature bar shows the traffic light (the app's state as a coloured banner).
         /// </summary>
         bool IsTrafficLightEnabled { get; set; }
+
+        /// <summary>
+        /// Where the map opens: the last tracking fix.
+        /// </summary>
+        GpsLocation LastMapLocation { get; set; }
         string ConfirmationNotificationId { get; set; }
 
         /// <summary>
