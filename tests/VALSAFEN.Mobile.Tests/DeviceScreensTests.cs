@@ -43,6 +43,7 @@ namespace VALSAFEN.Mobile.Tests
     public class DeviceScreensTests
     {
         private const string _ButtonAddress = "00:00:00:00:01:0A";
+        private const string _BeaconAddress = "C3:00:00:00:00:02";
         private readonly Context _context = Application.Context;
         private readonly BluetoothAdapter _bluetooth = BluetoothAdapter.DefaultAdapter;
         private readonly NavigationPage _navigation = new NavigationPage(new ContentPage());
@@ -94,7 +95,7 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Beacon_hint_of_the_feature_bar_opens_the_monitor_which_tracks_beacons_while_shown()
+        public async Task Beacon_hint_of_the_feature_bar_opens_the_monitor_which_lists_the_beacons_in_range_while_shown()
         {
             await using var app = await Global.StartApp(b => b.RegisterInstance<INavigationService>(new NavigationService(_navigation.Navigation)));
             ViewFactory.Register<BeaconMonitorView, BeaconMonitorViewModel>();
@@ -102,10 +103,22 @@ namespace VALSAFEN.Mobile.Tests
             Ioc.Resolve<FeatureBarViewModel>().BeaconHintMessageCommand.Execute(null);
 
             await Global.Until(() => _navigation.CurrentPage is BeaconMonitorView);
-            _navigation.CurrentPage.SendAppearing();
-            Assert.Equal(BeaconTracking.On, StateMachine.StateHolder.CurrentBeaconTracking);
-            _navigation.CurrentPage.SendDisappearing();
-            Assert.Equal(BeaconTracking.Off, StateMachine.StateHolder.CurrentBeaconTracking);
+            var monitor = (BeaconMonitorViewModel)_navigation.CurrentPage.BindingContext;
+            // iBeacon f7826da6-4fa2-4e98-8024-bc5b71e0893e, major 1, minor 2.
+            _bluetooth.SetDeviceInRange(_BeaconAddress, new byte[] { 0x1A, 0xFF, 0x4C, 0x00, 0x02, 0x15 }
+                .Concat(Convert.FromHexString("f7826da64fa24e988024bc5b71e0893e")).Concat(new byte[] { 0x00, 0x01, 0x00, 0x02, 0xC5 }).ToArray(), -60);
+            try
+            {
+                _navigation.CurrentPage.SendAppearing();
+                Assert.Equal(BeaconTracking.On, StateMachine.StateHolder.CurrentBeaconTracking);
+                await Global.Until(() => monitor.Beacons.Any(b => b.Uuid == "f7826da6-4fa2-4e98-8024-bc5b71e0893e" && b.Minor == 2));
+                _navigation.CurrentPage.SendDisappearing();
+                Assert.Equal(BeaconTracking.Off, StateMachine.StateHolder.CurrentBeaconTracking);
+            }
+            finally
+            {
+                _bluetooth.SetDeviceInRange(_BeaconAddress, null, 0);
+            }
         }
 
         [Fact]
