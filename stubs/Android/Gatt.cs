@@ -203,9 +203,9 @@ namespace Android.Bluetooth
             Characteristics = characteristics;
         }
 
-        public UUID Uuid { get; }
+        internal UUID Uuid { get; }
 
-        public IList<BluetoothGattCharacteristic> Characteristics { get; }
+        internal IList<BluetoothGattCharacteristic> Characteristics { get; }
 
         public BluetoothGattCharacteristic GetCharacteristic(UUID uuid) => Characteristics.FirstOrDefault(c => c.Uuid.Equals(uuid));
     }
@@ -218,7 +218,7 @@ namespace Android.Bluetooth
 
         internal BluetoothGattCharacteristic(UUID uuid) => Uuid = uuid;
 
-        public UUID Uuid { get; }
+        internal UUID Uuid { get; }
 
         internal bool IsNotifying;
 
@@ -244,9 +244,9 @@ namespace Android.Bluetooth
 
         public static IList<byte> EnableNotificationValue { get; } = new byte[] { 1, 0 };
 
-        public UUID Uuid { get; }
+        internal UUID Uuid { get; }
 
-        public byte[] GetValue() => _value;
+        internal byte[] GetValue() => _value;
 
         public bool SetValue(byte[] value)
         {
