@@ -3,11 +3,13 @@ using Android.Content;
 using Android.Telephony;
 using Autofac;
 using PCLStorage;
+using VALSAFEN.Mobile.Common.FunctionTests.Interface;
 using VALSAFEN.Mobile.Common.Service.Bluetooth.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Droid.Alert;
+using VALSAFEN.Mobile.Droid.FunctionTest;
 using VALSAFEN.Mobile.Droid.Handler;
 using VALSAFEN.Mobile.Droid.Observers;
 using VALSAFEN.Mobile.Droid.Receivers;
@@ -55,6 +57,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidNotificationService>().As<INotificationService>().SingleInstance();
             container.RegisterType<DroidBluetoothManager>().As<IBluetoothManager>().SingleInstance();
             container.RegisterType<DroidDragerScanCallbackHandler>().As<IDragerScanCallbackHandler>().SingleInstance();
+            container.RegisterType<DroidBluetoothButtonManager>().As<IBluetoothButtonManager2>().SingleInstance();
             container.RegisterType<DroidBeaconScanCallbackHandler>().As<IBeaconScanCallbackHandler>().SingleInstance();
             container.RegisterType<DroidAccelerometerService>().AsSelf().As<IAccelerometerService>().SingleInstance();
             container.RegisterBuildCallback(c => c.Resolve<DroidAccelerometerService>().Run());
@@ -64,6 +67,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidApplicationInfoService>().As<IApplicationInfoService>().SingleInstance();
             container.RegisterType<DroidLogger>().As<ILogger>().SingleInstance();
             container.RegisterInstance(DroidFolder.Instance).As<IFolder>();
+            container.RegisterType<RedButtonFunctionTest>().As<IFunctionTest>().As<IDeviceFunctionTest>();
         }
     }
 }
