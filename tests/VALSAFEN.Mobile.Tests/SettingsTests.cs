@@ -82,7 +82,8 @@ namespace VALSAFEN.Mobile.Tests
                 [h => h.MandownCommand] = typeof(MandownSettingsViewModel), [h => h.LifecheckCommand] = typeof(LifecheckSettingsViewModel),
                 [h => h.SoundsCommand] = typeof(SoundSettingsViewModel), [h => h.ConnectivityCommand] = typeof(ConnectivityViewModel),
                 [h => h.DragerCommand] = typeof(DragerPacSettingsViewModel), [h => h.AlarmSettingsCommand] = typeof(AlarmSettingsViewModel),
-                [h => h.AudioDeviceCommand] = typeof(AudioDeviceViewModel), [h => h.DeviceSettingsCommand] = typeof(DeviceSettingsViewModel)
+                [h => h.AudioDeviceCommand] = typeof(AudioDeviceViewModel), [h => h.DeviceSettingsCommand] = typeof(DeviceSettingsViewModel),
+                [h => h.RemoteButtonScanCommand] = typeof(RemoteButtonScanViewModel), [h => h.FunctionTestCommand] = typeof(FunctionTestViewModel),
             };
             foreach (var viewModel in screens.Values.Append(typeof(SoundPickerViewModel)))
             {

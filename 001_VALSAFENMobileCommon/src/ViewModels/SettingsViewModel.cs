@@ -32,6 +32,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             AlarmSettingsCommand = navigateTo<AlarmSettingsViewModel>();
             AudioDeviceCommand = navigateTo<AudioDeviceViewModel>();
             DeviceSettingsCommand = navigateTo<DeviceSettingsViewModel>();
+            RemoteButtonScanCommand = navigateTo<RemoteButtonScanViewModel>();
+            FunctionTestCommand = navigateTo<FunctionTestViewModel>();
         }
 
         public override void OnViewAppearing()
@@ -81,5 +83,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public ICommand AudioDeviceCommand { get; }
 
         public ICommand DeviceSettingsCommand { get; }
+
+        public ICommand RemoteButtonScanCommand { get; }
+
+        public ICommand FunctionTestCommand { get; }
     }
 }
