@@ -68,6 +68,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidLogger>().As<ILogger>().SingleInstance();
             container.RegisterInstance(DroidFolder.Instance).As<IFolder>();
             container.RegisterType<RedButtonFunctionTest>().As<IFunctionTest>().As<IDeviceFunctionTest>();
+            container.RegisterType<DroidBootManager>().As<IBootManager>().SingleInstance();
         }
     }
 }
