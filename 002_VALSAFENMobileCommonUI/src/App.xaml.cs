@@ -6,18 +6,15 @@ using VALSAFEN.Mobile.Common.Extensions;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
-using VALSAFEN.Mobile.Common.Server.Web;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.UI.Resources.Drawables;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Registration;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Common.ViewModels;
-using VALSAFEN.Mobile.Common.ViewModels.AgreementViewModelXaml;
 using VALSAFEN.Mobile.Common.ViewModels.Introductions;
 using VALSAFEN.Mobile.Common.ViewModels.Registration;
 using Xamarin.Forms;
@@ -32,7 +29,6 @@ using XLabs.Forms.Services;
 using System.Threading.Tasks;
 using VALSAFEN.Mobile.Common.UI.Helpers;
 using System;
-using VALSAFEN.Mobile.Common.UI.ViewsXaml.NewControls;
 
 namespace VALSAFEN.Mobile.Common.UI
 {

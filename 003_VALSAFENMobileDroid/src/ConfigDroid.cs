@@ -37,6 +37,7 @@ namespace VALSAFEN.Mobile.Droid
             container.RegisterType<DroidLocationHandler>().As<ILocationHandler>().SingleInstance();
             container.RegisterType<DroidGps>().As<IGps>().SingleInstance();
             container.RegisterInstance(DroidHeadsetStateReceiver.Instance).As<IAudioDeviceChecker>();
+            container.RegisterType<ConnectionChecker>().As<IConnectionChecker>().SingleInstance();
             container.RegisterType<DroidConnectionCheckObserver>().As<IConnectionCheckObserver>().SingleInstance();
             container.RegisterType<DroidAlertTask>().As<IAlertTask>().SingleInstance();
 

@@ -50,6 +50,9 @@ namespace Android.App
 
         protected internal virtual void OnPause() { }
 
+        /// <summary>A running single-task activity started again gets the new intent here, before it resumes.</summary>
+        protected internal virtual void OnNewIntent(Intent intent) { }
+
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
         public virtual bool OnKeyDown(Android.Views.Keycode keyCode, Android.Views.KeyEvent e) => false;
@@ -67,6 +70,17 @@ namespace Android.App
         public virtual void SetContentView(int layoutResID) { }
 
         public void Finish() => Os.Finish(this);
+
+        /// <summary>Sends the app behind the home screen, once the current step of the main thread is done.</summary>
+        public bool MoveTaskToBack(bool nonRoot)
+        {
+            Android.OS.Looper.MainLooper.Post(() =>
+            {
+                PerformPause();
+                PerformStop();
+            });
+            return true;
+        }
 
         public void RunOnUiThread(Action action) => Os.RunOnMain(action);
 

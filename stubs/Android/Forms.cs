@@ -1,6 +1,7 @@
 // Stands in for Xamarin.Forms.Platform.Android: Forms.Init installs platform services (main-thread
 // queue, timers, named sizes, screen info) so Xamarin.Forms pages, bindings, commands and Application
-// run without a renderer; the renderer base classes keep their native control.
+// run without a renderer; the renderer base classes keep their native control; the Forms activity hosts the
+// application.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -152,6 +153,39 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Platform.Android
 {
+    /// <summary>
+    /// The activity that hosts a Forms application: it becomes the current application and hears of the
+    /// activity's lifecycle (start at the first resume, sleep at each pause, resume after).
+    /// </summary>
+    public class FormsAppCompatActivity : global::AndroidX.AppCompat.App.AppCompatActivity
+    {
+        Application _application;
+        bool _started;
+
+        protected void LoadApplication(Application application)
+        {
+            Application.Current = _application = application;
+        }
+
+        protected internal override void OnResume()
+        {
+            base.OnResume();
+            if (_started)
+                _application?.SendResume();
+            else if (_application != null)
+            {
+                _started = true;
+                _application.SendStart();
+            }
+        }
+
+        protected internal override void OnPause()
+        {
+            _application?.SendSleep();
+            base.OnPause();
+        }
+    }
+
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
     }

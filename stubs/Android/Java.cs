@@ -1,6 +1,7 @@
 // Stands in for Android's Java bridge (Mono.Android: Java.Lang, Java.IO, Java.Net, Java.Util): plain .NET objects, HTTP over
 // HttpClient.
 using System;
+using System.Linq;
 using System.Net.Http;
 
 namespace Java.Lang
@@ -76,13 +77,16 @@ namespace Java.Net
     {
     }
 
-    /// <summary>A GET over HttpClient; network failures surface as Java IOExceptions, as on Android.</summary>
+    /// <summary>
+    /// A GET over HttpClient; network failures surface as Java IOExceptions, as on Android. The phone's hosts
+    /// setting (a DNS override) may point a host name at another server.
+    /// </summary>
     public class HttpURLConnection : URLConnection
     {
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         readonly Uri _uri;
 
-        internal HttpURLConnection(Uri uri) => _uri = uri;
+        internal HttpURLConnection(Uri uri) => _uri = Hosts.Resolve(uri);
 
         public Java.Lang.Object GetContent()
         {
@@ -98,6 +102,31 @@ namespace Java.Net
         }
 
         public void Disconnect() { }
+    }
+}
+
+namespace Java.Net
+{
+    /// <summary>
+    /// The phone's hosts setting: the file ANDROID_HOSTS names (else "hosts" beside the app), read at each
+    /// connection. A line "http://127.0.0.1:5080 www.example.org" sends that host's requests to that server
+    /// (plain HTTP, the same path); "#" begins a comment.
+    /// </summary>
+    static class Hosts
+    {
+        internal static Uri Resolve(Uri uri)
+        {
+            var path = Environment.GetEnvironmentVariable("ANDROID_HOSTS") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "hosts");
+            if (!System.IO.File.Exists(path))
+                return uri;
+            foreach (var line in System.IO.File.ReadAllLines(path))
+            {
+                var words = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Skip(1).Contains(uri.Host, StringComparer.OrdinalIgnoreCase))
+                    return new Uri(new Uri(words[0]), uri.PathAndQuery);
+            }
+            return uri;
+        }
     }
 }
 

@@ -272,6 +272,7 @@ namespace Android.Runtime
                     Activities.Remove(existing);
                     Activities.Add(existing);
                     existing.Intent = intent;
+                    existing.OnNewIntent(intent);
                     if (existing != previous)
                         existing.PerformStart();
                     existing.PerformResume();

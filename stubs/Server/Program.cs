@@ -74,6 +74,8 @@ namespace VALSAFEN.StubServer
 
         public void Map(WebApplication app)
         {
+            // The app's reachability check (its ping address, pointed here by the phone's hosts setting).
+            app.MapGet("/", () => Results.Ok());
             // ---- resolver ----
             app.MapGet("/resolver/countries", (HttpContext c) => Results.Json(countries(c)));
             app.MapPost("/resolver/log", () => Results.Ok());

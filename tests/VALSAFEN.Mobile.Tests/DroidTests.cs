@@ -141,6 +141,26 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Connection_check_finds_the_app_online_while_the_server_runs_and_offline_once_it_stopped()
+        {
+            await using var app = await Global.StartApp();
+            var check = Ioc.Resolve<VALSAFEN.Mobile.Droid.Observers.IConnectionCheckObserver>();
+            try
+            {
+                check.Run();
+                await Global.Until(() => StateMachine.StateHolder.CurrentNetworkState == NetworkState.Online);
+
+                await app.StopServer();
+                check.Next();
+                await Global.Until(() => StateMachine.StateHolder.CurrentNetworkState == NetworkState.Offline);
+            }
+            finally
+            {
+                check.Stop();
+            }
+        }
+
+        [Fact]
         public async Task Red_key_held_down_on_the_main_screen_raises_an_emergency()
         {
             await using var app = await Global.StartApp();

@@ -20,6 +20,7 @@ using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Storages;
+using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.Utilities;
 using VALSAFEN.Mobile.Droid;
 using VALSAFEN.Mobile.Droid.Services;
@@ -32,7 +33,7 @@ namespace VALSAFEN.Mobile.Tests
     /// A test's share of the process-wide state (its class sits in the "Global" collection): a fresh
     /// container with the settings in a temp file and a state machine without the listeners and
     /// runtime states earlier containers left; all cleared again on dispose. <see cref="StartApp"/>
-    /// builds the app's own container (ConfigCommon, ConfigDroid on the Android stand-in) against
+    /// builds the app's own container (ConfigCommon, ConfigCommonUi, ConfigDroid on the Android stand-in) against
     /// stubs/Server on a free loopback port, with an HTTP client that notes each answered request.
     /// </summary>
     public sealed class Global : IConfigXmlParser, IHttpClientFactory, IAsyncDisposable, IDisposable
@@ -43,6 +44,7 @@ namespace VALSAFEN.Mobile.Tests
         public static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
         private readonly string _settingsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        private readonly string _hostsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hosts");
         private readonly List<string> _answered = new List<string>();
         private WebApplication _server;
 
@@ -102,13 +104,17 @@ namespace VALSAFEN.Mobile.Tests
             global._server = VALSAFEN.StubServer.Program.Create(new[] { "--urls", "http://127.0.0.1:0" });
             await global._server.StartAsync();
             global.ResolverBaseUrl = global.ServerUrl;
+            // The phone's hosts setting sends the app's reachability check to the server.
+            File.WriteAllText(global._hostsPath, global.ServerUrl + " www.google.com");
+            Environment.SetEnvironmentVariable("ANDROID_HOSTS", global._hostsPath);
             global.build(b =>
             {
                 ConfigCommon.IocRegister(b);
+                ConfigCommonUi.IocRegister(b);
                 ConfigDroid.IocRegister(b);
                 b.RegisterInstance<IConfigXmlParser>(global);
                 b.RegisterInstance<IHttpClientFactory>(global);
-            }, null, b =>
+            }, ConfigCommonUi.RegisterViewModels, b =>
             {
                 ConfigCommon.IocRegisterViewModel(b);
                 replace?.Invoke(b);
@@ -129,14 +135,14 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         /// <summary>
-        /// Picks the seed's first country (its portal) and registers Anna Berg of Stadtwerke Nord.
+        /// Picks the seed's first country (its portal) and registers the user, else Anna Berg of Stadtwerke Nord.
         /// </summary>
-        public async Task<CountryDto> RegisterUser()
+        public async Task<CountryDto> RegisterUser(UserDto user = null)
         {
             var authService = Ioc.Resolve<IAuthService>();
             var country = (await authService.GetCountries()).First();
             Config.Account.SelectedCountry = country;
-            Assert.True(await authService.RegisterUser(new UserDto { FirstName = "Anna", LastName = "Berg", Organization = "Stadtwerke Nord", PhoneNumber = "+4915100000001" }));
+            Assert.True(await authService.RegisterUser(user ?? new UserDto { FirstName = "Anna", LastName = "Berg", Organization = "Stadtwerke Nord", PhoneNumber = "+4915100000001" }));
             Assert.NotNull(await authService.RegisterAndGetProfile());
             return country;
         }
@@ -188,8 +194,21 @@ namespace VALSAFEN.Mobile.Tests
             ((IDictionary)typeof(ApplicationStateHolder).GetField("_values", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(StateMachine.StateHolder)).Clear();
         }
 
+        /// <summary>
+        /// Once the main thread has done what the test left it, the app's activities are finished too, so
+        /// the next test starts them anew.
+        /// </summary>
         public async ValueTask DisposeAsync()
         {
+            // Waited for here (an awaited continuation would go on on the main thread), unless the test
+            // ends on the main thread.
+            var quit = Xamarin.Forms.Device.InvokeOnMainThreadAsync(Xamarin.Forms.Device.PlatformServices.QuitApplication);
+            if (Xamarin.Forms.Device.IsInvokeRequired)
+            {
+                quit.Wait();
+            }
+
+            Xamarin.Forms.Application.Current = null;
             reset();
             if (_server != null)
             {
@@ -197,7 +216,10 @@ namespace VALSAFEN.Mobile.Tests
             }
 
             File.Delete(_settingsPath);
+            File.Delete(_hostsPath);
         }
+
+        public Task StopServer() => _server.StopAsync();
 
         public void Dispose() => DisposeAsync().AsTask().Wait();
 

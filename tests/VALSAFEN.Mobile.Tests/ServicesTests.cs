@@ -38,12 +38,10 @@ namespace VALSAFEN.Mobile.Tests
         public Task DisposeAsync() => _app.DisposeAsync().AsTask();
 
         [Fact]
-        public void Every_service_ConfigCommon_and_ConfigDroid_register_resolves()
+        public void Every_service_ConfigCommon_ConfigCommonUi_and_ConfigDroid_register_resolves()
         {
             var failed = new List<string>();
-            // Its IConnectionChecker (003 ConnectionChecker.cs) is not in the build yet.
-            var notYet = typeof(VALSAFEN.Mobile.Droid.Observers.IConnectionCheckObserver);
-            foreach (var service in _app.Container.ComponentRegistry.Registrations.SelectMany(r => r.Services).OfType<TypedService>().Distinct().Where(s => s.ServiceType != notYet))
+            foreach (var service in _app.Container.ComponentRegistry.Registrations.SelectMany(r => r.Services).OfType<TypedService>().Distinct())
             {
                 try
                 {

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using VALSAFEN.Mobile.Common.Enums;
-using VALSAFEN.Mobile.Common.Dependency;
 using VALSAFEN.Mobile.Common.Extensions;
 using XLabs.Forms.Controls;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using VALSAFEN.Mobile.Common.Constants;
 using VALSAFEN.Mobile.Common.ViewModels;
 using XLabs.Ioc;
 

@@ -40,12 +40,15 @@ namespace VALSAFEN.Mobile.Droid.Observers
             alarmManager.Cancel(pendingIntent);
         }
 
-        public async void Next()
+        /// <summary>
+        /// The check runs on in the background; nobody waits for it.
+        /// </summary>
+        public void Next()
         {
             if (!IsRunning)
                 return;
             alarmManager.SetExactAndAllowWhileIdle(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime() + _IntervalMs, pendingIntent);
-            await _connectionChecker.IsReachable(true);
+            _ = _connectionChecker.IsReachable(true);
         }
     }
 }

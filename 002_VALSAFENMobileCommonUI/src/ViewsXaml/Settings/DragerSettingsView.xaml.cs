@@ -1,7 +1,5 @@
 using System;
-using VALSAFEN.Mobile.Common.Managers.Drager;
 using VALSAFEN.Mobile.Common.ViewModels;
-using VALSAFEN.Mobile.Common.Managers;
 using VALSAFEN.Mobile.Common.Utilities;
 
 using Xamarin.Forms;

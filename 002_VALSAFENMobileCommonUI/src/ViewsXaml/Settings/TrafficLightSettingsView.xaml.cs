@@ -3,7 +3,6 @@ using VALSAFEN.Mobile.Common.UI.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VALSAFEN.Mobile.Common.ViewModels;
-using VALSAFEN.Mobile.Common.Protocol.Controllers;
 
 namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 {

@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using VALSAFEN.Domain.Resolver.Dtos;
+using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.UI;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
+using VALSAFEN.Mobile.Common.ViewModels.Introductions;
+using VALSAFEN.Mobile.Droid;
+using Xamarin.Forms;
+using Xunit;
+
+namespace VALSAFEN.Mobile.Tests
+{
+    /// <summary>
+    /// The app started as the host starts it: DroidApplication.OnCreate, the launcher activity, SplashScreen,
+    /// MainActivity and new App(). Its container is the one <see cref="Global.StartApp"/> builds (the same
+    /// registrations, against stubs/Server), so OnCreate finds the resolver set and does the rest.
+    /// </summary>
+    [Collection("Global")]
+    public class StartTests : IAsyncLifetime
+    {
+        private Global _app;
+
+        public async Task InitializeAsync() => _app = await Global.StartApp();
+
+        public Task DisposeAsync() => _app.DisposeAsync().AsTask();
+
+        private static async Task<App> start()
+        {
+            var before = App.Instance;
+            new DroidApplication(IntPtr.Zero, default).OnCreate();
+            var context = Android.App.Application.Context;
+            context.StartActivity(context.PackageManager.GetLaunchIntentForPackage(context.PackageName));
+            await Global.Until(() => App.Instance != before && MainActivity.IsActive);
+            // The connection check it started finds the server.
+            await Global.Until(() => StateMachine.StateHolder.CurrentNetworkState == NetworkState.Online);
+            return App.Instance;
+        }
+
+        [Fact]
+        public async Task Without_a_server_url_the_introduction_shows_the_sign_up_form()
+        {
+            var app = await start();
+
+            var intro = Assert.IsType<StartupView>(((NavigationPage)app.MainPage).CurrentPage);
+            var viewModel = Assert.IsType<StartupViewModel>(intro.BindingContext);
+            // What the renderer does when the page is shown.
+            intro.SendAppearing();
+            await Global.Until(() => viewModel.IsUserFormVisible);
+            Assert.Equal(ApplicationMode.Inactive, StateMachine.StateHolder.CurrentApplicationMode);
+        }
+
+        [Fact]
+        public async Task Registered_lone_worker_gets_the_menu_and_the_home_tabs()
+        {
+            await _app.RegisterUser();
+            var app = await start();
+
+            var root = Assert.IsType<FlyoutPage>(app.MainPage);
+            Assert.IsType<MenuView>(root.Flyout);
+            var detail = (NavigationPage)root.Detail;
+            await Global.Until(() => detail.CurrentPage is HomeView);
+            var home = (HomeView)detail.CurrentPage;
+            Assert.Equal(new[] { typeof(AlarmsView), typeof(EmergencyView), typeof(LifecheckView), typeof(TrackingView) }, home.Children.Select(c => c.GetType()));
+            await Global.Until(() => home.CurrentPage is EmergencyView);
+        }
+
+        [Fact]
+        public async Task Alarm_view_only_account_gets_the_alarm_menu_over_the_alarm_list()
+        {
+            await _app.RegisterUser(new UserDto { FirstName = "Eva", LastName = "Huber", Organization = "Leitstelle Süd", PhoneNumber = "+4366400000001" });
+            var app = await start();
+
+            var root = Assert.IsType<FlyoutPage>(app.MainPage);
+            Assert.IsType<AlarmMenuView>(root.Flyout);
+            await Global.Until(() => ((NavigationPage)root.Detail).CurrentPage is AlarmsView);
+        }
+    }
+}
