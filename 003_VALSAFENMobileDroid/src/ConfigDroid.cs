@@ -1,6 +1,3 @@
-using Android.App;
-using Android.Content;
-using Android.Telephony;
 using Autofac;
 using PCLStorage;
 using VALSAFEN.Mobile.Common.FunctionTests.Interface;
@@ -26,11 +23,8 @@ namespace VALSAFEN.Mobile.Droid
     {
         public static void IocRegister(ContainerBuilder container)
         {
-            // One listener: the instance the telephony manager calls is the one the app asks.
-            var phoneStateListener = new DroidPhoneStateListener();
-            container.RegisterInstance(phoneStateListener).As<ICallingState>().As<IGsmSignalStrengthListener>().As<IIncomingCallLisetener>();
-            container.RegisterBuildCallback(c => ((TelephonyManager)Application.Context.GetSystemService(Context.TelephonyService))
-                .Listen(phoneStateListener, PhoneStateListenerFlags.CallState | PhoneStateListenerFlags.ServiceState | PhoneStateListenerFlags.SignalStrengths));
+            // One listener: the instance the telephony manager calls (MainActivity hands it on) is the one the app asks.
+            container.RegisterInstance(new DroidPhoneStateListener()).AsSelf().As<ICallingState>().As<IGsmSignalStrengthListener>().As<IIncomingCallLisetener>();
 
             container.RegisterType<DroidApplicationModeCheckHandler>().As<IApplicationModeCheckHandler>().SingleInstance();
             container.RegisterInstance(DroidGpsStateReceiver.Instance).As<ISystemGpsProvider>();

@@ -13,6 +13,7 @@ using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
@@ -23,8 +24,8 @@ namespace VALSAFEN.Mobile.Tests
 {
     /// <summary>
     /// The organisation's alarm list with an alarm's details, and the messages, opened by view model
-    /// as the app does it against stubs/Server; plain pages stand in for the views (their XAML needs
-    /// App's styles). Jonas Keller, a second member of Anna's organisation, has a phone of his own.
+    /// as the app does it against stubs/Server, their views on App's styles. Jonas Keller, a second
+    /// member of Anna's organisation, has a phone of his own.
     /// </summary>
     [Collection("Global")]
     public class AlarmAndMessageTests : IAsyncLifetime
@@ -36,11 +37,7 @@ namespace VALSAFEN.Mobile.Tests
         public async Task InitializeAsync()
         {
             _app = await Global.StartApp(b => b.RegisterInstance(_dialogService));
-            ViewFactory.Register<ContentPage, AlarmsViewModel>();
-            ViewFactory.Register<ContentPage, AlarmDetailsViewModel>();
-            ViewFactory.Register<ContentPage, RescuePlanViewModel>();
-            ViewFactory.Register<ContentPage, MessageViewModel>();
-            ViewFactory.Register<ContentPage, MessageDetailViewModel>();
+            Application.Current = new App();
         }
 
         public Task DisposeAsync() => _app.DisposeAsync().AsTask();

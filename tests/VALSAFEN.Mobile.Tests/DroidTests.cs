@@ -19,6 +19,7 @@ using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Droid;
+using VALSAFEN.Mobile.Droid.Helpers;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
 using Xunit;
@@ -158,6 +159,20 @@ namespace VALSAFEN.Mobile.Tests
             {
                 check.Stop();
             }
+        }
+
+        [Fact]
+        public async Task Tapped_confirmation_notification_opens_the_app_which_asks_its_question()
+        {
+            var dialogs = Recorder.Create<IDialogService>();
+            await using var app = await Global.StartApp(b => b.RegisterInstance(dialogs));
+            var question = new DialogData { Title = "Check", Message = "All right?", AcceptBtnCaption = "Yes", DeclineBtnCaption = "No" };
+
+            ConfirmationIntentHelper.GetTapIntent(_context, question).Send();
+
+            await Global.Until(() => Recorder.Calls(dialogs).Any(c => c.Method == nameof(IDialogService.ShowConformationNotificationDialog)));
+            var asked = (DialogData)Recorder.Calls(dialogs).Single(c => c.Method == nameof(IDialogService.ShowConformationNotificationDialog)).Args[0];
+            Assert.Equal(("Check", "All right?", "Yes", "No"), (asked.Title, asked.Message, asked.AcceptBtnCaption, asked.DeclineBtnCaption));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Registration;
@@ -14,65 +15,39 @@ using VALSAFEN.Mobile.Common.ViewModels;
 using VALSAFEN.Mobile.Common.ViewModels.Introductions;
 using VALSAFEN.Mobile.Common.ViewModels.Registration;
 using Xamarin.Forms;
-using XLabs.Forms.Mvvm;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
 {
     /// <summary>
     /// The way in: introduction, e-mail code, registration form and profile, through their view models
-    /// paired with their views and resolved from the app's container as the view factory gets them,
-    /// against stubs/Server; the app's page changes are noted by <see cref="Pages"/>.
+    /// resolved from the app's container as the view factory gets them, against stubs/Server; the app
+    /// (what MainActivity loads) shows the page each asks for.
     /// </summary>
     [Collection("Global")]
     public class RegistrationTests : IAsyncLifetime
     {
         private Global _app;
-        private Pages _pages;
-
-        /// <summary>
-        /// The app as the view models call it.
-        /// </summary>
-        private class Pages : Application, IApplication
-        {
-            public bool Main;
-            public bool Validation;
-            public UserResponseDto Registration;
-
-            public void ShowMainContent() => Main = true;
-
-            public void ShowValidationContent() => Validation = true;
-
-            public void ShowRegistrationContent(UserResponseDto user) => Registration = user;
-        }
+        private App _pages;
 
         public async Task InitializeAsync()
         {
             _app = await Global.StartApp();
-            // The pairs of ConfigCommonUi.RegisterViewModels these tests use.
-            ViewFactory.Register<Introduction2View, Introduction2ViewModel>();
-            ViewFactory.Register<AgreementView, AgreementViewModel>();
-            ViewFactory.Register<EmailConformationView, EmailConformationViewModel>();
-            ViewFactory.Register<RegistrationView, RegistrationViewModel>();
-            ViewFactory.Register<ProfileView, ProfileViewModel>();
-            Application.Current = _pages = new Pages();
+            Application.Current = _pages = new App();
         }
 
-        public Task DisposeAsync()
-        {
-            Application.Current = null;
-            return _app.DisposeAsync().AsTask();
-        }
+        public Task DisposeAsync() => _app.DisposeAsync().AsTask();
+
+        private Page shown => ((NavigationPage)_pages.MainPage).CurrentPage;
 
         [Fact]
         public void Introduction_and_agreement_lead_to_the_email_validation()
         {
             Ioc.Resolve<Introduction2ViewModel>().OpenRegistrationCommand.Execute(null);
-            Assert.True(_pages.Validation);
+            var validation = Assert.IsType<EmailConformationView>(shown);
 
-            _pages.Validation = false;
             Ioc.Resolve<AgreementViewModel>().RegisterUserCommand.Execute(null);
-            Assert.True(_pages.Validation);
+            Assert.NotSame(validation, Assert.IsType<EmailConformationView>(shown));
         }
 
         [Fact]
@@ -97,15 +72,14 @@ namespace VALSAFEN.Mobile.Tests
             email.Code = code == "111111" ? "222222" : "111111";
             email.ValidateCommand.Execute(null);
             await Global.Until(() => !email.IsValidateCommandEnabled);
-            Assert.Null(_pages.Registration);
+            Assert.IsType<StartupView>(shown);
             Assert.True(email.IsWaitingForValidation);
 
             email.Code = code;
             email.ValidateCommand.Execute(null);
-            await Global.Until(() => _pages.Registration != null);
-            var form = Ioc.Resolve<RegistrationViewModel>();
-            form.UserFromDomainResolver = _pages.Registration;
-            form.OnViewAppearing();
+            await Global.Until(() => shown is RegistrationView);
+            var form = ((RegistrationView)shown).ViewModel;
+            shown.SendAppearing();
             await Global.Until(() => form.IsUserFormVisible);
             Assert.Equal("Berg", form.LastName);
             Assert.Equal("Stadtwerke Nord", form.Organization);
@@ -132,7 +106,7 @@ namespace VALSAFEN.Mobile.Tests
             form.Organization = "Bauhof Ost";
             Assert.True(form.SendCommand.CanExecute(null));
             form.SendCommand.Execute(null);
-            await Global.Until(() => _pages.Main);
+            await Global.Until(() => _pages.MainPage is FlyoutPage { Flyout: MenuView });
             Assert.True(Ioc.Resolve<IAuthService>().IsAuthorized);
             Assert.Equal(form.Countries[form.SelectedCountryIndex].RegionUrl, Config.Account.ServerBaseUrl);
             Assert.Equal("Bauhof Ost", Config.Account.UserProfile.Organization);

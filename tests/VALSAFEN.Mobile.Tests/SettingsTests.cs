@@ -250,8 +250,10 @@ namespace VALSAFEN.Mobile.Tests
             viewModel.IsAutostartEnabled = true;
             Application.Context.SendBroadcast(new Intent("android.intent.action.BOOT_COMPLETED"));
 
-            await Global.Until(() => started.OfType<SplashScreen>().Any());
+            await Global.Until(() => started.OfType<MainActivity>().Any());
             Assert.Single(started.OfType<SplashScreen>());
+            // Started at boot, the app stays in the background.
+            Assert.False(await Device.InvokeOnMainThreadAsync(() => MainActivity.IsActive));
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Enums;
@@ -11,6 +13,7 @@ using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
 using VALSAFEN.Mobile.Common.ViewModels.Introductions;
 using VALSAFEN.Mobile.Droid;
 using Xamarin.Forms;
+using XLabs.Forms.Mvvm;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
@@ -67,6 +70,32 @@ namespace VALSAFEN.Mobile.Tests
             var home = (HomeView)detail.CurrentPage;
             Assert.Equal(new[] { typeof(AlarmsView), typeof(EmergencyView), typeof(LifecheckView), typeof(TrackingView) }, home.Children.Select(c => c.GetType()));
             await Global.Until(() => home.CurrentPage is EmergencyView);
+        }
+
+        [Fact]
+        public async Task Every_screen_ConfigCommonUi_pairs_builds_with_the_app_resources()
+        {
+            await _app.RegisterUser();
+            await start();
+            var pairs = (IDictionary<Type, Type>)typeof(ViewFactory).GetField("_viewTypes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var failed = new List<string>();
+
+            // MenuView, which App builds, wants its navigation page at once.
+            await Device.InvokeOnMainThreadAsync(() =>
+            {
+                foreach (var viewModel in pairs.Where(p => p.Value != typeof(MenuView)).Select(p => p.Key).ToList())
+                {
+                    try
+                    {
+                        ViewFactory.CreatePage(viewModel);
+                    }
+                    catch (Exception e)
+                    {
+                        failed.Add(pairs[viewModel].Name + ": " + e.GetBaseException().Message);
+                    }
+                }
+            });
+            Assert.True(failed.Count == 0, string.Join("\n", failed));
         }
 
         [Fact]
