@@ -14,7 +14,10 @@ using Android.Runtime;
 
 namespace Android.OS
 {
-    /// <summary>The main thread's message loop; it runs on its own thread from first use.</summary>
+    /// <summary>
+    /// The main thread's message loop; it runs on its own thread from first use. As on Android, an await begun
+    /// on the main thread goes on there.
+    /// </summary>
     public sealed class Looper : Java.Lang.Object
     {
         readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
@@ -34,6 +37,7 @@ namespace Android.OS
 
         void loop()
         {
+            SynchronizationContext.SetSynchronizationContext(new MainContext(this));
             foreach (var action in _queue.GetConsumingEnumerable())
             {
                 try
@@ -45,6 +49,15 @@ namespace Android.OS
                     Android.Util.Log.Error("AndroidRuntime", "FATAL EXCEPTION: main " + e);
                 }
             }
+        }
+
+        sealed class MainContext : SynchronizationContext
+        {
+            readonly Looper _looper;
+
+            public MainContext(Looper looper) => _looper = looper;
+
+            public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state));
         }
     }
 

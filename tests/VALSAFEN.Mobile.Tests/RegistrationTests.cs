@@ -105,7 +105,8 @@ namespace VALSAFEN.Mobile.Tests
 
             form.Organization = "Bauhof Ost";
             Assert.True(form.SendCommand.CanExecute(null));
-            form.SendCommand.Execute(null);
+            // Tapped: on the main thread, where the app builds its main layout once the user is registered.
+            await Device.InvokeOnMainThreadAsync(() => form.SendCommand.Execute(null));
             await Global.Until(() => _pages.MainPage is FlyoutPage { Flyout: MenuView });
             Assert.True(Ioc.Resolve<IAuthService>().IsAuthorized);
             Assert.Equal(form.Countries[form.SelectedCountryIndex].RegionUrl, Config.Account.ServerBaseUrl);

@@ -344,9 +344,9 @@ namespace VALSAFEN.Mobile.Tests
             var viewModel = Ioc.Resolve<DragerPacSettingsViewModel>();
             var device = new DragerDeviceViewModel { DragerDevice = new DragerDevice { Address = "C4:00:00:00:00:01" } };
             var pairing = new List<string>();
-            device.IsSelected = true;
             device.PairingStart += (s, e) => pairing.Add("start");
             device.PairingStop += (s, e) => pairing.Add("stop");
+            device.IsSelected = true;
 
             await Global.Until(() => device.IsConnected);
 

@@ -73,6 +73,20 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Emergency_running_when_the_app_stopped_is_raised_again_at_the_start()
+        {
+            await _app.RegisterUser();
+            await StateMachine.Manager.ChangeEmergencyState().RunEmergency();
+            var raised = new TaskCompletionSource<bool>();
+            StateMachine.Manager.AddListener(StateKind.EmergencyFired, () => raised.TrySetResult(true), false);
+
+            await start();
+
+            Assert.True(await raised.Task.WaitAsync(Global.Wait));
+            await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+        }
+
+        [Fact]
         public async Task Every_screen_ConfigCommonUi_pairs_builds_with_the_app_resources()
         {
             await _app.RegisterUser();
