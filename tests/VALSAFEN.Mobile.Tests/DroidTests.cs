@@ -19,6 +19,7 @@ using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Droid;
+using VALSAFEN.Mobile.Droid.Helpers;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
 using Xunit;
@@ -138,6 +139,40 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(("Confirm", "confirmation-7", ConfirmationOption.Yes), Recorder.Calls(auth).Select(c => (c.Method, (string)c.Args[0], (ConfirmationOption)c.Args[1])).Single());
             Assert.Null(Config.Application.ConfirmationNotificationId);
             Assert.DoesNotContain(notifications.GetActiveNotifications(), n => n.Id == DroidNotificationService.ConfirmationNotificationId);
+        }
+
+        [Fact]
+        public async Task Connection_check_finds_the_app_online_while_the_server_runs_and_offline_once_it_stopped()
+        {
+            await using var app = await Global.StartApp();
+            var check = Ioc.Resolve<VALSAFEN.Mobile.Droid.Observers.IConnectionCheckObserver>();
+            try
+            {
+                check.Run();
+                await Global.Until(() => StateMachine.StateHolder.CurrentNetworkState == NetworkState.Online);
+
+                await app.StopServer();
+                check.Next();
+                await Global.Until(() => StateMachine.StateHolder.CurrentNetworkState == NetworkState.Offline);
+            }
+            finally
+            {
+                check.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task Tapped_confirmation_notification_opens_the_app_which_asks_its_question()
+        {
+            var dialogs = Recorder.Create<IDialogService>();
+            await using var app = await Global.StartApp(b => b.RegisterInstance(dialogs));
+            var question = new DialogData { Title = "Check", Message = "All right?", AcceptBtnCaption = "Yes", DeclineBtnCaption = "No" };
+
+            ConfirmationIntentHelper.GetTapIntent(_context, question).Send();
+
+            await Global.Until(() => Recorder.Calls(dialogs).Any(c => c.Method == nameof(IDialogService.ShowConformationNotificationDialog)));
+            var asked = (DialogData)Recorder.Calls(dialogs).Single(c => c.Method == nameof(IDialogService.ShowConformationNotificationDialog)).Args[0];
+            Assert.Equal(("Check", "All right?", "Yes", "No"), (asked.Title, asked.Message, asked.AcceptBtnCaption, asked.DeclineBtnCaption));
         }
 
         [Fact]

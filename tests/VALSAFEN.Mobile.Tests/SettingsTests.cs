@@ -250,8 +250,10 @@ namespace VALSAFEN.Mobile.Tests
             viewModel.IsAutostartEnabled = true;
             Application.Context.SendBroadcast(new Intent("android.intent.action.BOOT_COMPLETED"));
 
-            await Global.Until(() => started.OfType<SplashScreen>().Any());
+            await Global.Until(() => started.OfType<MainActivity>().Any());
             Assert.Single(started.OfType<SplashScreen>());
+            // Started at boot, the app stays in the background.
+            Assert.False(await Device.InvokeOnMainThreadAsync(() => MainActivity.IsActive));
         }
 
         [Fact]
@@ -342,9 +344,9 @@ namespace VALSAFEN.Mobile.Tests
             var viewModel = Ioc.Resolve<DragerPacSettingsViewModel>();
             var device = new DragerDeviceViewModel { DragerDevice = new DragerDevice { Address = "C4:00:00:00:00:01" } };
             var pairing = new List<string>();
-            device.IsSelected = true;
             device.PairingStart += (s, e) => pairing.Add("start");
             device.PairingStop += (s, e) => pairing.Add("stop");
+            device.IsSelected = true;
 
             await Global.Until(() => device.IsConnected);
 
