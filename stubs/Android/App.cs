@@ -54,7 +54,17 @@ namespace Android.App
 
         public virtual bool OnKeyDown(Android.Views.Keycode keyCode, Android.Views.KeyEvent e) => false;
 
-        public virtual bool OnKeyUp(Android.Views.Keycode keyCode, Android.Views.KeyEvent e) => false;
+        /// <summary>The back key goes to OnBackPressed.</summary>
+        public virtual bool OnKeyUp(Android.Views.Keycode keyCode, Android.Views.KeyEvent e)
+        {
+            if (keyCode != Android.Views.Keycode.Back)
+                return false;
+            OnBackPressed();
+            return true;
+        }
+
+        /// <summary>By default the activity closes.</summary>
+        public virtual void OnBackPressed() => Finish();
 
         internal void DispatchKeyEvent(Android.Views.KeyEvent e)
         {
@@ -97,27 +107,54 @@ namespace Android.App
         internal void PerformDestroy() => each(c => c.OnActivityDestroyed(this));
     }
 
-    /// <summary>Drives the app as the user would: keys go to the activity in front.</summary>
+    /// <summary>Drives the app as the user and the launcher would: keys go to the activity in front.</summary>
     public class Instrumentation : Java.Lang.Object
     {
-        /// <summary>Delivers the key on the main thread and returns once it is handled.</summary>
-        public void SendKeySync(Android.Views.KeyEvent e)
+        /// <summary>
+        /// What the launcher does when the user taps the app's icon: creates the package's [Application]
+        /// class (a plain Application if it has none) and calls its OnCreate, then starts its MainLauncher
+        /// activity (which starts the others); returns once that has run on the main thread.
+        /// </summary>
+        public void LaunchApp(System.Reflection.Assembly package)
         {
-            using (var handled = new ManualResetEventSlim())
+            var type = package.GetTypes().SingleOrDefault(t => Attribute.IsDefined(t, typeof(ApplicationAttribute)));
+            RunOnMainSync(() =>
+            {
+                var application = type == null ? new Application() : (Application)Activator.CreateInstance(type, IntPtr.Zero, default(JniHandleOwnership));
+                application.OnCreate();
+                Os.StartActivity(application.PackageManager.GetLaunchIntentForPackage(application.PackageName).AddFlags(ActivityFlags.NewTask));
+            });
+        }
+
+        /// <summary>Delivers the key on the main thread and returns once it is handled.</summary>
+        public void SendKeySync(Android.Views.KeyEvent e) => RunOnMainSync(() => Os.Top?.DispatchKeyEvent(e));
+
+        /// <summary>Runs the action on the main thread and returns once it has run.</summary>
+        public void RunOnMainSync(Action action)
+        {
+            using (var done = new ManualResetEventSlim())
             {
                 Os.RunOnMain(() =>
                 {
                     try
                     {
-                        Os.Top?.DispatchKeyEvent(e);
+                        action();
                     }
                     finally
                     {
-                        handled.Set();
+                        done.Set();
                     }
                 });
-                handled.Wait();
+                done.Wait();
             }
+        }
+
+        /// <summary>Returns once the main thread has nothing left to do.</summary>
+        public void WaitForIdleSync()
+        {
+            do
+                RunOnMainSync(() => { });
+            while (!Looper.MainLooper.IsIdle);
         }
     }
 

@@ -30,6 +30,8 @@ namespace Android.OS
 
         public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
+        internal bool IsIdle => _queue.Count == 0;
+
         internal void Post(Action action) => _queue.Add(action);
 
         void loop()

@@ -39,6 +39,7 @@ namespace Android.Views
 
     public enum Keycode
     {
+        Back = 4,
         HeadsetHook = 79
     }
 

@@ -1,0 +1,425 @@
+// The start example (a stand-in for the phone, not part of the app): starts the app of
+// VALSAFEN.Mobile.Droid on the Android stand-in as Android does, prints each page the app shows once
+// the main thread is idle, and takes typed lines for what the user and the phone's sensors do
+// (`help` lists them). Controls are driven the way a touch reaches them in Xamarin.Forms.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using Android.Bluetooth;
+using Android.Content;
+using Android.Hardware;
+using Android.Locations;
+using KeyEvent = Android.Views.KeyEvent;
+using KeyEventActions = Android.Views.KeyEventActions;
+using Keycode = Android.Views.Keycode;
+using VALSAFEN.Mobile.Droid;
+using Xamarin.Forms;
+using Application = Xamarin.Forms.Application;
+
+namespace AndroidHost
+{
+    public static class Program
+    {
+        private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item or list item by its text
+hold TEXT [SECONDS]       press a button, hold it (4 s), release it
+type PLACEHOLDER: TEXT    type into the entry that shows that placeholder
+pick ITEM                 pick that item in the picker that lists it
+switch LABEL              flip the switch or check box beside that label
+red down | red up         press or release the red key (the Bluetooth panic button)
+back                      the back key
+menu                      open the flyout menu
+gps LAT LON               the GPS position
+still | moving            the phone lies still, or moves
+beacon UUID MAJOR MINOR [off]   an iBeacon comes in range (or goes)
+help                      this list";
+
+        private static readonly Instrumentation _phone = new Instrumentation();
+
+        public static void Main()
+        {
+            _phone.LaunchApp(typeof(MainActivity).Assembly);
+            new Thread(printPages) { IsBackground = true }.Start();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var answer = run(line.Trim());
+                if (answer != null)
+                {
+                    Console.WriteLine("> " + answer);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Prints the page in front whenever what it shows has changed and stayed so while the main
+        /// thread was idle twice in a row.
+        /// </summary>
+        private static void printPages()
+        {
+            string printed = null, seen = null;
+            while (true)
+            {
+                _phone.WaitForIdleSync();
+                string page = null;
+                _phone.RunOnMainSync(() => page = render());
+                if (page == seen && page != printed)
+                {
+                    Console.WriteLine(page);
+                    printed = page;
+                }
+                seen = page;
+                Thread.Sleep(300);
+            }
+        }
+
+        private static string run(string line)
+        {
+            var verb = line.Split(' ')[0].ToLowerInvariant();
+            var rest = line.Substring(verb.Length).Trim();
+            var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string answer = null;
+            switch (verb)
+            {
+                case "":
+                    return null;
+                case "help":
+                    return "commands:\n" + _Help;
+                case "tap":
+                    _phone.RunOnMainSync(() => answer = tap(rest));
+                    return answer;
+                case "hold":
+                    var held = 4.0;
+                    var timed = args.Length > 1 && double.TryParse(args[^1], NumberStyles.Float, CultureInfo.InvariantCulture, out held);
+                    var text = timed ? rest.Substring(0, rest.LastIndexOf(' ')) : rest;
+                    var seconds = timed ? held : 4;
+                    Button button = null;
+                    _phone.RunOnMainSync(() =>
+                    {
+                        button = find<Button>(text, b => b.Text);
+                        button?.SendPressed();
+                    });
+                    if (button == null)
+                    {
+                        return "no button " + text;
+                    }
+                    Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                    _phone.RunOnMainSync(() =>
+                    {
+                        button.SendReleased();
+                        button.SendClicked();
+                    });
+                    return null;
+                case "type":
+                    var colon = rest.IndexOf(':');
+                    if (colon < 0)
+                    {
+                        return "type PLACEHOLDER: TEXT";
+                    }
+                    _phone.RunOnMainSync(() =>
+                    {
+                        var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => e.Placeholder);
+                        if (entry == null)
+                            answer = "no entry " + rest.Substring(0, colon);
+                        else
+                            entry.Text = rest.Substring(colon + 1).Trim();
+                    });
+                    return answer;
+                case "pick":
+                    _phone.RunOnMainSync(() =>
+                    {
+                        var picker = controls().OfType<Picker>().FirstOrDefault(p => p.IsEnabled && p.Items.Any(i => same(i, rest)));
+                        if (picker == null)
+                            answer = "no picker lists " + rest;
+                        else
+                            picker.SelectedIndex = picker.Items.IndexOf(picker.Items.First(i => same(i, rest)));
+                    });
+                    return answer;
+                case "switch":
+                    _phone.RunOnMainSync(() =>
+                    {
+                        var toggle = controls().FirstOrDefault(c => (c is Switch || c is CheckBox) && same(labelOf(c), rest));
+                        if (toggle is Switch sw)
+                            sw.IsToggled = !sw.IsToggled;
+                        else if (toggle is CheckBox box)
+                            box.IsChecked = !box.IsChecked;
+                        else
+                            answer = "no switch beside " + rest;
+                    });
+                    return answer;
+                case "red":
+                    _phone.SendKeySync(new KeyEvent(rest == "up" ? KeyEventActions.Up : KeyEventActions.Down, MainActivity.RedKey));
+                    return null;
+                case "back":
+                    _phone.SendKeySync(new KeyEvent(KeyEventActions.Down, Keycode.Back));
+                    _phone.SendKeySync(new KeyEvent(KeyEventActions.Up, Keycode.Back));
+                    return null;
+                case "menu":
+                    _phone.RunOnMainSync(() =>
+                    {
+                        if (Application.Current?.MainPage is FlyoutPage flyout)
+                            flyout.IsPresented = true;
+                        else
+                            answer = "no flyout menu on this page";
+                    });
+                    return answer;
+                case "gps":
+                    var location = new Location(LocationManager.GpsProvider) { Accuracy = 5 };
+                    if (args.Length != 2 || !double.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
+                        || !double.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
+                    {
+                        return "gps LAT LON, e.g. gps 52.52 13.40";
+                    }
+                    location.Latitude = latitude;
+                    location.Longitude = longitude;
+                    service<LocationManager>(Context.LocationService).SetTestProviderLocation(LocationManager.GpsProvider, location);
+                    return null;
+                case "still":
+                    service<SensorManager>(Context.SensorService).SetAcceleration(0, 0, SensorManager.StandardGravity);
+                    return null;
+                case "moving":
+                    service<SensorManager>(Context.SensorService).SetAcceleration(2.5f, 1.5f, SensorManager.StandardGravity + 3);
+                    return null;
+                case "beacon":
+                    if (args.Length < 3 || !Guid.TryParse(args[0], out var uuid) || !ushort.TryParse(args[1], out var major) || !ushort.TryParse(args[2], out var minor))
+                    {
+                        return "beacon UUID MAJOR MINOR [off]";
+                    }
+                    var address = $"BE:AC:{major >> 8:X2}:{major & 0xFF:X2}:{minor >> 8:X2}:{minor & 0xFF:X2}";
+                    BluetoothAdapter.DefaultAdapter.SetDeviceInRange(address, args.Length > 3 && args[3] == "off" ? null : iBeacon(uuid, major, minor), -60);
+                    return null;
+                default:
+                    return "unknown command; help lists them";
+            }
+        }
+
+        private static T service<T>(string name) where T : Java.Lang.Object => (T)Android.App.Application.Context.GetSystemService(name);
+
+        /// <summary>
+        /// What an iBeacon advertises: flags, the Apple manufacturer data (type 0x02, length 0x15, UUID,
+        /// major, minor, measured power) and its battery level as Battery Service data.
+        /// </summary>
+        private static byte[] iBeacon(Guid uuid, ushort major, ushort minor)
+        {
+            var id = Convert.FromHexString(uuid.ToString("N"));
+            return new byte[] { 2, 0x01, 0x06, 26, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(id)
+                .Concat(new byte[] { (byte)(major >> 8), (byte)major, (byte)(minor >> 8), (byte)minor, 0xC5, 4, 0x16, 0x0F, 0x18, 100 }).ToArray();
+        }
+
+        private static bool same(string text, string typed) => string.Equals(text?.Trim(), typed.Trim(), StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>The first enabled control of that type whose text is the typed one.</summary>
+        private static T find<T>(string typed, Func<T, string> text) where T : VisualElement =>
+            controls().OfType<T>().FirstOrDefault(c => c.IsEnabled && same(text(c), typed));
+
+        private static string tap(string typed)
+        {
+            var tabbed = chain().OfType<TabbedPage>().LastOrDefault();
+            var tab = tabbed?.Children.FirstOrDefault(p => same(p.Title, typed));
+            var item = chain().SelectMany(p => p.ToolbarItems).FirstOrDefault(t => same(t.Text, typed));
+            var button = find<Button>(typed, b => b.Text);
+            var cell = controls().OfType<Cell>().FirstOrDefault(c => cellTexts(c).Any(t => same(t, typed)));
+            var label = controls().OfType<Label>().FirstOrDefault(l => same(l.Text ?? l.FormattedText?.ToString(), typed));
+            var tappable = label == null ? null : new Element[] { label }.Concat(ancestors(label)).OfType<View>()
+                .FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            if (button != null)
+            {
+                button.SendPressed();
+                button.SendReleased();
+                button.SendClicked();
+            }
+            else if (cell?.Parent is ListView list)
+            {
+                list.NotifyRowTapped(((ITemplatedItemsView<Cell>)list).TemplatedItems.IndexOf(cell), cell);
+            }
+            else if (tappable != null)
+            {
+                tappable.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tappable);
+            }
+            else if (tab != null)
+            {
+                tabbed.CurrentPage = tab;
+            }
+            else if (item != null)
+            {
+                ((IMenuItemController)item).Activate();
+            }
+            else
+            {
+                return "nothing to tap named " + typed;
+            }
+            return null;
+        }
+
+        private static IEnumerable<Element> ancestors(Element element)
+        {
+            for (var e = element.Parent; e != null && !(e is Page); e = e.Parent)
+            {
+                yield return e;
+            }
+        }
+
+        /// <summary>
+        /// The pages from the app's main page to the one in front: a modal page, a flyout page's menu
+        /// while it is open or else its detail, a navigation page's current page, a tabbed page's tab.
+        /// </summary>
+        private static List<Page> chain()
+        {
+            var pages = new List<Page>();
+            var main = Application.Current?.MainPage;
+            for (var page = main?.Navigation.ModalStack.LastOrDefault() ?? main; page != null;)
+            {
+                pages.Add(page);
+                page = page switch
+                {
+                    FlyoutPage flyout => flyout.IsPresented ? flyout.Flyout : flyout.Detail,
+                    NavigationPage navigation => navigation.CurrentPage,
+                    TabbedPage tabbed => tabbed.CurrentPage,
+                    _ => null
+                };
+            }
+            return pages;
+        }
+
+        /// <summary>
+        /// The visible labels, buttons, entries, pickers, switches, check boxes and list cells of the page
+        /// in front, in the order of its visual tree; the items of a carousel or collection are shown as
+        /// their template lays them out.
+        /// </summary>
+        private static List<Element> controls()
+        {
+            var found = new List<Element>();
+            var page = chain().LastOrDefault();
+            if (page != null)
+            {
+                walk(page, found);
+            }
+            return found;
+        }
+
+        private static void walk(Element element, List<Element> found)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+            {
+                return;
+            }
+            switch (element)
+            {
+                case Label _:
+                case Button _:
+                case Entry _:
+                case Picker _:
+                case Switch _:
+                case CheckBox _:
+                    found.Add(element);
+                    return;
+                case ListView list:
+                    found.AddRange(((ITemplatedItemsView<Cell>)list).TemplatedItems);
+                    return;
+                case ItemsView items when items.ItemsSource != null:
+                    foreach (var item in items.ItemsSource)
+                    {
+                        var view = item as View ?? items.ItemTemplate?.CreateContent() as View;
+                        if (view != null && view != item)
+                        {
+                            view.BindingContext = item;
+                        }
+                        if (view != null)
+                        {
+                            walk(view, found);
+                        }
+                    }
+                    return;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                walk(child, found);
+            }
+        }
+
+        private static IEnumerable<string> cellTexts(Cell cell)
+        {
+            var texts = new List<string>();
+            if (cell is TextCell text)
+            {
+                texts.Add(text.Text);
+                texts.Add(text.Detail);
+            }
+            else if (cell is ViewCell view && view.View != null)
+            {
+                var found = new List<Element>();
+                walk(view.View, found);
+                texts.AddRange(found.Select(textOf));
+            }
+            return texts.Where(t => !string.IsNullOrWhiteSpace(t));
+        }
+
+        private static string textOf(Element element) => element switch
+        {
+            Label label => label.Text ?? label.FormattedText?.ToString(),
+            Button button => button.Text,
+            Entry entry => entry.Text,
+            _ => null
+        };
+
+        /// <summary>The label a switch or check box stands beside: the nearest one in its layout, or its parent's.</summary>
+        private static string labelOf(Element toggle)
+        {
+            for (Element child = toggle, parent = toggle.Parent; parent is Layout<View> layout; child = parent, parent = parent.Parent)
+            {
+                var labels = layout.Children.OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrWhiteSpace(l.Text)).ToList();
+                var before = labels.LastOrDefault(l => layout.Children.IndexOf(l) < layout.Children.IndexOf((View)child));
+                if ((before ?? labels.FirstOrDefault()) is Label label)
+                {
+                    return label.Text;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The page in front as the user sees it, one line a control.</summary>
+        private static string render()
+        {
+            var pages = chain();
+            if (pages.Count == 0)
+            {
+                return null;
+            }
+            var lines = new List<string> { $"==== {pages.Last().Title} ====" };
+            var tabbed = pages.OfType<TabbedPage>().LastOrDefault();
+            if (tabbed != null)
+            {
+                lines.Add("  tabs: " + string.Join(" | ", tabbed.Children.Select(p => p == tabbed.CurrentPage ? $"*{p.Title}*" : p.Title)));
+            }
+            var toolbar = pages.SelectMany(p => p.ToolbarItems).Where(t => !string.IsNullOrEmpty(t.Text)).ToList();
+            if (toolbar.Count > 0)
+            {
+                lines.Add("  toolbar: " + string.Join(" ", toolbar.Select(t => $"[{t.Text}]")));
+            }
+            var controls = Program.controls();
+            var toggleLabels = controls.Where(c => c is Switch || c is CheckBox).Select(labelOf).ToList();
+            foreach (var control in controls)
+            {
+                var line = control switch
+                {
+                    Label label when toggleLabels.Contains(label.Text) => null,
+                    Label label => textOf(label),
+                    Button button => $"[{button.Text}]" + (button.IsEnabled ? "" : " (disabled)"),
+                    Entry entry => $"<{entry.Placeholder}> {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}",
+                    Picker picker => $"{picker.Title?.Trim()} v {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")} ({string.Join(" | ", picker.Items)})",
+                    Switch sw => $"({(sw.IsToggled ? "on" : "off")}) {labelOf(sw)}",
+                    CheckBox box => $"[{(box.IsChecked ? "x" : " ")}] {labelOf(box)}",
+                    Cell cell => "- " + string.Join(" | ", cellTexts(cell)),
+                    _ => null
+                };
+                if (!string.IsNullOrWhiteSpace(line))
+                {
+                    lines.Add("  " + line.Trim());
+                }
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+    }
+}
