@@ -78,7 +78,13 @@ namespace Android.App
 
         public void Finish() => Os.Finish(this);
 
-        public void RunOnUiThread(Action action) => Os.RunOnMain(action);
+        public void RunOnUiThread(Action action)
+        {
+            if (Looper.MainLooper.IsCurrentThread)
+                action();
+            else
+                Os.RunOnMain(action);
+        }
 
         void each(Action<Application.IActivityLifecycleCallbacks> call) => Os.LifecycleCallbacks.ToList().ForEach(call);
 
@@ -132,6 +138,11 @@ namespace Android.App
         /// <summary>Runs the action on the main thread and returns once it has run.</summary>
         public void RunOnMainSync(Action action)
         {
+            if (Looper.MainLooper.IsCurrentThread)
+            {
+                action();
+                return;
+            }
             using (var done = new ManualResetEventSlim())
             {
                 Os.RunOnMain(() =>

@@ -14,7 +14,10 @@ using Android.Runtime;
 
 namespace Android.OS
 {
-    /// <summary>The main thread's message loop; it runs on its own thread from first use.</summary>
+    /// <summary>
+    /// The main thread's message loop; it runs on its own thread from first use. Awaits begun on it continue
+    /// on it, as Xamarin.Android's synchronization context makes them.
+    /// </summary>
     public sealed class Looper : Java.Lang.Object
     {
         readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
@@ -32,21 +35,38 @@ namespace Android.OS
 
         internal bool IsIdle => _queue.Count == 0;
 
+        /// <summary>Runs on the main thread each time its queue has run empty.</summary>
+        internal event Action Idle;
+
         internal void Post(Action action) => _queue.Add(action);
 
         void loop()
         {
+            SynchronizationContext.SetSynchronizationContext(new MainContext(this));
             foreach (var action in _queue.GetConsumingEnumerable())
             {
                 try
                 {
                     action();
+                    if (IsIdle)
+                        Idle?.Invoke();
                 }
                 catch (Exception e)
                 {
                     Android.Util.Log.Error("AndroidRuntime", "FATAL EXCEPTION: main " + e);
                 }
             }
+        }
+
+        sealed class MainContext : SynchronizationContext
+        {
+            readonly Looper _looper;
+
+            public MainContext(Looper looper) => _looper = looper;
+
+            public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state));
+
+            public override SynchronizationContext CreateCopy() => this;
         }
     }
 
@@ -112,13 +132,8 @@ namespace Android.Runtime
             _sticky[battery.Action] = battery;
         }
 
-        internal static void RunOnMain(Action action)
-        {
-            if (Android.OS.Looper.MainLooper.IsCurrentThread)
-                action();
-            else
-                Android.OS.Looper.MainLooper.Post(action);
-        }
+        /// <summary>Queued on the main thread, even from it: Android delivers callbacks, broadcasts and activity starts that way.</summary>
+        internal static void RunOnMain(Action action) => Android.OS.Looper.MainLooper.Post(action);
 
         static T Service<T>(string name, Func<T> create) where T : Java.Lang.Object
         {

@@ -643,12 +643,12 @@ namespace Android.Provider
 
 namespace Android.Util
 {
-    /// <summary>Logcat: written to standard output.</summary>
+    /// <summary>Logcat: written to standard error (standard output is the screen's).</summary>
     public static class Log
     {
         static int write(string level, string tag, string msg)
         {
-            Console.WriteLine($"{level}/{tag}: {msg}");
+            Console.Error.WriteLine($"{level}/{tag}: {msg}");
             return 0;
         }
 

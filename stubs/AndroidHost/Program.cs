@@ -55,7 +55,7 @@ help                      this list";
 
         /// <summary>
         /// Prints the page in front whenever what it shows has changed and stayed so while the main
-        /// thread was idle twice in a row.
+        /// thread was idle twice in a row; when only texts changed on the same page, just those lines.
         /// </summary>
         private static void printPages()
         {
@@ -67,7 +67,10 @@ help                      this list";
                 _phone.RunOnMainSync(() => page = render());
                 if (page == seen && page != printed)
                 {
-                    Console.WriteLine(page);
+                    var before = printed?.Split(Environment.NewLine) ?? new string[0];
+                    var now = page?.Split(Environment.NewLine) ?? new string[0];
+                    Console.WriteLine(now.Length != before.Length || now[0] != before[0] ? page
+                        : string.Join(Environment.NewLine, now.Where((line, i) => line != before[i]).Select(line => "  ~" + line)));
                     printed = page;
                 }
                 seen = page;
