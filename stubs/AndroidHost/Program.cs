@@ -70,7 +70,7 @@ help                      this list";
                     var before = printed?.Split(Environment.NewLine) ?? new string[0];
                     var now = page?.Split(Environment.NewLine) ?? new string[0];
                     Console.WriteLine(now.Length != before.Length || now[0] != before[0] ? page
-                        : string.Join(Environment.NewLine, now.Where((line, i) => line != before[i]).Select(line => "  ~" + line)));
+                        : string.Join(Environment.NewLine, now.Where((line, i) => line != before[i]).Select(line => "  ~ " + line.TrimStart())));
                     printed = page;
                 }
                 seen = page;
