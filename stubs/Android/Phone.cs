@@ -33,6 +33,11 @@ namespace Android.OS
 
         public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
+        internal bool IsIdle => _queue.Count == 0;
+
+        /// <summary>Runs on the main thread each time its queue has run empty.</summary>
+        internal event Action Idle;
+
         internal void Post(Action action) => _queue.Add(action);
 
         void loop()
@@ -43,6 +48,8 @@ namespace Android.OS
                 try
                 {
                     action();
+                    if (IsIdle)
+                        Idle?.Invoke();
                 }
                 catch (Exception e)
                 {
@@ -58,6 +65,8 @@ namespace Android.OS
             public MainContext(Looper looper) => _looper = looper;
 
             public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state));
+
+            public override SynchronizationContext CreateCopy() => this;
         }
     }
 
@@ -123,13 +132,8 @@ namespace Android.Runtime
             _sticky[battery.Action] = battery;
         }
 
-        internal static void RunOnMain(Action action)
-        {
-            if (Android.OS.Looper.MainLooper.IsCurrentThread)
-                action();
-            else
-                Android.OS.Looper.MainLooper.Post(action);
-        }
+        /// <summary>Queued on the main thread, even from it: Android delivers callbacks, broadcasts and activity starts that way.</summary>
+        internal static void RunOnMain(Action action) => Android.OS.Looper.MainLooper.Post(action);
 
         static T Service<T>(string name, Func<T> create) where T : Java.Lang.Object
         {
