@@ -8,7 +8,9 @@ using Android.Locations;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Handlers;
 using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
@@ -39,14 +41,25 @@ namespace VALSAFEN.Mobile.Tests
         private static async Task<AlarmDto> alarm() => (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single();
 
         [Fact]
-        public async Task Phone_lying_still_raises_the_man_down_pre_alarm_which_a_movement_stops_and_else_the_alarm()
+        public async Task Phone_lying_still_outside_its_rest_position_raises_the_man_down_pre_alarm_which_a_movement_stops_and_else_the_alarm()
         {
             var sensors = (SensorManager)_context.GetSystemService(Context.SensorService);
+            var samples = 0;
+            Ioc.Resolve<DevicePositionHandler>().MovementChanged += (s, isMoving) => samples++;
             Config.Application.MandownTimeoutIntervalSeconds = 1;
             Config.Application.PreMandownTimeoutIntervalSeconds = 3;
+            // Calibrated in its cradle, tilted back by 45°, where it lies.
+            Config.Application.IsRestPositionEnabled = true;
+            Config.Application.IsCalibrated = true;
+            Config.Application.RestPosition = new AccelerometerData { Y = 6.94f, Z = 6.94f };
+            sensors.SetAcceleration(0, 6.9f, 7);
             Config.Application.IsMandownEnabled = true;
             try
             {
+                await Global.Until(() => samples > 3);
+                Assert.Equal(MandownState.None, StateMachine.StateHolder.CurrentMandownState);
+
+                sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
                 await Global.Until(() => StateMachine.StateHolder.CurrentMandownState == MandownState.PreAlarm);
                 sensors.SetAcceleration(4, 3, 12);
                 await Global.Until(() => StateMachine.StateHolder.CurrentMandownState == MandownState.None);

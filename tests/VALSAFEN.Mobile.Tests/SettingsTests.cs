@@ -16,6 +16,9 @@ using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.UI;
+using VALSAFEN.Mobile.Common.UI.Controls;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.ViewModels;
 using VALSAFEN.Mobile.Common.ViewModels.Settings;
 using VALSAFEN.Mobile.Droid;
@@ -153,27 +156,41 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Rest_position_is_calibrated_only_while_the_phone_lies_still()
+        public async Task Rest_position_screen_shows_where_the_phone_lies_and_calibrates_it_there_only_while_it_lies_still()
         {
             var sensors = (SensorManager)Application.Context.GetSystemService(Context.SensorService);
-            var viewModel = Ioc.Resolve<MandownRestPositionViewModel>();
-            viewModel.OnViewAppearing();
+            Config.Application.IsRestPositionEnabled = true;
+            Xamarin.Forms.Application.Current = new App();
+            var page = ViewFactory.CreatePage<MandownRestPositionViewModel, MandownRestPositionView>();
+            var viewModel = (MandownRestPositionViewModel)page.BindingContext;
+            var view = ((Grid)((ScrollView)page.Content).Content).Children.OfType<DevicePositionView>().Single();
+            page.SendAppearing();
             try
             {
-                await Global.Until(() => viewModel.IsRestPosition);
-                viewModel.CalibrateAccelerometerCommand.Execute(null);
-                Assert.True(Config.Application.IsCalibrated && Config.Application.IsRestPositionEnabled);
-
                 sensors.SetAcceleration(4, 3, 12);
-                await Global.Until(() => !viewModel.IsRestPosition);
-                viewModel.ResetAccelerometerCalibrationCommand.Execute(null);
+                await Global.Until(() => view.Position.AccelerometerZ == 12);
                 viewModel.CalibrateAccelerometerCommand.Execute(null);
                 Assert.False(Config.Application.IsCalibrated);
+
+                // Laid in its cradle, tilted back by 45°.
+                sensors.SetAcceleration(0, 6.94f, 6.94f);
+                await Global.Until(() => view.Position.AccelerometerZ == 6.94f);
+                Assert.False(view.IsRestPosition);
+                viewModel.CalibrateAccelerometerCommand.Execute(null);
+                await Global.Until(() => view.IsRestPosition);
+                Assert.Equal((0d, 6.94f, 6.94f), (view.FlagX, (float)view.FlagY, (float)view.FlagZ));
+                Assert.Equal(45, view.RestTilt.Roll, 1);
+
+                sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
+                await Global.Until(() => !view.IsRestPosition && view.Position.AccelerometerZ == SensorManager.StandardGravity);
+                viewModel.ResetAccelerometerCalibrationCommand.Execute(null);
+                Assert.Null(Config.Application.RestPosition);
+                await Global.Until(() => view.FlagZ == 0);
             }
             finally
             {
                 sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
-                viewModel.OnViewDisappearing();
+                page.SendDisappearing();
             }
         }
 

@@ -55,6 +55,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
         public int LoopCount { get => get(3); set => set(value); }
         public double MaxNoiseValue { get => get(1.0); set => set(value); }
         public bool IsCalibrated { get => get(false); set => set(value); }
+        public AccelerometerData RestPosition { get => _settings.GetDeserialized<AccelerometerData>(nameof(RestPosition), null); set => _settings.SetWithSerializing(nameof(RestPosition), value); }
         public int CheckAccelerometerPeriodMs { get => get(1000); set => set(value); }
         public string PackageModeOption { get => get(null); set => set(value); }
         public double LastSendDateTime { get => get(0); set => set(value); }

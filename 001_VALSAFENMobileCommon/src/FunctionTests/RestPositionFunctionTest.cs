@@ -7,7 +7,8 @@ using VALSAFEN.Mobile.Common.Service.Interfaces;
 namespace VALSAFEN.Mobile.Common.FunctionTests
 {
     /// <summary>
-    /// Passes when the device lies still for ten samples in a row within a minute.
+    /// Passes when the device lies at rest for ten samples in a row within a minute: in its
+    /// calibrated rest position when there is one, else still anywhere.
     /// </summary>
     public class RestPositionFunctionTest : DeviceFunctionTest
     {
@@ -43,7 +44,8 @@ namespace VALSAFEN.Mobile.Common.FunctionTests
 
         private void onMovementChanged(object sender, bool isMoving)
         {
-            _restCount = isMoving ? 0 : _restCount + 1;
+            var isRest = !isMoving && (DevicePositionHandler.RestPosition == null || _positionHandler.IsRestPosition);
+            _restCount = isRest ? _restCount + 1 : 0;
             if (_restCount >= _RestSamples)
             {
                 Passed();

@@ -13,8 +13,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 {
     /// <summary>
     /// The rest position of man-down detection: while the screen shows, the accelerometer runs in
-    /// the rest-position test's mode and tells whether the phone lies still; calibrating there turns
-    /// the rest position on, resetting takes the calibration back.
+    /// the rest-position test's mode and shows the phone's position and whether it lies in the rest
+    /// position; calibrating while it lies still makes its position the rest position, resetting
+    /// takes the calibration back.
     /// </summary>
     public class MandownRestPositionViewModel : BaseSettingsViewModel
     {
@@ -23,6 +24,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         private readonly FunctionTestDevicePositionHandler _positionHandler;
         private readonly IDialogService _dialogService;
         private bool _isRestPosition;
+        private bool _isStill;
+        private MandownPosition _position = MandownPosition.Default;
 
         public MandownRestPositionViewModel(IStatusBarService statusBarService, IDeviceInfoService deviceInfoService, IAccelerometerService accelerometerService,
             FunctionTestDevicePositionHandler positionHandler, IDialogService dialogService) : base(statusBarService)
@@ -32,7 +35,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             _positionHandler = positionHandler;
             _dialogService = dialogService;
             CalibrateAccelerometerCommand = new Command(calibrate);
-            ResetAccelerometerCalibrationCommand = new Command(() => setCalibration(false));
+            ResetAccelerometerCalibrationCommand = new Command(() => setCalibration(null));
         }
 
         public override void OnViewAppearing()
@@ -51,7 +54,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         private void onMovementChanged(object sender, bool isMoving)
         {
-            IsRestPosition = !isMoving;
+            _isStill = !isMoving;
+            Position = new MandownPosition { AccelerometerZ = _positionHandler.Data.Z };
+            IsRestPosition = _positionHandler.IsRestPosition;
         }
 
         /// <summary>
@@ -59,23 +64,29 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         /// </summary>
         private void calibrate()
         {
-            if (!IsRestPosition)
+            if (!_isStill)
             {
                 _dialogService.ShowToast(Resources.MandownRestPositionHintForIs655);
                 return;
             }
 
             Config.Application.IsRestPositionEnabled = true;
-            setCalibration(true);
+            setCalibration(_positionHandler.Data);
         }
 
         /// <summary>
         /// Man-down with the rest position but without calibration is told to the user.
         /// </summary>
-        private void setCalibration(bool isCalibrated)
+        private void setCalibration(AccelerometerData restPosition)
         {
-            Config.Application.IsCalibrated = isCalibrated;
+            Config.Application.RestPosition = restPosition;
+            Config.Application.IsCalibrated = restPosition != null;
             Changed(nameof(Config.Application.IsCalibrated));
+            foreach (var name in new[] { nameof(RestPositionX), nameof(RestPositionY), nameof(RestPositionZ), nameof(TiltRestPosition) })
+            {
+                NotifyPropertyChanged(name);
+            }
+
             StateMachine.Manager.ChangeMandownState().CheckMandownSettingAfterReworkingRestPositionLogic(true);
         }
 
@@ -97,7 +108,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         }
 
         /// <summary>
-        /// Shaking (m/s² beyond gravity) still taken as lying still.
+        /// Shaking (m/s² beyond gravity) still taken as lying still, and how far (m/s²) from the
+        /// rest position the phone may lie in it.
         /// </summary>
         public double MaxRestNoiseValue
         {
@@ -113,16 +125,32 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         }
 
         /// <summary>
-        /// The rest position drawn: the phone lying flat, as the detection takes it.
+        /// The rest position drawn: the calibrated sample (m/s²), all zero without one.
         /// </summary>
-        public double RestPositionX => AccelerometerData.Default.X;
+        public double RestPositionX => restPosition.X;
 
-        public double RestPositionY => AccelerometerData.Default.Y;
+        public double RestPositionY => restPosition.Y;
 
-        public double RestPositionZ => AccelerometerData.Default.Z;
+        public double RestPositionZ => restPosition.Z;
 
-        public TiltData TiltRestPosition => TiltData.Default;
+        /// <summary>
+        /// The rest position's roll and pitch in degrees.
+        /// </summary>
+        public TiltData TiltRestPosition => new TiltData
+        {
+            Roll = Math.Atan2(RestPositionY, RestPositionZ) * 180 / Math.PI,
+            Pitch = Math.Atan2(-RestPositionX, Math.Sqrt(RestPositionY * RestPositionY + RestPositionZ * RestPositionZ)) * 180 / Math.PI
+        };
 
-        public MandownPosition Position => MandownPosition.Default;
+        /// <summary>
+        /// The phone's position now.
+        /// </summary>
+        public MandownPosition Position
+        {
+            get => _position;
+            private set => SetProperty(ref _position, value);
+        }
+
+        private static AccelerometerData restPosition => DevicePositionHandler.RestPosition ?? AccelerometerData.Empty;
     }
 }

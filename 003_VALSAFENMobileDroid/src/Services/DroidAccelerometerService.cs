@@ -15,7 +15,8 @@ namespace VALSAFEN.Mobile.Droid.Services
     /// Checks every CheckAccelerometerPeriodMs whether man-down is on or a function test runs; the
     /// sensor listens only then, and its latest sample goes to the position handler of that mode. In
     /// man-down mode a phone that does not move for MandownTimeoutIntervalSeconds starts the
-    /// pre-alarm, and a movement stops it.
+    /// pre-alarm, and a movement stops it; lying in its calibrated rest position it was put down on
+    /// purpose and starts none.
     /// </summary>
     public class DroidAccelerometerService : Java.Lang.Object, IAccelerometerService, ISensorEventListener
     {
@@ -87,13 +88,13 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         /// <summary>
         /// The still time counts only while no man-down pre-alarm or alarm runs, so detection starts
-        /// over after one.
+        /// over after one, and not while the phone lies in its rest position.
         /// </summary>
         private void onMandownMovement(object sender, bool isMoving)
         {
             var now = DateTime.UtcNow;
             var mandown = StateMachine.Manager.ChangeMandownState();
-            if (isMoving || StateMachine.StateHolder.CurrentMandownState != MandownState.None)
+            if (isMoving || _mandownHandler.IsRestPosition || StateMachine.StateHolder.CurrentMandownState != MandownState.None)
             {
                 _stillSince = now;
                 if (isMoving)

@@ -68,5 +68,10 @@ namespace VALSAFEN.Mobile.Common.Configuration.Intf
         bool IsUpdateNotificationEnabled { get; set; }
         bool IsPttButtonEnabled { get; set; }
         bool IsXCoverEmergencyButtonEnabled { get; set; }
+
+        /// <summary>
+        /// The sample calibrated as man-down's rest position (IsCalibrated); null when none.
+        /// </summary>
+        AccelerometerData RestPosition { get; set; }
     }
 }
