@@ -692,6 +692,8 @@ namespace VALSAFEN.Mobile.Common.UI
 
             Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(RootPage.Detail.ToolbarItems);
             MainPage = RootPage;
+            // The unregistered stage, which StartupViewModel started inactive, is over.
+            _ = StateMachine.Manager.ChangeApplicationModeState().TryToActivate();
         }
 
         public void ShowValidationContent()

@@ -3,7 +3,9 @@
 // run without a renderer; the renderer base classes keep their native control; the Forms activity hosts the
 // application.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -155,12 +157,47 @@ namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
     /// The activity that hosts a Forms application: it becomes the current application and hears of the
-    /// activity's lifecycle (start at the first resume, sleep at each pause, resume after).
+    /// activity's lifecycle (start at the first resume, sleep at each pause, resume after). The back key goes
+    /// to its main page first. While it is in front it does what the page renderers do: the pages on the
+    /// screen hear Appearing when they come on it and Disappearing when they leave it, seen each time the
+    /// main thread has run out of work.
     /// </summary>
     public class FormsAppCompatActivity : global::AndroidX.AppCompat.App.AppCompatActivity
     {
         Application _application;
         bool _started;
+        List<Page> _shown = new List<Page>();
+
+        public override void OnBackPressed()
+        {
+            if (_application?.MainPage?.SendBackButtonPressed() != true)
+                base.OnBackPressed();
+        }
+
+        /// <summary>A modal page, else the main page; a flyout page's menu while presented and its detail, a navigation or tabbed page's current page.</summary>
+        void showPages()
+        {
+            var shown = new List<Page>();
+            var main = _application?.MainPage;
+            for (var pages = new Queue<Page>(new[] { main?.Navigation.ModalStack.LastOrDefault() ?? main }); pages.Count > 0;)
+            {
+                var page = pages.Dequeue();
+                if (page == null)
+                    continue;
+                shown.Add(page);
+                if (page is FlyoutPage flyout)
+                {
+                    pages.Enqueue(flyout.IsPresented ? flyout.Flyout : null);
+                    pages.Enqueue(flyout.Detail);
+                }
+                pages.Enqueue((page as NavigationPage)?.CurrentPage ?? (page as TabbedPage)?.CurrentPage);
+            }
+            var gone = _shown.Except(shown).Reverse().ToList();
+            var come = shown.Except(_shown).ToList();
+            _shown = shown;
+            gone.ForEach(page => page.SendDisappearing());
+            come.ForEach(page => page.SendAppearing());
+        }
 
         protected void LoadApplication(Application application)
         {
@@ -170,6 +207,7 @@ namespace Xamarin.Forms.Platform.Android
         protected internal override void OnResume()
         {
             base.OnResume();
+            Looper.MainLooper.Idle += showPages;
             if (_started)
                 _application?.SendResume();
             else if (_application != null)
@@ -181,6 +219,7 @@ namespace Xamarin.Forms.Platform.Android
 
         protected internal override void OnPause()
         {
+            Looper.MainLooper.Idle -= showPages;
             _application?.SendSleep();
             base.OnPause();
         }

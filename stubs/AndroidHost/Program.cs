@@ -382,9 +382,13 @@ help                      this list";
             return null;
         }
 
-        /// <summary>The page in front as the user sees it, one line a control.</summary>
+        /// <summary>The page in front as the user sees it, one line a control; the home screen while the app is not in front.</summary>
         private static string render()
         {
+            if (!MainActivity.IsActive)
+            {
+                return "==== Home screen (the app is not in front) ====";
+            }
             var pages = chain();
             if (pages.Count == 0)
             {

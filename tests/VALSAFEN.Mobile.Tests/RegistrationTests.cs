@@ -6,7 +6,9 @@ using System.Threading.Tasks;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
+using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
@@ -79,6 +81,7 @@ namespace VALSAFEN.Mobile.Tests
             email.ValidateCommand.Execute(null);
             await Global.Until(() => shown is RegistrationView);
             var form = ((RegistrationView)shown).ViewModel;
+            Assert.Contains(shown.Descendants().OfType<Label>(), l => l.Text == "anna.berg@example.org");
             shown.SendAppearing();
             await Global.Until(() => form.IsUserFormVisible);
             Assert.Equal("Berg", form.LastName);
@@ -89,6 +92,8 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task New_user_registers_once_the_required_fields_are_filled_and_gets_a_token_and_profile()
         {
+            // The introduction starts the unregistered stage inactive.
+            StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Inactive, false);
             var form = Ioc.Resolve<RegistrationViewModel>();
             form.UserFromDomainResolver = new UserResponseDto { Email = "tom.wagner@example.org" };
             form.OnViewAppearing();
@@ -112,6 +117,7 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(form.Countries[form.SelectedCountryIndex].RegionUrl, Config.Account.ServerBaseUrl);
             Assert.Equal("Bauhof Ost", Config.Account.UserProfile.Organization);
             Assert.Equal("Wagner", Config.Account.UserProfile.LastName);
+            Assert.Equal(ApplicationMode.Active, StateMachine.StateHolder.CurrentApplicationMode);
         }
 
         [Fact]

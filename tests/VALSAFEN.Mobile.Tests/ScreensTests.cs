@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using AndroidX.Core.App;
 using Autofac;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models;
+using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Tracking;
@@ -68,15 +70,18 @@ namespace VALSAFEN.Mobile.Tests
             var lifecheck = Ioc.Resolve<LifecheckViewModel>();
             lifecheck.CountdownTimeIndex = 0;
             var countdown = lifecheck.CountdownOptions[0].Value;
+            var hint = new Label { BindingContext = lifecheck };
+            hint.SetBinding(Label.TextProperty, nameof(LifecheckViewModel.HintText));
 
             lifecheck.FireLifecheckCommand.Execute(null);
             await Global.Until(() => lifecheck.LifecheckTimeLeft > TimeSpan.Zero && lifecheck.LifecheckTimeLeft <= countdown - TimeSpan.FromSeconds(2));
             Assert.True(lifecheck.IsResetTimerEnabled);
             Assert.True(Ioc.Resolve<FeatureBarViewModel>().IsLifecheckCoundownStarted);
 
-            // Confirmed: the countdown starts again from the whole time.
+            // Confirmed: the countdown starts again from the whole time, and the hint names its new end.
             lifecheck.ResetLifecheckTimerCommand.Execute(null);
             await Global.Until(() => lifecheck.LifecheckTimeLeft > countdown - TimeSpan.FromSeconds(1));
+            await Global.Until(() => hint.Text == string.Format(Resources.LifecheckIsRunning, DateTime.Now.Add(lifecheck.LifecheckTimeLeft).ToString("T")));
 
             lifecheck.CancelLifecheckCommand.Execute(null);
             await Global.Until(() => !lifecheck.LifecheckRunning);
@@ -101,6 +106,14 @@ namespace VALSAFEN.Mobile.Tests
             tracking.StopTrackingCommand.Execute(null);
             Assert.False(_gps.IsRunning);
             Assert.True(tracking.IsTrackingEnabled);
+        }
+
+        [Fact]
+        public void Location_the_phone_granted_before_is_known_without_asking_again()
+        {
+            ActivityCompat.RequestPermissions(new Android.App.Activity(), new[] { Android.Manifest.Permission.AccessFineLocation }, 1);
+
+            Assert.False(Ioc.Resolve<TrackingViewModel>().IsMapPermissionHintVisible);
         }
 
         private class Gps : IGps

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using Plugin.Settings.Abstractions;
@@ -13,9 +16,11 @@ using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
 using Xunit;
+using IHttpClientFactory = VALSAFEN.Mobile.Common.Server.Intf.IHttpClientFactory;
 
 namespace VALSAFEN.Mobile.Tests
 {
@@ -76,7 +81,7 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Empty_base_url_goes_to_the_empty_url_handler()
+        public async Task Empty_base_url_goes_to_the_empty_url_handler_until_the_portal_answers()
         {
             var toolbar = new List<ToolbarItem>();
             Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
@@ -84,6 +89,38 @@ namespace VALSAFEN.Mobile.Tests
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto()));
 
             Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.EmptyUrlProblem);
+            await _app.RegisterUser();
+            Assert.Empty(toolbar);
+        }
+
+        [Fact]
+        public void Lost_connection_shows_in_the_status_bar_until_the_network_is_connected_again()
+        {
+            var toolbar = new List<ToolbarItem>();
+            Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
+            var network = Ioc.Resolve<INetworkStateListener>();
+
+            network.NetworkStateChanged(NetworkState.Disconnected);
+            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.ConnectionProblem);
+            network.NetworkStateChanged(NetworkState.Connected);
+            Assert.Empty(toolbar);
+        }
+
+        [Fact]
+        public async Task Account_locked_by_a_423_answer_is_unlocked_by_the_portals_next_answer()
+        {
+            await _app.RegisterUser();
+            var toolbar = new List<ToolbarItem>();
+            Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
+            Ioc.Update(c => c.Register<IHttpClientFactory>(new LockedOnce()));
+
+            Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
+            Assert.Equal(ForbiddenState.On, StateMachine.StateHolder.CurrentForbiddenState);
+            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.ForbiddenState);
+
+            Assert.True(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
+            Assert.Equal(ForbiddenState.Off, StateMachine.StateHolder.CurrentForbiddenState);
+            Assert.Empty(toolbar);
         }
 
         [Fact]
@@ -107,6 +144,23 @@ namespace VALSAFEN.Mobile.Tests
             var valid = await emailProxy.ValidateCode("anna.berg@example.org", code);
             Assert.Equal(EmailValidationStatus.Valid, valid.Status);
             Assert.Equal("Berg", valid.User.LastName);
+        }
+
+        /// <summary>
+        /// Answers the first request 423 (the account is locked), the next ones from the server.
+        /// </summary>
+        private class LockedOnce : DelegatingHandler, IHttpClientFactory
+        {
+            private int _locked = 1;
+
+            public LockedOnce() : base(new HttpClientHandler())
+            {
+            }
+
+            public HttpClient CreateClient() => new HttpClient(this, false);
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Interlocked.Exchange(ref _locked, 0) == 1 ? Task.FromResult(new HttpResponseMessage((HttpStatusCode)423)) : base.SendAsync(request, cancellationToken);
         }
     }
 }

@@ -3,17 +3,22 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Views;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
+using VALSAFEN.Mobile.Common.ViewModels;
 using VALSAFEN.Mobile.Common.ViewModels.Introductions;
 using VALSAFEN.Mobile.Droid;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
+using XLabs.Platform.Services;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
@@ -51,8 +56,6 @@ namespace VALSAFEN.Mobile.Tests
 
             var intro = Assert.IsType<StartupView>(((NavigationPage)app.MainPage).CurrentPage);
             var viewModel = Assert.IsType<StartupViewModel>(intro.BindingContext);
-            // What the renderer does when the page is shown.
-            intro.SendAppearing();
             await Global.Until(() => viewModel.IsUserFormVisible);
             Assert.Equal(ApplicationMode.Inactive, StateMachine.StateHolder.CurrentApplicationMode);
         }
@@ -70,6 +73,23 @@ namespace VALSAFEN.Mobile.Tests
             var home = (HomeView)detail.CurrentPage;
             Assert.Equal(new[] { typeof(AlarmsView), typeof(EmergencyView), typeof(LifecheckView), typeof(TrackingView) }, home.Children.Select(c => c.GetType()));
             await Global.Until(() => home.CurrentPage is EmergencyView);
+        }
+
+        [Fact]
+        public async Task Screen_opened_from_the_menu_is_shown_and_the_back_key_leaves_it()
+        {
+            await _app.RegisterUser();
+            var detail = (NavigationPage)((FlyoutPage)(await start()).MainPage).Detail;
+            await Global.Until(() => detail.CurrentPage is HomeView);
+
+            await Device.InvokeOnMainThreadAsync(() => Ioc.Resolve<INavigationService>().NavigateTo<MessageViewModel>(false));
+            // The messages load when the screen appears.
+            var messages = (MessageViewModel)detail.CurrentPage.BindingContext;
+            await Global.Until(() => messages.CurrentCount == 2);
+
+            new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Up, Keycode.Back));
+            await Global.Until(() => detail.CurrentPage is HomeView);
+            Assert.True(MainActivity.IsActive);
         }
 
         [Fact]

@@ -8,7 +8,10 @@ using System.Threading.Tasks;
 using Fendemex.SOne.Core;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Server.Intf;
+using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Server.NetworkErrors;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Utilities;
 using XLabs.Serialization;
 using HttpRequestException = VALSAFEN.Mobile.Common.Server.NetworkErrors.HttpRequestException;
@@ -101,6 +104,7 @@ namespace VALSAFEN.Mobile.Common.Server
                     response = await client.SendAsync(message).ConfigureAwait(false);
                     var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     response.EnsureSuccessStatusCode();
+                    answered();
 
                     return new RestResponse<string>(content, response.StatusCode);
                 }
@@ -118,6 +122,25 @@ namespace VALSAFEN.Mobile.Common.Server
                 }
 
                 return new RestResponse<string>(null, response?.StatusCode);
+            }
+        }
+
+        /// <summary>
+        /// An answer ends the connection problem; the portal's (a relative Url) also the missing server URL
+        /// and the lock (HTTP 423) its earlier answers put the app in.
+        /// </summary>
+        private void answered()
+        {
+            var statusBar = Ioc.Resolve<IStatusBarService>();
+            statusBar?.HideConnectionProblems();
+            if (Uri.IsWellFormedUriString(Url, UriKind.Absolute))
+                return;
+
+            statusBar?.HideEmptyUrlProblems();
+            if (StateMachine.StateHolder.CurrentForbiddenState == ForbiddenState.On)
+            {
+                StateMachine.Manager.ChangeForbiddenState().To(ForbiddenState.Off);
+                statusBar?.CleanForbiddenState();
             }
         }
 

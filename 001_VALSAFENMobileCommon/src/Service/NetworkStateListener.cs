@@ -7,7 +7,7 @@ namespace VALSAFEN.Mobile.Common.Service
     /// <summary>
     /// Hands the network state the platform and the error handlers report to the state machine,
     /// which keeps it, and shows a lost connection in the status bar unless that notice is
-    /// discarded. One instance: ConfigCommon registers Instance itself.
+    /// discarded, until the network is connected again. One instance: ConfigCommon registers Instance itself.
     /// </summary>
     public class NetworkStateListener : INetworkStateListener
     {
@@ -34,6 +34,10 @@ namespace VALSAFEN.Mobile.Common.Service
             if (state == NetworkState.Disconnected && !_isNotificationDiscarded)
             {
                 Ioc.Resolve<IStatusBarService>()?.ShowConnectionProblems();
+            }
+            else if (state == NetworkState.Connected)
+            {
+                Ioc.Resolve<IStatusBarService>()?.HideConnectionProblems();
             }
         }
 

@@ -19,6 +19,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         private readonly ILifecheckService _lifecheckService;
         private readonly IDeviceInfoService _deviceInfoService;
+        private DateTime _endsAt;
 
         public LifecheckViewModel(ILifecheckService lifecheckService, IDeviceInfoService deviceInfoService)
         {
@@ -51,6 +52,13 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 LifecheckTimeLeft = timeLeft;
                 NotifyPropertyChanged(nameof(LifecheckTimeLeft));
+                // The end moves when the countdown starts or is confirmed.
+                var endsAt = DateTime.Now.Add(timeLeft);
+                if (Math.Abs((endsAt - _endsAt).TotalSeconds) >= 1)
+                {
+                    _endsAt = endsAt;
+                    NotifyPropertyChanged(nameof(HintText));
+                }
             }, true);
         }
 
@@ -95,7 +103,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         public string LifecheckHint => Resources.StartLifecheckTitle;
 
         public string HintText => IsLifecheckFired ? Resources.LIfecheckFiredNotification
-            : string.Format(Resources.LifecheckIsRunning, DateTime.Now.Add(LifecheckTimeLeft).ToString("T"));
+            : string.Format(Resources.LifecheckIsRunning, _endsAt.ToString("T"));
 
         public string CancelButtonTitle => Resources.Cancel;
     }

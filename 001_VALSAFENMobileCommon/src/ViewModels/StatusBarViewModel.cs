@@ -61,7 +61,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public void ShowConnectionProblems() => set(ConnectionProblem, true);
 
+        public void HideConnectionProblems() => set(ConnectionProblem, false);
+
         public void ShowEmptyUrlProblems() => set(EmptyUrlProblem, true);
+
+        public void HideEmptyUrlProblems() => set(EmptyUrlProblem, false);
 
         public void ShowForbiddenState() => set(ForbiddenState, true);
 

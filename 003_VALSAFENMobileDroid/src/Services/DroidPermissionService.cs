@@ -26,6 +26,7 @@ namespace VALSAFEN.Mobile.Droid.Services
         private bool _isCallingPermissionGranted;
         private bool _isExternalStoragePermissionGranted;
         private bool _isPhoneStatePermissionGranted;
+        private bool _isLocationPermissionGranted;
 
         private static Context context => Application.Context;
 
@@ -37,7 +38,14 @@ namespace VALSAFEN.Mobile.Droid.Services
 
         public bool IsWriteSettingsPermissionGranted => Settings.System.CanWrite(context);
 
-        public bool IsLocationPermissionGranted { get; set; }
+        /// <summary>
+        /// Granted when the answer recorded says so, or the phone has it granted (from an earlier run).
+        /// </summary>
+        public bool IsLocationPermissionGranted
+        {
+            get => _isLocationPermissionGranted || CheckPermissions(Manifest.Permission.AccessFineLocation);
+            set => _isLocationPermissionGranted = value;
+        }
 
         public bool IsOverlayPermissionGranted => Settings.CanDrawOverlays(context);
 

@@ -29,7 +29,17 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
 
         void ShowConnectionProblems();
 
+        /// <summary>
+        /// The connection is back: a server answered, or the network is connected again.
+        /// </summary>
+        void HideConnectionProblems();
+
         void ShowEmptyUrlProblems();
+
+        /// <summary>
+        /// The portal answered: the app has its server URL.
+        /// </summary>
+        void HideEmptyUrlProblems();
 
         void ShowForbiddenState();
 

@@ -24,7 +24,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Registration
             get => _userFromDomainResolver;
             set
             {
-                _userFromDomainResolver = value;
+                SetProperty(ref _userFromDomainResolver, value);
                 FirstName = value?.FirstName;
                 LastName = value?.LastName;
                 Organization = value?.Organization;

@@ -34,6 +34,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
       WriteError(args.Exception);
       // Switches the app into the forbidden (locked) state.
       StateMachine.Manager.ChangeForbiddenState().To(ForbiddenState.On, true);
+      _statusBarService.ShowForbiddenState();
     }
   }
 }
