@@ -16,6 +16,8 @@ using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace VALSAFEN.Mobile.Tests
@@ -113,9 +115,12 @@ namespace VALSAFEN.Mobile.Tests
             var closedUrl = $"http://127.0.0.1:{closedPort()}/";
             _app.ResolverBaseUrl = closedUrl;
             Config.Account.SelectedCountry = new CountryDto { ID = _country.ID, Name = _country.Name, RegionId = _country.RegionId, RegionUrl = closedUrl };
+            var toolbar = new List<ToolbarItem>();
+            Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
 
             Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
             Assert.True(Config.Events.IsNeedResendEvent);
+            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.AlarmNotSentProblem);
 
             _app.ResolverBaseUrl = _app.ServerUrl;
             Config.Account.SelectedCountry = _country;
@@ -126,6 +131,7 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(nameof(EventKind.Emergency), alarm.Description);
             Assert.Equal((int)AlarmState.Canceled, alarm.StateCode);
             Assert.False(Config.Events.IsNeedResendEvent);
+            Assert.Empty(toolbar);
         }
 
         private static int closedPort()

@@ -228,6 +228,7 @@ namespace VALSAFEN.Mobile.Common.Service
             {
                 Config.Events.IsNeedResendEvent = false;
                 _retryObservers.ForEach(o => o.Stop());
+                Ioc.Resolve<IStatusBarService>()?.HideAlarmNotSentProblems();
             }
 
             return true;

@@ -73,6 +73,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public void ShowAlarmNotSentProblems() => set(AlarmNotSentProblem, true);
 
+        public void HideAlarmNotSentProblems() => set(AlarmNotSentProblem, false);
+
         public void StartDemoMode() => set(DemoMode, true);
 
         public void StopDemoMode() => set(DemoMode, false);

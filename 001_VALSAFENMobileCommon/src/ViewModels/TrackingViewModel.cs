@@ -75,6 +75,15 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public bool IsMapPermissionHintVisible => !PermissionService.IsLocationPermissionGranted;
 
+        /// <summary>
+        /// The view has asked for the location on appearing; the hint shows what the phone has granted since.
+        /// </summary>
+        public override void OnViewAppearing()
+        {
+            base.OnViewAppearing();
+            NotifyPropertyChanged(nameof(IsMapPermissionHintVisible));
+        }
+
         private void runTracking()
         {
             var tracking = StateMachine.Manager.ChangeLocationTrackingStatus();

@@ -47,6 +47,11 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
 
         void ShowAlarmNotSentProblems();
 
+        /// <summary>
+        /// The events that were not sent have been sent.
+        /// </summary>
+        void HideAlarmNotSentProblems();
+
         void StartDemoMode();
 
         void StatusBarRefresh(IViewModelStatusBar viewModel);
