@@ -61,13 +61,19 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public void ShowConnectionProblems() => set(ConnectionProblem, true);
 
+        public void HideConnectionProblems() => set(ConnectionProblem, false);
+
         public void ShowEmptyUrlProblems() => set(EmptyUrlProblem, true);
+
+        public void HideEmptyUrlProblems() => set(EmptyUrlProblem, false);
 
         public void ShowForbiddenState() => set(ForbiddenState, true);
 
         public void ShowUnknownProblems() => set(UnknownProblem, true);
 
         public void ShowAlarmNotSentProblems() => set(AlarmNotSentProblem, true);
+
+        public void HideAlarmNotSentProblems() => set(AlarmNotSentProblem, false);
 
         public void StartDemoMode() => set(DemoMode, true);
 

@@ -29,13 +29,28 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
 
         void ShowConnectionProblems();
 
+        /// <summary>
+        /// The connection is back: a server answered, or the network is connected again.
+        /// </summary>
+        void HideConnectionProblems();
+
         void ShowEmptyUrlProblems();
+
+        /// <summary>
+        /// The portal answered: the app has its server URL.
+        /// </summary>
+        void HideEmptyUrlProblems();
 
         void ShowForbiddenState();
 
         void ShowUnknownProblems();
 
         void ShowAlarmNotSentProblems();
+
+        /// <summary>
+        /// The events that were not sent have been sent.
+        /// </summary>
+        void HideAlarmNotSentProblems();
 
         void StartDemoMode();
 
