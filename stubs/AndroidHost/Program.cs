@@ -15,6 +15,7 @@ using Android.Locations;
 using KeyEvent = Android.Views.KeyEvent;
 using KeyEventActions = Android.Views.KeyEventActions;
 using Keycode = Android.Views.Keycode;
+using VALSAFEN.Mobile.Common.UI.Controls;
 using VALSAFEN.Mobile.Droid;
 using Xamarin.Forms;
 using Application = Xamarin.Forms.Application;
@@ -134,10 +135,13 @@ help                      this list";
                     _phone.RunOnMainSync(() =>
                     {
                         var picker = controls().OfType<Picker>().FirstOrDefault(p => p.IsEnabled && p.Items.Any(i => same(i, rest)));
-                        if (picker == null)
-                            answer = "no picker lists " + rest;
-                        else
+                        var times = controls().OfType<LifecheckTimePickerView>().FirstOrDefault(p => p.IsEnabled && p.Items.Any(i => same(i.Key, rest)));
+                        if (picker != null)
                             picker.SelectedIndex = picker.Items.IndexOf(picker.Items.First(i => same(i, rest)));
+                        else if (times != null)
+                            times.SelectedIndex = times.Items.IndexOf(times.Items.First(i => same(i.Key, rest)));
+                        else
+                            answer = "no picker lists " + rest;
                     });
                     return answer;
                 case "switch":
@@ -314,6 +318,7 @@ help                      this list";
                 case Button _:
                 case Entry _:
                 case Picker _:
+                case LifecheckTimePickerView _:
                 case Switch _:
                 case CheckBox _:
                     found.Add(element);
@@ -416,6 +421,7 @@ help                      this list";
                     Button button => $"[{button.Text}]" + (button.IsEnabled ? "" : " (disabled)"),
                     Entry entry => $"<{entry.Placeholder}> {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}",
                     Picker picker => $"{picker.Title?.Trim()} v {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")} ({string.Join(" | ", picker.Items)})",
+                    LifecheckTimePickerView times => $"v {(times.SelectedIndex >= 0 && times.SelectedIndex < times.Items.Count ? times.Items[times.SelectedIndex].Key : "")} ({string.Join(" | ", times.Items.Select(i => i.Key))})",
                     Switch sw => $"({(sw.IsToggled ? "on" : "off")}) {labelOf(sw)}",
                     CheckBox box => $"[{(box.IsChecked ? "x" : " ")}] {labelOf(box)}",
                     Cell cell => "- " + string.Join(" | ", cellTexts(cell)),
