@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
 using Autofac;
 using Autofac.Core;
@@ -14,6 +16,7 @@ using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.ViewModels;
@@ -112,9 +115,7 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task Event_sent_while_the_server_is_down_is_sent_again_when_it_is_back()
         {
-            var closedUrl = $"http://127.0.0.1:{closedPort()}/";
-            _app.ResolverBaseUrl = closedUrl;
-            Config.Account.SelectedCountry = new CountryDto { ID = _country.ID, Name = _country.Name, RegionId = _country.RegionId, RegionUrl = closedUrl };
+            serverUnreachable();
             var toolbar = new List<ToolbarItem>();
             Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
 
@@ -132,6 +133,29 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal((int)AlarmState.Canceled, alarm.StateCode);
             Assert.False(Config.Events.IsNeedResendEvent);
             Assert.Empty(toolbar);
+        }
+
+        [Fact]
+        public async Task Alarm_not_sent_before_a_restart_is_sent_when_it_is_restored()
+        {
+            serverUnreachable();
+            Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+
+            // A restart loses the events held in memory; the running emergency and the resend flag are kept on the phone.
+            ((IList)typeof(EventService).GetField("_unsentEvents", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            _app.ResolverBaseUrl = _app.ServerUrl;
+            Config.Account.SelectedCountry = _country;
+            Assert.Equal(EmergencyState.Alarm, await new ApplicationStateManager().ChangeEmergencyState().RestoreEmergency());
+
+            Assert.Equal(nameof(EventKind.Emergency), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
+            Assert.False(Config.Events.IsNeedResendEvent);
+        }
+
+        private void serverUnreachable()
+        {
+            var closedUrl = $"http://127.0.0.1:{closedPort()}/";
+            _app.ResolverBaseUrl = closedUrl;
+            Config.Account.SelectedCountry = new CountryDto { ID = _country.ID, Name = _country.Name, RegionId = _country.RegionId, RegionUrl = closedUrl };
         }
 
         private static int closedPort()
