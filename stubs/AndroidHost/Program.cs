@@ -85,6 +85,10 @@ help                      this list";
             var rest = line.Substring(verb.Length).Trim();
             var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string answer = null;
+            if (!MainActivity.IsActive && new[] { "tap", "hold", "type", "pick", "switch", "back", "menu" }.Contains(verb))
+            {
+                return "the app is not in front: the screen shows the home screen";
+            }
             switch (verb)
             {
                 case "":
