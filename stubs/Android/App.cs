@@ -215,41 +215,113 @@ namespace Android.App
         public string[] Actions { get; }
     }
 
-    /// <summary>A window on the screen; nobody presses its buttons here.</summary>
+    /// <summary>A window on the screen over the activity; the newest one showing is in front and takes the touches.</summary>
     public class Dialog : Java.Lang.Object
     {
-        public bool IsShowing { get; private set; }
+        private static readonly List<Dialog> _showing = new List<Dialog>();
 
-        public void Show() => IsShowing = true;
+        /// <summary>The dialog in front, or null: what a host shows and presses.</summary>
+        public static Dialog Front
+        {
+            get
+            {
+                lock (_showing)
+                {
+                    return _showing.LastOrDefault();
+                }
+            }
+        }
 
-        public void Dismiss() => IsShowing = false;
+        public bool IsShowing
+        {
+            get
+            {
+                lock (_showing)
+                {
+                    return _showing.Contains(this);
+                }
+            }
+        }
+
+        public void Show()
+        {
+            lock (_showing)
+            {
+                _showing.Remove(this);
+                _showing.Add(this);
+            }
+        }
+
+        public void Dismiss()
+        {
+            lock (_showing)
+            {
+                _showing.Remove(this);
+            }
+        }
     }
 
     public class AlertDialog : Dialog
     {
+        private readonly List<(string Text, int Which, EventHandler<DialogClickEventArgs> Handler)> _buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
+        private EventHandler<DialogClickEventArgs> _itemHandler;
+
+        public string Title { get; private set; }
+
+        public string Message { get; private set; }
+
+        public Android.Views.View View { get; private set; }
+
+        public string[] Items { get; private set; } = new string[0];
+
+        public IEnumerable<string> Buttons => _buttons.Select(b => b.Text);
+
+        /// <summary>A press of the button with that text, or of that list item: the dialog closes and its handler runs, as on a phone.</summary>
+        public bool Press(string text)
+        {
+            var item = Array.FindIndex(Items, i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase));
+            var button = _buttons.FirstOrDefault(b => string.Equals(b.Text, text, StringComparison.OrdinalIgnoreCase));
+            if (item < 0 && button.Text == null)
+            {
+                return false;
+            }
+            Dismiss();
+            (item >= 0 ? _itemHandler : button.Handler)?.Invoke(this, new DialogClickEventArgs(item >= 0 ? item : button.Which));
+            return true;
+        }
+
         public class Builder : Java.Lang.Object
         {
+            private readonly AlertDialog _dialog = new AlertDialog();
+
             public Builder(Context context) { }
 
             public Builder(Context context, int themeResId) { }
 
-            public Builder SetTitle(string title) => this;
+            public Builder SetTitle(string title) => set(() => _dialog.Title = title);
 
-            public Builder SetMessage(string message) => this;
+            public Builder SetMessage(string message) => set(() => _dialog.Message = message);
 
             public Builder SetCancelable(bool cancelable) => this;
 
-            public Builder SetView(Android.Views.View view) => this;
+            public Builder SetView(Android.Views.View view) => set(() => _dialog.View = view);
 
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => set(() => (_dialog.Items, _dialog._itemHandler) = (items, handler));
 
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            // The Which values of DialogInterface.BUTTON_POSITIVE, BUTTON_NEGATIVE and BUTTON_NEUTRAL.
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => set(() => _dialog._buttons.Add((text, -1, handler)));
 
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => set(() => _dialog._buttons.Add((text, -2, handler)));
 
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => this;
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => set(() => _dialog._buttons.Add((text, -3, handler)));
 
-            public AlertDialog Create() => new AlertDialog();
+            public AlertDialog Create() => _dialog;
+
+            private Builder set(Action action)
+            {
+                action();
+                return this;
+            }
         }
     }
 

@@ -26,7 +26,7 @@ namespace AndroidHost
     {
         private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item or list item by its text
 hold TEXT [SECONDS]       press a button, hold it (4 s), release it
-type PLACEHOLDER: TEXT    type into the entry that shows that placeholder
+type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (or a dialog's)
 pick ITEM                 pick that item in the picker that lists it
 switch LABEL              flip the switch or check box beside that label
 red down | red up         press or release the red key (the Bluetooth panic button)
@@ -128,6 +128,11 @@ help                      this list";
                     }
                     _phone.RunOnMainSync(() =>
                     {
+                        if ((Dialog.Front as AlertDialog)?.View is Android.Widget.EditText input)
+                        {
+                            input.Text = rest.Substring(colon + 1).Trim();
+                            return;
+                        }
                         var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => e.Placeholder);
                         if (entry == null)
                             answer = "no entry " + rest.Substring(0, colon);
@@ -227,6 +232,10 @@ help                      this list";
 
         private static string tap(string typed)
         {
+            if (Dialog.Front is AlertDialog dialog)
+            {
+                return dialog.Press(typed) ? null : "the dialog in front has nothing named " + typed;
+            }
             var tabbed = chain().OfType<TabbedPage>().LastOrDefault();
             var tab = tabbed?.Children.FirstOrDefault(p => same(p.Title, typed));
             var item = chain().SelectMany(p => p.ToolbarItems).FirstOrDefault(t => same(t.Text, typed));
@@ -323,6 +332,7 @@ help                      this list";
                 case Entry _:
                 case Picker _:
                 case LifecheckTimePickerView _:
+                case WebView _:
                 case Switch _:
                 case CheckBox _:
                     found.Add(element);
@@ -429,12 +439,20 @@ help                      this list";
                     Switch sw => $"({(sw.IsToggled ? "on" : "off")}) {labelOf(sw)}",
                     CheckBox box => $"[{(box.IsChecked ? "x" : " ")}] {labelOf(box)}",
                     Cell cell => "- " + string.Join(" | ", cellTexts(cell)),
+                    WebView web => "web page " + (web.Source as UrlWebViewSource)?.Url,
                     _ => null
                 };
                 if (!string.IsNullOrWhiteSpace(line))
                 {
                     lines.Add("  " + line.Trim());
                 }
+            }
+            if (Dialog.Front is AlertDialog dialog)
+            {
+                lines.Add($"  ---- {dialog.Title} ----");
+                lines.AddRange(new[] { dialog.Message, (dialog.View as Android.Widget.EditText) is { } input ? $"<{input.Hint}> {input.Text}" : null }
+                    .Concat(dialog.Items.Select(i => "- " + i)).Concat(dialog.Buttons.Select(b => $"[{b}]"))
+                    .Where(l => !string.IsNullOrWhiteSpace(l)).Select(l => "  " + l));
             }
             return string.Join(Environment.NewLine, lines);
         }
