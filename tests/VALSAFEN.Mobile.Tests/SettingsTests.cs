@@ -119,6 +119,15 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public void Lifecheck_duration_picker_shows_its_title()
+        {
+            Xamarin.Forms.Application.Current = new App();
+            var page = ViewFactory.CreatePage<LifecheckSettingsViewModel, VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings.LifecheckSettingsView>();
+
+            Assert.Equal(VALSAFEN.Mobile.Common.Properties.Resources.LifecheckDuration, page.FindByName<LabelPickerEx>("_labelPickerEx").PickerControl.Title);
+        }
+
+        [Fact]
         public void Disconnect_lifecheck_waits_for_a_lost_network_while_charging_only_if_chosen()
         {
             var viewModel = Ioc.Resolve<LifecheckSettingsViewModel>();
