@@ -128,7 +128,7 @@ help                      this list";
                     }
                     _phone.RunOnMainSync(() =>
                     {
-                        var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => e.Placeholder);
+                        var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => string.IsNullOrEmpty(e.Placeholder) ? labelOf(e) : e.Placeholder);
                         if (entry == null)
                             answer = "no entry " + rest.Substring(0, colon);
                         else
