@@ -73,7 +73,7 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Log_opened_from_about_shows_what_the_app_logged_and_clears_it()
+        public async Task About_names_the_product_and_its_log_shows_what_the_app_logged_and_clears_it()
         {
             await using var app = await Global.StartApp(b =>
             {
@@ -83,6 +83,7 @@ namespace VALSAFEN.Mobile.Tests
             });
             ViewFactory.Register<LogView, LogViewModel>();
 
+            Assert.Equal(Resources.ApplicationNameTitle, Ioc.Resolve<AboutViewModel>().ProductName);
             Ioc.Resolve<AboutViewModel>().OpenLogViewCommand.Execute(null);
             await Global.Until(() => _navigation.CurrentPage is LogView);
             var log = (LogViewModel)_navigation.CurrentPage.BindingContext;
