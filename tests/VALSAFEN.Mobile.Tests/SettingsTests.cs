@@ -119,12 +119,17 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public void Lifecheck_duration_picker_shows_its_title()
+        public async Task Lifecheck_duration_picker_shows_its_title_and_is_enabled_only_while_the_disconnect_lifecheck_is_on()
         {
+            StateMachine.Manager.ChangePackageModeState().To(PackageMode.Connected, false);
             Xamarin.Forms.Application.Current = new App();
             var page = ViewFactory.CreatePage<LifecheckSettingsViewModel, VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings.LifecheckSettingsView>();
+            var picker = page.FindByName<LabelPickerEx>("_labelPickerEx").PickerControl;
 
-            Assert.Equal(VALSAFEN.Mobile.Common.Properties.Resources.LifecheckDuration, page.FindByName<LabelPickerEx>("_labelPickerEx").PickerControl.Title);
+            Assert.Equal(VALSAFEN.Mobile.Common.Properties.Resources.LifecheckDuration, picker.Title);
+            Assert.False(picker.IsEnabled);
+            ((LifecheckSettingsViewModel)page.BindingContext).IsLifecheckOnDisconnection = true;
+            await Global.Until(() => picker.IsEnabled);
         }
 
         [Fact]
