@@ -170,7 +170,9 @@ help                      this list";
                 case "menu":
                     _phone.RunOnMainSync(() =>
                     {
-                        if (Application.Current?.MainPage is FlyoutPage flyout)
+                        if (Application.Current?.MainPage is FlyoutPage { Detail: NavigationPage pushed } && pushed.Navigation.NavigationStack.Count > 1)
+                            answer = "this page shows the back arrow where the menu button was: back first";
+                        else if (Application.Current?.MainPage is FlyoutPage flyout)
                             flyout.IsPresented = true;
                         else
                             answer = "no flyout menu on this page";
