@@ -26,7 +26,7 @@ namespace AndroidHost
     {
         private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item or list item by its text
 hold TEXT [SECONDS]       press a button, hold it (4 s), release it
-type PLACEHOLDER: TEXT    type into the entry that shows that placeholder
+type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (or, without one, stands beside that label)
 pick ITEM                 pick that item in the picker that lists it
 switch LABEL              flip the switch or check box beside that label
 red down | red up         press or release the red key (the Bluetooth panic button)
