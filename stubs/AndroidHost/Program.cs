@@ -26,7 +26,7 @@ namespace AndroidHost
     {
         private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item or list item by its text
 hold TEXT [SECONDS]       press a button, hold it (4 s), release it
-type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (or a dialog's)
+type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (or, without one, stands beside that label; or a dialog's)
 pick ITEM                 pick that item in the picker that lists it
 switch LABEL              flip the switch or check box beside that label
 red down | red up         press or release the red key (the Bluetooth panic button)
@@ -133,7 +133,7 @@ help                      this list";
                             input.Text = rest.Substring(colon + 1).Trim();
                             return;
                         }
-                        var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => e.Placeholder);
+                        var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => string.IsNullOrEmpty(e.Placeholder) ? labelOf(e) : e.Placeholder);
                         if (entry == null)
                             answer = "no entry " + rest.Substring(0, colon);
                         else
@@ -175,7 +175,9 @@ help                      this list";
                 case "menu":
                     _phone.RunOnMainSync(() =>
                     {
-                        if (Application.Current?.MainPage is FlyoutPage flyout)
+                        if (Application.Current?.MainPage is FlyoutPage { Detail: NavigationPage pushed } && pushed.Navigation.NavigationStack.Count > 1)
+                            answer = "this page shows the back arrow where the menu button was: back first";
+                        else if (Application.Current?.MainPage is FlyoutPage flyout)
                             flyout.IsPresented = true;
                         else
                             answer = "no flyout menu on this page";

@@ -119,6 +119,20 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Lifecheck_duration_picker_shows_its_title_and_is_enabled_only_while_the_disconnect_lifecheck_is_on()
+        {
+            StateMachine.Manager.ChangePackageModeState().To(PackageMode.Connected, false);
+            Xamarin.Forms.Application.Current = new App();
+            var page = ViewFactory.CreatePage<LifecheckSettingsViewModel, VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings.LifecheckSettingsView>();
+            var picker = page.FindByName<LabelPickerEx>("_labelPickerEx").PickerControl;
+
+            Assert.Equal(VALSAFEN.Mobile.Common.Properties.Resources.LifecheckDuration, picker.Title);
+            Assert.False(picker.IsEnabled);
+            ((LifecheckSettingsViewModel)page.BindingContext).IsLifecheckOnDisconnection = true;
+            await Global.Until(() => picker.IsEnabled);
+        }
+
+        [Fact]
         public void Disconnect_lifecheck_waits_for_a_lost_network_while_charging_only_if_chosen()
         {
             var viewModel = Ioc.Resolve<LifecheckSettingsViewModel>();
