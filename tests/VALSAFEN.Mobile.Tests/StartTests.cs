@@ -133,14 +133,18 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Alarm_view_only_account_gets_the_alarm_menu_over_the_alarm_list()
+        public async Task Alarm_view_only_account_gets_the_alarm_menu_over_the_alarm_list_and_the_simple_settings()
         {
             await _app.RegisterUser(new UserDto { FirstName = "Eva", LastName = "Huber", Organization = "Leitstelle Süd", PhoneNumber = "+4366400000001" });
             var app = await start();
 
             var root = Assert.IsType<FlyoutPage>(app.MainPage);
-            Assert.IsType<AlarmMenuView>(root.Flyout);
+            var menu = Assert.IsType<AlarmMenuView>(root.Flyout);
             await Global.Until(() => ((NavigationPage)root.Detail).CurrentPage is AlarmsView);
+
+            // Its settings are those of the simple hub.
+            menu.Descendants().OfType<Button>().Single(b => b.Text == Common.Properties.Resources.SettingsTitle).SendClicked();
+            await Global.Until(() => ((NavigationPage)root.Detail).CurrentPage is SimpleSettingsView);
         }
     }
 }

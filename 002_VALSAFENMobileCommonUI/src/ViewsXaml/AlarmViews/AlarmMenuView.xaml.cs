@@ -9,7 +9,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews
 {
     /// <summary>
     /// The side menu of the alarm-only layout: the alarm list is the home page of its navigation page;
-    /// messages and about are pushed over it.
+    /// its settings (profile and alarm settings), messages and about are pushed over it.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AlarmMenuView : BaseView<AlarmMenuViewModel>
@@ -43,6 +43,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews
         {
             OnItemSelected?.Invoke();
             await _navigationPage.PopToRootAsync();
+        }
+
+        private async void onSettingsClicked(object sender, EventArgs e)
+        {
+            await navigateTo((Page)ViewFactory.CreatePage<SimpleSettingsViewModel, SimpleSettingsView>());
         }
 
         private async void onMessageClicked(object sender, EventArgs e)
