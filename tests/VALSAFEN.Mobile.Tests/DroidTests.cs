@@ -198,5 +198,27 @@ namespace VALSAFEN.Mobile.Tests
                 await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
             }
         }
+
+        [Fact]
+        public async Task Red_key_pressed_on_the_main_screen_stops_a_fired_man_down_alarm()
+        {
+            await using var app = await Global.StartApp();
+            await app.RegisterUser();
+            try
+            {
+                Assert.True(await StateMachine.Manager.ChangeMandownState().RunMandown());
+                _context.StartActivity(new Intent(_context, typeof(MainActivity)).AddFlags(ActivityFlags.NewTask));
+
+                new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Down, MainActivity.RedKey));
+                new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Up, MainActivity.RedKey));
+
+                await Global.Until(() => !EventHelper.IsFired);
+                Assert.Equal("Canceled", (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().State);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeMandownState().CancelEvent();
+            }
+        }
     }
 }
