@@ -437,6 +437,10 @@ namespace Android.App
     {
         public Action[] Actions { get; internal set; } = new Action[0];
 
+        public string Title { get; internal set; }
+
+        public string Text { get; internal set; }
+
         public class Action : Java.Lang.Object
         {
             public Action(int icon, string title, PendingIntent intent)
@@ -456,9 +460,17 @@ namespace Android.App
 
             public Builder(Context context, string channelId) { }
 
-            public Builder SetContentTitle(string title) => this;
+            public Builder SetContentTitle(string title)
+            {
+                _notification.Title = title;
+                return this;
+            }
 
-            public Builder SetContentText(string text) => this;
+            public Builder SetContentText(string text)
+            {
+                _notification.Text = text;
+                return this;
+            }
 
             public Builder SetSmallIcon(int icon) => this;
 

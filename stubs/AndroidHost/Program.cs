@@ -426,6 +426,8 @@ help                      this list";
             {
                 lines.Add("  toolbar: " + string.Join(" ", toolbar.Select(t => $"[{t.Text}]")));
             }
+            var shade = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
+            lines.AddRange(shade.GetActiveNotifications().Select(n => $"  notification: {n.Notification.Title}: {n.Notification.Text}"));
             var controls = Program.controls();
             var toggleLabels = controls.Where(c => c is Switch || c is CheckBox).Select(labelOf).ToList();
             foreach (var control in controls)

@@ -107,6 +107,19 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Lifecheck_countdown_shows_in_the_status_notification()
+        {
+            await _app.RegisterUser();
+            await start();
+            var shade = (NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+
+            await StateMachine.Manager.ChangeLifecheckState().RunLifecheck(TimeSpan.FromMinutes(15));
+
+            await Global.Until(() => shade.GetActiveNotifications().Any(n => n.Notification.Text?.StartsWith(Common.Properties.Resources.LifecheckIsRunning.Split('{')[0]) == true));
+            await StateMachine.Manager.ChangeLifecheckState().CancelEvent();
+        }
+
+        [Fact]
         public async Task Every_screen_ConfigCommonUi_pairs_builds_with_the_app_resources()
         {
             await _app.RegisterUser();
