@@ -4,11 +4,16 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
+using Android.Bluetooth;
 using Android.Views;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Models;
+using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews;
@@ -117,6 +122,25 @@ namespace VALSAFEN.Mobile.Tests
 
             await Global.Until(() => shade.GetActiveNotifications().Any(n => n.Notification.Text?.StartsWith(Common.Properties.Resources.LifecheckIsRunning.Split('{')[0]) == true));
             await StateMachine.Manager.ChangeLifecheckState().CancelEvent();
+        }
+
+        [Fact]
+        public async Task Headset_plugged_in_or_saved_bluetooth_headset_connected_is_the_audio_device_in_use()
+        {
+            await _app.RegisterUser();
+            await start();
+            Config.Application.IsAudioDeviceHandlerEnabled = true;
+            var audio = Ioc.Resolve<IAudioDeviceManager>();
+            audio.SaveAndConnectDevice(new AudioDeviceData { Id = "00:11:22:33:44:55", Name1 = "Headset" }, Common.Enums.AudioDeviceType.Headset);
+            audio.DisconnectDevice(audio.ConnectedDevice);
+            var context = Android.App.Application.Context;
+
+            context.SendBroadcast(new Intent(Intent.ActionHeadsetPlug).PutExtra("state", 1));
+            await Global.Until(() => audio.IsWiredHeadset);
+
+            context.SendBroadcast(new Intent(BluetoothHeadset.ActionConnectionStateChanged).PutExtra(BluetoothHeadset.ExtraState, 2)
+                .PutExtra(BluetoothHeadset.ExtraPreviousState, 1).PutExtra(BluetoothDevice.ExtraDevice, "00:11:22:33:44:55"));
+            await Global.Until(() => audio.IsWirelessHeadset);
         }
 
         [Fact]
