@@ -112,6 +112,15 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task The_portal_hears_that_the_app_has_started()
+        {
+            await _app.RegisterUser();
+            var app = await start();
+
+            await Global.Until(() => app.IsAppStartSent);
+        }
+
+        [Fact]
         public async Task Lifecheck_countdown_shows_in_the_status_notification()
         {
             await _app.RegisterUser();
