@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android.Bluetooth;
 using Android.Content;
@@ -11,10 +12,12 @@ using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Handlers;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models;
+using VALSAFEN.Mobile.Common.Observers;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.ViewModels;
 using Xunit;
 using Application = Android.App.Application;
 
@@ -113,6 +116,34 @@ namespace VALSAFEN.Mobile.Tests
             {
                 BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", null, 0);
                 await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public async Task Feature_bar_shows_the_detector_lost_while_no_data_comes_and_not_once_it_sends_again()
+        {
+            const string detector = "D8:00:00:00:00:02";
+            Config.Application.DragerAddress = detector;
+            var observer = Ioc.Resolve<IDragerObserver>();
+            // The signal check of 30 seconds, shortened for the test.
+            typeof(DragerObserver).GetField("_signalCheckInterval", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(observer, TimeSpan.FromSeconds(1));
+            var featureBar = Ioc.Resolve<FeatureBarViewModel>();
+            StateMachine.Manager.ChangeScanMode().EnableScanMode(BleScanMode.Drager);
+            observer.Run();
+            StateMachine.Manager.ChangeDragerState().To(DragerState.On);
+            try
+            {
+                Assert.False(featureBar.IsDragerConnectionLost);
+                await Global.Until(() => featureBar.IsDragerConnectionLost);
+
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, new byte[] { 0x05, 0xFF, 0x57, 0x01, 0x00, 90 }, -55);
+                await Global.Until(() => !featureBar.IsDragerConnectionLost);
+            }
+            finally
+            {
+                observer.Stop();
+                StateMachine.Manager.ChangeDragerState().To(DragerState.Off);
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, null, 0);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
@@ -30,8 +31,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         private readonly IStatusBarService _statusBarService;
         private FbParams _fbParams;
         private bool _isTrafficLightMessageMarquee;
+        private bool _isDragerSignalLost;
 
-        public FeatureBarViewModel(IScreenSizeManager screenSizeManager, IAudioDeviceManager audioDeviceManager, IAlarmManager alarmManager, IStatusBarService statusBarService)
+        public FeatureBarViewModel(IScreenSizeManager screenSizeManager, IAudioDeviceManager audioDeviceManager, IAlarmManager alarmManager, IStatusBarService statusBarService, IDragerObserver dragerObserver)
         {
             _screenSizeManager = screenSizeManager;
             _audioDeviceManager = audioDeviceManager;
@@ -51,6 +53,9 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             };
             _audioDeviceManager.OnAudioDeviceStateChanged += (s, e) => NotifyPropertyChanged(string.Empty);
             _alarmManager.AlarmCountChanged += (s, e) => NotifyPropertyChanged(nameof(AlarmCount));
+            // The detector's signal lost (no data for its check interval) or back.
+            dragerObserver.OnSignalLost += (s, e) => { _isDragerSignalLost = true; NotifyPropertyChanged(nameof(IsDragerConnectionLost)); };
+            dragerObserver.OnSignalResume += (s, e) => { _isDragerSignalLost = false; NotifyPropertyChanged(nameof(IsDragerConnectionLost)); };
             Config.Account.UserProfile.UserProfileUpdated += (s, e) => NotifyPropertyChanged(string.Empty);
             StateMachine.Manager.AddListener<BleScanMode>(StateKind.BleScanModeChanged, mode =>
             {
@@ -167,7 +172,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public bool IsDragerEnabled => StateMachine.StateHolder.CurrentDragerState == DragerState.On;
 
-        public bool IsDragerConnectionLost => IsDragerEnabled && (StateMachine.StateHolder.CurrentBleScanMode & BleScanMode.Drager) == 0;
+        public bool IsDragerConnectionLost => IsDragerEnabled && (_isDragerSignalLost || (StateMachine.StateHolder.CurrentBleScanMode & BleScanMode.Drager) == 0);
 
         public string DragerHint => Resources.DragerSettingsTitle;
 
