@@ -12,8 +12,10 @@ using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.UI;
+using VALSAFEN.Mobile.Common.UI.ViewsXaml;
 using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
@@ -48,6 +50,22 @@ namespace VALSAFEN.Mobile.Tests
             await raiseEmergencyAsJonas();
             await _app.RegisterUser();
             await Ioc.Resolve<IEventProxy>().SendEvent(new ValsafenEventDto { EventKind = EventKind.Emergency });
+
+            // The main screens, on the Emergency tab, read the open alarms' count for the feature bar's top row,
+            // which shows while it has the count, the group size or a headset to show.
+            var featureBar = Ioc.Resolve<FeatureBarViewModel>();
+            var home = (HomeView)ViewFactory.CreatePage<HomeViewModel, HomeView>();
+            home.CurrentPage = home.Children[1];
+            home.SendAppearing();
+            await Global.Until(() => featureBar.AlarmCount == 2);
+            Assert.True(featureBar.IsTopFrameVisible && featureBar.IsGroupSizeEnabled);
+            ((AlarmManager)Ioc.Resolve<IAlarmManager>()).IsAlarmViewEnabled = false;
+            Config.Account.UserProfile.GroupEnabled = false;
+            Ioc.Resolve<IAudioDeviceManager>().SetWiredHeadsetState(true);
+            Config.Account.UserProfile.RaiseUserProfileUpdated();
+            Assert.True(featureBar.IsTopFrameVisible);
+            Ioc.Resolve<IAudioDeviceManager>().SetWiredHeadsetState(false);
+            Assert.False(featureBar.IsTopFrameVisible);
 
             var alarms = await open<AlarmsViewModel>();
             await Global.Until(() => alarms.AlarmsList.Count == 2);

@@ -69,6 +69,10 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 StateMachine.Manager.AddListener(stateKind, () => NotifyPropertyChanged(string.Empty), true);
             }
+
+            _audioDeviceManager.OnAudioDeviceStateChanged += (s, e) => updateTopFrame();
+            Config.Account.UserProfile.UserProfileUpdated += (s, e) => updateTopFrame();
+            updateTopFrame();
         }
 
         public event EventHandler<BleScanMode> OnFeaturBarChanged;
@@ -190,6 +194,18 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             {
                 _statusBarService.ShowButtonReconnection();
                 buttonManager.Connect(buttonManager.ConnectedButton);
+            }
+        }
+
+        /// <summary>
+        /// Asks for the top row while it has something to show (the alarm count, the group size, a
+        /// headset or audio system in use) and hides it when it has none.
+        /// </summary>
+        private void updateTopFrame()
+        {
+            if ((IsAlarmsVisible || IsGroupSizeEnabled || _audioDeviceManager.IsHeadset || IsAudioSystem) != IsTopFrameVisible)
+            {
+                _screenSizeManager.OnTopFeatureBarChanged();
             }
         }
 

@@ -162,6 +162,19 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
             }
         }
 
+        /// <summary>
+        /// The feature bar's alarm count follows the portal's alarm list, also while another tab is
+        /// shown.
+        /// </summary>
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            if (Children.Contains(_alarmView))
+            {
+                await ((AlarmsViewModel)_alarmView.BindingContext).LoadAlarms();
+            }
+        }
+
         protected override void OnCurrentPageChanged()
         {
             base.OnCurrentPageChanged();
