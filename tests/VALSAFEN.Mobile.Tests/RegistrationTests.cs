@@ -129,10 +129,13 @@ namespace VALSAFEN.Mobile.Tests
             await Global.Until(() => profile.Countries != null);
             Assert.Equal("Anna", profile.FirstName);
             Assert.Equal(0, profile.SelectedCountryIndex);
+            var name = new Label { BindingContext = Ioc.Resolve<EmergencyViewModel>() };
+            name.SetBinding(Label.TextProperty, nameof(EmergencyViewModel.ProfileName));
 
             profile.LastName = "Berg-Nord";
             profile.SendCommand.Execute(null);
             await Global.Until(() => Config.Account.UserProfile.LastName == "Berg-Nord");
+            await Global.Until(() => name.Text == "Anna Berg-Nord");
             Assert.Equal("Berg-Nord", (await Ioc.Resolve<IAuthService>().GetProfile()).LastName);
 
             profile.SelectedCountryIndex = 1;

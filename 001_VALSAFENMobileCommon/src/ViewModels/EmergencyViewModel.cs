@@ -43,6 +43,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
                 StateMachine.Manager.AddListener(stateKind, refresh, true);
             }
 
+            Config.Account.UserProfile.UserProfileUpdated += (s, e) => NotifyPropertyChanged(string.Empty);
             refresh();
         }
 
