@@ -192,7 +192,7 @@ namespace VALSAFEN.Mobile.Tests
 
                 _bluetooth.SetDeviceInRange(_ButtonAddress, null, 0);
                 await Global.Until(() => manager.ConnectedButton.State == ButtonState.Disconnected);
-                await Device.InvokeOnMainThreadAsync(() => Assert.Contains(problems, p => p.Text == StatusBarViewModel.ButtonNotConnectedProblem));
+                await Device.InvokeOnMainThreadAsync(() => Assert.Contains(problems, p => p.Text == Resources.ButtonNotConnectedProblem));
 
                 buttonInRange();
                 Ioc.Resolve<FeatureBarViewModel>().ReconnectionCommand.Execute(null);

@@ -12,12 +12,12 @@ using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
+using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Server;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 using IHttpClientFactory = VALSAFEN.Mobile.Common.Server.Intf.IHttpClientFactory;
@@ -88,7 +88,7 @@ namespace VALSAFEN.Mobile.Tests
 
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto()));
 
-            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.EmptyUrlProblem);
+            Assert.Contains(toolbar, i => i.Text == Resources.EmptyUrlProblem);
             await _app.RegisterUser();
             Assert.Empty(toolbar);
         }
@@ -101,7 +101,7 @@ namespace VALSAFEN.Mobile.Tests
             var network = Ioc.Resolve<INetworkStateListener>();
 
             network.NetworkStateChanged(NetworkState.Disconnected);
-            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.ConnectionProblem);
+            Assert.Contains(toolbar, i => i.Text == Resources.ConnectionProblem);
             network.NetworkStateChanged(NetworkState.Connected);
             Assert.Empty(toolbar);
         }
@@ -116,7 +116,7 @@ namespace VALSAFEN.Mobile.Tests
 
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
             Assert.Equal(ForbiddenState.On, StateMachine.StateHolder.CurrentForbiddenState);
-            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.ForbiddenState);
+            Assert.Contains(toolbar, i => i.Text == Resources.ForbiddenState);
 
             Assert.True(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
             Assert.Equal(ForbiddenState.Off, StateMachine.StateHolder.CurrentForbiddenState);

@@ -14,12 +14,12 @@ using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
+using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
 using Xunit;
 
@@ -121,7 +121,7 @@ namespace VALSAFEN.Mobile.Tests
 
             Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
             Assert.True(Config.Events.IsNeedResendEvent);
-            Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.AlarmNotSentProblem);
+            Assert.Contains(toolbar, i => i.Text == Resources.AlarmNotSentProblem);
 
             _app.ResolverBaseUrl = _app.ServerUrl;
             Config.Account.SelectedCountry = _country;

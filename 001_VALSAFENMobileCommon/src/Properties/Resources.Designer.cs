@@ -38,6 +38,8 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string AlarmListTitle => ResourceManager.GetString("AlarmListTitle", Culture);
 
+        public static string AlarmNotSentProblem => ResourceManager.GetString("AlarmNotSentProblem", Culture);
+
         public static string AlarmSettingsTitle => ResourceManager.GetString("AlarmSettingsTitle", Culture);
 
         public static string AlarmsTitle => ResourceManager.GetString("AlarmsTitle", Culture);
@@ -68,6 +70,10 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string BluetoothButtonsSettingsTitle => ResourceManager.GetString("BluetoothButtonsSettingsTitle", Culture);
 
+        public static string ButtonNotConnectedProblem => ResourceManager.GetString("ButtonNotConnectedProblem", Culture);
+
+        public static string ButtonReconnection => ResourceManager.GetString("ButtonReconnection", Culture);
+
         public static string CalibrateAccelerometerTitle => ResourceManager.GetString("CalibrateAccelerometerTitle", Culture);
 
         public static string CallingTitle => ResourceManager.GetString("CallingTitle", Culture);
@@ -86,11 +92,15 @@ namespace VALSAFEN.Mobile.Common.Properties
 
         public static string ConfigManagedByAdmin => ResourceManager.GetString("ConfigManagedByAdmin", Culture);
 
+        public static string ConnectionProblem => ResourceManager.GetString("ConnectionProblem", Culture);
+
         public static string ConnectivityTitle => ResourceManager.GetString("ConnectivityTitle", Culture);
 
         public static string Countdown => ResourceManager.GetString("Countdown", Culture);
 
         public static string Country => ResourceManager.GetString("Country", Culture);
+
+        public static string DemoMode => ResourceManager.GetString("DemoMode", Culture);
 
         public static string Disabled => ResourceManager.GetString("Disabled", Culture);
 
@@ -107,6 +117,8 @@ namespace VALSAFEN.Mobile.Common.Properties
         public static string EmergencyStopped => ResourceManager.GetString("EmergencyStopped", Culture);
 
         public static string EmergencyTitle => ResourceManager.GetString("EmergencyTitle", Culture);
+
+        public static string EmptyUrlProblem => ResourceManager.GetString("EmptyUrlProblem", Culture);
 
         public static string EnableAudioHandler => ResourceManager.GetString("EnableAudioHandler", Culture);
 
@@ -131,6 +143,8 @@ namespace VALSAFEN.Mobile.Common.Properties
         public static string FirstNamePlaceHolder => ResourceManager.GetString("FirstNamePlaceHolder", Culture);
 
         public static string FirstNameTitle => ResourceManager.GetString("FirstNameTitle", Culture);
+
+        public static string ForbiddenState => ResourceManager.GetString("ForbiddenState", Culture);
 
         public static string Forget => ResourceManager.GetString("Forget", Culture);
 
@@ -307,6 +321,8 @@ namespace VALSAFEN.Mobile.Common.Properties
         public static string TrafficLight => ResourceManager.GetString("TrafficLight", Culture);
 
         public static string TrafficLightTitle => ResourceManager.GetString("TrafficLightTitle", Culture);
+
+        public static string UnknownProblem => ResourceManager.GetString("UnknownProblem", Culture);
 
         public static string UserSettingHeaderTitle => ResourceManager.GetString("UserSettingHeaderTitle", Culture);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VALSAFEN.Mobile.Common.Properties;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using Xamarin.Forms;
 using XLabs.Platform.Services;
@@ -135,7 +136,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
         }
 
         /// <summary>
-        /// The problems are the items of the page's toolbar that App hands over.
+        /// The problems are the items of the page's toolbar that App hands over, each shown with its
+        /// text of the same name in the app's resources.
         /// </summary>
         private void showProblems()
         {
@@ -147,7 +149,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             ToolbarItems.Clear();
             foreach (var problem in _problems)
             {
-                ToolbarItems.Add(new ToolbarItem { Text = problem });
+                ToolbarItems.Add(new ToolbarItem { Text = Resources.ResourceManager.GetString(problem, Resources.Culture) });
             }
         }
 
