@@ -7,6 +7,7 @@ using Android.App;
 using Android.Content;
 using Android.Bluetooth;
 using Android.Views;
+using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine;
@@ -109,6 +110,23 @@ namespace VALSAFEN.Mobile.Tests
 
             Assert.True(await raised.Task.WaitAsync(Global.Wait));
             await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+        }
+
+        [Fact]
+        public async Task Emergency_whose_time_ran_out_while_the_app_stopped_is_canceled_at_the_start_and_not_raised_again()
+        {
+            await _app.RegisterUser();
+            await StateMachine.Manager.ChangeEmergencyState().RunEmergency();
+            // The app stayed stopped for an hour after the emergency started.
+            Ioc.Resolve<ISettings>().AddOrUpdateValue("StateMachine.EmergencyStartedTimeSpan", DateTimeOffset.UtcNow.AddMinutes(-61).ToUnixTimeMilliseconds());
+            var raised = false;
+            StateMachine.Manager.AddListener(StateKind.EmergencyFired, () => raised = true, false);
+
+            await start();
+
+            await Global.Until(() => _app.Answered.Count(r => r == "POST /portal/api/events 200") == 2);
+            Assert.False(raised);
+            Assert.Equal(EmergencyState.None, StateMachine.StateHolder.CurrentEmergencyState);
         }
 
         [Fact]

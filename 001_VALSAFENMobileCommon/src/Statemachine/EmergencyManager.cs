@@ -63,7 +63,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         }
 
         /// <summary>
-        /// The local alarm ends whatever the server answers; the result is the service's.
+        /// The local alarm ends whatever the server answers, before the cancel is sent, so that a
+        /// restore meanwhile finds nothing to raise again; the result is the service's.
         /// </summary>
         public async Task<bool> CancelEvent()
         {
@@ -72,8 +73,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
                 return false;
             }
 
-            var isCanceled = await ApplicationStateManager.Services.EmergencyService.CancelEvent();
             _manager.Holder.Set(EmergencyState.None);
+            var isCanceled = await ApplicationStateManager.Services.EmergencyService.CancelEvent();
             _manager.Holder.SetTime(nameof(IApplicationStateHolder.EmergencyStartedTimeSpan), 0);
             _manager.Notify(StateKind.EmergencyCanceled);
             _manager.EventEnded();

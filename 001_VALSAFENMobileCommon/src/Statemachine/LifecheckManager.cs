@@ -172,7 +172,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         }
 
         /// <summary>
-        /// Stops the countdown, or ends the fired alarm through the service.
+        /// Stops the countdown, or ends the fired alarm through the service, its state first (as the
+        /// emergency's).
         /// </summary>
         public async Task<bool> CancelEvent()
         {
@@ -190,8 +191,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
                 return true;
             }
 
-            var isCanceled = await services.LifecheckService.CancelEvent();
             _manager.Holder.Set(LifecheckState.None);
+            var isCanceled = await services.LifecheckService.CancelEvent();
             startedAt = 0;
             _manager.Notify(StateKind.LifecheckCanceled);
             _manager.EventEnded();

@@ -140,8 +140,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
                 stopCountdown();
             }
 
-            var isCanceled = state != MandownState.Alarm || await ApplicationStateManager.Services.ManDownService.CancelEvent();
             _manager.Holder.Set(MandownState.None);
+            var isCanceled = state != MandownState.Alarm || await ApplicationStateManager.Services.ManDownService.CancelEvent();
             _manager.Holder.SetTime(nameof(IApplicationStateHolder.MandownStartedTimeSpan), 0);
             _manager.Notify(StateKind.MandownCanceled);
             if (state == MandownState.Alarm)
