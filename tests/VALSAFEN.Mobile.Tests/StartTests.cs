@@ -21,6 +21,7 @@ using VALSAFEN.Mobile.Common.UI.ViewsXaml.AlarmViews;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml.Introductions;
 using VALSAFEN.Mobile.Common.ViewModels;
 using VALSAFEN.Mobile.Common.ViewModels.Introductions;
+using VALSAFEN.Mobile.Common.ViewModels.Settings;
 using VALSAFEN.Mobile.Droid;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
@@ -127,6 +128,29 @@ namespace VALSAFEN.Mobile.Tests
             await Global.Until(() => _app.Answered.Count(r => r == "POST /portal/api/events 200") == 2);
             Assert.False(raised);
             Assert.Equal(EmergencyState.None, StateMachine.StateHolder.CurrentEmergencyState);
+        }
+
+        [Fact]
+        public async Task Calling_switched_on_asks_for_its_permissions_so_that_an_alarm_calls_the_first_contact()
+        {
+            await _app.RegisterUser();
+            await start();
+            var sound = Ioc.Resolve<SoundSettingsViewModel>();
+            sound.OnViewAppearing();
+            sound.Contacts[0].PhoneNumber = "+49 40 555 123";
+
+            sound.IsCallingEnabled = true;
+            await Global.Until(() => Ioc.Resolve<IPermissionService>().CheckPermissions(Android.Manifest.Permission.CallPhone, Android.Manifest.Permission.ReadPhoneState));
+
+            await StateMachine.Manager.ChangeEmergencyState().RunEmergency();
+            try
+            {
+                await Global.Until(() => StateMachine.StateHolder.CurrentCallingState == CallingState.InCalling);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
         }
 
         [Fact]

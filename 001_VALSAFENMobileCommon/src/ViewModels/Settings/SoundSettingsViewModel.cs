@@ -12,10 +12,12 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
     public class SoundSettingsViewModel : BaseSettingsViewModel
     {
         private readonly IEmergencyRingtoneSettingsService _emergencyRingtone;
+        private readonly IPermissionService _permissionService;
 
-        public SoundSettingsViewModel(IStatusBarService statusBarService, IEmergencyRingtoneSettingsService emergencyRingtone) : base(statusBarService)
+        public SoundSettingsViewModel(IStatusBarService statusBarService, IEmergencyRingtoneSettingsService emergencyRingtone, IPermissionService permissionService) : base(statusBarService)
         {
             _emergencyRingtone = emergencyRingtone;
+            _permissionService = permissionService;
             EmergencySoundCommand = new Command(async () => await Navigation.PushAsync<SoundPickerViewModel>((picker, page) => picker.Init(_emergencyRingtone)));
             Contacts = Enumerable.Range(1, 3).Select(slot => new ContactItem(slot, () => Changed(nameof(Contacts)))).ToList();
         }
@@ -31,6 +33,10 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
 
         public string EmergencySound => _emergencyRingtone.Sound;
 
+        /// <summary>
+        /// Switched on, it asks for the permissions the calls need: placing them, and the phone state
+        /// that tells when one ends.
+        /// </summary>
         public bool IsCallingEnabled
         {
             get => Config.Application.IsCallingEnabled;
@@ -38,7 +44,17 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Settings
             {
                 Config.Application.IsCallingEnabled = value;
                 Changed();
+                if (value)
+                {
+                    askCallPermissions();
+                }
             }
+        }
+
+        private async void askCallPermissions()
+        {
+            await _permissionService.CheckCallPermission();
+            await _permissionService.CheckPhoneStatePermission();
         }
 
         public List<ContactItem> Contacts { get; }
