@@ -17,7 +17,9 @@ using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
 using VALSAFEN.Mobile.Common.Statemachine;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.ViewModels;
+using VALSAFEN.Mobile.Droid.Services;
 using Xunit;
 using Application = Android.App.Application;
 
@@ -75,6 +77,30 @@ namespace VALSAFEN.Mobile.Tests
             {
                 Config.Application.IsMandownEnabled = false;
                 sensors.SetAcceleration(0, 0, SensorManager.StandardGravity);
+                await StateMachine.Manager.ChangeMandownState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public async Task Man_down_on_at_the_start_counts_lying_still_from_the_start()
+        {
+            ((SensorManager)_context.GetSystemService(Context.SensorService)).SetAcceleration(0, 0, SensorManager.StandardGravity);
+            Config.Application.IsMandownEnabled = true;
+            // The reader an app start makes finds man-down on at its first check, the phone lying still.
+            var timer = Ioc.Resolve<ITimerService>();
+            var handler = new DevicePositionHandler();
+            var samples = 0;
+            handler.MovementChanged += (s, isMoving) => samples++;
+            new DroidAccelerometerService(timer, handler, Ioc.Resolve<FunctionTestDevicePositionHandler>(), Config.Application).Run();
+            try
+            {
+                await Global.Until(() => samples > 1);
+                Assert.Equal(MandownState.None, StateMachine.StateHolder.CurrentMandownState);
+            }
+            finally
+            {
+                timer.StopTimer();
+                Config.Application.IsMandownEnabled = false;
                 await StateMachine.Manager.ChangeMandownState().CancelEvent();
             }
         }

@@ -41,10 +41,12 @@ namespace VALSAFEN.Mobile.Droid.Services
         private static SensorManager sensorManager => (SensorManager)Application.Context.GetSystemService(Context.SensorService);
 
         /// <summary>
-        /// Starts the checks; they run as long as the app does.
+        /// Starts the checks; they run as long as the app does. Lying still counts from here when
+        /// man-down is already on at the first check.
         /// </summary>
         public void Run()
         {
+            _stillSince = DateTime.UtcNow;
             _checkTimer.StartTimer(_settings.CheckAccelerometerPeriodMs, check);
         }
 
