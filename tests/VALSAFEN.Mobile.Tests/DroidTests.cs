@@ -212,8 +212,9 @@ namespace VALSAFEN.Mobile.Tests
                 new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Down, MainActivity.RedKey));
                 new Instrumentation().SendKeySync(new KeyEvent(KeyEventActions.Up, MainActivity.RedKey));
 
-                await Global.Until(() => !EventHelper.IsFired);
-                Assert.Equal("Canceled", (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().State);
+                // The alarm ends on the phone before its cancel is sent.
+                await Global.Until(async () => (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().State == "Canceled");
+                Assert.False(EventHelper.IsFired);
             }
             finally
             {

@@ -59,8 +59,9 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(Color.FromHex("#ED0D0D"), Ioc.Resolve<FeatureBarViewModel>().TrafficLightColor);
 
             emergency.CancelEmergencyCommand.Execute(null);
-            await Global.Until(() => !EventHelper.IsFired);
-            Assert.Equal((int)AlarmState.Canceled, (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().StateCode);
+            // The emergency ends on the phone before its cancel is sent.
+            await Global.Until(async () => (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().StateCode == (int)AlarmState.Canceled);
+            Assert.False(EventHelper.IsFired);
             Assert.Equal(ButtonVisibility.Shown, emergency.ButtonVisibility);
         }
 
