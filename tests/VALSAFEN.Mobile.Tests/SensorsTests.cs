@@ -99,6 +99,24 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Alarm_first_event_carries_the_last_known_position_of_the_phone()
+        {
+            var locationManager = (LocationManager)_context.GetSystemService(Context.LocationService);
+            locationManager.SetTestProviderLocation(LocationManager.GpsProvider, new Location(LocationManager.GpsProvider) { Latitude = 52.52, Longitude = 13.405, Accuracy = 5 });
+            try
+            {
+                Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+
+                // Sent before the alarm's GPS runs; the next position comes a location interval later.
+                Assert.Equal("52.52,13.405", (await alarm()).Position);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
         public async Task Beacon_in_range_reaches_the_server_with_the_running_emergency()
         {
             Config.Application.LocationUpdateIntervalSeconds = 1;

@@ -265,6 +265,12 @@ namespace VALSAFEN.Mobile.Common.Service
         {
             var locationData = new LocationData();
             var gpsLocation = _gpsDataProvider.LastKnownLocation;
+            if (GpsLocation.IsNullOrEmpty(gpsLocation))
+            {
+                // Before the GPS runs (an alarm's first event), the phone's last known fix.
+                gpsLocation = Ioc.Resolve<IGps>()?.LastLocation;
+            }
+
             if (!GpsLocation.IsNullOrEmpty(gpsLocation))
             {
                 locationData.GpsData = new List<GpsPosition> { gpsLocation.ToGpsPosition() };
