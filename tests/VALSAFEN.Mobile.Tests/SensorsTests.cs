@@ -16,6 +16,7 @@ using VALSAFEN.Mobile.Common.Observers;
 using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.ViewModels;
 using Xunit;
@@ -116,14 +117,17 @@ namespace VALSAFEN.Mobile.Tests
             }
         }
 
+        /// <summary>
+        /// iBeacon f7826da6-4fa2-4e98-8024-bc5b71e0893e, major 1, minor 2, with 87 % in its battery service data.
+        /// </summary>
+        private static readonly byte[] _beacon = new byte[] { 0x1A, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(Convert.FromHexString("f7826da64fa24e988024bc5b71e0893e"))
+            .Concat(new byte[] { 0x00, 0x01, 0x00, 0x02, 0xC5, 0x04, 0x16, 0x0F, 0x18, 87 }).ToArray();
+
         [Fact]
         public async Task Beacon_in_range_reaches_the_server_with_the_running_emergency()
         {
             Config.Application.LocationUpdateIntervalSeconds = 1;
-            // iBeacon f7826da6-4fa2-4e98-8024-bc5b71e0893e, major 1, minor 2, with 87 % in its battery service data.
-            var advertisement = new byte[] { 0x1A, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(Convert.FromHexString("f7826da64fa24e988024bc5b71e0893e"))
-                .Concat(new byte[] { 0x00, 0x01, 0x00, 0x02, 0xC5, 0x04, 0x16, 0x0F, 0x18, 87 }).ToArray();
-            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", advertisement, -60);
+            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", _beacon, -60);
             try
             {
                 Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
@@ -133,6 +137,28 @@ namespace VALSAFEN.Mobile.Tests
             finally
             {
                 BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", null, 0);
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public async Task Beacon_gone_out_of_range_for_its_in_range_time_is_not_sent_with_an_alarm()
+        {
+            var beacons = Ioc.Resolve<IBeaconManager>();
+            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", _beacon, -60);
+            StateMachine.Manager.ChangeBeaconTrackingStatus().StartTracking();
+            try
+            {
+                await Global.Until(() => beacons.Beacons.Count == 1);
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", null, 0);
+                // Heard last 30 seconds ago (once a scan that may be running has ended).
+                await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => beacons.Beacons.Single().UtcTime -= TimeSpan.FromSeconds(30));
+
+                Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+                Assert.Null((await alarm()).LocationDetail);
+            }
+            finally
+            {
                 await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
             }
         }

@@ -12,8 +12,8 @@ namespace VALSAFEN.Mobile.Common.Service.Tracking
 {
     /// <summary>
     /// Collects the beacons the platform scan reports while tracking: the current list (one entry
-    /// per beacon, weaker than MinBeaconRssi left out), their positions for events, and battery
-    /// levels for the server.
+    /// per beacon, weaker than MinBeaconRssi left out), the positions of those still in range for
+    /// events, and battery levels for the server.
     /// </summary>
     public class BeaconManager : IBeaconManager, IBeaconDataProvider
     {
@@ -39,7 +39,7 @@ namespace VALSAFEN.Mobile.Common.Service.Tracking
             {
                 lock (_lock)
                 {
-                    return Beacons.Select(b => new BeaconPosition
+                    return Beacons.Where(b => DateTime.UtcNow - b.UtcTime < _InRangeTime).Select(b => new BeaconPosition
                     {
                         BeaconId = b.Uuid,
                         Address = b.Address,
