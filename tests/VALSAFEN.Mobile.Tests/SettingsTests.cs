@@ -7,6 +7,7 @@ using Android.Content;
 using Android.Hardware;
 using Android.OS;
 using Autofac;
+using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
@@ -367,6 +368,18 @@ namespace VALSAFEN.Mobile.Tests
             Ioc.Resolve<ConfigurationViewModel>().RefreshCommand.Execute(null);
 
             await Global.Until(() => Config.Application.InactiveTimeout == 120);
+        }
+
+        [Fact]
+        public async Task Drager_devices_are_on_for_the_members_of_an_organisation_that_has_them()
+        {
+            var hub = Ioc.Resolve<SettingsViewModel>();
+            Assert.False(hub.IsDragerSupported);
+
+            await _app.RegisterUser(new UserDto { FirstName = "Mia", LastName = "Lang", Organization = "Chemiepark West", PhoneNumber = "+4915100000011" });
+
+            Assert.True(hub.IsDragerSupported);
+            Assert.Equal(DragerState.On, StateMachine.StateHolder.CurrentDragerState);
         }
 
         [Fact]

@@ -204,6 +204,8 @@ namespace VALSAFEN.Mobile.Common.Service
             settings.IsTrackingEnabled = profile.IsTrackingEnabled;
             settings.GroupEnabled = profile.GroupEnabled;
             settings.MaxGroupSize = profile.MaxGroupSize;
+            // Dräger detectors (settings, feature bar, observer) are on where the organisation has them.
+            Statemachine.StateMachine.Manager.ChangeDragerState().To(profile.IsDraegerEnabled ? Enums.DragerState.On : Enums.DragerState.Off);
             // The settings screens read these modes: restricted users see but cannot change them.
             Statemachine.StateMachine.Manager.ChangeRestrictedModeState().To(profile.IsUserRestricted ? Enums.RestrictedMode.On : Enums.RestrictedMode.Off);
             Statemachine.StateMachine.Manager.ChangeConfigurationModeState().To(profile.IsMasterConfiguration ? Enums.ConfigurationMode.Master : Enums.ConfigurationMode.User);
