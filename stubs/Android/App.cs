@@ -44,7 +44,8 @@ namespace Android.App
     {
         public Intent Intent { get; set; }
 
-        protected internal virtual void OnCreate(Bundle savedInstanceState) { }
+        /// <summary>Tells the lifecycle callbacks of the creation, as Android's onCreate does (so the activity is known within the subclass's OnCreate).</summary>
+        protected internal virtual void OnCreate(Bundle savedInstanceState) => each(c => c.OnActivityCreated(this, savedInstanceState));
 
         protected internal virtual void OnResume() { }
 
@@ -102,11 +103,7 @@ namespace Android.App
 
         void each(Action<Application.IActivityLifecycleCallbacks> call) => Os.LifecycleCallbacks.ToList().ForEach(call);
 
-        internal void PerformCreate()
-        {
-            OnCreate(null);
-            each(c => c.OnActivityCreated(this, null));
-        }
+        internal void PerformCreate() => OnCreate(null);
 
         internal void PerformStart() => each(c => c.OnActivityStarted(this));
 

@@ -285,7 +285,8 @@ namespace VALSAFEN.Mobile.Tests
             await Global.Until(() => started.OfType<MainActivity>().Any());
             Assert.Single(started.OfType<SplashScreen>());
             // Started at boot, the app stays in the background.
-            Assert.False(await Device.InvokeOnMainThreadAsync(() => MainActivity.IsActive));
+            new Instrumentation().WaitForIdleSync();
+            Assert.False(MainActivity.IsActive);
         }
 
         [Fact]
