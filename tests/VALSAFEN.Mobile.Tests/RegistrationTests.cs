@@ -117,7 +117,8 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal(form.Countries[form.SelectedCountryIndex].RegionUrl, Config.Account.ServerBaseUrl);
             Assert.Equal("Bauhof Ost", Config.Account.UserProfile.Organization);
             Assert.Equal("Wagner", Config.Account.UserProfile.LastName);
-            Assert.Equal(ApplicationMode.Active, StateMachine.StateHolder.CurrentApplicationMode);
+            // Read once the main thread has left ShowMainContent, which activates the app after showing the layout.
+            Assert.Equal(ApplicationMode.Active, await Device.InvokeOnMainThreadAsync(() => StateMachine.StateHolder.CurrentApplicationMode));
         }
 
         [Fact]
