@@ -952,6 +952,13 @@ namespace VALSAFEN.Mobile.Common.UI
             // The Package listener is added after _beaconObserver is assigned, so the handler
             // always finds it set.
             StateMachine.Manager.AddListener(StateKind.Package, changeBeaconObsserverState, false);
+
+            // The scan mode follows the application mode behaviour and the paired Dräger device; the
+            // portal's settings check it when loaded.
+            CheckBleScanningMode();
+            StateMachine.Manager.AddListener(StateKind.ApplicationModeBehaviorChanged, CheckBleScanningMode, false);
+            StateMachine.Manager.AddListener(StateKind.DragerMode, CheckBleScanningMode, false);
+            StateMachine.Manager.AddListener(StateKind.DragerPacStateChanged, CheckBleScanningMode, false);
         }
 
         /// <summary>

@@ -7,12 +7,14 @@ using Android.App;
 using Android.Content;
 using Android.Bluetooth;
 using Android.Views;
+using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Models;
+using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.UI;
 using VALSAFEN.Mobile.Common.UI.ViewsXaml;
@@ -109,6 +111,36 @@ namespace VALSAFEN.Mobile.Tests
 
             Assert.True(await raised.Task.WaitAsync(Global.Wait));
             await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+        }
+
+        [Fact]
+        public async Task Scan_mode_follows_beacon_scanning_and_the_paired_detector_at_the_start_and_the_portal_settings_once_loaded()
+        {
+            await _app.RegisterUser();
+            // What the last run stored: beacon scanning on and a paired detector.
+            Config.Application.IsBeaconScanningEnabled = true;
+            Config.Application.DragerAddress = "D8:00:00:00:00:03";
+            Ioc.Resolve<ISettings>().AddOrUpdateValue("StateMachine." + nameof(DragerPacState), (long)DragerPacState.Connected);
+            await start();
+            try
+            {
+                await Global.Until(() => StateMachine.StateHolder.CurrentBleScanMode == (BleScanMode.Beacon | BleScanMode.Drager));
+                // Beacons are heard before an alarm, and after it.
+                Assert.Equal(BeaconTracking.On, StateMachine.StateHolder.CurrentBeaconTracking);
+                await StateMachine.Manager.ChangeEmergencyState().RunEmergency();
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+                Assert.Equal(BeaconTracking.On, StateMachine.StateHolder.CurrentBeaconTracking);
+
+                Config.Application.IsValsafenButtonControlEnabled = true;
+                Assert.True(await Ioc.Resolve<ISettingsProxy>().SendSettings());
+                Assert.True(await Ioc.Resolve<ISettingsProxy>().LoadSettings());
+                Assert.True(StateMachine.Manager.ChangeScanMode().IsButtonScanEnabled);
+            }
+            finally
+            {
+                StateMachine.Manager.ChangeScanMode().DisableScanMode();
+                StateMachine.Manager.ChangeBeaconTrackingStatus().StopTracking();
+            }
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
         {
             typeof(EventState), typeof(ChargingState), typeof(ApplicationStatus), typeof(CallingState),
             typeof(LocationTracking), typeof(BeaconTracking), typeof(NetworkState), typeof(BleScanMode),
-            typeof(DragerEventType), typeof(NetworkDeviceMode), typeof(DragerPacState)
+            typeof(DragerEventType), typeof(NetworkDeviceMode)
         };
 
         private class SettingState

@@ -235,6 +235,12 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             {
                 bluetoothManager.StopBluetoothScaning();
             }
+
+            // The beacon modes keep beacon tracking on, so beacons are known before an alarm.
+            if ((mode & (BleScanMode.Beacon | BleScanMode.BeaconControl)) != 0)
+            {
+                StateMachine.Manager.ChangeBeaconTrackingStatus().StartTracking();
+            }
         }
     }
 

@@ -134,7 +134,8 @@ namespace VALSAFEN.Mobile.Common.Statemachine
 
     /// <summary>
     /// Beacon tracking through IBeaconManager; found beacons reach the listeners as BeaconUpdate.
-    /// Continuous scanning (setting or beacon-controlled mode) and the beacon monitor keep it on.
+    /// Continuous scanning (setting, beacon scan mode or beacon-controlled mode) and the beacon monitor
+    /// keep it on.
     /// </summary>
     public class BeaconTrackingManager : IBeaconTrackingManager
     {
@@ -147,7 +148,7 @@ namespace VALSAFEN.Mobile.Common.Statemachine
             _manager = manager;
         }
 
-        private bool isContinuousScanning => Config.Application.IsContinuousScanning ||
+        private bool isContinuousScanning => Config.Application.IsContinuousScanning || _manager.ChangeScanMode().IsBeaconScanEnabled ||
                                              _manager.Holder.CurrentApplicationModeBehaviorState == ApplicationModeBehavior.BeaconControl;
 
         private IBeaconManager beaconManager

@@ -3,6 +3,8 @@ using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Server.Intf;
+using VALSAFEN.Mobile.Common.Service.Interfaces;
+using Xamarin.Forms;
 
 namespace VALSAFEN.Mobile.Common.Server.Proxies
 {
@@ -52,6 +54,8 @@ namespace VALSAFEN.Mobile.Common.Server.Proxies
                 return false;
 
             copy(settings, Config.Application);
+            // The beacon scanning and Bluetooth button settings are among them.
+            (Application.Current as IApplication)?.CheckBleScanningMode();
             return true;
         }
 

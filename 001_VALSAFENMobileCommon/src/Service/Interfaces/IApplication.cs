@@ -21,5 +21,11 @@ namespace VALSAFEN.Mobile.Common.Service.Interfaces
         /// Replaces the e-mail validation with the registration form, filled from the resolver's user.
         /// </summary>
         void ShowRegistrationContent(UserResponseDto user);
+
+        /// <summary>
+        /// Enables the Bluetooth scan modes that the settings, the application mode behaviour and the
+        /// paired Dräger device call for.
+        /// </summary>
+        void CheckBleScanningMode();
     }
 }
