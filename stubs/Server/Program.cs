@@ -53,6 +53,7 @@ namespace VALSAFEN.StubServer
         private readonly HashSet<string> _removedDevices = new();
         private readonly Dictionary<string, (string Code, bool Confirmed)> _emailCodes = new();
         private readonly Dictionary<string, JsonNode> _settings = new();          // device id -> settings
+        private readonly HashSet<string> _registering = new();                    // devices of locked members just registered
         private int _eventCount;
         private readonly List<JsonObject> _alarms = new();
         private readonly Random _random = new();
@@ -149,6 +150,8 @@ namespace VALSAFEN.StubServer
                         if (str(u, key) != null)
                             member[key] = str(u, key);
                     _deviceMembers[str(u, "DeviceId")] = member;
+                    if ((bool?)member["IsLocked"] == true)
+                        _registering.Add(str(u, "DeviceId"));
                     _deviceCountries[str(u, "DeviceId")] = (int)org["CountryId"];
                     return Results.Json(true);
                 }
@@ -172,7 +175,8 @@ namespace VALSAFEN.StubServer
                 lock (_lock)
                     return Results.Json(_removedDevices.Contains(deviceId) && !_deviceMembers.ContainsKey(deviceId));
             });
-            portal.MapGet("/profile", (HttpContext c) => authorized(c, (d, m) => Results.Json(profile(m))));
+            // A locked member's profile is answered once, right after the user is registered, so that the registration ends.
+            portal.MapGet("/profile", (HttpContext c) => authorized(c, (d, m) => Results.Json(profile(m)), d => _registering.Remove(d)));
             portal.MapPut("/profile", (HttpContext c, JsonObject p) => authorized(c, (d, m) =>
             {
                 foreach (var key in new[] { "FirstName", "LastName", "IsLifecheckOnDisconnection", "LifecheckOnDisconnectionInterval", "MaxGroupSize" })
@@ -190,11 +194,14 @@ namespace VALSAFEN.StubServer
             foreach (var path in new[] { "/confirmations", "/devices/pushtoken", "/status", "/devices/battery" })
                 portal.MapPost(path, (HttpContext c) => authorized(c, (d, m) => Results.Json(true)));
             portal.MapPost("/devices/cradle", (HttpContext c) => authorized(c, (d, m) => Results.Json(addEvent(d, m, new JsonObject { ["EventKind"] = "Cradle" }))));
-            portal.MapGet("/settings", (HttpContext c) => authorized(c, (d, m) => _settings.TryGetValue(d, out var s) ? Results.Json(s) : Results.NoContent()));
+            // A restricted member gets the organisation's master configuration until the phone sends settings of its own.
+            portal.MapGet("/settings", (HttpContext c) => authorized(c, (d, m) =>
+                (_settings.TryGetValue(d, out var s) ? s : (bool?)m["IsUserRestricted"] == true ? org(m)["MasterConfiguration"] : null) is JsonNode n ? Results.Json(n) : Results.NoContent()));
             portal.MapPut("/settings", (HttpContext c, JsonObject s) => authorized(c, (d, m) => { _settings[d] = s; return Results.Json(true); }));
             portal.MapGet("/settings/master", (HttpContext c) => authorized(c, (d, m) =>
                 org(m)["MasterConfiguration"] is JsonNode s ? Results.Json(s) : Results.NoContent()));
-            portal.MapPost("/events", (HttpContext c, JsonObject e) => authorized(c, (d, m) => Results.Json(addEvent(d, m, e))));
+            // The test events are what the lock's screens offer: a locked member may send them.
+            portal.MapPost("/events", (HttpContext c, JsonObject e) => authorized(c, (d, m) => Results.Json(addEvent(d, m, e)), d => str(e, "EventKind") is "TestEmergency" or "TestLifecheck"));
             portal.MapPost("/events/drager", (HttpContext c, JsonObject e) => authorized(c, (d, m) =>
             {
                 e["EventKind"] = "Drager" + str(e, "Kind");
@@ -214,13 +221,19 @@ namespace VALSAFEN.StubServer
             portal.MapGet("/messages", (HttpContext c) => authorized(c, (d, m) => Results.Json(org(m)["Messages"] ?? new JsonArray())));
         }
 
-        private IResult authorized(HttpContext context, Func<string, JsonObject, IResult> action)
+        /// <summary>
+        /// Runs the call for the member the token's device belongs to (401 for an unknown token); a locked
+        /// member's calls get 423 (Locked) unless takenWhileLocked says the portal takes this one.
+        /// </summary>
+        private IResult authorized(HttpContext context, Func<string, JsonObject, IResult> action, Func<string, bool> takenWhileLocked = null)
         {
             lock (_lock)
             {
                 var token = context.Request.Headers[_TokenHeader].FirstOrDefault();
                 if (token == null || !_tokens.TryGetValue(token, out var deviceId) || !_deviceMembers.TryGetValue(deviceId, out var member))
                     return Results.StatusCode(401);
+                if ((bool?)member["IsLocked"] == true && takenWhileLocked?.Invoke(deviceId) != true)
+                    return Results.StatusCode(423);
                 return action(deviceId, member);
             }
         }

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Http;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Threading.Tasks;
-using Autofac;
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common;
@@ -20,7 +16,6 @@ using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.ViewModels;
 using Xamarin.Forms;
 using Xunit;
-using IHttpClientFactory = VALSAFEN.Mobile.Common.Server.Intf.IHttpClientFactory;
 
 namespace VALSAFEN.Mobile.Tests
 {
@@ -107,18 +102,17 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Account_locked_by_a_423_answer_is_unlocked_by_the_portals_next_answer()
+        public async Task Locked_account_is_refused_with_423_but_its_test_emergency_is_taken_and_ends_the_lock()
         {
-            await _app.RegisterUser();
+            await _app.RegisterUser(new UserDto { FirstName = "Tim", LastName = "Roth", Organization = "Chemiepark West", PhoneNumber = "+4915100000013" });
             var toolbar = new List<ToolbarItem>();
             Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(toolbar);
-            Ioc.Update(c => c.Register<IHttpClientFactory>(new LockedOnce()));
 
             Assert.False(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
             Assert.Equal(ForbiddenState.On, StateMachine.StateHolder.CurrentForbiddenState);
             Assert.Contains(toolbar, i => i.Text == StatusBarViewModel.ForbiddenState);
 
-            Assert.True(await Ioc.Resolve<IStatusProxy>().SendStatus(new StatusDto { EventType = EventKind.StatusCheck }));
+            Assert.True(await Ioc.Resolve<IEmergencyService>().FireEmergency(true, 0));
             Assert.Equal(ForbiddenState.Off, StateMachine.StateHolder.CurrentForbiddenState);
             Assert.Empty(toolbar);
         }
@@ -144,23 +138,6 @@ namespace VALSAFEN.Mobile.Tests
             var valid = await emailProxy.ValidateCode("anna.berg@example.org", code);
             Assert.Equal(EmailValidationStatus.Valid, valid.Status);
             Assert.Equal("Berg", valid.User.LastName);
-        }
-
-        /// <summary>
-        /// Answers the first request 423 (the account is locked), the next ones from the server.
-        /// </summary>
-        private class LockedOnce : DelegatingHandler, IHttpClientFactory
-        {
-            private int _locked = 1;
-
-            public LockedOnce() : base(new HttpClientHandler())
-            {
-            }
-
-            public HttpClient CreateClient() => new HttpClient(this, false);
-
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-                Interlocked.Exchange(ref _locked, 0) == 1 ? Task.FromResult(new HttpResponseMessage((HttpStatusCode)423)) : base.SendAsync(request, cancellationToken);
         }
     }
 }

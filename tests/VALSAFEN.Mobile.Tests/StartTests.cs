@@ -98,6 +98,24 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Restricted_member_gets_the_portals_master_configuration_at_the_start_which_turns_man_down_on()
+        {
+            await _app.RegisterUser(new UserDto { FirstName = "Lena", LastName = "Vogt", Organization = "Chemiepark West", PhoneNumber = "+4915100000012" });
+
+            await start();
+            try
+            {
+                await Global.Until(() => Config.Application.IsMandownEnabled && Config.Application.IsRestPositionEnabled);
+                Assert.Equal(ApplicationModeBehavior.BeaconControl, StateMachine.StateHolder.CurrentApplicationModeBehaviorState);
+            }
+            finally
+            {
+                // The man-down detection the app started stays with the phone lying still: it is switched off again.
+                Config.Application.IsMandownEnabled = false;
+            }
+        }
+
+        [Fact]
         public async Task Emergency_running_when_the_app_stopped_is_raised_again_at_the_start()
         {
             await _app.RegisterUser();
