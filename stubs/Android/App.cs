@@ -135,14 +135,23 @@ namespace Android.App
         /// class (a plain Application if it has none) and calls its OnCreate, then starts its MainLauncher
         /// activity (which starts the others); returns once that has run on the main thread.
         /// </summary>
-        public void LaunchApp(System.Reflection.Assembly package)
+        public void LaunchApp(System.Reflection.Assembly package) =>
+            start(package, application => Os.StartActivity(application.PackageManager.GetLaunchIntentForPackage(application.PackageName).AddFlags(ActivityFlags.NewTask)));
+
+        /// <summary>
+        /// What the phone does once it has started: creates the package's [Application] class and calls its OnCreate, then
+        /// sends BOOT_COMPLETED, which its receivers get unless they are switched off; returns once that has run.
+        /// </summary>
+        public void BootApp(System.Reflection.Assembly package) => start(package, application => application.SendBroadcast(new Intent(Intent.ActionBootCompleted)));
+
+        void start(System.Reflection.Assembly package, Action<Application> then)
         {
             var type = package.GetTypes().SingleOrDefault(t => Attribute.IsDefined(t, typeof(ApplicationAttribute)));
             RunOnMainSync(() =>
             {
                 var application = type == null ? new Application() : (Application)Activator.CreateInstance(type, IntPtr.Zero, default(JniHandleOwnership));
                 application.OnCreate();
-                Os.StartActivity(application.PackageManager.GetLaunchIntentForPackage(application.PackageName).AddFlags(ActivityFlags.NewTask));
+                then(application);
             });
         }
 

@@ -75,6 +75,7 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
+        public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
         public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
         public const string ActionCall = "android.intent.action.CALL";
         public const string ActionHeadsetPlug = "android.intent.action.HEADSET_PLUG";
@@ -266,8 +267,7 @@ namespace Android.Content.PM
         /// <summary>A receiver of the manifest that is disabled gets no broadcasts until it is enabled again.</summary>
         public void SetComponentEnabledSetting(ComponentName componentName, ComponentEnabledState newState, ComponentEnableOption flags)
         {
-            lock (Os.ComponentStates)
-                Os.ComponentStates[componentName.Type] = newState;
+            Os.Keep(componentName.Type.FullName, newState.ToString());
         }
 
         public class NameNotFoundException : Java.Lang.Exception

@@ -119,7 +119,9 @@ namespace Android.Runtime
         static int _scannedAssemblies;
         internal static readonly List<Activity> Activities = new List<Activity>();
         internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
-        internal static readonly Dictionary<Type, Android.Content.PM.ComponentEnabledState> ComponentStates = new Dictionary<Type, Android.Content.PM.ComponentEnabledState>();
+        static readonly string _dataFile = Environment.GetEnvironmentVariable("ANDROID_STATE");
+        static readonly Dictionary<string, string> _data = _dataFile != null && File.Exists(_dataFile)
+            ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(_dataFile)) : new Dictionary<string, string>();
         internal static readonly List<Application.IActivityLifecycleCallbacks> LifecycleCallbacks = new List<Application.IActivityLifecycleCallbacks>();
 
         static Os()
@@ -130,6 +132,30 @@ namespace Android.Runtime
             battery.PutExtra(Android.OS.BatteryManager.ExtraScale, 100);
             battery.PutExtra(Android.OS.BatteryManager.ExtraPlugged, 0);
             _sticky[battery.Action] = battery;
+        }
+
+        /// <summary>
+        /// What the phone keeps across starts (its ANDROID_ID, the components switched on or off), in the file ANDROID_STATE
+        /// names; without it, for this process only. A key not kept yet gets the value create gives, if any.
+        /// </summary>
+        internal static string Kept(string key, Func<string> create = null)
+        {
+            lock (_data)
+            {
+                if (!_data.TryGetValue(key, out var value) && create != null)
+                    Keep(key, value = create());
+                return value;
+            }
+        }
+
+        internal static void Keep(string key, string value)
+        {
+            lock (_data)
+            {
+                _data[key] = value;
+                if (_dataFile != null)
+                    File.WriteAllText(_dataFile, System.Text.Json.JsonSerializer.Serialize(_data));
+            }
         }
 
         /// <summary>Queued on the main thread, even from it: Android delivers callbacks, broadcasts and activity starts that way.</summary>
@@ -205,11 +231,7 @@ namespace Android.Runtime
             });
         }
 
-        static bool isEnabled(Type receiver)
-        {
-            lock (ComponentStates)
-                return !ComponentStates.TryGetValue(receiver, out var state) || state != Android.Content.PM.ComponentEnabledState.Disabled;
-        }
+        static bool isEnabled(Type receiver) => Kept(receiver.FullName) != nameof(Android.Content.PM.ComponentEnabledState.Disabled);
 
         /// <summary>The classes of the assemblies loaded in the process (the app's package).</summary>
         internal static IEnumerable<Type> LoadedTypes() => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
@@ -263,7 +285,9 @@ namespace Android.Runtime
             {
                 if (intent.ComponentType == null)
                 {
-                    // The system apps: the dialer calls, the settings screens get the user's consent.
+                    // The system apps (the browser, maps, the dialer, the settings screens), as logcat tells of them: the
+                    // dialer calls, the settings screens get the user's consent.
+                    Android.Util.Log.Info("ActivityTaskManager", $"START u0 {{act={intent.Action} dat={intent.Data}}}");
                     switch (intent.Action)
                     {
                         case Intent.ActionCall:

@@ -361,10 +361,15 @@ namespace Android.Telephony
         }
 
         /// <summary>The dialer places the call: the phone goes off hook.</summary>
-        internal void Dial(string number)
+        internal void Dial(string number) => setCallState(CallState.Offhook, number ?? string.Empty);
+
+        /// <summary>The call in progress ends (the other side hangs up): the phone is idle again.</summary>
+        public void EndCall() => setCallState(CallState.Idle, _number);
+
+        void setCallState(CallState state, string number)
         {
-            _callState = CallState.Offhook;
-            _number = number ?? string.Empty;
+            _callState = state;
+            _number = number;
             (PhoneStateListener, PhoneStateListenerFlags)[] listeners;
             lock (_listeners) listeners = _listeners.Where(l => l.Events.HasFlag(PhoneStateListenerFlags.CallState)).ToArray();
             Os.RunOnMain(() =>
@@ -634,9 +639,9 @@ namespace Android.Provider
         public static class Secure
         {
             public const string AndroidId = "android_id";
-            static readonly string _androidId = Guid.NewGuid().ToString("N").Substring(0, 16);
-
-            public static string GetString(ContentResolver resolver, string name) => name == AndroidId ? _androidId : null;
+            /// <summary>ANDROID_ID is made once for the phone, which keeps it.</summary>
+            public static string GetString(ContentResolver resolver, string name) =>
+                name == AndroidId ? Os.Kept(AndroidId, () => Guid.NewGuid().ToString("N").Substring(0, 16)) : null;
         }
     }
 }

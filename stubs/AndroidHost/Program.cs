@@ -12,19 +12,25 @@ using Android.Bluetooth;
 using Android.Content;
 using Android.Hardware;
 using Android.Locations;
+using Android.OS;
+using Android.Telephony;
 using KeyEvent = Android.Views.KeyEvent;
 using KeyEventActions = Android.Views.KeyEventActions;
 using Keycode = Android.Views.Keycode;
 using VALSAFEN.Mobile.Common.UI.Controls;
 using VALSAFEN.Mobile.Droid;
+using VALSAFEN.Mobile.Droid.Services;
 using Xamarin.Forms;
+using ZXing;
+using ZXing.Net.Mobile.Forms;
+using ZXing.QrCode;
 using Application = Xamarin.Forms.Application;
 
 namespace AndroidHost
 {
     public static class Program
     {
-        private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item or list item by its text
+        private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item, list item or link by its text, an image by its name
 hold TEXT [SECONDS]       press a button, hold it (4 s), release it
 type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (or, without one, stands beside that label; or a dialog's)
 pick ITEM                 pick that item in the picker that lists it
@@ -35,13 +41,37 @@ menu                      open the flyout menu
 gps LAT LON               the GPS position
 still | moving            the phone lies still, or moves
 beacon UUID MAJOR MINOR [off]   an iBeacon comes in range (or goes)
-help                      this list";
+charger on | charger off  the charger is plugged in or out
+battery PERCENT           the battery's charge
+headset on | headset off  a wired headset is plugged in or out
+call end                  the call in progress ends
+qr TEXT                   a QR code of that text in front of the camera
+button on | button off    a Bluetooth LE panic button comes in range (or goes)
+button down | button up   that button is pressed or released
+drager STATUS BATTERY     a Dräger gas detector in range sends its status byte (0 all right, 2 gas alarm, ...) and battery
+drager off                the detector goes out of range
+help                      this list
+Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone starts the app as at boot, not from the launcher.";
 
+        private const string _ButtonAddress = "B1:7E:00:00:00:01";
+        private const string _DragerAddress = "D8:00:00:00:00:01";
         private static readonly Instrumentation _phone = new Instrumentation();
 
-        public static void Main()
+        public static void Main(string[] args)
         {
-            _phone.LaunchApp(typeof(MainActivity).Assembly);
+            // The phone keeps its own state (ANDROID_ID, the receivers switched off) beside the app's settings.
+            if (Environment.GetEnvironmentVariable("PLUGIN_SETTINGS_FILE") is string settings && Environment.GetEnvironmentVariable("ANDROID_STATE") == null)
+            {
+                Environment.SetEnvironmentVariable("ANDROID_STATE", settings + ".phone");
+            }
+            if (args.Contains("boot"))
+            {
+                _phone.BootApp(typeof(MainActivity).Assembly);
+            }
+            else
+            {
+                _phone.LaunchApp(typeof(MainActivity).Assembly);
+            }
             new Thread(printPages) { IsBackground = true }.Start();
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -145,12 +175,16 @@ help                      this list";
                     {
                         var picker = controls().OfType<Picker>().FirstOrDefault(p => p.IsEnabled && p.Items.Any(i => same(i, rest)));
                         var times = controls().OfType<LifecheckTimePickerView>().FirstOrDefault(p => p.IsEnabled && p.Items.Any(i => same(i.Key, rest)));
+                        // As on Android, the picker has the focus while its list is open and loses it when an item is picked.
+                        VisualElement open = (VisualElement)picker ?? times;
+                        ((IElementController)open)?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
                         if (picker != null)
                             picker.SelectedIndex = picker.Items.IndexOf(picker.Items.First(i => same(i, rest)));
                         else if (times != null)
                             times.SelectedIndex = times.Items.IndexOf(times.Items.First(i => same(i.Key, rest)));
                         else
                             answer = "no picker lists " + rest;
+                        ((IElementController)open)?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
                     });
                     return answer;
                 case "switch":
@@ -208,6 +242,72 @@ help                      this list";
                     var address = $"BE:AC:{major >> 8:X2}:{major & 0xFF:X2}:{minor >> 8:X2}:{minor & 0xFF:X2}";
                     BluetoothAdapter.DefaultAdapter.SetDeviceInRange(address, args.Length > 3 && args[3] == "off" ? null : iBeacon(uuid, major, minor), -60);
                     return null;
+                case "charger":
+                case "battery":
+                    var battery = Android.App.Application.Context.RegisterReceiver(null, new IntentFilter(Intent.ActionBatteryChanged));
+                    var level = battery.GetIntExtra(BatteryManager.ExtraLevel, 100);
+                    var plugged = (BatteryPlugged)battery.GetIntExtra(BatteryManager.ExtraPlugged, 0);
+                    if (verb == "charger" ? rest != "on" && rest != "off" : !int.TryParse(rest, out level) || level < 0 || level > 100)
+                    {
+                        return verb == "charger" ? "charger on | charger off" : "battery PERCENT, e.g. battery 8";
+                    }
+                    service<BatteryManager>(Context.BatteryService).SetState(level, verb == "charger" ? (rest == "on" ? BatteryPlugged.Ac : BatteryPlugged.None) : plugged);
+                    return null;
+                case "headset":
+                    if (rest != "on" && rest != "off")
+                    {
+                        return "headset on | headset off";
+                    }
+                    Android.App.Application.Context.SendBroadcast(new Intent(Intent.ActionHeadsetPlug).PutExtra("state", rest == "on" ? 1 : 0));
+                    return null;
+                case "call":
+                    if (rest != "end")
+                    {
+                        return "call end";
+                    }
+                    service<TelephonyManager>(Context.TelephonyService).EndCall();
+                    return null;
+                case "qr":
+                    _phone.RunOnMainSync(() =>
+                    {
+                        var camera = controls().OfType<ZXingScannerView>().FirstOrDefault();
+                        if (camera == null)
+                            answer = "no camera on this page";
+                        else
+                            camera.ProcessFrame(qrCode(rest));
+                    });
+                    return answer;
+                case "button":
+                    var bluetooth = BluetoothAdapter.DefaultAdapter;
+                    switch (rest)
+                    {
+                        case "on":
+                            // Its name, and its service's data: the battery level.
+                            bluetooth.SetDeviceInRange(_ButtonAddress, new byte[] { 7, 0x09, (byte)'B', (byte)'u', (byte)'t', (byte)'t', (byte)'o', (byte)'n', 4, 0x16, 0xE0, 0xFF, 100 }, -60);
+                            bluetooth.AddGattCharacteristic(_ButtonAddress, DroidBluetoothButtonManager.ButtonService, DroidBluetoothButtonManager.ClickCharacteristic);
+                            return null;
+                        case "off":
+                            bluetooth.SetDeviceInRange(_ButtonAddress, null, 0);
+                            return null;
+                        case "down":
+                        case "up":
+                            bluetooth.NotifyCharacteristic(_ButtonAddress, DroidBluetoothButtonManager.ClickCharacteristic, new byte[] { (byte)(rest == "down" ? 1 : 0) });
+                            return null;
+                    }
+                    return "button on | off | down | up";
+                case "drager":
+                    if (rest == "off")
+                    {
+                        BluetoothAdapter.DefaultAdapter.SetDeviceInRange(_DragerAddress, null, 0);
+                        return null;
+                    }
+                    if (args.Length != 2 || !byte.TryParse(args[0], out var status) || !byte.TryParse(args[1], out var charge))
+                    {
+                        return "drager STATUS BATTERY, e.g. drager 2 80 (a gas alarm), or drager off";
+                    }
+                    // Manufacturer data of company 0x0157: the status byte and the battery.
+                    BluetoothAdapter.DefaultAdapter.SetDeviceInRange(_DragerAddress, new byte[] { 5, 0xFF, 0x57, 0x01, status, charge }, -55);
+                    return null;
                 default:
                     return "unknown command; help lists them";
             }
@@ -224,6 +324,18 @@ help                      this list";
             var id = Convert.FromHexString(uuid.ToString("N"));
             return new byte[] { 2, 0x01, 0x06, 26, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(id)
                 .Concat(new byte[] { (byte)(major >> 8), (byte)major, (byte)(minor >> 8), (byte)minor, 0xC5, 4, 0x16, 0x0F, 0x18, 100 }).ToArray();
+        }
+
+        /// <summary>The camera's frame of a QR code of that text, black on white.</summary>
+        private static LuminanceSource qrCode(string text)
+        {
+            var matrix = new QRCodeWriter().encode(text, BarcodeFormat.QR_CODE, 200, 200);
+            var pixels = new byte[matrix.Width * matrix.Height];
+            for (var i = 0; i < pixels.Length; i++)
+            {
+                pixels[i] = matrix[i % matrix.Width, i / matrix.Width] ? (byte)0 : (byte)255;
+            }
+            return new RGBLuminanceSource(pixels, matrix.Width, matrix.Height, RGBLuminanceSource.BitmapFormat.Gray8);
         }
 
         private static bool same(string text, string typed) => string.Equals(text?.Trim(), typed.Trim(), StringComparison.OrdinalIgnoreCase);
@@ -243,14 +355,27 @@ help                      this list";
             var item = chain().SelectMany(p => p.ToolbarItems).FirstOrDefault(t => same(t.Text, typed));
             var button = find<Button>(typed, b => b.Text);
             var cell = controls().OfType<Cell>().FirstOrDefault(c => cellTexts(c).Any(t => same(t, typed)));
-            var label = controls().OfType<Label>().FirstOrDefault(l => same(l.Text ?? l.FormattedText?.ToString(), typed));
-            var tappable = label == null ? null : new Element[] { label }.Concat(ancestors(label)).OfType<View>()
+            var imageButton = find<Xamarin.Forms.ImageButton>(typed, imageOf);
+            var shown = controls().Where(c => c is Label || c is Image).FirstOrDefault(c => same(c is Image image ? imageOf(image) : ((Label)c).Text ?? ((Label)c).FormattedText?.ToString(), typed));
+            var tappable = shown == null ? null : new Element[] { shown }.Concat(ancestors(shown)).OfType<View>()
                 .FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            var link = controls().OfType<Label>().SelectMany(l => l.FormattedText?.Spans.Select(s => (Label: l, Span: s)) ?? new (Label, Span)[0])
+                .FirstOrDefault(l => same(l.Span.Text, typed) && l.Span.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             if (button != null)
             {
                 button.SendPressed();
                 button.SendReleased();
                 button.SendClicked();
+            }
+            else if (imageButton != null)
+            {
+                ((IButtonController)imageButton).SendPressed();
+                ((IButtonController)imageButton).SendReleased();
+                ((IButtonController)imageButton).SendClicked();
+            }
+            else if (link.Span != null)
+            {
+                link.Span.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(link.Label);
             }
             else if (cell?.Parent is ListView list)
             {
@@ -306,8 +431,8 @@ help                      this list";
         }
 
         /// <summary>
-        /// The visible labels, buttons, entries, pickers, switches, check boxes and list cells of the page
-        /// in front, in the order of its visual tree; the items of a carousel or collection are shown as
+        /// The visible labels, buttons, entries, pickers, switches, check boxes, images, list cells and the camera of the
+        /// page in front, in the order of its visual tree; the items of a carousel or collection are shown as
         /// their template lays them out.
         /// </summary>
         private static List<Element> controls()
@@ -337,6 +462,9 @@ help                      this list";
                 case WebView _:
                 case Switch _:
                 case CheckBox _:
+                case Image _:
+                case Xamarin.Forms.ImageButton _:
+                case ZXingScannerView _:
                     found.Add(element);
                     return;
                 case ListView list:
@@ -380,13 +508,17 @@ help                      this list";
             return texts.Where(t => !string.IsNullOrWhiteSpace(t));
         }
 
+        /// <summary>A label's text; its links (tappable spans) in brackets.</summary>
         private static string textOf(Element element) => element switch
         {
-            Label label => label.Text ?? label.FormattedText?.ToString(),
+            Label { FormattedText: { } formatted } => string.Concat(formatted.Spans.Select(s => s.GestureRecognizers.Count > 0 ? $"[{s.Text}]" : s.Text)),
+            Label label => label.Text,
             Button button => button.Text,
             Entry entry => entry.Text,
             _ => null
         };
+
+        private static string imageOf(Element image) => ((image as Image)?.Source as FileImageSource ?? (image as Xamarin.Forms.ImageButton)?.Source as FileImageSource)?.File;
 
         /// <summary>The label a switch or check box stands beside: the nearest one in its layout, or its parent's.</summary>
         private static string labelOf(Element toggle)
@@ -444,6 +576,9 @@ help                      this list";
                     CheckBox box => $"[{(box.IsChecked ? "x" : " ")}] {labelOf(box)}",
                     Cell cell => "- " + string.Join(" | ", cellTexts(cell)),
                     WebView web => "web page " + (web.Source as UrlWebViewSource)?.Url,
+                    Xamarin.Forms.ImageButton image => $"[{imageOf(image)}]",
+                    Image image when new Element[] { image }.Concat(ancestors(image)).OfType<View>().Any(v => v.GestureRecognizers.Count > 0) => $"[{imageOf(image)}]",
+                    ZXingScannerView camera => "camera " + (camera.IsScanning ? "scanning" : "off"),
                     _ => null
                 };
                 if (!string.IsNullOrWhiteSpace(line))

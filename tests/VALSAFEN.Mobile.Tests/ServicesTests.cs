@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
+using Android.OS;
 using Autofac;
 using Autofac.Core;
 using VALSAFEN.Domain.Resolver.Dtos;
@@ -63,6 +64,29 @@ namespace VALSAFEN.Mobile.Tests
 
             Assert.True(failed.Count == 0, string.Join("\n", failed));
             Assert.Same(VALSAFEN.Mobile.Common.Service.NetworkStateListener.Instance, Ioc.Resolve<INetworkStateListener>());
+        }
+
+        [Fact]
+        public void Battery_below_ten_percent_sends_the_low_battery_status_again_only_once_charged_above_fifteen()
+        {
+            var battery = (BatteryManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.BatteryService);
+            var statuses = Recorder.Create<IStatusProxy>();
+            Ioc.Update(c => c.Register<IStatusProxy>(statuses));
+            var observer = Ioc.Resolve<IEventObserver>();
+            try
+            {
+                foreach (var level in new[] { 50, 8, 9, 12, 20, 7 })
+                {
+                    battery.SetState(level, BatteryPlugged.None);
+                    observer.CheckEvents();
+                }
+            }
+            finally
+            {
+                battery.SetState(100, BatteryPlugged.None);
+            }
+
+            Assert.Equal(new byte[] { 8, 7 }, Recorder.Calls(statuses).Select(c => (StatusDto)c.Args[0]).Where(s => s.EventType == EventKind.LowBattery).Select(s => s.Battery));
         }
 
         [Fact]
