@@ -1,5 +1,5 @@
-// Stands in for the AndroidX libraries (AppCompat, Core) as the app calls them; permission state is
-// kept by the stand-in OS (Os, in Phone.cs).
+// Stands in for the AndroidX libraries (AppCompat, Core) as the app calls them; the permissions granted are
+// kept by the stand-in OS (Os, in Phone.cs) across starts.
 using System.Linq;
 using Android.App;
 using Android.Content;
@@ -24,7 +24,7 @@ namespace AndroidX.Core.Content
     {
         public static Permission CheckSelfPermission(Context context, string permission)
         {
-            lock (Os.GrantedPermissions) return Os.GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
+            return Os.IsGranted(permission) ? Permission.Granted : Permission.Denied;
         }
     }
 }
@@ -36,11 +36,8 @@ namespace AndroidX.Core.App
         /// <summary>Asks the user; the stand-in's user allows, and the activity gets the result on the main thread.</summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
-            lock (Os.GrantedPermissions)
-            {
-                foreach (var p in permissions)
-                    Os.GrantedPermissions.Add(p);
-            }
+            foreach (var p in permissions)
+                Os.Grant(p);
             Os.RunOnMain(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Permission.Granted).ToArray()));
         }
     }

@@ -118,7 +118,6 @@ namespace Android.Runtime
         static List<(Type Type, string[] Actions)> _manifestReceivers;
         static int _scannedAssemblies;
         internal static readonly List<Activity> Activities = new List<Activity>();
-        internal static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
         static readonly string _dataFile = Environment.GetEnvironmentVariable("ANDROID_STATE");
         static readonly Dictionary<string, string> _data = _dataFile != null && File.Exists(_dataFile)
             ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(_dataFile)) : new Dictionary<string, string>();
@@ -134,8 +133,13 @@ namespace Android.Runtime
             _sticky[battery.Action] = battery;
         }
 
+        /// <summary>The permissions the user granted stay granted, as the phone keeps them.</summary>
+        internal static bool IsGranted(string permission) => Kept("permission " + permission) != null;
+
+        internal static void Grant(string permission) => Keep("permission " + permission, "granted");
+
         /// <summary>
-        /// What the phone keeps across starts (its ANDROID_ID, the components switched on or off), in the file ANDROID_STATE
+        /// What the phone keeps across starts (its ANDROID_ID, the components switched on or off, the permissions granted), in the file ANDROID_STATE
         /// names; without it, for this process only. A key not kept yet gets the value create gives, if any.
         /// </summary>
         internal static string Kept(string key, Func<string> create = null)
@@ -294,7 +298,7 @@ namespace Android.Runtime
                             ((Android.Telephony.TelephonyManager)GetService(Context.TelephonyService)).Dial(intent.Data?.SchemeSpecificPart);
                             break;
                         case Android.Provider.Settings.ActionManageOverlayPermission:
-                            lock (GrantedPermissions) GrantedPermissions.Add(Android.Manifest.Permission.SystemAlertWindow);
+                            Grant(Android.Manifest.Permission.SystemAlertWindow);
                             break;
                         case Android.Provider.Settings.ActionRequestIgnoreBatteryOptimizations:
                             ((Android.OS.PowerManager)GetService(Context.PowerService)).SetIgnoringBatteryOptimizations(Application.PackageNameOfApp);

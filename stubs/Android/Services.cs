@@ -621,7 +621,7 @@ namespace Android.Provider
 
         public static bool CanDrawOverlays(Context context)
         {
-            lock (Os.GrantedPermissions) return Os.GrantedPermissions.Contains(Android.Manifest.Permission.SystemAlertWindow);
+            return Os.IsGranted(Android.Manifest.Permission.SystemAlertWindow);
         }
 
         public static class System

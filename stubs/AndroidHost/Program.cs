@@ -32,7 +32,7 @@ namespace AndroidHost
     {
         private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item, list item or link by its text, an image by its name
 hold TEXT [SECONDS]       press a button, hold it (4 s), release it
-type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (or, without one, stands beside that label; or a dialog's)
+type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (the first empty one of several; or, without one, stands beside that label; or a dialog's)
 pick ITEM                 pick that item in the picker that lists it
 switch LABEL              flip the switch or check box beside that label
 red down | red up         press or release the red key (the Bluetooth panic button)
@@ -163,7 +163,9 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
                             input.Text = rest.Substring(colon + 1).Trim();
                             return;
                         }
-                        var entry = find<Entry>(rest.Substring(0, colon).Trim(), e => string.IsNullOrEmpty(e.Placeholder) ? labelOf(e) : e.Placeholder);
+                        // Of several entries with that placeholder (the sound settings' contacts), the first still empty.
+                        var entry = controls().OfType<Entry>().Where(e => e.IsEnabled && same(string.IsNullOrEmpty(e.Placeholder) ? labelOf(e) : e.Placeholder, rest.Substring(0, colon).Trim()))
+                            .OrderBy(e => !string.IsNullOrEmpty(e.Text)).FirstOrDefault();
                         if (entry == null)
                             answer = "no entry " + rest.Substring(0, colon);
                         else
