@@ -48,7 +48,7 @@ call end                  the call in progress ends
 qr TEXT                   a QR code of that text in front of the camera
 button on | button off    a Bluetooth LE panic button comes in range (or goes)
 button down | button up   that button is pressed or released
-drager STATUS BATTERY     a Dräger gas detector in range sends its status byte (0 all right, 2 gas alarm, ...) and battery
+drager STATUS BATTERY     a Dräger gas detector next to the phone sends its status byte (0 all right, 2 gas alarm, ...) and battery
 drager off                the detector goes out of range
 help                      this list
 Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone starts the app as at boot, not from the launcher.";
@@ -308,7 +308,7 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
                         return "drager STATUS BATTERY, e.g. drager 2 80 (a gas alarm), or drager off";
                     }
                     // Manufacturer data of company 0x0157: the status byte and the battery.
-                    BluetoothAdapter.DefaultAdapter.SetDeviceInRange(_DragerAddress, new byte[] { 5, 0xFF, 0x57, 0x01, status, charge }, -55);
+                    BluetoothAdapter.DefaultAdapter.SetDeviceInRange(_DragerAddress, new byte[] { 5, 0xFF, 0x57, 0x01, status, charge }, -45);
                     return null;
                 default:
                     return "unknown command; help lists them";
