@@ -59,7 +59,7 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
 
         public static void Main(string[] args)
         {
-            // The phone keeps its own state (ANDROID_ID, the receivers switched off) beside the app's settings.
+            // The phone keeps its own state (ANDROID_ID, the receivers switched off, the permissions granted) beside the app's settings.
             if (Environment.GetEnvironmentVariable("PLUGIN_SETTINGS_FILE") is string settings && Environment.GetEnvironmentVariable("ANDROID_STATE") == null)
             {
                 Environment.SetEnvironmentVariable("ANDROID_STATE", settings + ".phone");

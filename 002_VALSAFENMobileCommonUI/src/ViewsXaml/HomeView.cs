@@ -164,12 +164,12 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         /// <summary>
         /// The feature bar's alarm count follows the portal's alarm list, also while another tab is
-        /// shown.
+        /// shown (the alarms tab in front reads it itself when it appears).
         /// </summary>
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            if (Children.Contains(_alarmView))
+            if (Children.Contains(_alarmView) && CurrentPage != _alarmView)
             {
                 await ((AlarmsViewModel)_alarmView.BindingContext).LoadAlarms();
             }

@@ -39,7 +39,7 @@ namespace VALSAFEN.Mobile.Common.Service.Tracking
             {
                 lock (_lock)
                 {
-                    return Beacons.Where(b => DateTime.UtcNow - b.UtcTime < _InRangeTime).Select(b => new BeaconPosition
+                    return Beacons.Where(isInRange).Select(b => new BeaconPosition
                     {
                         BeaconId = b.Uuid,
                         Address = b.Address,
@@ -104,9 +104,11 @@ namespace VALSAFEN.Mobile.Common.Service.Tracking
         {
             lock (_lock)
             {
-                return Beacons.Any(b => DateTime.UtcNow - b.UtcTime < _InRangeTime);
+                return Beacons.Any(isInRange);
             }
         }
+
+        private static bool isInRange(BeaconData beacon) => DateTime.UtcNow - beacon.UtcTime < _InRangeTime;
 
         public void ClearBeaconsBatteryLevel()
         {
@@ -134,7 +136,7 @@ namespace VALSAFEN.Mobile.Common.Service.Tracking
             List<BeaconData> beacons;
             lock (_lock)
             {
-                Beacons.RemoveAll(b => b.IsEqualTo(beacon) || DateTime.UtcNow - b.UtcTime >= _InRangeTime);
+                Beacons.RemoveAll(b => b.IsEqualTo(beacon) || !isInRange(b));
                 Beacons.Add(beacon);
                 beacons = Beacons.ToList();
             }
