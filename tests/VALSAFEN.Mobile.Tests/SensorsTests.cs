@@ -146,14 +146,14 @@ namespace VALSAFEN.Mobile.Tests
         /// <summary>
         /// iBeacon f7826da6-4fa2-4e98-8024-bc5b71e0893e, major 1, minor 2, with 87 % in its battery service data.
         /// </summary>
-        private static readonly byte[] _beacon = new byte[] { 0x1A, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(Convert.FromHexString("f7826da64fa24e988024bc5b71e0893e"))
+        internal static readonly byte[] Beacon = new byte[] { 0x1A, 0xFF, 0x4C, 0x00, 0x02, 0x15 }.Concat(Convert.FromHexString("f7826da64fa24e988024bc5b71e0893e"))
             .Concat(new byte[] { 0x00, 0x01, 0x00, 0x02, 0xC5, 0x04, 0x16, 0x0F, 0x18, 87 }).ToArray();
 
         [Fact]
         public async Task Beacon_in_range_reaches_the_server_with_the_running_emergency()
         {
             Config.Application.LocationUpdateIntervalSeconds = 1;
-            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", _beacon, -60);
+            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", Beacon, -60);
             try
             {
                 Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
@@ -171,7 +171,7 @@ namespace VALSAFEN.Mobile.Tests
         public async Task Beacon_gone_out_of_range_for_its_in_range_time_is_not_sent_with_an_alarm()
         {
             var beacons = Ioc.Resolve<IBeaconManager>();
-            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", _beacon, -60);
+            BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", Beacon, -60);
             StateMachine.Manager.ChangeBeaconTrackingStatus().StartTracking();
             try
             {

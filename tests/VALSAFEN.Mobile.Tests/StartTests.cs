@@ -14,6 +14,7 @@ using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Models;
+using VALSAFEN.Mobile.Common.Observers.Interfaces;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.UI;
@@ -110,11 +111,36 @@ namespace VALSAFEN.Mobile.Tests
             {
                 await Global.Until(() => Config.Application.IsMandownEnabled && Config.Application.IsRestPositionEnabled);
                 Assert.Equal(ApplicationModeBehavior.BeaconControl, StateMachine.StateHolder.CurrentApplicationModeBehaviorState);
+                // The beacons it brings now keep the app active.
+                await Global.Until(() => Ioc.Resolve<IBeaconControlObserver>().IsRunning && StateMachine.Manager.ChangeScanMode().IsBeaconScanEnabled);
             }
             finally
             {
                 // The man-down detection the app started stays with the phone lying still: it is switched off again.
                 Config.Application.IsMandownEnabled = false;
+                StateMachine.Manager.ChangeApplicationModeBehaviorState().To(ApplicationModeBehavior.None);
+            }
+        }
+
+        [Fact]
+        public async Task Beacon_control_stored_at_the_start_makes_the_app_inactive_while_no_beacon_is_heard_and_active_once_one_is()
+        {
+            await _app.RegisterUser();
+            // What the last run stored: the beacon-controlled mode, which gives a beacon no time to be heard.
+            Config.Application.ApplicationModeBehavior = ApplicationModeBehavior.BeaconControl;
+            Config.Application.AppModeDetectionTimeoutMinutes = 0;
+            await start();
+            try
+            {
+                await Global.Until(() => StateMachine.StateHolder.CurrentApplicationMode == ApplicationMode.Inactive);
+                Config.Application.AppModeDetectionTimeoutMinutes = 5;
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", SensorsTests.Beacon, -60);
+                await Global.Until(() => StateMachine.StateHolder.CurrentApplicationMode == ApplicationMode.Active);
+            }
+            finally
+            {
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange("C3:00:00:00:00:01", null, 0);
+                StateMachine.Manager.ChangeApplicationModeBehaviorState().To(ApplicationModeBehavior.None);
             }
         }
 

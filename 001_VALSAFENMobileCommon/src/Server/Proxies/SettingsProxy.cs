@@ -4,6 +4,7 @@ using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Models;
 using VALSAFEN.Mobile.Common.Server.Intf;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
 using Xamarin.Forms;
 
 namespace VALSAFEN.Mobile.Common.Server.Proxies
@@ -53,7 +54,10 @@ namespace VALSAFEN.Mobile.Common.Server.Proxies
             if (settings == null)
                 return false;
 
+            var behavior = Config.Application.ApplicationModeBehavior;
             copy(settings, Config.Application);
+            if (settings.ApplicationModeBehavior != behavior)
+                StateMachine.Manager.ChangeApplicationModeBehaviorState().To(settings.ApplicationModeBehavior);
             // The beacon scanning and Bluetooth button settings are among them.
             (Application.Current as IApplication)?.CheckBleScanningMode();
             return true;
