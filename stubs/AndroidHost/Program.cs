@@ -33,6 +33,7 @@ namespace AndroidHost
         private const string _Help = @"tap TEXT                  tap a button, tab, toolbar item, list item or link by its text, an image by its name
 hold TEXT [SECONDS]       press a button, hold it (4 s), release it
 type PLACEHOLDER: TEXT    type into the entry that shows that placeholder (the first empty one of several; or, without one, stands beside that label; or a dialog's)
+type PLACEHOLDER #N: TEXT the Nth of the entries with that placeholder, as the page lists them; with no TEXT, it is cleared
 pick ITEM                 pick that item in the picker that lists it
 switch LABEL              flip the switch or check box beside that label
 red down | red up         press or release the red key (the Bluetooth panic button)
@@ -163,10 +164,14 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
                             input.Text = rest.Substring(colon + 1).Trim();
                             return;
                         }
-                        // Of several entries with that placeholder (the sound settings' contacts), the first still empty.
-                        var entry = controls().OfType<Entry>().Where(e => e.IsEnabled && same(string.IsNullOrEmpty(e.Placeholder) ? labelOf(e) : e.Placeholder, rest.Substring(0, colon).Trim()))
-                            .OrderBy(e => !string.IsNullOrEmpty(e.Text)).FirstOrDefault();
-                        if (entry == null)
+                        // Of several entries with that placeholder (the sound settings' contacts), the one at the place
+                        // given as #N, else the first still empty.
+                        var name = rest.Substring(0, colon).Trim();
+                        var mark = name.LastIndexOf('#');
+                        var place = mark > 0 && int.TryParse(name.Substring(mark + 1), out var n) ? n : 0;
+                        var entries = controls().OfType<Entry>().Where(e => same(string.IsNullOrEmpty(e.Placeholder) ? labelOf(e) : e.Placeholder, place > 0 ? name.Substring(0, mark) : name)).ToList();
+                        var entry = place > 0 ? entries.ElementAtOrDefault(place - 1) : entries.Where(e => e.IsEnabled).OrderBy(e => !string.IsNullOrEmpty(e.Text)).FirstOrDefault();
+                        if (entry?.IsEnabled != true)
                             answer = "no entry " + rest.Substring(0, colon);
                         else
                             entry.Text = rest.Substring(colon + 1).Trim();
@@ -435,20 +440,20 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
         /// <summary>
         /// The visible labels, buttons, entries, pickers, switches, check boxes, images, list cells and the camera of the
         /// page in front, in the order of its visual tree; the items of a carousel or collection are shown as
-        /// their template lays them out.
+        /// their template lays them out. Those a finger cannot reach are left out unless all that is shown is asked for.
         /// </summary>
-        private static List<Element> controls()
+        private static List<Element> controls(bool shown = false)
         {
             var found = new List<Element>();
             var page = chain().LastOrDefault();
             if (page != null)
             {
-                walk(page, found);
+                walk(page, found, shown);
             }
             return found;
         }
 
-        private static void walk(Element element, List<Element> found)
+        private static void walk(Element element, List<Element> found, bool shown)
         {
             if (element is VisualElement visual && !visual.IsVisible)
             {
@@ -482,16 +487,25 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
                         }
                         if (view != null)
                         {
-                            walk(view, found);
+                            walk(view, found, shown);
                         }
                     }
                     return;
             }
-            foreach (var child in ((IElementController)element).LogicalChildren)
+            var children = ((IElementController)element).LogicalChildren;
+            foreach (var child in children)
             {
-                walk(child, found);
+                // A view laid over it later in the same cells of a grid, visible and not input-transparent, takes its touches.
+                if (shown || !(element is Grid) || !children.Skip(children.IndexOf(child) + 1).OfType<View>().Any(cover => covers(cover, (View)child)))
+                {
+                    walk(child, found, shown);
+                }
             }
         }
+
+        private static bool covers(View cover, View under) => cover.IsVisible && !cover.InputTransparent
+            && Grid.GetRow(cover) < Grid.GetRow(under) + Grid.GetRowSpan(under) && Grid.GetRow(under) < Grid.GetRow(cover) + Grid.GetRowSpan(cover)
+            && Grid.GetColumn(cover) < Grid.GetColumn(under) + Grid.GetColumnSpan(under) && Grid.GetColumn(under) < Grid.GetColumn(cover) + Grid.GetColumnSpan(cover);
 
         private static IEnumerable<string> cellTexts(Cell cell)
         {
@@ -504,7 +518,7 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
             else if (cell is ViewCell view && view.View != null)
             {
                 var found = new List<Element>();
-                walk(view.View, found);
+                walk(view.View, found, true);
                 texts.AddRange(found.Select(textOf));
             }
             return texts.Where(t => !string.IsNullOrWhiteSpace(t));
@@ -562,7 +576,7 @@ Started with `boot` (dotnet run --project stubs/AndroidHost -- boot), the phone 
             }
             var shade = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
             lines.AddRange(shade.GetActiveNotifications().Select(n => $"  notification: {n.Notification.Title}: {n.Notification.Text}"));
-            var controls = Program.controls();
+            var controls = Program.controls(true);
             var toggleLabels = controls.Where(c => c is Switch || c is CheckBox).Select(labelOf).ToList();
             foreach (var control in controls)
             {
