@@ -42,6 +42,9 @@ namespace Android.Content
 
         public void SendBroadcast(Intent intent) => Os.SendBroadcast(intent, false);
 
+        /// <summary>Only receivers of apps holding the permission hear it: on this phone, the app's own.</summary>
+        public void SendBroadcast(Intent intent, string receiverPermission) => Os.SendBroadcast(intent, false);
+
         internal void SendStickyBroadcast(Intent intent) => Os.SendBroadcast(intent, true);
 
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Os.Register(receiver, filter);

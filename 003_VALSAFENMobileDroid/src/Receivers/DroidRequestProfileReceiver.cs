@@ -12,6 +12,11 @@ using System;
 
 namespace VALSAFEN.Mobile.Droid.Receivers
 {
+    /// <summary>
+    /// Answers the request of the beacon app with the profile. Both ways need ProfilePermission, a
+    /// signature permission (the manifest declares it and requires it of the senders), so only apps
+    /// signed like this one can ask and hear the answer.
+    /// </summary>
     [Register("com.fendemex.valsafen.mobile.DroidGetProfileReceiver")]
     [IntentFilter(new[] { RequestAction })]
     public class DroidRequestProfileReceiver : BroadcastReceiver
@@ -20,6 +25,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
         public const string RequestAction = "com.fendemex.valsafen.mobile.requestprofile";
         public const string SendAction = "com.fendemex.valsafen.beacon.getprofile";
+        public const string ProfilePermission = "com.fendemex.valsafen.mobile.permission.PROFILE";
 
         public override void OnReceive(Context context, Intent intent)
         {
@@ -41,7 +47,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                 outten.PutExtra("beaconpassword", settings.UserProfile.BeaconPassword);
                 outten.PutExtra("deviceid", appSettings.DeviceId);
                 Log.Error("451", "DroidRequestProfileReceiver done");
-                context.SendBroadcast(outten);
+                context.SendBroadcast(outten, ProfilePermission);
             }
             catch (Exception e)
             {
