@@ -31,6 +31,8 @@ namespace VALSAFEN.Mobile.Droid
 
         private class ConnectionCheckAsyncTask : AsyncTask
         {
+            private const int _TimeoutMs = 10 * 1000;
+
             /// <summary>
             /// Any Java exception while opening or reading the connection, such as a timeout or DNS
             /// failure, counts as unreachable.
@@ -41,6 +43,8 @@ namespace VALSAFEN.Mobile.Droid
                 try
                 {
                     urlc = (Java.Net.HttpURLConnection)new Java.Net.URL(Customizations.Instance.PingAddress).OpenConnection();
+                    urlc.ConnectTimeout = _TimeoutMs;
+                    urlc.ReadTimeout = _TimeoutMs;
                     urlc.GetContent();
                 }
                 catch (Java.Lang.Exception)

@@ -75,24 +75,31 @@ namespace Java.Net
 
     public class URLConnection : Java.Lang.Object
     {
+        /// <summary>Milliseconds; 0, Java's default, waits for ever.</summary>
+        public int ConnectTimeout { get; set; }
+
+        /// <summary>Milliseconds the answer may take; 0, Java's default, waits for ever.</summary>
+        public int ReadTimeout { get; set; }
     }
 
     /// <summary>
-    /// A GET over HttpClient; network failures surface as Java IOExceptions, as on Android. The phone's hosts
-    /// setting (a DNS override) may point a host name at another server.
+    /// A GET over HttpClient; network failures and timeouts surface as Java IOExceptions, as on Android. The
+    /// phone's hosts setting (a DNS override) may point a host name at another server.
     /// </summary>
     public class HttpURLConnection : URLConnection
     {
-        static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         readonly Uri _uri;
 
         internal HttpURLConnection(Uri uri) => _uri = Hosts.Resolve(uri);
+
+        static TimeSpan timeout(int ms) => ms > 0 ? TimeSpan.FromMilliseconds(ms) : System.Threading.Timeout.InfiniteTimeSpan;
 
         public Java.Lang.Object GetContent()
         {
             try
             {
-                using var response = _client.GetAsync(_uri).GetAwaiter().GetResult();
+                using var client = new HttpClient(new SocketsHttpHandler { ConnectTimeout = timeout(ConnectTimeout) }) { Timeout = timeout(ReadTimeout) };
+                using var response = client.GetAsync(_uri).GetAwaiter().GetResult();
                 return response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             }
             catch (System.Exception e) when (e is HttpRequestException || e is System.Threading.Tasks.TaskCanceledException)

@@ -297,7 +297,8 @@ namespace Android.Telephony
 
     public enum PhoneState
     {
-        InService = 0
+        InService = 0,
+        OutOfService = 1
     }
 
     [Flags]
@@ -311,7 +312,7 @@ namespace Android.Telephony
 
     public class ServiceState : Java.Lang.Object
     {
-        public PhoneState State => PhoneState.InService;
+        public PhoneState State { get; set; } = PhoneState.InService;
     }
 
     public class SignalStrength : Java.Lang.Object

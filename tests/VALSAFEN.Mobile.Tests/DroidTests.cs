@@ -1,10 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Locations;
 using Android.OS;
+using Android.Telephony;
 using Android.Views;
 using Autofac;
 using Plugin.Settings;
@@ -16,9 +20,11 @@ using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Models.Notifications;
 using VALSAFEN.Mobile.Common.Server.Proxies;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
+using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Droid;
+using VALSAFEN.Mobile.Droid.Alert;
 using VALSAFEN.Mobile.Droid.Helpers;
 using VALSAFEN.Mobile.Droid.Receivers;
 using VALSAFEN.Mobile.Droid.Services;
@@ -116,6 +122,60 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Dialog_asked_for_before_the_last_one_showed_replaces_it()
+        {
+            var alerts = new DroidAlertTask();
+            await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+            {
+                alerts.ShowAlertDialog("First", "OK");
+                alerts.ShowAlertDialog("Second", "OK");
+            });
+            await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => { });
+            Assert.Equal("Second", ((AlertDialog)Dialog.Front).Message);
+
+            alerts.CloseDialog();
+
+            await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => { });
+            Assert.False(alerts.IsVisible);
+            Assert.NotEqual("First", (Dialog.Front as AlertDialog)?.Message);
+        }
+
+        [Fact]
+        public void Cellular_service_lost_and_regained_while_calling_is_on_tells_lost_then_reconnect()
+        {
+            _global = Global.Init(b =>
+            {
+                Global.StateMachineWithoutObservers(b);
+                b.RegisterType<ApplicationSettings>().As<IApplicationSettings>().SingleInstance();
+                b.RegisterInstance<INetworkStateListener>(NetworkStateListener.Instance);
+            });
+            Config.Application.IsCallingEnabled = true;
+            var listener = new DroidPhoneStateListener();
+
+            listener.OnServiceStateChanged(new ServiceState { State = PhoneState.OutOfService });
+            Assert.Equal(NetworkState.Lost, StateMachine.StateHolder.CurrentNetworkState);
+            listener.OnServiceStateChanged(new ServiceState { State = PhoneState.InService });
+            Assert.Equal(NetworkState.Reconnect, StateMachine.StateHolder.CurrentNetworkState);
+        }
+
+        [Fact]
+        public void Incoming_call_answered_and_hung_up_ends_no_outgoing_call()
+        {
+            _global = Global.Init(Global.StateMachineWithoutObservers);
+            var listener = new DroidPhoneStateListener();
+            var ended = 0;
+            // The phone is idle: a call an earlier listener heard is over.
+            listener.OnCallStateChanged(CallState.Idle, string.Empty);
+            listener.OutcomingCallEnded += (s, e) => ended++;
+
+            listener.OnCallStateChanged(CallState.Ringing, "+49 40 555 333");
+            listener.OnCallStateChanged(CallState.Offhook, "+49 40 555 333");
+            listener.OnCallStateChanged(CallState.Idle, "+49 40 555 333");
+
+            Assert.Equal(0, ended);
+        }
+
+        [Fact]
         public async Task Accepting_the_confirmation_notification_sends_the_answer()
         {
             var auth = Recorder.Create<IAuthService>();
@@ -158,6 +218,27 @@ namespace VALSAFEN.Mobile.Tests
             finally
             {
                 check.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task Connection_check_of_a_server_that_takes_the_connection_and_never_answers_finds_it_unreachable()
+        {
+            var stalled = new TcpListener(IPAddress.Loopback, 0);
+            stalled.Start();
+            var hosts = Path.GetTempFileName();
+            File.WriteAllText(hosts, $"http://127.0.0.1:{((IPEndPoint)stalled.LocalEndpoint).Port} www.google.com");
+            var before = Environment.GetEnvironmentVariable("ANDROID_HOSTS");
+            Environment.SetEnvironmentVariable("ANDROID_HOSTS", hosts);
+            try
+            {
+                Assert.False(await new ConnectionChecker().IsReachable(false).WaitAsync(Global.Wait));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ANDROID_HOSTS", before);
+                stalled.Stop();
+                File.Delete(hosts);
             }
         }
 

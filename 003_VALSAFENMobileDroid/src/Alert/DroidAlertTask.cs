@@ -54,11 +54,12 @@ namespace VALSAFEN.Mobile.Droid.Alert
 
 		public override void CloseDialog()
 		{
-			if (_currentDialog == null)
-				return;
-
+			// The field is read on the UI thread, after the creation callbacks queued before this one.
 			invokeOnUi(() =>
 			{
+				if (_currentDialog == null)
+					return;
+
 				try
 				{
 					// Dismiss can throw if the activity is already gone, so the error is logged
@@ -80,8 +81,7 @@ namespace VALSAFEN.Mobile.Droid.Alert
 
 			invokeOnUi(() =>
 			{
-				// The dialog is created inside the UI callback, so _currentDialog stays null or
-				// old until the main thread runs it.
+				// The dialog is created inside the UI callback, after the close queued just before.
 				_currentDialog = builder.Create();
 				_currentDialog.Show();
 			});

@@ -88,14 +88,14 @@ namespace VALSAFEN.Mobile.Droid.Receivers
     {
       if (Config.Application.IsCallingEnabled && Ioc.Resolve<INetworkStateListener>() is { } networkService)
       {
-        // Note the mapping: entering service reports Lost and leaving it reports Reconnect.
+        // Entering service reports Reconnect and leaving it reports Lost.
         if (serviceState.State == PhoneState.InService && _prevPhoneState != PhoneState.InService)
         {
-          networkService.NetworkStateChanged(NetworkState.Lost);
+          networkService.NetworkStateChanged(NetworkState.Reconnect);
         }
         else if (serviceState.State != PhoneState.InService && _prevPhoneState == PhoneState.InService)
         {
-          networkService.NetworkStateChanged(NetworkState.Reconnect);
+          networkService.NetworkStateChanged(NetworkState.Lost);
         }
         // Updated only while calling is enabled and a listener resolves, so the previous state can
         // be stale when checks resume.
@@ -129,12 +129,12 @@ namespace VALSAFEN.Mobile.Droid.Receivers
       _callStates.Enqueue(state);
 
       // Idle then Offhook is taken as an outgoing call, since an incoming call passes through
-      // Ringing first; only the last two states are compared.
+      // Ringing first; only the last two states are compared, and only an outgoing call ends one.
       if (checkPattern(_outcomingCallStartedPattern))
       {
         onOutcomingCallStarted();
       }
-      else if (checkPattern(_outcomingCallEndedPattern))
+      else if (_outcomingCall && checkPattern(_outcomingCallEndedPattern))
       {
         onOutcomingCallEnded();
       }
