@@ -70,10 +70,17 @@ namespace VALSAFEN.Mobile.Common.UI
             // Runs off the UI thread after MainPage is chosen. The account status check finishes
             // before the profile check starts.
             Task.Run(async () => {
-                await Ioc.Resolve<IAccountDeleteManager>().CheckStatus(true);
+                try
+                {
+                    await Ioc.Resolve<IAccountDeleteManager>().CheckStatus(true);
+                }
+                catch (Exception e)
+                {
+                    Lo.Error(_Tag, e, "CheckStatus");
+                }
 
                 await checkUserProfile();
-            });
+            }).ContinueWith(t => Lo.Error(_Tag, t.Exception, "checkUserProfile"), TaskContinuationOptions.OnlyOnFaulted);
         }
         
         /// <summary>
@@ -605,7 +612,7 @@ namespace VALSAFEN.Mobile.Common.UI
                     new Setter
                     {
                         Property = View.HorizontalOptionsProperty,
-                        Value = LayoutAlignment.Center
+                        Value = LayoutOptions.Center
                     },
                     new Setter
                     {
@@ -637,7 +644,7 @@ namespace VALSAFEN.Mobile.Common.UI
                     new Setter
                     {
                         Property = View.HorizontalOptionsProperty,
-                        Value = Xamarin.Forms.TextAlignment.Center
+                        Value = LayoutOptions.Center
                     },
                     new Setter
                     {

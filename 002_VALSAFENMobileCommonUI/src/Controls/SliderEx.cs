@@ -58,7 +58,8 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
 
                     return min;
                 },
-                validateValue: (obj, min) => (double)min < ((SliderEx)obj).Maximum);
+                validateValue: (obj, min) => (double)min < ((SliderEx)obj).Maximum,
+                propertyChanged: rangeChanged);
 
         public static readonly BindableProperty MaximumProperty =
             BindableProperty.Create(nameof(Maximum), typeof(double), typeof(SliderEx), 100.0,
@@ -71,7 +72,8 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
 
                     return max;
                 },
-                validateValue: (obj, max) => (double)max > ((SliderEx)obj).Minimum);
+                validateValue: (obj, max) => (double)max > ((SliderEx)obj).Minimum,
+                propertyChanged: rangeChanged);
 
         public static readonly BindableProperty StepValueProperty =
             BindableProperty.Create(nameof(StepValue), typeof(double), typeof(SliderEx), 1.0,
@@ -97,6 +99,12 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         public static readonly BindableProperty OutputProperty =
             BindableProperty.Create<SliderEx, string>(x => x.Output, string.Empty, BindingMode.TwoWay);
 
+        static void rangeChanged(BindableObject obj, object oldValue, object newValue)
+        {
+            var slider = (SliderEx)obj;
+            slider.Output = SliderOutputHelper.SliderOutputText(slider._outputs, slider.Maximum, slider.Minimum, slider.Value);
+        }
+
         double Coerce(double value, double min, double max)
         {
             return Math.Max(min, Math.Min(value, max));
@@ -113,8 +121,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         }
         void sliderValueChanged(object sender, ValueChangedEventArgs e)
         {
-			// Output is only refreshed when Value changes, so changing the range alone leaves the
-			// text as it was.
+			// A new range alone refreshes Output in rangeChanged.
 			Output = SliderOutputHelper.SliderOutputText(_outputs, Maximum, Minimum, Value);
 
             OnSliderValueChanged();

@@ -80,7 +80,8 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 			{
 				Device.BeginInvokeOnMainThread(() =>
 				{
-					SelectedItem = _alarmView;
+					if (Children.Contains(_alarmView))
+						SelectedItem = _alarmView;
 					avm.ShowAlarmDetails(alarmId);
 				});
 			}
@@ -142,8 +143,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
                 await homeViewModel.Navigation.PopToRootAsync(true).ConfigureAwait(true);
             }
             
-            // If the alarms tab is hidden, the page is not among the children when it is selected.
-            CurrentPage = _alarmView;
+            // While the alarms tab is hidden the page is not among the children, and the tab stays.
+            if (Children.Contains(_alarmView))
+            {
+                CurrentPage = _alarmView;
+            }
         }
 
         /// <summary>

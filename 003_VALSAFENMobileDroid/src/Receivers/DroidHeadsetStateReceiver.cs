@@ -97,9 +97,10 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                         isConnected = true;
                         break;
                 }
+
+                // Only a plug or unplug tells the wired state; a Bluetooth headset goes below.
+                OnHeadsetStateChanged?.Invoke(this, isConnected);
             }
-            
-            OnHeadsetStateChanged?.Invoke(this, isConnected);
 
             Lo.Error("SCO1", $"OnReceive 1");
             if (intent.Action == BluetoothHeadset.ActionConnectionStateChanged)

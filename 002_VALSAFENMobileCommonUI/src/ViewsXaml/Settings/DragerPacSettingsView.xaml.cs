@@ -102,8 +102,9 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 
             if (tappedDevice.IsSelected)
             {
-                // Handlers are added on every successful tap, so tapping the same device again
-                // subscribes onBusyStarted and onBusyStopped a second time.
+                // Removed first, so tapping the same device again does not subscribe them twice.
+                tappedDevice.PairingStart -= onBusyStarted;
+                tappedDevice.PairingStop -= onBusyStopped;
                 tappedDevice.PairingStart += onBusyStarted;
                 tappedDevice.PairingStop += onBusyStopped;
             }
