@@ -117,7 +117,7 @@ namespace VALSAFEN.Mobile.Common
 
         private async void callingStateOnOutcomingCallEnded(object sender, EventArgs eventArgs)
         {
-            // Reset so that only Stop pressed during this prompt cancels the next call.
+            // Reset so that only a Stop during this prompt cancels the next call.
             _isCallCanceled = false;
 
             // If no start event arrived, _callingStarted is the default DateTime. The duration is
@@ -146,7 +146,7 @@ namespace VALSAFEN.Mobile.Common
                     await waitBeforCall(5, dialog);
                 }
 
-                // Set by OnStop while the prompt was showing.
+                // Set by Stop (the prompt's button or the alarm's end) while the prompt was showing.
                 if (!_isCallCanceled)
                 {
                     Device.BeginInvokeOnMainThread(() =>
@@ -196,7 +196,7 @@ namespace VALSAFEN.Mobile.Common
 
         /// <summary>
         /// The alarm and the brightness restore run one second later in a continuation. The state
-        /// reset and handler removal happen at once.
+        /// reset and handler removal happen at once, and a prompt still showing places no next call.
         /// </summary>
         public void Stop()
         {
@@ -210,6 +210,7 @@ namespace VALSAFEN.Mobile.Common
             });
 
             IsRunning = false;
+            _isCallCanceled = true;
             _callingStarted = new DateTime();
             _callingState.OutcomingCallStarted -= callingStateOnOutcomingCallStarted;
             _callingState.OutcomingCallEnded -= callingStateOnOutcomingCallEnded;

@@ -143,6 +143,37 @@ namespace VALSAFEN.Mobile.Tests
             }
         }
 
+        [Fact]
+        public async Task Good_fix_after_the_window_of_the_position_sent_while_inactive_sends_nothing_before_the_interval()
+        {
+            var locationManager = (LocationManager)_context.GetSystemService(Context.LocationService);
+            locationManager.SetTestProviderLocation(LocationManager.GpsProvider, new Location(LocationManager.GpsProvider) { Latitude = 52.52, Longitude = 13.405, Accuracy = 200 });
+            var observer = Ioc.Resolve<IPermamentLocationTrackingObserver>();
+            // The 30-second window for a good fix, shortened for the test.
+            typeof(PermamentLocationTrackingObserver).GetField("_timeoutSec", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(observer, TimeSpan.FromSeconds(1));
+            var tracking = StateMachine.Manager.ChangeLocationTrackingStatus();
+            tracking.IsTrackingEnabled = true;
+            tracking.StartTracking();
+            StateMachine.Manager.ChangePermamentLocationTrackingState().To(PermamentLocationTracking.On);
+            StateMachine.Manager.ChangePackageModeState().To(PackageMode.Normal);
+            StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.Inactive);
+            int sent() => _app.Answered.Count(r => r == "POST /portal/api/events 200");
+            try
+            {
+                await Global.Until(() => sent() == 1);
+
+                locationManager.SetTestProviderLocation(LocationManager.GpsProvider, new Location(LocationManager.GpsProvider) { Latitude = 52.52, Longitude = 13.405, Accuracy = 5 });
+                await Task.Delay(TimeSpan.FromSeconds(2));
+                Assert.Equal(1, sent());
+            }
+            finally
+            {
+                observer.Stop();
+                tracking.IsTrackingEnabled = false;
+                tracking.StopTracking();
+            }
+        }
+
         /// <summary>
         /// iBeacon f7826da6-4fa2-4e98-8024-bc5b71e0893e, major 1, minor 2, with 87 % in its battery service data.
         /// </summary>
@@ -214,6 +245,33 @@ namespace VALSAFEN.Mobile.Tests
                 observer.Stop();
                 StateMachine.Manager.ChangeDragerState().To(DragerState.Off);
                 BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, null, 0);
+            }
+        }
+
+        [Fact]
+        public async Task Gas_alarm_the_server_did_not_take_is_sent_again_with_the_next_alarm_packet()
+        {
+            const string detector = "D8:00:00:00:00:03";
+            var gasAlarm = new byte[] { 0x05, 0xFF, 0x57, 0x01, 0x02, 90 };
+            Config.Application.DragerAddress = detector;
+            var dragerService = Recorder.Create<IDragerService>(false);
+            Ioc.Update(c => c.Register<IDragerService>(dragerService));
+            var observer = Ioc.Resolve<IDragerObserver>();
+            observer.Run();
+            try
+            {
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, gasAlarm, -55);
+                await Global.Until(() => Recorder.Calls(dragerService).Any());
+
+                ((Recorder)(object)dragerService).Answer = true;
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, gasAlarm, -56);
+                await Global.Until(() => StateMachine.Manager.ChangeDragerEventState().IsAlarmDetected);
+            }
+            finally
+            {
+                observer.Stop();
+                BluetoothAdapter.DefaultAdapter.SetDeviceInRange(detector, null, 0);
+                await StateMachine.Manager.ChangeDragerEventState().Stop(new DragerDevice { Address = detector });
             }
         }
 

@@ -119,6 +119,39 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public async Task Alarm_raised_again_within_a_second_of_the_last_one_ending_keeps_the_gps_on()
+        {
+            Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+            Assert.True(await StateMachine.Manager.ChangeEmergencyState().CancelEvent());
+            Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+            try
+            {
+                // The GPS of the ended alarm stops a second after its end, unless an alarm runs again.
+                await Task.Delay(TimeSpan.FromSeconds(1.5));
+                Assert.Equal(LocationTracking.On, StateMachine.StateHolder.CurrentLocationTracking);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public void Function_test_reminder_ends_when_the_application_mode_observer_stops()
+        {
+            const int reminderNotificationId = 78;
+            var shade = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+            var observer = Ioc.Resolve<IApplicationModeObserver>();
+            observer.Run();
+            StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.FTPending);
+            Assert.Contains(shade.GetActiveNotifications(), n => n.Id == reminderNotificationId);
+
+            observer.Stop();
+
+            Assert.DoesNotContain(shade.GetActiveNotifications(), n => n.Id == reminderNotificationId);
+        }
+
+        [Fact]
         public async Task Status_observer_sends_its_check_to_the_server_once_the_package_is_connected()
         {
             Config.Application.PackageModeUpdateIntervalSeconds = 1;

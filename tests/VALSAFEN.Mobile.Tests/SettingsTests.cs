@@ -404,6 +404,22 @@ namespace VALSAFEN.Mobile.Tests
             viewModel.OnViewDisappearing();
         }
 
+        [Fact]
+        public async Task Drager_screen_once_left_is_no_longer_refreshed_by_a_detector_alarm()
+        {
+            var viewModel = Ioc.Resolve<DragerPacSettingsViewModel>();
+            var refreshed = 0;
+            viewModel.PropertyChanged += (s, e) => refreshed += e.PropertyName == nameof(DragerViewModel.IsViewEnabled) ? 1 : 0;
+            viewModel.OnViewAppearing();
+            viewModel.OnViewDisappearing();
+
+            var detector = new DragerDevice { Address = "D8:00:00:00:00:04", State = DragerEventType.STATUS_ALARM_GAS };
+            Assert.True(await StateMachine.Manager.ChangeDragerEventState().Start(detector));
+            await StateMachine.Manager.ChangeDragerEventState().Stop(detector);
+
+            Assert.Equal(0, refreshed);
+        }
+
         /// <summary>
         /// Notes the activities the phone creates.
         /// </summary>

@@ -176,13 +176,14 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
-        public async Task Calling_switched_on_asks_for_its_permissions_so_that_an_alarm_calls_the_first_contact()
+        public async Task Calling_switched_on_asks_for_its_permissions_so_that_an_alarm_calls_the_first_contact_and_once_ended_not_the_next()
         {
             await _app.RegisterUser();
             await start();
             var sound = Ioc.Resolve<SoundSettingsViewModel>();
             sound.OnViewAppearing();
             sound.Contacts[0].PhoneNumber = "+49 40 555 123";
+            sound.Contacts[1].PhoneNumber = "+49 40 555 456";
 
             sound.IsCallingEnabled = true;
             await Global.Until(() => Ioc.Resolve<IPermissionService>().CheckPermissions(Android.Manifest.Permission.CallPhone, Android.Manifest.Permission.ReadPhoneState));
@@ -191,6 +192,13 @@ namespace VALSAFEN.Mobile.Tests
             try
             {
                 await Global.Until(() => StateMachine.StateHolder.CurrentCallingState == CallingState.InCalling);
+
+                // The first call ends; the alarm ends while the prompt before the next call shows (5 seconds).
+                ((Android.Telephony.TelephonyManager)Android.App.Application.Context.GetSystemService(Context.TelephonyService)).EndCall();
+                await Global.Until(() => (Dialog.Front as AlertDialog)?.Title == VALSAFEN.Mobile.Common.Properties.Resources.CallingTitle);
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+                await Task.Delay(TimeSpan.FromSeconds(6));
+                Assert.Equal(CallingState.NotCalling, StateMachine.StateHolder.CurrentCallingState);
             }
             finally
             {

@@ -40,12 +40,22 @@ namespace VALSAFEN.Mobile.Common.Observers
             // Removing before adding keeps a repeated Run from registering the listener twice.
             StateMachine.Manager.RemoveListener(StateKind.ApplicationMode, applicationModeChanged);
             StateMachine.Manager.AddListener(StateKind.ApplicationMode, applicationModeChanged);
+
+            // While the mode is FTPending the reminder runs, so one that Stop ended starts again.
+            if (StateMachine.StateHolder.CurrentApplicationMode == ApplicationMode.FTPending && _ftRequireCancellationTokenSource == null)
+            {
+                runFunctionTestRequireNotification();
+            }
         }
 
+        /// <summary>
+        /// Ends the reminder with the listener that would have ended it.
+        /// </summary>
         public void Stop()
         {
             _applicationModeCheckHandler.StopCkecking();
             StateMachine.Manager.RemoveListener(StateKind.ApplicationMode, applicationModeChanged);
+            stopFunctionTestRequireNotification();
         }
 
         private void applicationModeChanged()

@@ -142,11 +142,13 @@ namespace VALSAFEN.Mobile.Common.Observers
                 signalResume();
 
                 // OK and STATUS_NOT_COMPLIANT count as no alarm; any other state starts one
-                // event, and _alarmDetected keeps repeated alarm packets from starting more.
+                // event, and _alarmDetected keeps repeated alarm packets from starting more. An
+                // event that could not be started lets the next alarm packet try again.
                 if (!_alarmDetected && device.State != DragerEventType.OK && device.State != DragerEventType.STATUS_NOT_COMPLIANT)
                 {
                     _alarmDetected = true;
                     _isAlarmStarted = await StateMachine.Manager.ChangeDragerEventState().Start(device);
+                    _alarmDetected = _isAlarmStarted;
                 }
                 else if (_alarmDetected && _isAlarmStarted)
                 {

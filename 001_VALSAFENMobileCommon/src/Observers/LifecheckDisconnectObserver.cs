@@ -66,12 +66,11 @@ namespace VALSAFEN.Mobile.Common.Observers
             {
                 _ringtoneService.Vibration(VibrationPower.Default);
                 _ringtoneService.PlayLifecheckPreAlarmAudio();
+                // Set before the state change, so a Stop during the await cancels it.
+                _isDisconnectLifecheckRunning = true;
                 await StateMachine.Manager.ChangeLifecheckState()
                     .RunDisconnectLifecheck(TimeSpan.FromMinutes(Config.Application
                         .LifecheckOnDisconnectionInterval));
-                // Set only after the state change completes, so a Stop during the await does not
-                // cancel it.
-                _isDisconnectLifecheckRunning = true;
             }
         }
 

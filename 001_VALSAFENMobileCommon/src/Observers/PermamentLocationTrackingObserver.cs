@@ -119,6 +119,8 @@ namespace VALSAFEN.Mobile.Common.Observers
         private async void onWaitingLocationTimeout()
         {
             _timeoutTimerService.StopTimer();
+            // The window is over: a fix during the interval wait starts no timeout of its own.
+            _isTimeoutTimerServiceStartSet = false;
 
             TelegramLogger.Instance.SentMessage("PermamentLocation", "onWaitingLocationTimeout");
             await _trackingService.SendTrackingData(true);

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 using VALSAFEN.Mobile.Common.Configuration;
@@ -18,6 +19,8 @@ namespace VALSAFEN.Mobile.Common.Service
 {
 	public class TrackingService : EventService, ITrackingService, ITrackingDataProvider
 	{
+		private CancellationTokenSource _delayedStop;
+
 		public TrackingService(IEventProxy eventProxy, IBeaconDataProvider beaconDataProvider, ISoundPlayerBuilder soundPlayerBuilder, IDateTimeService dateTimeService, IApplicationStatusService applicationStatusService, IDialogService dialogService, ICallingObserver callingObserver, IEventRetryObserver eventRetryObserver, ITimerService repeatEventTimer, IGpsDataProvider gpsDataProvider, IPermissionService permissionService, IBatteryService batteryService, IWifiManager wifiManager)
 			: base(eventProxy, beaconDataProvider, applicationStatusService, soundPlayerBuilder, dateTimeService, dialogService, callingObserver, eventRetryObserver, repeatEventTimer, gpsDataProvider, permissionService, batteryService, wifiManager)
 		{
@@ -45,6 +48,7 @@ namespace VALSAFEN.Mobile.Common.Service
         /// </summary>
         public void StartInitialTracking()
         {
+            _delayedStop?.Cancel();
             if (Config.Application.IsGpsScanningEnabled)
             {
                 StateMachine.Manager.ChangeLocationTrackingStatus().StartTracking(true);
@@ -58,11 +62,12 @@ namespace VALSAFEN.Mobile.Common.Service
             if (Config.Application.IsGpsScanningEnabled)
             {
                 // Stopping GPS is delayed by one second and runs on a task continuation, while the
-                // beacon stop happens immediately.
-                System.Threading.Tasks.Task.Delay(1000).ContinueWith(t =>
+                // beacon stop happens immediately; a start within that second cancels it.
+                _delayedStop = new CancellationTokenSource();
+                System.Threading.Tasks.Task.Delay(1000, _delayedStop.Token).ContinueWith(t =>
                 {
                     StateMachine.Manager.ChangeLocationTrackingStatus().StopTracking(true);
-                });
+                }, TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 
             StateMachine.Manager.ChangeBeaconTrackingStatus().StopTracking(false);

@@ -47,9 +47,11 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             _dragerSettingObserver.OnDeviceFound += onDeviceFound;
             _dragerSettingObserver.Run();
 
-            StateMachine.Manager.AddListener(StateKind.DragerAlarmStarted, () => NotifyPropertyChanged(() => IsViewEnabled));
-            StateMachine.Manager.AddListener(StateKind.DragerAlarmStopped, () => NotifyPropertyChanged(() => IsViewEnabled));
+            StateMachine.Manager.AddListener(StateKind.DragerAlarmStarted, alarmStateChanged);
+            StateMachine.Manager.AddListener(StateKind.DragerAlarmStopped, alarmStateChanged);
         }
+
+        private void alarmStateChanged() => NotifyPropertyChanged(() => IsViewEnabled);
 
         private void onDeviceFound(object sender, DragerDevice e)
         {
@@ -101,10 +103,8 @@ namespace VALSAFEN.Mobile.Common.ViewModels
             _dragerSettingObserver.Stop();
             _dragerSettingObserver.OnDeviceFound -= onDeviceFound;
 
-            // The lambda here is a new delegate instance, not the one added in OnViewAppearing, so
-            // whether this removes anything depends on how the manager compares listeners.
-            StateMachine.Manager.RemoveListener(StateKind.DragerAlarmStarted, () => NotifyPropertyChanged(() => IsViewEnabled));
-            StateMachine.Manager.RemoveListener(StateKind.DragerAlarmStopped, () => NotifyPropertyChanged(() => IsViewEnabled));
+            StateMachine.Manager.RemoveListener(StateKind.DragerAlarmStarted, alarmStateChanged);
+            StateMachine.Manager.RemoveListener(StateKind.DragerAlarmStopped, alarmStateChanged);
         }
 
         public DragerDeviceViewModel SelectedDragerDevice
