@@ -18,5 +18,20 @@ namespace VALSAFEN.Mobile.Tests
             Assert.Equal("/v1/a%20b", serializer.Serialize(new List<string> { "v1", "a b" }));
             Assert.Equal(string.Empty, serializer.Serialize((IDictionary<string, string>)null));
         }
+
+        [Fact]
+        public void Object_gives_its_public_instance_properties_with_escaped_values()
+        {
+            Assert.Equal("?Name=a%20%26%20b%3Dc", new HttpParamsSerializer().Serialize(new Query()));
+        }
+
+        private class Query
+        {
+            public static string Shared { get; set; } = "s";
+
+            public string Name { get; set; } = "a & b=c";
+
+            private string Hidden { get; set; } = "h";
+        }
     }
 }

@@ -3,8 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.OS;
 using Autofac;
@@ -149,6 +151,38 @@ namespace VALSAFEN.Mobile.Tests
             observer.Stop();
 
             Assert.DoesNotContain(shade.GetActiveNotifications(), n => n.Id == reminderNotificationId);
+        }
+
+        [Fact]
+        public async Task Telegram_chat_list_takes_supergroups_and_skips_updates_without_a_message()
+        {
+            var client = typeof(TelegramLogger).GetField("_client", BindingFlags.NonPublic | BindingFlags.Instance);
+            var original = client.GetValue(TelegramLogger.Instance);
+            // The bot's updates: an edited message, then a message of a supergroup.
+            client.SetValue(TelegramLogger.Instance, new HttpClient(new Answer("{\"ok\":true,\"result\":[{\"update_id\":1,\"edited_message\":{}}," +
+                "{\"update_id\":2,\"message\":{\"message_id\":3,\"from\":{\"id\":6123456789},\"chat\":{\"id\":-1001234567890,\"title\":\"Night shift\",\"type\":\"supergroup\"}}}]}"))
+            {
+                BaseAddress = new Uri("http://bot.invalid/")
+            });
+            try
+            {
+                Assert.True(await TelegramLogger.Instance.UpdateChatList());
+                Assert.Equal(new[] { "-1001234567890" }, Config.Application.ChatLoggers["Night shift"]);
+            }
+            finally
+            {
+                client.SetValue(TelegramLogger.Instance, original);
+            }
+        }
+
+        private class Answer : HttpMessageHandler
+        {
+            private readonly string _json;
+
+            public Answer(string json) => _json = json;
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage { Content = new StringContent(_json) });
         }
 
         [Fact]

@@ -27,8 +27,10 @@ namespace VALSAFEN.Mobile.Common.Service
         string _baseUrl = "https://api.telegram.org/bot";
         Dictionary<string, List<string>> _chats = new Dictionary<string, List<string>>();
 
+        /// <summary>
+        /// Held by a send and by a refresh, as both use the chat map.
+        /// </summary>
         SemaphoreSlim _sendSemaphoreSlim = new SemaphoreSlim(1);
-        SemaphoreSlim _updateSemaphoreSlim = new SemaphoreSlim(1);
 
         string _unhandledChatId = "<UNHANDLED_CHAT_ID>";
         string _debugChatId = "<DEBUG_CHAT_ID>";
@@ -50,13 +52,13 @@ namespace VALSAFEN.Mobile.Common.Service
         public static TelegramLogger Instance => _instance.Value;
 
         /// <summary>
-        /// Only one refresh runs at a time. Chats the bot has seen are merged into the title map,
-        /// and untitled chats such as private ones are skipped. Any exception, including a null
+        /// Only one refresh or send runs at a time. Chats the bot has seen are merged into the title
+        /// map, and untitled chats such as private ones are skipped. Any exception, including a null
         /// response, returns false.
         /// </summary>
         public async Task<bool> UpdateChatList()
         {
-            await _updateSemaphoreSlim.WaitAsync();
+            await _sendSemaphoreSlim.WaitAsync();
 
             try
             {
@@ -69,7 +71,8 @@ namespace VALSAFEN.Mobile.Common.Service
                 {
                     foreach (Result res in x.result)
                     {
-                        string chatTitle = res.message.chat.title;
+                        // An update without a message (an edited message, a channel post) names no chat.
+                        string chatTitle = res.message?.chat.title;
 
                         if (!string.IsNullOrEmpty(chatTitle))
                         {
@@ -94,13 +97,13 @@ namespace VALSAFEN.Mobile.Common.Service
                     }
                 }
                 // The semaphore is released on both the success and exception paths, otherwise
-                // later refreshes would wait forever.
-                _updateSemaphoreSlim.Release();
+                // later refreshes and sends would wait forever.
+                _sendSemaphoreSlim.Release();
                 return x.ok;
             }
             catch (Exception)
             {
-                _updateSemaphoreSlim.Release();
+                _sendSemaphoreSlim.Release();
                 return false;
             }
         }
@@ -214,7 +217,7 @@ namespace VALSAFEN.Mobile.Common.Service
         /// </summary>
         private class From
         {
-            public int id { get; set; }
+            public long id { get; set; }
             public bool is_bot { get; set; }
             public string first_name { get; set; }
             public string last_name { get; set; }
@@ -223,7 +226,8 @@ namespace VALSAFEN.Mobile.Common.Service
 
         private class Chat
         {
-            public int id { get; set; }
+            // A supergroup's id, e.g. -1001234567890, does not fit in 32 bits.
+            public long id { get; set; }
             public string title { get; set; }
             public string type { get; set; }
             public bool all_members_are_administrators { get; set; }

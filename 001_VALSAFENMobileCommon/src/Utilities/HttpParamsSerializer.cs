@@ -70,14 +70,14 @@ namespace VALSAFEN.Mobile.Common.Utilities
         private static string serializeClass(object obj)
         {
             var properties = obj.GetType().GetRuntimeProperties()
-                .Where(pi => !pi.GetMethod.IsStatic | pi.GetMethod.IsPublic);
+                .Where(pi => !pi.GetMethod.IsStatic && pi.GetMethod.IsPublic);
             var sb = new StringBuilder();
 
             sb.Append("?");
 
             foreach (var propertyInfo in properties)
             {
-                sb.AppendFormat("{0}={1}&", propertyInfo.Name, propertyInfo.GetValue(obj, new object[0]));
+                sb.AppendFormat("{0}={1}&", propertyInfo.Name, Uri.EscapeDataString(Convert.ToString(propertyInfo.GetValue(obj, new object[0]))));
             }
 
             // remove trailing '&'

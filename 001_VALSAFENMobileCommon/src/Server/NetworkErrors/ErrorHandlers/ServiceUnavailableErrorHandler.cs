@@ -17,7 +17,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
 
     private const HttpStatusCode HttpServiceUnavailable = HttpStatusCode.ServiceUnavailable;
 
-    public override NetworkError Error => NetworkError.Forbidden;
+    public override NetworkError Error => NetworkError.NoServerConnection;
 
     public override bool CanHandle(HttpRequestException exception)
     {

@@ -21,8 +21,6 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
       {
         if (exception.Response.StatusCode == HttpStatusCode.Unauthorized)
           return true;
-        if (exception.Response.StatusCode == HttpStatusCode.InternalServerError)
-          return true;
       }
 
       // Falls back to the status code of a wrapped WebException's response.
