@@ -3,8 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.OS;
 using Autofac;
@@ -116,6 +118,71 @@ namespace VALSAFEN.Mobile.Tests
             Assert.True(DateTime.UtcNow - confirmedAt > TimeSpan.FromSeconds(5));
             Assert.Equal(nameof(EventKind.Lifecheck), (await Ioc.Resolve<IAlarmProxy>().GetAlarms()).Single().Description);
             Assert.True(await lifecheck.CancelEvent());
+        }
+
+        [Fact]
+        public async Task Alarm_raised_again_within_a_second_of_the_last_one_ending_keeps_the_gps_on()
+        {
+            Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+            Assert.True(await StateMachine.Manager.ChangeEmergencyState().CancelEvent());
+            Assert.Equal(EmergencyState.Alarm, await StateMachine.Manager.ChangeEmergencyState().RunEmergency());
+            try
+            {
+                // The GPS of the ended alarm stops a second after its end, unless an alarm runs again.
+                await Task.Delay(TimeSpan.FromSeconds(1.5));
+                Assert.Equal(LocationTracking.On, StateMachine.StateHolder.CurrentLocationTracking);
+            }
+            finally
+            {
+                await StateMachine.Manager.ChangeEmergencyState().CancelEvent();
+            }
+        }
+
+        [Fact]
+        public void Function_test_reminder_ends_when_the_application_mode_observer_stops()
+        {
+            const int reminderNotificationId = 78;
+            var shade = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+            var observer = Ioc.Resolve<IApplicationModeObserver>();
+            observer.Run();
+            StateMachine.Manager.ChangeApplicationModeState().To(ApplicationMode.FTPending);
+            Assert.Contains(shade.GetActiveNotifications(), n => n.Id == reminderNotificationId);
+
+            observer.Stop();
+
+            Assert.DoesNotContain(shade.GetActiveNotifications(), n => n.Id == reminderNotificationId);
+        }
+
+        [Fact]
+        public async Task Telegram_chat_list_takes_supergroups_and_skips_updates_without_a_message()
+        {
+            var client = typeof(TelegramLogger).GetField("_client", BindingFlags.NonPublic | BindingFlags.Instance);
+            var original = client.GetValue(TelegramLogger.Instance);
+            // The bot's updates: an edited message, then a message of a supergroup.
+            client.SetValue(TelegramLogger.Instance, new HttpClient(new Answer("{\"ok\":true,\"result\":[{\"update_id\":1,\"edited_message\":{}}," +
+                "{\"update_id\":2,\"message\":{\"message_id\":3,\"from\":{\"id\":6123456789},\"chat\":{\"id\":-1001234567890,\"title\":\"Night shift\",\"type\":\"supergroup\"}}}]}"))
+            {
+                BaseAddress = new Uri("http://bot.invalid/")
+            });
+            try
+            {
+                Assert.True(await TelegramLogger.Instance.UpdateChatList());
+                Assert.Equal(new[] { "-1001234567890" }, Config.Application.ChatLoggers["Night shift"]);
+            }
+            finally
+            {
+                client.SetValue(TelegramLogger.Instance, original);
+            }
+        }
+
+        private class Answer : HttpMessageHandler
+        {
+            private readonly string _json;
+
+            public Answer(string json) => _json = json;
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage { Content = new StringContent(_json) });
         }
 
         [Fact]
