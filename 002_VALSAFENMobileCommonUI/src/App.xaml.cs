@@ -135,9 +135,18 @@ namespace VALSAFEN.Mobile.Common.UI
 
                 Task.Run(async () =>
                 {
-                    bool r = await _authService.IsUserRegistered(true);
+                    try
+                    {
+                        bool r = await _authService.IsUserRegistered(true);
 
-                    tcs.SetResult(r);
+                        tcs.SetResult(r);
+                    }
+                    catch (Exception)
+                    {
+                        // A check that fails (e.g. an answer that is no resolver's) counts as not
+                        // registered, so the introduction shows.
+                        tcs.SetResult(false);
+                    }
                 });
 
                 // The registration check runs on a thread-pool thread, and this line blocks the
@@ -725,7 +734,7 @@ namespace VALSAFEN.Mobile.Common.UI
 
         public void ShowAlarmDetails(int alarmId)
         {
-            _menu.MoveToAlarmPage();
+            _menu?.MoveToAlarmPage();
         }
 
         /// <summary>
@@ -827,16 +836,21 @@ namespace VALSAFEN.Mobile.Common.UI
                     Ioc.Resolve<ISettingsProxy>().LoadSettings();
                 }
 
-                // Opens the profile page only when there is no server URL and both name fields are
-                // empty.
-                if (string.IsNullOrEmpty(Config.Account.ServerBaseUrl) &&
+                // Opens the profile page, on the main thread, only over the main screens (the
+                // introduction leaves RootPage unset), when there is no server URL and both name
+                // fields are empty.
+                if (RootPage != null &&
+                    string.IsNullOrEmpty(Config.Account.ServerBaseUrl) &&
                     string.IsNullOrEmpty(Config.Account.UserProfile.FirstName) &&
                     string.IsNullOrEmpty(Config.Account.UserProfile.LastName) &&
                     (Config.Account.UserProfile.LastName.IsEmpty() ||
                     Config.Account.UserProfile.PhoneNumber.IsEmpty()))
                 {
-                    Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(RootPage.Detail.ToolbarItems);
-                    NavigationHelper.GetNavigation.NavigateTo<ProfileViewModel>(true);
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        Ioc.Resolve<IStatusBarService>().UpdateToolbarItems(RootPage.Detail.ToolbarItems);
+                        NavigationHelper.GetNavigation.NavigateTo<ProfileViewModel>(true);
+                    });
                 }
             }
             else

@@ -7,6 +7,8 @@ using Android.App;
 using Android.Content;
 using Android.Bluetooth;
 using Android.Views;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Plugin.Settings.Abstractions;
 using VALSAFEN.Domain.Resolver.Dtos;
 using VALSAFEN.Mobile.Common.Enums;
@@ -61,12 +63,33 @@ namespace VALSAFEN.Mobile.Tests
         [Fact]
         public async Task Without_a_server_url_the_introduction_shows_the_sign_up_form()
         {
+            var profileChecked = false;
+            Config.Account.UserProfile.UserProfileUpdated += (s, e) => profileChecked = true;
             var app = await start();
 
             var intro = Assert.IsType<StartupView>(((NavigationPage)app.MainPage).CurrentPage);
             var viewModel = Assert.IsType<StartupViewModel>(intro.BindingContext);
             await Global.Until(() => viewModel.IsUserFormVisible);
             Assert.Equal(ApplicationMode.Inactive, StateMachine.StateHolder.CurrentApplicationMode);
+            // The profile check at the start ends, over the introduction too.
+            await Global.Until(() => profileChecked);
+        }
+
+        [Fact]
+        public async Task Resolver_answered_by_a_wifi_login_page_leaves_the_start_on_the_introduction()
+        {
+            // A Wi-Fi's login page answers every address.
+            await using var loginPage = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            loginPage.MapGet("/{**path}", () => Results.Content("<html>Log in to the Wi-Fi</html>", "text/html"));
+            await loginPage.StartAsync();
+            _app.ResolverBaseUrl = loginPage.Urls.First() + "/";
+
+            var app = Task.Run(() => new App());
+
+            Assert.True(app.Wait(Global.Wait), "the start hangs");
+            var intro = Assert.IsType<StartupView>(((NavigationPage)app.Result.MainPage).CurrentPage);
+            intro.SendAppearing();
+            await Global.Until(() => ((StartupViewModel)intro.BindingContext).IsUserFormVisible);
         }
 
         [Fact]

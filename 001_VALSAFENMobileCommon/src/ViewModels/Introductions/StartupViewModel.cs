@@ -18,14 +18,24 @@ namespace VALSAFEN.Mobile.Common.ViewModels.Introductions
         }
 
         /// <summary>
-        /// async void, so exceptions from IsUserRegistered are not returned to the caller.
-        /// Registered users go straight to the main content; everyone else gets the sign-up form.
+        /// async void, so a registration check that fails (e.g. an answer that is no resolver's)
+        /// counts as not registered here. Registered users go straight to the main content;
+        /// everyone else gets the sign-up form.
         /// </summary>
         public override async void OnViewAppearing()
         {
             base.OnViewAppearing();
 
-            if (await _authService.IsUserRegistered(true))
+            var isRegistered = false;
+            try
+            {
+                isRegistered = await _authService.IsUserRegistered(true);
+            }
+            catch (Exception)
+            {
+            }
+
+            if (isRegistered)
             {
                 navigateToMainContent();
             }
