@@ -171,6 +171,18 @@ namespace VALSAFEN.Mobile.Tests
         }
 
         [Fact]
+        public void Movement_slider_sets_how_much_movement_still_counts_as_lying_still_also_from_the_portals_zero()
+        {
+            Config.Application.MaxNoiseValue = 0;
+            Xamarin.Forms.Application.Current = new App();
+            var slider = ViewFactory.CreatePage<MandownSettingsViewModel, MandownSettingsView>().FindByName<NoiseSlider>("noiseSliderEx");
+
+            slider.Value = 4;
+
+            Assert.Equal(7, Config.Application.MaxNoiseValue);
+        }
+
+        [Fact]
         public async Task Rest_position_screen_shows_where_the_phone_lies_and_calibrates_it_there_only_while_it_lies_still()
         {
             var sensors = (SensorManager)Application.Context.GetSystemService(Context.SensorService);

@@ -6,8 +6,10 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
 {
     public class NoiseSlider : SliderEx
     {
+        // The default is a value no binding brings (NaN), so the first bound value, 0 too, is a
+        // change that moves the slider.
         public static readonly BindableProperty InverseValueProperty =
-            BindableProperty.Create<NoiseSlider, double>(x => x.InverseValue, 0, BindingMode.OneWay, null,
+            BindableProperty.Create<NoiseSlider, double>(x => x.InverseValue, double.NaN, BindingMode.OneWay, null,
                 PropertyChanged);
 
         private bool _isInit;
