@@ -94,7 +94,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
             if (LongTapCommand != null)
             {
                 Utilities.Lo.Error("SP1","TouchDown");
-                _beepPlayer = _soundPlayerBuilder
+                var beepPlayer = _beepPlayer = _soundPlayerBuilder
                     .SetPlaySound(c => c.PlayBeepAudio())
                     .SetSoundSettings(true, true, false)
                     .Build();
@@ -104,10 +104,11 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
                     .Build();
 
                 // The beep is stopped only when the notification finishes, so beeps and
-                // notification can briefly overlap.
+                // notification can briefly overlap. It is this press's beep, not that of a press
+                // begun since.
                 notificationPlayer.OnAudioFinished += (sender, args) => 
                 {
-                    _beepPlayer.Stop();
+                    beepPlayer.Stop();
                 };
                 
                 if (withSound)

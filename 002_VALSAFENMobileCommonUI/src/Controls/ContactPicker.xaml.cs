@@ -122,6 +122,9 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
                 model.ContactChanged = (o, e) =>
                 {
                     var vModel = o as ContactItem;
+                    // An item replaced since by another one leaves this control alone.
+                    if (ctrl.ContactData != vModel)
+                        return;
                     // A non-blank Skype name selects Skype; blank or whitespace falls back to GSM.
                     var newIndex = String.IsNullOrWhiteSpace(vModel.Skype) ? (int)ContactType.GSMNumber : (int)ContactType.Skype;
                     if (ctrl.TypePicker.SelectedIndex != newIndex)
@@ -134,10 +137,11 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
                 else
                     ctrl.TypePicker.SelectedIndex = (int)ContactType.Skype;
 
-                // A new recognizer is added on every item change, so rebinding stacks recognizers
-                // on the button.
+                // The recognizer of the item bound before is replaced, so a tap runs this item's
+                // command only.
                 TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
                 tapGestureRecognizer.Command = model.ContactPickerCommand;
+                ctrl.PhoneContactButton.GestureRecognizers.Clear();
                 ctrl.PhoneContactButton.GestureRecognizers.Add(tapGestureRecognizer);
             }
         }

@@ -20,7 +20,8 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 					Command = ViewModel.OpenLogViewCommand
 				};
 
-				// Each binding context change adds another double-tap recognizer.
+				// A binding context change replaces the double-tap recognizer of the one before.
+				domaimUrlLabel.GestureRecognizers.Clear();
 				domaimUrlLabel.GestureRecognizers.Add(tapper);
 			};
 		}

@@ -15,10 +15,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
 			this.BindingContextChanged += (sender, e) =>
                                           {
-	                                          // Runs on every binding context change, and items
-	                                          // are appended without clearing, so a second context
-	                                          // repeats the options. A null context would throw
+	                                          // Runs on every binding context change, and the
+	                                          // items are cleared first, so a second context does
+	                                          // not repeat the options. A null context would throw
 	                                          // here.
+	                                          BeaconOrderPicker.PickerControl.Items.Clear ();
 	                                          ViewModel.OrderOptions.ForEach ( item =>
 	                                                                           {
 			                                                                           BeaconOrderPicker.PickerControl.Items.Add ( item.Key );

@@ -13,14 +13,15 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 		{
 			InitializeComponent ();
 
-			// Runs on every binding context change. Items are appended without clearing, so each
-			// new context adds the options again. A null context would throw on the first
+			// Runs on every binding context change. Items are cleared before they are added, so a
+			// new context does not add the options again. A null context would throw on the first
 			// ViewModel access.
 			this.BindingContextChanged += (sender, e) =>
                                           {
 	                                          // Each picker is filled from its option keys, then
 	                                          // its selected index is set. The index must come
 	                                          // after the items, or it points past an empty list.
+	                                          PackageModeOptionPicker.PickerControl.Items.Clear ();
 	                                          ViewModel.PackageModeOptions.ForEach ( item =>
 	                                                                                 {
 			                                                                                 PackageModeOptionPicker.PickerControl.Items.Add ( item.Key );
@@ -29,6 +30,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
 	                                          PackageModeOptionPicker.PickerControl.SelectedIndex = ViewModel.PackageModeOptionIndex;
 	                                          
+	                                          ConnectivityIntervalPicker.PickerControl.Items.Clear ();
 	                                          ViewModel.PackageModeIntervalOptions.ForEach ( item =>
 	                                                                                         {
 			                                                                                         ConnectivityIntervalPicker.PickerControl.Items.Add ( item.Key );
@@ -40,6 +42,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 	                                          // keep the two in the same order.
 	                                          ConnectivityIntervalPicker.PickerControl.SelectedIndex = ViewModel.PackageModeIntervalIndex;
 	                                          
+	                                          ConnectionLostIntervalPicker.PickerControl.Items.Clear ();
 	                                          ViewModel.ConnectionLostIntervalOptions.ForEach ( item =>
 	                                                                                            {
 			                                                                                            ConnectionLostIntervalPicker.PickerControl.Items.Add ( item.Key );
@@ -48,6 +51,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
 	                                          ConnectionLostIntervalPicker.PickerControl.SelectedIndex = ViewModel.ConnectionLostIntervalIndex;
 	                                          
+	                                          ActiveTimeoutIntervalPicker.PickerControl.Items.Clear ();
 	                                          ViewModel.ActiveTimeoutOptions.ForEach ( item =>
 	                                                                                   {
 			                                                                                   ActiveTimeoutIntervalPicker.PickerControl.Items.Add ( item.Key );

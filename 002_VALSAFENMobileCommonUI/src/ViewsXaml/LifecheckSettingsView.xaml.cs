@@ -13,6 +13,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
             BindingContextChanged += (sender, e) =>
             {
+                _labelPickerEx.PickerControl.Items.Clear();
                 ViewModel.LifecheckDurationOptions.ForEach(item =>
                 {
                     _labelPickerEx.PickerControl.Items.Add(item.Key);

@@ -16,6 +16,8 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
 
+        EventHandler<bool> _onFaildToStartLifecheckStateChanged;
+
         public LifecheckView()
         {
             this.InitializeComponent();
@@ -27,8 +29,10 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
         private void LifecheckView_BindingContextChanged(object sender, EventArgs e)
         {
             OnPropertyChanged("CountdownTimeIndex");
+            // Hooked once: a view model bound again keeps a single handler.
+            this.ViewModel.OnFaildToStartLifecheckStateChanged -= _onFaildToStartLifecheckStateChanged;
             // True starts pulsing the hint label, false stops it.
-            this.ViewModel.OnFaildToStartLifecheckStateChanged += (o, arg) =>
+            this.ViewModel.OnFaildToStartLifecheckStateChanged += _onFaildToStartLifecheckStateChanged ??= (o, arg) =>
             {
                 if (arg)
                 {
@@ -37,6 +41,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
                     if (_cancellationTokenSource.IsCancellationRequested)
                     {
                         _cancellationTokenSource = new CancellationTokenSource();
+                    }
+                    // A pulse still running goes on alone: a second one would fight it.
+                    else if (_isStarted)
+                    {
+                        return;
                     }
                     scaleAnimation(_cancellationTokenSource.Token);
                 }

@@ -24,9 +24,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
 			BindingContextChanged += (sender, e) =>
 			{
+				labelPickerEx.PickerControl.Items.Clear();
 				ViewModel.LocationUpdateOptions.ForEach(item => labelPickerEx.PickerControl.Items.Add(item.Key));
 				labelPickerEx.PickerControl.SelectedIndex = ViewModel.LocationUpdateTimeIndex;
 
+				beaconModePicker.PickerControl.Items.Clear();
 				ViewModel.BeaconModeOptions.ForEach(item => beaconModePicker.PickerControl.Items.Add(item.Key));
 				beaconModePicker.PickerControl.SelectedIndex = ViewModel.BeaconModeOptionIndex;
 			};

@@ -30,9 +30,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
 			BindingContextChanged += (sender, e) =>
 			{
+				mandownIntervalPickerEx.PickerControl.Items.Clear();
 				ViewModel.MandownTimeoutOptions.ForEach(item => mandownIntervalPickerEx.PickerControl.Items.Add(item.Key));
 				mandownIntervalPickerEx.PickerControl.SelectedIndex = ViewModel.MandownTimeoutIndex;
 
+				preMandownIntervalPickerEx.PickerControl.Items.Clear();
 				ViewModel.PreMandownTimeoutOptions.ForEach(item => preMandownIntervalPickerEx.PickerControl.Items.Add(item.Key));
 				preMandownIntervalPickerEx.PickerControl.SelectedIndex = ViewModel.PreMandownTimeoutIndex;
 			};

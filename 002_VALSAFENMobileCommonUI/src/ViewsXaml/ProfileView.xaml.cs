@@ -22,12 +22,13 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
         {
             InitializeComponent();
             // Runs on every binding context change, so the picker items and tap recognizers are
-            // added again each time a new view model is set.
+            // replaced each time a new view model is set.
             BindingContextChanged += (sender,e) =>
             {
                 ProfileViewModel profileViewModel = this.ViewModel;
 
                 //Languages
+                this._pickerLanguage.PickerControl.Items.Clear();
                 foreach (KeyValuePair<String, String> item in this.ViewModel.Languages)
                 {
                     this._pickerLanguage.PickerControl.Items.Add(item.Key);
@@ -58,12 +59,14 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
                 };
 
                 //GroupSize
+                _labelGroupSize.GestureRecognizers.Clear();
                 _labelGroupSize.GestureRecognizers.Add(new TapGestureRecognizer
                 {
                     Command = this.ViewModel.ShowGroupSizePickerCommand
                 });
 
                 //GroupProfile.
+                _labelProfileId.GestureRecognizers.Clear();
                 _labelProfileId.GestureRecognizers.Add(new TapGestureRecognizer
                 {
                     Command = this.ViewModel.ShowGroupProfileCommand

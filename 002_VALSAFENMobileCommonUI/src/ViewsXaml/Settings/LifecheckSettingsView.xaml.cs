@@ -10,9 +10,10 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 		{
 			InitializeComponent();
 
-			// Runs on every context change and adds items again each time.
+			// Runs on every context change and fills the items anew each time.
 			BindingContextChanged += (sender, e) =>
 			{
+				_labelPickerEx.PickerControl.Items.Clear();
 				ViewModel.LifecheckDurationOptions.ForEach(item => _labelPickerEx.PickerControl.Items.Add(item.Key));
 				// Items are filled from code, so the index is set again afterwards; the XAML
 				// binding may apply before any items exist.

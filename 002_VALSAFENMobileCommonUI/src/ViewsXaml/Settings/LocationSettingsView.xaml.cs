@@ -21,15 +21,18 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 			this.InitializeComponent();
 			this.BindingContextChanged += (s, e) =>
 			{
-				// Items are appended without clearing, so each binding-context change adds the
+				// The items are cleared first, so a binding-context change does not add the
 				// options again after the existing ones.
+				this.labelPickerEx.PickerControl.Items.Clear();
 				this.ViewModel.LocationUpdateOptions.ForEach( item => this.labelPickerEx.PickerControl.Items.Add( item.Key ));
 				// The index refers to the list just filled, so it must be set after the items are
 				// added.
 				this.labelPickerEx.PickerControl.SelectedIndex = this.ViewModel.LocationUpdateTimeIndex;
+				this.beaconModePicker.PickerControl.Items.Clear();
 				this.ViewModel.BeaconModeOptions.ForEach( item => this.beaconModePicker.PickerControl.Items.Add( item.Key ));
 				this.beaconModePicker.PickerControl.SelectedIndex = this.ViewModel.BeaconModeOptionIndex;
-				// A handler is added on every binding-context change and none is removed.
+				// Hooked once: a view model bound again keeps a single handler.
+				this.ViewModel.OnRedraw -= this.ViewModelOnOnRedraw;
 				this.ViewModel.OnRedraw += this.ViewModelOnOnRedraw;
 			};
 		}
