@@ -330,6 +330,7 @@ namespace VALSAFEN.Mobile.Tests
 
             picker.SelectedSound = picker.Sounds.Last();
             picker.OnViewDisappearing();
+            await Global.Until(() => _app.Answered.Contains(_SettingsSent));
             viewModel.OnViewAppearing();
             viewModel.IsAlarmChangedToneEnabled = false;
             viewModel.OnViewDisappearing();
