@@ -23,13 +23,13 @@ namespace VALSAFEN.Mobile.Common
             // of its actions.
             if (!Resolver.IsSet)
             {
-                var builder1 = new ContainerBuilder();
+                var builder = new ContainerBuilder();
                 if (registrationActions != null)
                 {
-                    registrationActions(builder1);
+                    registrationActions(builder);
                 }
 
-                var autofacContainer = builder1.Build();
+                var autofacContainer = builder.Build();
 
                 var container = new AutofacContainer(autofacContainer);
                 // The wrapper is registered as IDependencyContainer so that Update can resolve it
@@ -50,12 +50,12 @@ namespace VALSAFEN.Mobile.Common
                 // But for resolve, we need a proper container
                 if (rewriteRegistrationActions != null)
                 {
-                    var builder3 = new ContainerBuilder();
-                    rewriteRegistrationActions(builder3);
+                    var rewriteBuilder = new ContainerBuilder();
+                    rewriteRegistrationActions(rewriteBuilder);
 
                     // Writes the extra registrations into the already-built container. Later
                     // registrations override earlier ones for the same service.
-                    builder3.Update(autofacContainer);
+                    rewriteBuilder.Update(autofacContainer);
                 }
             }
         }
