@@ -82,7 +82,7 @@ namespace VALSAFEN.Mobile.Common
             var contactList = new List<Contact>();
             var originalContactList = getContactList();
 
-            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+            Device.BeginInvokeOnMainThread(() =>
             {
                 _brightnessManager.SetMinBrightness();
             });
@@ -203,7 +203,7 @@ namespace VALSAFEN.Mobile.Common
             Task.Delay(1000).ContinueWith(t =>
             {
                 playAlarmAidioIfNeed();
-                Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     _brightnessManager.SetDefaultBrightness();
                 });

@@ -122,7 +122,7 @@ namespace VALSAFEN.Mobile.Common.Observers
                         _playFunctionTestRequirePlayer.Play();
                     }
                 }
-                catch (System.Exception) { }
+                catch (Exception) { }
             }
         }
     }

@@ -28,7 +28,7 @@ namespace VALSAFEN.Mobile.Common.Observers
 
         private readonly ITrackingService _trackingService;
 
-        private System.TimeSpan _timeoutSec = TimeSpan.FromSeconds(30);
+        private TimeSpan _timeoutSec = TimeSpan.FromSeconds(30);
 
         private DateTime _timeoutTimerServiceStartDateTime;
         private bool _isTimeoutTimerServiceStartSet;

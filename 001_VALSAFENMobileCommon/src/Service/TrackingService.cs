@@ -64,7 +64,7 @@ namespace VALSAFEN.Mobile.Common.Service
                 // Stopping GPS is delayed by one second and runs on a task continuation, while the
                 // beacon stop happens immediately; a start within that second cancels it.
                 _delayedStop = new CancellationTokenSource();
-                System.Threading.Tasks.Task.Delay(1000, _delayedStop.Token).ContinueWith(t =>
+                Task.Delay(1000, _delayedStop.Token).ContinueWith(t =>
                 {
                     StateMachine.Manager.ChangeLocationTrackingStatus().StopTracking(true);
                 }, TaskContinuationOptions.OnlyOnRanToCompletion);
