@@ -86,7 +86,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
         {
             get
             {
-                var deviceId = get((string)null);
+                var deviceId = get(null);
                 if (string.IsNullOrEmpty(deviceId))
                 {
                     deviceId = Guid.NewGuid().ToString("N");
@@ -96,7 +96,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
             }
         }
 
-        public string DragerAddress { get => get((string)null); set => set(value); }
+        public string DragerAddress { get => get(null); set => set(value); }
         public bool IsDebug { get => get(false); set => set(value); }
         public bool IsLogLocal { get => get(false); set => set(value); }
         public DateTime LogTimeout { get => _settings.GetValueOrDefault(nameof(LogTimeout), DateTime.MinValue); set => _settings.AddOrUpdateValue(nameof(LogTimeout), value); }
@@ -108,7 +108,7 @@ namespace VALSAFEN.Mobile.Common.Configuration
         public bool HideOwnAlarms { get => get(false); set => set(value); }
         public bool IsTrafficLightEnabled { get => get(false); set => set(value); }
         public GpsLocation LastMapLocation { get => _settings.GetDeserialized(nameof(LastMapLocation), new GpsLocation()); set => _settings.SetWithSerializing(nameof(LastMapLocation), value); }
-        public string ConfirmationNotificationId { get => get((string)null); set => set(value); }
+        public string ConfirmationNotificationId { get => get(null); set => set(value); }
         public DateTime ActiveExpirationDate { get => _settings.GetValueOrDefault(nameof(ActiveExpirationDate), DateTime.MinValue); set => _settings.AddOrUpdateValue(nameof(ActiveExpirationDate), value); }
         public bool IsLifecheckOnDisconnectionActiveInCharger { get => get(true); set => set(value); }
         public bool IsLoudNewAlarmToneEnabled { get => get(false); set => set(value); }

@@ -6,7 +6,6 @@ using VALSAFEN.Mobile.Common.Service.Bluetooth.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Service.Tracking.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine;
-using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
 using VALSAFEN.Mobile.Common.ViewModels;
 
 namespace VALSAFEN.Mobile.Common.Observers
@@ -132,7 +131,7 @@ namespace VALSAFEN.Mobile.Common.Observers
                     StateMachine.Manager.ChangeApplicationModeState().TryToActivate();
                     break;
                 default:
-                    ((IStateUpdater<ApplicationMode>)StateMachine.Manager.ChangeApplicationModeState()).To(state, true);
+                    StateMachine.Manager.ChangeApplicationModeState().To(state, true);
                     break;
             }
         }
