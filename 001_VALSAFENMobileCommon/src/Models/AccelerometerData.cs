@@ -31,10 +31,9 @@ namespace VALSAFEN.Mobile.Common.Models
         {
             get
             {
-                var z = this;
                 // Casts the axis sum to int before multiplying; Default gives 90, so it is not
                 // empty.
-                return (int) (z.X + z.Y + z.Z) * 10 == 0;
+                return (int) (X + Y + Z) * 10 == 0;
             }
         }
     }

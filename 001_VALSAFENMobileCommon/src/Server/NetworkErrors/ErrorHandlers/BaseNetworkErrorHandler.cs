@@ -21,8 +21,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
     /// </summary>
     protected virtual void WriteError(Exception exception)
     {
-      var t = GetType();
-      var name = t.Name;
+      var name = GetType().Name;
       Lo.Error(name, exception, "Handler {0} catch error!!!", name);
     }
   }
