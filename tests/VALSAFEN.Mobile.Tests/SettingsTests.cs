@@ -347,7 +347,7 @@ namespace VALSAFEN.Mobile.Tests
         public void Forgotten_headset_is_no_longer_saved()
         {
             var viewModel = Ioc.Resolve<AudioDeviceViewModel>();
-            Ioc.Resolve<IAudioDeviceManager>().SaveAndConnectDevice(new AudioDeviceData { Id = "00:11", Name1 = "Headset" }, AudioDeviceType.Headset);
+            Ioc.Resolve<IAudioDeviceManager>().SaveAndConnectDevice(new AudioDeviceData { Id = "00:11", Name = "Headset" }, AudioDeviceType.Headset);
             Assert.True(viewModel.IsHeadsetSaved);
 
             viewModel.ForgetCommand.Execute(AudioDeviceType.Headset);

@@ -288,7 +288,7 @@ namespace VALSAFEN.Mobile.Tests
             await start();
             Config.Application.IsAudioDeviceHandlerEnabled = true;
             var audio = Ioc.Resolve<IAudioDeviceManager>();
-            audio.SaveAndConnectDevice(new AudioDeviceData { Id = "00:11:22:33:44:55", Name1 = "Headset" }, Common.Enums.AudioDeviceType.Headset);
+            audio.SaveAndConnectDevice(new AudioDeviceData { Id = "00:11:22:33:44:55", Name = "Headset" }, Common.Enums.AudioDeviceType.Headset);
             audio.DisconnectDevice(audio.ConnectedDevice);
             var context = Android.App.Application.Context;
 

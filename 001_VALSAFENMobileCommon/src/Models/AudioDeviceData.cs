@@ -4,12 +4,12 @@ using VALSAFEN.Mobile.Common.Enums;
 namespace VALSAFEN.Mobile.Common.Models
 {
     /// <summary>
-    /// Audio device entry: Id, Name1 and current State.
+    /// Audio device entry: Id, Name and current State.
     /// </summary>
     public class AudioDeviceData
     {
         public string Id { get; set; }
-        public string Name1 { get; set; }
+        public string Name { get; set; }
         public AudioDeviceState State { get; set; }
     }
 }

@@ -42,7 +42,7 @@ namespace VALSAFEN.Mobile.Common.Service
         public void SaveAndConnectDevice(AudioDeviceData data, AudioDeviceType type)
         {
             var names = type == AudioDeviceType.Headset ? HeadsetNames : CarSystemNames;
-            names[data.Id] = data.Name1;
+            names[data.Id] = data.Name;
             if (type == AudioDeviceType.Headset)
             {
                 Config.Application.HeadsetNames = names;

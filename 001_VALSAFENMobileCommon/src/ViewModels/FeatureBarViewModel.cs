@@ -109,7 +109,7 @@ namespace VALSAFEN.Mobile.Common.ViewModels
 
         public bool IsDeviceConnected => _audioDeviceManager.ConnectedDevice != null;
 
-        public string ConnectedDeviceName => _audioDeviceManager.ConnectedDevice?.Name1;
+        public string ConnectedDeviceName => _audioDeviceManager.ConnectedDevice?.Name;
 
         public bool IsAlarmsVisible => _alarmManager.IsAlarmViewEnabled;
 

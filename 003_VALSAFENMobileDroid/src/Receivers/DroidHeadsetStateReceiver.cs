@@ -126,7 +126,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                     data = new AudioDeviceData
                     {
                         Id = device,
-                        Name1 = outputs[device],
+                        Name = outputs[device],
                         State = state == WirelessState.Connected ? AudioDeviceState.Enabled : AudioDeviceState.Disabled
                     };
                 }
@@ -142,7 +142,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                 data = new AudioDeviceData
                 {
                     Id = device,
-                    Name1 = deviceName,
+                    Name = deviceName,
                     State = state == WirelessState.Connected ? AudioDeviceState.Enabled : AudioDeviceState.Disabled
                 };
             }
@@ -209,7 +209,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                 args = new AudioDeviceData
                 {
                     Id = device,
-                    Name1 = deviceName,
+                    Name = deviceName,
                     State = AudioDeviceState.Enabled
                 };
             }
@@ -220,7 +220,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                 args = new AudioDeviceData
                 {
                     Id = carDevice,
-                    Name1 = deviceName,
+                    Name = deviceName,
                     State = AudioDeviceState.Enabled
                 };
             }
@@ -231,7 +231,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                 args = new AudioDeviceData
                 {
                     Id = bla.Key,
-                    Name1 = bla.Value,
+                    Name = bla.Value,
                     State = AudioDeviceState.Enabled
                 };
             }
