@@ -20,20 +20,20 @@ namespace VALSAFEN.Mobile.Common.Handlers
             _audioDeviceManager = audioDeviceManager;
         }
 
-        public void Handle(AudioDeviceData date, Dictionary<string, string> connectedDevice)
+        public void Handle(AudioDeviceData data, Dictionary<string, string> connectedDevice)
         {
-            if (!Config.Application.IsAudioDeviceHandlerEnabled || date?.Id == null)
+            if (!Config.Application.IsAudioDeviceHandlerEnabled || data?.Id == null)
             {
                 return;
             }
 
-            if (date.State == AudioDeviceState.Unplug || date.State == AudioDeviceState.Disabled)
+            if (data.State == AudioDeviceState.Unplug || data.State == AudioDeviceState.Disabled)
             {
-                _audioDeviceManager.DisconnectDevice(date);
+                _audioDeviceManager.DisconnectDevice(data);
             }
-            else if (_audioDeviceManager.HeadsetNames.ContainsKey(date.Id) || _audioDeviceManager.CarSystemNames.ContainsKey(date.Id))
+            else if (_audioDeviceManager.HeadsetNames.ContainsKey(data.Id) || _audioDeviceManager.CarSystemNames.ContainsKey(data.Id))
             {
-                _audioDeviceManager.ConnecteDevice(date);
+                _audioDeviceManager.ConnecteDevice(data);
             }
         }
     }

@@ -8,6 +8,6 @@ namespace VALSAFEN.Mobile.Common.Handlers.Interfaces
         /// <summary>
         /// Receives the device that changed together with a map of the saved device names.
         /// </summary>
-        void Handle(AudioDeviceData date, Dictionary<string, string> connectedDevice);
+        void Handle(AudioDeviceData data, Dictionary<string, string> connectedDevice);
     }
 }

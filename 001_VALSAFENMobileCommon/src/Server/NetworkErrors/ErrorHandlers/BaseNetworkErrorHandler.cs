@@ -13,7 +13,7 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
     private readonly Lazy<IAlertTask> _alertService = new Lazy<IAlertTask>(Ioc.Resolve<IAlertTask>);
     public abstract NetworkError Error { get; }
     public abstract bool CanHandle(HttpRequestException exception);
-    public abstract void Handle(NetworkErrorEventArgs exception);
+    public abstract void Handle(NetworkErrorEventArgs args);
     protected IAlertTask AlertService => _alertService.Value;
 
     /// <summary>

@@ -8,6 +8,6 @@ namespace VALSAFEN.Mobile.Common.Server.NetworkErrors.ErrorHandlers
         /// The network error kind that this handler deals with.
         /// </summary>
         NetworkError Error { get; }
-        void Handle(NetworkErrorEventArgs exception);
+        void Handle(NetworkErrorEventArgs args);
     }
 }
