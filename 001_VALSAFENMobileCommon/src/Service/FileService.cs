@@ -60,10 +60,10 @@ namespace VALSAFEN.Mobile.Common.Service
                 {
                     try
                     {
-                        var _logcontent = ReadAsync().GetAwaiter().GetResult();
+                        var content = ReadAsync().GetAwaiter().GetResult();
                         // _logger is assigned before any later step, so the Write in the catch
                         // block finds it set and does not load again.
-                        _logger = new StringBuilder(_logcontent);
+                        _logger = new StringBuilder(content);
 
                         // The content is discarded here; this call only records ErrorLogPath.
                         ReadAsync(true).GetAwaiter().GetResult();

@@ -62,30 +62,30 @@ namespace VALSAFEN.Mobile.Common.Service
 
             try
             {
-                var _result = await _client.GetAsync("getUpdates");
-                var r = await _result.Content.ReadAsStringAsync();
+                var response = await _client.GetAsync("getUpdates");
+                var json = await response.Content.ReadAsStringAsync();
 
-                RootObject x = JsonConvert.DeserializeObject<RootObject>(r);
+                RootObject updates = JsonConvert.DeserializeObject<RootObject>(json);
 
-                if (x.ok == true)
+                if (updates.ok == true)
                 {
-                    foreach (Result res in x.result)
+                    foreach (Result update in updates.result)
                     {
                         // An update without a message (an edited message, a channel post) names no chat.
-                        string chatTitle = res.message?.chat.title;
+                        string chatTitle = update.message?.chat.title;
 
                         if (!string.IsNullOrEmpty(chatTitle))
                         {
                             if (!_chats.ContainsKey(chatTitle))
                             {
-                                _chats.Add(chatTitle, new List<string>() { res.message.chat.id.ToString() });
+                                _chats.Add(chatTitle, new List<string>() { update.message.chat.id.ToString() });
                                 // The map is written back to config after each new title or id, so
                                 // new chats survive a restart.
                                 Config.Application.ChatLoggers = _chats;
                             }
                             else
                             {
-                                string chatId = res.message.chat.id.ToString();
+                                string chatId = update.message.chat.id.ToString();
 
                                 if (!_chats[chatTitle].Contains(chatId))
                                 {
@@ -99,7 +99,7 @@ namespace VALSAFEN.Mobile.Common.Service
                 // The semaphore is released on both the success and exception paths, otherwise
                 // later refreshes and sends would wait forever.
                 _sendSemaphoreSlim.Release();
-                return x.ok;
+                return updates.ok;
             }
             catch (Exception)
             {

@@ -14,9 +14,9 @@ namespace VALSAFEN.Mobile.Common.Utilities
         /// </summary>
         public string Serialize(object obj)
         {
-            var t = obj.GetType().GetTypeInfo();
+            var typeInfo = obj.GetType().GetTypeInfo();
 
-            if (t.IsValueType || t.AsType() == typeof(string))
+            if (typeInfo.IsValueType || typeInfo.AsType() == typeof(string))
             {
                 throw new InvalidOperationException("Only complex types are supported");
             }
