@@ -31,7 +31,7 @@ namespace VALSAFEN.Mobile.Common
         /// This must stay a non-readonly field. The enumerator is a struct, so MoveNext on a copy
         /// or a readonly field would not advance the stored position.
         /// </summary>
-        private List<Contact>.Enumerator _phoneNumberEnumerable;
+        private List<Contact>.Enumerator _contactEnumerator;
         private bool _isCallCanceled;
         private bool _isSkypeInstalled;
 
@@ -98,11 +98,11 @@ namespace VALSAFEN.Mobile.Common
                 }
             }
 
-            _phoneNumberEnumerable = contactList.GetEnumerator();
+            _contactEnumerator = contactList.GetEnumerator();
 
             // Only the first contact is called here. Later ones are called from the call-ended
             // handler.
-            if (_phoneNumberEnumerable.MoveNext())
+            if (_contactEnumerator.MoveNext())
             {
                 // Silences any alarm still playing from an earlier Stop before dialling.
                 _alarmPlayer?.Stop();
@@ -110,7 +110,7 @@ namespace VALSAFEN.Mobile.Common
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    call(_phoneNumberEnumerable.Current);
+                    call(_contactEnumerator.Current);
                 });
             }
         }
@@ -132,7 +132,7 @@ namespace VALSAFEN.Mobile.Common
             {
                 Stop();
             }
-            else if (_phoneNumberEnumerable.MoveNext())
+            else if (_contactEnumerator.MoveNext())
             {
                 // OnStop runs if the user presses the Stop button on this prompt.
                 dialog = await _dialogService.ShowDialog(ApplicationResources.CallingTitle,
@@ -151,7 +151,7 @@ namespace VALSAFEN.Mobile.Common
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        call(_phoneNumberEnumerable.Current);
+                        call(_contactEnumerator.Current);
                     });
                 }
             }
