@@ -41,10 +41,10 @@ namespace VALSAFEN.Mobile.Common.Observers
                 TelegramLogger.Instance.SentMessage(Definitions.Background, "StatusObserver start");
                 checkWifiOnIos();
                 // Seconds to milliseconds: 60 gives 60000.
-                var timeStamp = Config.Application.PackageModeUpdateIntervalSeconds * 1000;
+                var intervalMs = Config.Application.PackageModeUpdateIntervalSeconds * 1000;
                 // Run does not check IsRunning, so callers stop the timer first, as startIfNeeded
                 // does.
-                _statusCheckTimer.StartTimer(timeStamp, SendStatus);
+                _statusCheckTimer.StartTimer(intervalMs, SendStatus);
             }
         }
 

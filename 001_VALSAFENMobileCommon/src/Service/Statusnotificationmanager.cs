@@ -92,7 +92,7 @@ namespace VALSAFEN.Mobile.Common.Service
 		/// <summary>
 		/// Shows the current mode hint with type None, which replaces any alarm or countdown text.
 		/// </summary>
-		private void defaultState(string str)
+		private void defaultState(string reason)
         {
 			var hint = ApplicationModeHelper.NotificationHint;
 			_notificationService.ShowMainNotification(ApplicationNameTitle, hint, StatusNotificationType.None);

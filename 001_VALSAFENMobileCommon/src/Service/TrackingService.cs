@@ -38,9 +38,9 @@ namespace VALSAFEN.Mobile.Common.Service
 		    }
             
             // The timestamp is in Unix milliseconds based on UTC.
-            var millisecondsEpochUtcTicks = DateTime.UtcNow.ToUnixTimeMilliseconds();
+            var timestamp = DateTime.UtcNow.ToUnixTimeMilliseconds();
 			return await FireEvent(isPermamentTracking ? EventKind.RepeatedlyTrackingData : EventKind.TrackingData,
-				millisecondsEpochUtcTicks, false, false).ConfigureAwait(false);
+				timestamp, false, false).ConfigureAwait(false);
 		}
 
         /// <summary>
@@ -79,9 +79,9 @@ namespace VALSAFEN.Mobile.Common.Service
         /// </summary>
         public DateTime GetLastUpdateTime()
         {
-            var utcLocalTime = _gpsDataProvider.UtcTimeOfLastKnownPermamentLocation.ToLocalTime();
-            return utcLocalTime > EventService.lastEventSentTime
-                ? utcLocalTime
+            var lastLocationTime = _gpsDataProvider.UtcTimeOfLastKnownPermamentLocation.ToLocalTime();
+            return lastLocationTime > EventService.lastEventSentTime
+                ? lastLocationTime
                 : EventService.lastEventSentTime;
         }
     }
