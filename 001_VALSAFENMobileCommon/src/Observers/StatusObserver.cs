@@ -53,7 +53,7 @@ namespace VALSAFEN.Mobile.Common.Observers
         /// </summary>
         private async void checkWifiOnIos()
         {
-            if (Device.RuntimePlatform == "iOS" &&
+            if (Device.RuntimePlatform == Device.iOS &&
                 StateMachine.StateHolder.CurrentNetworkDeviceMode == NetworkDeviceMode.On)
             {
                 await _wifiManager.GetNetworkDataAsync();
