@@ -24,7 +24,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Registration
         /// </summary>
         public SimpleRegistrationView()
         {
-            // Builds the layout in code (SimpleRegistrationView.2.xaml.cs) and creates its named controls.
+            // Builds the layout in code (SimpleRegistrationView.Layout.cs) and creates its named controls.
             InitializeComponent();
             // The base class reads PickerRegion, so it must be assigned after InitializeComponent
             // creates _pickerRegion and before InitWelcomeView runs.
