@@ -136,7 +136,7 @@ namespace VALSAFEN.Mobile.Common.UI
             }
             else
             {
-                var _authService = Ioc.Resolve<IAuthService>();
+                var authService = Ioc.Resolve<IAuthService>();
 
                 var tcs  = new TaskCompletionSource<bool>();
 
@@ -144,9 +144,7 @@ namespace VALSAFEN.Mobile.Common.UI
                 {
                     try
                     {
-                        bool r = await _authService.IsUserRegistered(true);
-
-                        tcs.SetResult(r);
+                        tcs.SetResult(await authService.IsUserRegistered(true));
                     }
                     catch (Exception)
                     {
@@ -200,9 +198,9 @@ namespace VALSAFEN.Mobile.Common.UI
                 RootPage.IsPresented = false;
             };
 
-            IDependencyContainer navContainer = Ioc.Resolve<IDependencyContainer>();
-            navContainer.Register<INavigationService>(t => new NavigationService(detail.Navigation));
-            navContainer.Register<INavigation>(t => detail.Navigation);
+            IDependencyContainer dependencyContainer = Ioc.Resolve<IDependencyContainer>();
+            dependencyContainer.Register<INavigationService>(t => new NavigationService(detail.Navigation));
+            dependencyContainer.Register<INavigation>(t => detail.Navigation);
 
            
             return container;
@@ -235,9 +233,9 @@ namespace VALSAFEN.Mobile.Common.UI
 
             container.IsPresentedChanged += menuPresentedChanged;
 
-            IDependencyContainer navContainer = Ioc.Resolve<IDependencyContainer>();
-            navContainer.Register<INavigationService>(t => new NavigationService(navigationContainer.Navigation));
-            navContainer.Register<INavigation>(t => navigationContainer.Navigation);
+            IDependencyContainer dependencyContainer = Ioc.Resolve<IDependencyContainer>();
+            dependencyContainer.Register<INavigationService>(t => new NavigationService(navigationContainer.Navigation));
+            dependencyContainer.Register<INavigation>(t => navigationContainer.Navigation);
 
             // Observers start before RootPage is assigned to this container.
             runObservers();
@@ -616,7 +614,7 @@ namespace VALSAFEN.Mobile.Common.UI
                     new Setter
                     {
                         Property = Label.HorizontalTextAlignmentProperty,
-                        Value = Xamarin.Forms.TextAlignment.Center
+                        Value = TextAlignment.Center
                     },
                     new Setter
                     {
@@ -648,7 +646,7 @@ namespace VALSAFEN.Mobile.Common.UI
                     new Setter
                     {
                         Property = Label.HorizontalTextAlignmentProperty,
-                        Value = Xamarin.Forms.TextAlignment.Center
+                        Value = TextAlignment.Center
                     },
                     new Setter
                     {
@@ -776,7 +774,7 @@ namespace VALSAFEN.Mobile.Common.UI
                 
             }
 
-            if (StateMachine.StateHolder.CurrentApplicationModeBehaviorState == VALSAFEN.Mobile.Common.ViewModels.ApplicationModeBehavior.Lifecheck)
+            if (StateMachine.StateHolder.CurrentApplicationModeBehaviorState == ApplicationModeBehavior.Lifecheck)
             {
                 currentMode |= BleScanMode.Lifecheck;
             }
@@ -828,15 +826,15 @@ namespace VALSAFEN.Mobile.Common.UI
             }
             catch (Exception e)
             {
-                Lo.TraceAppCenter(new System.Exception("GooglePlayServicesCheck failed", e));
+                Lo.TraceAppCenter(new Exception("GooglePlayServicesCheck failed", e));
             }
 
-            var _authService = Ioc.Resolve<IAuthService>();
+            var authService = Ioc.Resolve<IAuthService>();
 
-            if (_authService != null)
+            if (authService != null)
             {
                 // The profile is fetched first so the checks below see the values it returns.
-                await _authService.RegisterAndGetProfile();
+                await authService.RegisterAndGetProfile();
 
                 if (StateMachineHelper.IsMasterConfigMode)
                 {
