@@ -39,14 +39,14 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
                         // Reassigns the same text, re-raising the phone entry's own handling when
                         // it becomes visible again.
                         PhoneNumberEntry.Text = PhoneNumberEntry.Text;
-                        ContactData.ContactType = Enums.ContactType.GSMNumber;
+                        ContactData.ContactType = ContactType.GSMNumber;
                     }
                     else
                     {
                         SkypeEntry.IsVisible = true;
                         PhoneNumberEntry.IsVisible = false;
                         PhoneContactButton.IsVisible = PhoneNumberEntry.IsVisible;
-                        ContactData.ContactType = Enums.ContactType.Skype;
+                        ContactData.ContactType = ContactType.Skype;
                     }
                     // The phone contact button is only offered on Android, whatever type is
                     // selected.
@@ -108,31 +108,30 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         /// Two-way binding; the change callback wires the contact item to this control each time a
         /// new item is set.
         /// </summary>
-        public static readonly BindableProperty ContactDataProperty = BindableProperty.Create<ContactPicker, ContactItem>(p => p.ContactData, default(ContactItem), defaultBindingMode: BindingMode.TwoWay, propertyChanged: PropertyChanged);
+        public static readonly BindableProperty ContactDataProperty = BindableProperty.Create<ContactPicker, ContactItem>(p => p.ContactData, default(ContactItem), defaultBindingMode: BindingMode.TwoWay, propertyChanged: contactDataPropertyChanged);
 
-        private static void PropertyChanged(BindableObject bindable, ContactItem oldvalue, ContactItem newvalue)
+        private static void contactDataPropertyChanged(BindableObject bindable, ContactItem oldvalue, ContactItem newvalue)
         {
             var ctrl = bindable as ContactPicker;
             // A null item leaves the previous wiring in place.
             if (ctrl != null && newvalue != null)
             {
-                var model = newvalue as ContactItem;
                 // Assignment rather than +=, so only the most recently bound picker reacts to this
                 // item's changes.
-                model.ContactChanged = (o, e) =>
+                newvalue.ContactChanged = (o, e) =>
                 {
-                    var vModel = o as ContactItem;
+                    var changedItem = o as ContactItem;
                     // An item replaced since by another one leaves this control alone.
-                    if (ctrl.ContactData != vModel)
+                    if (ctrl.ContactData != changedItem)
                         return;
                     // A non-blank Skype name selects Skype; blank or whitespace falls back to GSM.
-                    var newIndex = String.IsNullOrWhiteSpace(vModel.Skype) ? (int)ContactType.GSMNumber : (int)ContactType.Skype;
+                    var newIndex = String.IsNullOrWhiteSpace(changedItem.Skype) ? (int)ContactType.GSMNumber : (int)ContactType.Skype;
                     if (ctrl.TypePicker.SelectedIndex != newIndex)
-                        ctrl.TypePicker.SelectedIndex = String.IsNullOrWhiteSpace(vModel.Skype) ? (int)ContactType.GSMNumber : (int)ContactType.Skype;
-                    lp(ctrl, vModel);
+                        ctrl.TypePicker.SelectedIndex = newIndex;
+                    fillEntries(ctrl, changedItem);
                 };
 
-                if (model.ContactType == ContactType.GSMNumber)
+                if (newvalue.ContactType == ContactType.GSMNumber)
                     ctrl.TypePicker.SelectedIndex = (int)ContactType.GSMNumber;
                 else
                     ctrl.TypePicker.SelectedIndex = (int)ContactType.Skype;
@@ -140,7 +139,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
                 // The recognizer of the item bound before is replaced, so a tap runs this item's
                 // command only.
                 TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
-                tapGestureRecognizer.Command = model.ContactPickerCommand;
+                tapGestureRecognizer.Command = newvalue.ContactPickerCommand;
                 ctrl.PhoneContactButton.GestureRecognizers.Clear();
                 ctrl.PhoneContactButton.GestureRecognizers.Add(tapGestureRecognizer);
             }
@@ -151,7 +150,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
             get { return (ContactItem)GetValue(ContactDataProperty); }
             set
             {
-                ((BindableObject)this).SetValue(ContactDataProperty, value);
+                SetValue(ContactDataProperty, value);
             }
         }
 
@@ -159,10 +158,10 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         /// Copies both values into the entries, which in turn write back into ContactData through
         /// TextChanged.
         /// </summary>
-        static internal void lp(ContactPicker cp, ContactItem ci)
+        static internal void fillEntries(ContactPicker picker, ContactItem item)
         {
-            cp.PhoneNumberEntry.Text = ci.PhoneNumber;
-            cp.SkypeEntry.Text = ci.Skype;
+            picker.PhoneNumberEntry.Text = item.PhoneNumber;
+            picker.SkypeEntry.Text = item.Skype;
         }
     }
 }
