@@ -13,8 +13,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
     public class ButtonLongTapHandler
     {
         /// <summary>
-        /// Not read by the timer logic; the tick handler compares against its own literal 3, so
-        /// both must change together.
+        /// The timer tick on which the tick handler completes the long press.
         /// </summary>
         public const int LongTapDelaySeconds = 3;
 
@@ -65,7 +64,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         private void writeLog(string text)
         {
             if(Config.Application.IsLogLocal)
-                Utilities.Lo.Info(nameof(ButtonLongTapHandler), text);
+                Lo.Info(nameof(ButtonLongTapHandler), text);
         }
 
         public virtual void TouchDown(bool withSound = true)
@@ -93,7 +92,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
             // TapCommand.
             if (LongTapCommand != null)
             {
-                Utilities.Lo.Error("SP1","TouchDown");
+                Lo.Error("SP1","TouchDown");
                 var beepPlayer = _beepPlayer = _soundPlayerBuilder
                     .SetPlaySound(c => c.PlayBeepAudio())
                     .SetSoundSettings(true, true, false)
@@ -123,7 +122,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
 
                     // On the third tick the long press completes by itself: the flag is set before
                     // TouchUp so TouchUpHandler picks LongTapCommand.
-                    if (_timerSecondsCount == 3)
+                    if (_timerSecondsCount == LongTapDelaySeconds)
                     {
                         _isLongTapCalled = true;
                         
