@@ -101,7 +101,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
 
         #region TitleWidthProperty
 
-        static void maxTitleWidthPropertyChanged(BindableObject bindable, GridLength oldvalue, GridLength newvalue)
+        static void titleWidthPropertyChanged(BindableObject bindable, GridLength oldvalue, GridLength newvalue)
         {
         }
 
@@ -111,7 +111,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         /// </summary>
         public static readonly BindableProperty TitleWidthProperty = BindableProperty.Create<LabelPickerEx, GridLength>(
             x => x.TitleWidth, new GridLength(7, GridUnitType.Star), BindingMode.TwoWay,
-            propertyChanged: maxTitleWidthPropertyChanged);
+            propertyChanged: titleWidthPropertyChanged);
 
         /// <summary>
         /// This property becomes two way as you can change it within the app.
@@ -133,13 +133,13 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         #endregion TitleWidthProperty
         #region TextWidthProperty
 
-        static void maxTextWidthPropertyChanged(BindableObject bindable, GridLength oldvalue, GridLength newvalue)
+        static void textWidthPropertyChanged(BindableObject bindable, GridLength oldvalue, GridLength newvalue)
         {
         }
 
         public static readonly BindableProperty TextWidthProperty = BindableProperty.Create<LabelPickerEx, GridLength>(
             x => x.TextWidth, new GridLength(3, GridUnitType.Star), BindingMode.TwoWay,
-            propertyChanged: maxTextWidthPropertyChanged);
+            propertyChanged: textWidthPropertyChanged);
 
         /// <summary>
         /// This property becomes two way as you can change it within the app.

@@ -10,7 +10,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         // change that moves the slider.
         public static readonly BindableProperty InverseValueProperty =
             BindableProperty.Create<NoiseSlider, double>(x => x.InverseValue, double.NaN, BindingMode.OneWay, null,
-                PropertyChanged);
+                inverseValuePropertyChanged);
 
         private bool _isInit;
 
@@ -34,7 +34,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
             if (_isInit) InverseValue = Maximum - (Value - Minimum);
         }
 
-        static void PropertyChanged(BindableObject bindable, double oldValue, double newValue)
+        static void inverseValuePropertyChanged(BindableObject bindable, double oldValue, double newValue)
         {
             var control = bindable as NoiseSlider;
             // Only the first InverseValue change moves the slider. After that, later changes from
