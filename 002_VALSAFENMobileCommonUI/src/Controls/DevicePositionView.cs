@@ -77,43 +77,43 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
         /// <summary>
         /// The default is transparent, so this colour draws nothing visible until it is set.
         /// </summary>
-        public static readonly BindableProperty ForegroundColorProperty= BindableProperty.Create<DevicePositionView,Xamarin.Forms.Color>(p => p.ForegroundColor, Xamarin.Forms.Color.Transparent);
+        public static readonly BindableProperty ForegroundColorProperty= BindableProperty.Create<DevicePositionView,Color>(p => p.ForegroundColor, Color.Transparent);
         /// <summary>
         /// Foreground color.
         /// </summary>
-        public Xamarin.Forms.Color ForegroundColor
+        public Color ForegroundColor
         {
-            get=>(Xamarin.Forms.Color)GetValue(ForegroundColorProperty);
+            get=>(Color)GetValue(ForegroundColorProperty);
             set=>SetValue(ForegroundColorProperty,value);
         }
 
-        public static readonly BindableProperty ForegroundRestColorProperty= BindableProperty.Create<DevicePositionView,Xamarin.Forms.Color>(p => p.ForegroundRestColor, Xamarin.Forms.Color.Transparent);
+        public static readonly BindableProperty ForegroundRestColorProperty= BindableProperty.Create<DevicePositionView,Color>(p => p.ForegroundRestColor, Color.Transparent);
         /// <summary>
         /// Foreground color for the rest position.
         /// </summary>
-        public Xamarin.Forms.Color ForegroundRestColor
+        public Color ForegroundRestColor
         {
-            get=>(Xamarin.Forms.Color)GetValue(ForegroundRestColorProperty);
+            get=>(Color)GetValue(ForegroundRestColorProperty);
             set=>SetValue(ForegroundRestColorProperty,value);
         }
 
-        public static readonly BindableProperty FlagColorProperty = BindableProperty.Create<DevicePositionView,Xamarin.Forms.Color>(p => p.FlagColor, Xamarin.Forms.Color.Transparent);
+        public static readonly BindableProperty FlagColorProperty = BindableProperty.Create<DevicePositionView,Color>(p => p.FlagColor, Color.Transparent);
         /// <summary>
         /// Flag color.
         /// </summary>
-        public Xamarin.Forms.Color FlagColor
+        public Color FlagColor
         {
-            get=>(Xamarin.Forms.Color)GetValue(FlagColorProperty);
+            get=>(Color)GetValue(FlagColorProperty);
             set=>SetValue(FlagColorProperty,value);
         }
 
-        public static readonly BindableProperty BorderColorProperty= BindableProperty.Create<DevicePositionView,Xamarin.Forms.Color>(p => p.BorderColor, Xamarin.Forms.Color.Transparent);
+        public static readonly BindableProperty BorderColorProperty= BindableProperty.Create<DevicePositionView,Color>(p => p.BorderColor, Color.Transparent);
         /// <summary>
         /// Border color.
         /// </summary>
-        public Xamarin.Forms.Color BorderColor
+        public Color BorderColor
         {
-            get=>(Xamarin.Forms.Color)GetValue(BorderColorProperty);
+            get=>(Color)GetValue(BorderColorProperty);
             set=>SetValue(BorderColorProperty,value);
         }
 

@@ -18,7 +18,7 @@ namespace VALSAFEN.Mobile.Common.UI.Controls
             // Fires only on actual value changes; with no subscribers nothing is raised.
             if (bindable is ImageButton b && b.CheckedPropertyChanged != null)
             {
-                b.CheckedPropertyChanged(b, (bool?)newvalue);
+                b.CheckedPropertyChanged(b, newvalue);
             }
         }
 
