@@ -23,7 +23,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
       private StatusIcon _dragerIcon;
 
       private bool _prevValsafenState;
-      private bool _prevDragonState;
+      private bool _prevDragerState;
 #endregion
 #region public API
       public FeatureBar()
@@ -36,18 +36,18 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
           BindingContext = viewModel;
           // The handler is never detached, so the view model keeps this view alive as long as it
           // lives.
-          viewModel.OnFeaturBarChanged += new EventHandler<BleScanMode>((s, e) =>
+          viewModel.OnFeaturBarChanged += (s, e) =>
           {
             // The view model event may arrive off the UI thread, and grid children and columns may
             // only be changed on the main thread.
             Device.BeginInvokeOnMainThread(() => { onFeaturBarChanged(s, e); });
-          });
+          };
 
           // Seeding each previous state with the inverse of the current flag makes the first
           // onFeaturBarChanged call always differ from it, so the optional icons are placed once
           // at construction.
           _prevValsafenState   = !viewModel.IsValsafenButtonControlEnabled;
-          _prevDragonState = !viewModel.IsDragerSupported;
+          _prevDragerState = !viewModel.IsDragerSupported;
         }
         catch(Exception e)
         {
@@ -146,12 +146,12 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         // Rebuilding is skipped unless either flag changed, so repeated scan-mode events leave the
         // grid untouched.
-        if (_prevValsafenState == vm.IsValsafenButtonControlEnabled && _prevDragonState == vm.IsDragerSupported)
+        if (_prevValsafenState == vm.IsValsafenButtonControlEnabled && _prevDragerState == vm.IsDragerSupported)
         {
           return;
         }
         _prevValsafenState     = vm.IsValsafenButtonControlEnabled;
-        _prevDragonState  = vm.IsDragerSupported;
+        _prevDragerState  = vm.IsDragerSupported;
 
         // Both icons are removed before re-adding so they keep a fixed order: the VALSAFEN column
         // always comes before the Drager column. With the four columns from XAML, both present
