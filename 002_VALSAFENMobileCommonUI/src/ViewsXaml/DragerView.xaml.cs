@@ -18,15 +18,14 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         private void _listView_Refreshing(object sender, EventArgs e)
         {
-            var isRef = ((ListView)sender).IsRefreshing;
+            var isRefreshing = ((ListView)sender).IsRefreshing;
 
             // Logs the refresh state under the "R" tag.
-            Lo.Error("R", $"R:{isRef}");
+            Lo.Error("R", $"R:{isRefreshing}");
         }
 
         private void OnItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var list = (ListView)sender;
             var dragerDevice = (DragerDeviceViewModel)e.Item;
             ViewModel.SelectedDragerDevice = dragerDevice;
             // Clearing the selection removes the highlight, so tapping the same device again still

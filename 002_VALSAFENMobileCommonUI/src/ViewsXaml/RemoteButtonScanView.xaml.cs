@@ -32,11 +32,10 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         void OnItemTapped(Object sender, ItemTappedEventArgs e)
         {
-            var itemsView = (ListView)sender;
             // Items are expected to be BluetoothButtonViewModel; any other item type makes this
             // cast throw.
-            BluetoothButtonViewModel theButtonViewModel = (BluetoothButtonViewModel)e.Item;
-            this.ViewModel.SelectedButton = theButtonViewModel;
+            BluetoothButtonViewModel buttonViewModel = (BluetoothButtonViewModel)e.Item;
+            this.ViewModel.SelectedButton = buttonViewModel;
             // Clearing the selection removes the highlight and lets the same button be tapped
             // again to raise the event.
             this._listView.SelectedItem = null;

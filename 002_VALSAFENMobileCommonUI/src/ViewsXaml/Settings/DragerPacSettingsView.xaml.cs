@@ -58,20 +58,20 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 
         private void _listView_Refreshing(object sender, EventArgs e)
         {
-            bool isR = ((ListView)sender).IsRefreshing;
-            Lo.Error("R", $"R:{isR}");
+            bool isRefreshing = ((ListView)sender).IsRefreshing;
+            Lo.Error("R", $"R:{isRefreshing}");
         }
 
         private void OnItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var lv = (ListView)sender;
+            var listView = (ListView)sender;
             var tappedDevice = (DragerDeviceViewModel)e.Item;
 
             //prevent the user to select another device as long as one is already paired
-            foreach (object item in lv.ItemsSource)
+            foreach (object item in listView.ItemsSource)
             {
-                var t = item as DragerDeviceViewModel;
-                if (t != null && t.IsConnected)
+                var device = item as DragerDeviceViewModel;
+                if (device != null && device.IsConnected)
                 {
                     return;
                 }
@@ -79,12 +79,12 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 
             // Only one device may be selected, so every selection is cleared before the tapped one
             // is considered.
-            foreach (object item in lv.ItemsSource)
+            foreach (object item in listView.ItemsSource)
             {
-                var t = item as DragerDeviceViewModel;
-                if (t != null)
+                var device = item as DragerDeviceViewModel;
+                if (device != null)
                 {
-                    t.IsSelected = false;
+                    device.IsSelected = false;
                 }
             }
 

@@ -20,16 +20,15 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 
 		void _listView_Refreshing(object sender, EventArgs e)
 		{
-			var vm = sender as ListView;
+			var listView = sender as ListView;
 
-			var isBusy = vm.IsRefreshing;
+			var isRefreshing = listView.IsRefreshing;
 
-			Lo.Error("R", $"R:{isBusy}");
+			Lo.Error("R", $"R:{isRefreshing}");
 		}
 
 		private void OnItemTapped(object sender, ItemTappedEventArgs e)
 		{
-			var listView = sender as ListView;
 			// An item of any other type casts to null and clears the chosen device.
 			var tappedDevice = e.Item as DragerDeviceViewModel;
 

@@ -43,11 +43,11 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml.Settings
 			// main thread.
 			Device.BeginInvokeOnMainThread(() =>
 			{
-				var result = this.labelPickerEx.IsVisible;
+				var isVisible = this.labelPickerEx.IsVisible;
 				// Flipping visibility and restoring it makes the picker lay out and draw again
 				// without leaving it changed.
-				this.labelPickerEx.IsVisible = !result;
-				this.labelPickerEx.IsVisible = result;
+				this.labelPickerEx.IsVisible = !isVisible;
+				this.labelPickerEx.IsVisible = isVisible;
 			} );
 		}
 
