@@ -42,7 +42,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
                             if (!model.IsBlinkingRunned)
                             {
                                 this.timerLabel.TextColor = this._grayColor;
-                                this.timerLabel.Style = (Xamarin.Forms.Style)Application.Current.Resources["EventTimerStyle"];
+                                this.timerLabel.Style = (Style)Application.Current.Resources["EventTimerStyle"];
                             }
                             else
                             {
@@ -61,7 +61,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
                     _countdownBlinkingTimer?.StopTimer();
                     this.timerLabel.TextColor = this._grayColor;
-                    this.timerLabel.Style = (Xamarin.Forms.Style)Application.Current.Resources["EventTimerStyle"];
+                    this.timerLabel.Style = (Style)Application.Current.Resources["EventTimerStyle"];
                 };
             };
         }

@@ -22,8 +22,8 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 		{
 			// Restores the navigation bar on whichever registration view instance exists; a null
 			// Instance is skipped, so firing with neither screen alive does nothing.
-			Registration.BaseRegistrationView<ViewModels.Registration.SimpleRegistrationViewModel>.Instance?.SetValue(NavigationPage.HasNavigationBarProperty, true);
-			Registration.BaseRegistrationView<ViewModels.Registration.RegistrationViewModel>.Instance?.SetValue(NavigationPage.HasNavigationBarProperty, true);
+			BaseRegistrationView<ViewModels.Registration.SimpleRegistrationViewModel>.Instance?.SetValue(NavigationPage.HasNavigationBarProperty, true);
+			BaseRegistrationView<ViewModels.Registration.RegistrationViewModel>.Instance?.SetValue(NavigationPage.HasNavigationBarProperty, true);
 		}
 	}
 }
