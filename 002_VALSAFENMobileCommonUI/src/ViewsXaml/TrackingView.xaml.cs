@@ -19,7 +19,7 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
 
         private bool _isAppeared;
         private WebMapView _railWayMap;
-        private bool _isFirst;
+        private bool _isPermissionChecked;
 
         public TrackingView()
         {
@@ -175,9 +175,9 @@ namespace VALSAFEN.Mobile.Common.UI.ViewsXaml
             ToolbarItems.Clear();
             // The permission check runs only on the first appearance; later appearances go
             // straight to the map, and the reload button repeats the check on demand.
-            if (!_isFirst)
+            if (!_isPermissionChecked)
             {
-                _isFirst = true;
+                _isPermissionChecked = true;
                 // Returning here leaves _isAppeared false, so changeMapType builds no map until
                 // permission is granted and the button is pressed.
                 if (!checkPermission())
