@@ -189,16 +189,16 @@ namespace VALSAFEN.Mobile.Droid.Receivers
         {
             var devices = await getOutputs();
 
-            var headsetIds = Config.Application.CarSystemNames.Keys;
-            var headsetIdsOld = Config.Application.HeadsetNames.Keys;
+            var carSystemIds = Config.Application.CarSystemNames.Keys;
+            var headsetIds = Config.Application.HeadsetNames.Keys;
 
             var foundIds = devices.Keys;
 
             var device = foundIds.
-                Intersect(headsetIdsOld).LastOrDefault();
+                Intersect(headsetIds).LastOrDefault();
 
             var carDevice = foundIds.
-                Intersect(headsetIds).LastOrDefault();
+                Intersect(carSystemIds).LastOrDefault();
 
             AudioDeviceData args = null;
 
@@ -226,12 +226,12 @@ namespace VALSAFEN.Mobile.Droid.Receivers
             }
             else if (devices != null && devices.Any())
             {
-                var bla = devices.Last();
+                var lastDevice = devices.Last();
 
                 args = new AudioDeviceData
                 {
-                    Id = bla.Key,
-                    Name1 = bla.Value,
+                    Id = lastDevice.Key,
+                    Name1 = lastDevice.Value,
                     State = AudioDeviceState.Enabled
                 };
             }
