@@ -38,7 +38,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
     [BroadcastReceiver(Enabled = false)]
     [IntentFilter(new[]
     {
-        Android.Content.Intent.ActionHeadsetPlug,
+        Intent.ActionHeadsetPlug,
         BluetoothHeadset.ActionConnectionStateChanged
     })]
     public class DroidHeadsetStateReceiver : BroadcastReceiver, IBluetoothDeviceStateChangedCallback, IAudioDeviceChecker
@@ -70,7 +70,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
             switch (intent.Action)
             {
-                case Android.Content.Intent.ActionHeadsetPlug:
+                case Intent.ActionHeadsetPlug:
                     wiredState = intent.GetIntExtra("state", DisconnectedState);
                     break;
                 case BluetoothHeadset.ActionConnectionStateChanged:
@@ -80,13 +80,13 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                     break;
             }
 
-            if (curState == WirelessState.Connecting && (int)prevState == 0)
+            if (curState == WirelessState.Connecting && prevState == WirelessState.Disconnected)
             {
                 return;
             }
 
             bool isConnected = false;
-            if (intent.Action == Android.Content.Intent.ActionHeadsetPlug)
+            if (intent.Action == Intent.ActionHeadsetPlug)
             {
                 switch (wiredState)
                 {
@@ -156,7 +156,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
             if ((int)Build.VERSION.SdkInt > 22)
             {
 
-                var localOutputs = ((IEnumerable<AudioDeviceInfo>)((AudioManager)(CrossCurrentActivity.Current.Activity.GetSystemService(Context.AudioService)))!.GetDevices(GetDevicesTargets.Outputs))!.
+                var localOutputs = ((AudioManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.AudioService)).GetDevices(GetDevicesTargets.Outputs).
                     Where(x => x.Type == Android.Media.AudioDeviceType.BluetoothA2dp || x.Type == Android.Media.AudioDeviceType.BluetoothSco).
                     Select(x => new KeyValuePair<string, string>(x.Address, x.ProductName));
 
