@@ -160,17 +160,17 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                     Where(x => x.Type == Android.Media.AudioDeviceType.BluetoothA2dp || x.Type == Android.Media.AudioDeviceType.BluetoothSco).
                     Select(x => new KeyValuePair<string, string>(x.Address, x.ProductName));
 
-                var list = new Dictionary<string, string>();
+                var outputs = new Dictionary<string, string>();
 
                 foreach (var res in localOutputs)
                 {
-                    list.TryAdd(res.Key, res.Value);
+                    outputs.TryAdd(res.Key, res.Value);
                     _prevDevices.TryAdd(res.Key, res.Value);
                 }
 
-                Lo.Error("SCO1", "D: " + (String.Join("; ", list)));
+                Lo.Error("SCO1", "D: " + (String.Join("; ", outputs)));
 
-                return list;
+                return outputs;
             }
             else
             {
