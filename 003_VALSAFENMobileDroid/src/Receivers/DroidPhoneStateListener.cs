@@ -179,17 +179,17 @@ namespace VALSAFEN.Mobile.Droid.Receivers
       // the count check below rejects it.
       var states = _callStates.Skip(_callStates.Count - pattern.Count).ToList();
 
-      using var s1 = states.GetEnumerator();
-      using var p1 = pattern.GetEnumerator();
+      using var stateEnumerator = states.GetEnumerator();
+      using var patternEnumerator = pattern.GetEnumerator();
 
       var equals = true;
-      var proof = states.Count == pattern.Count;
+      var sameLength = states.Count == pattern.Count;
 
-      if (proof)
+      if (sameLength)
       {
-        while (s1.MoveNext() && p1.MoveNext())
+        while (stateEnumerator.MoveNext() && patternEnumerator.MoveNext())
         {
-          equals &= s1.Current == p1.Current;
+          equals &= stateEnumerator.Current == patternEnumerator.Current;
         }
         return equals;
       }
