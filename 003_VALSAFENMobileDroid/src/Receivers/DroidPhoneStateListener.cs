@@ -6,7 +6,6 @@ using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
-using VALSAFEN.Mobile.Droid.Services;
 
 using System;
 using System.Collections.Generic;
@@ -142,7 +141,6 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
     private void switchSiren(CallState state)
     {
-      var ringtonePlayer = DroidRingtoneService.Instance;
       switch (state)
       {
         case CallState.Ringing:
