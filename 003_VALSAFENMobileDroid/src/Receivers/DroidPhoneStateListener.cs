@@ -5,6 +5,7 @@ using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
 
 using System;
@@ -13,7 +14,6 @@ using System.Linq;
 
 using XLabs;
 using EventArgs = System.EventArgs;
-using StateMachine = VALSAFEN.Mobile.Common.Statemachine;
 
 namespace VALSAFEN.Mobile.Droid.Receivers
 {
@@ -34,7 +34,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
     private PhoneState _prevPhoneState;
 
-    public event EventHandler<XLabs.EventArgs<int>> SignalStrengthChanged;
+    public event EventHandler<EventArgs<int>> SignalStrengthChanged;
 
     private static bool _isOffhook;
     private static bool _isIdle;
@@ -105,7 +105,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
     public override void OnSignalStrengthsChanged(SignalStrength signalStrength)
     {
       if (SignalStrengthChanged != null)
-        this.SignalStrengthChanged(this, new XLabs.EventArgs<int>(getSignalStrenght(signalStrength)));
+        this.SignalStrengthChanged(this, new EventArgs<int>(getSignalStrenght(signalStrength)));
     }
 
     private int getSignalStrenght(SignalStrength signalStrength)
@@ -149,12 +149,12 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
         case CallState.Offhook:
           IsOffhook = true;
-          StateMachine.StateMachine.Manager.ChangeCallingState().To(CallingState.InCalling);
+          StateMachine.Manager.ChangeCallingState().To(CallingState.InCalling);
           break;
 
         case CallState.Idle:
           IsIdle = true;
-          StateMachine.StateMachine.Manager.ChangeCallingState().To(CallingState.NotCalling);
+          StateMachine.Manager.ChangeCallingState().To(CallingState.NotCalling);
           break;
       }
     }
