@@ -30,24 +30,24 @@ namespace VALSAFEN.Mobile.Droid.Receivers
         public override void OnReceive(Context context, Intent intent)
         {
             Log.Error("451", "DroidRequestProfileReceiver");
-            var outten = new Intent();
-            outten.SetAction(SendAction);
+            var profileIntent = new Intent();
+            profileIntent.SetAction(SendAction);
             try
             {
                 var settings = new AccountSettings(CrossSettings.Current, (IBeaconSettings)null);
                 var appSettings = new ApplicationSettings(CrossSettings.Current);
-                outten.PutExtra("serverbaseurl", settings.ServerBaseUrl);
-                outten.PutExtra("countryname", settings.SelectedCountry.Name);
-                outten.PutExtra("organization", settings.UserProfile.Organization);
-                outten.PutExtra("firstname", settings.UserProfile.FirstName);
-                outten.PutExtra("lastname", settings.UserProfile.LastName);
-                outten.PutExtra("phonenumber", settings.UserProfile.PhoneNumber);
-                outten.PutExtra("beaconuuid", settings.UserProfile.BeaconUuid.ToString());
-                outten.PutExtra("isbeaconconfigenabled", settings.UserProfile.IsBeaconConfigEnabled);
-                outten.PutExtra("beaconpassword", settings.UserProfile.BeaconPassword);
-                outten.PutExtra("deviceid", appSettings.DeviceId);
+                profileIntent.PutExtra("serverbaseurl", settings.ServerBaseUrl);
+                profileIntent.PutExtra("countryname", settings.SelectedCountry.Name);
+                profileIntent.PutExtra("organization", settings.UserProfile.Organization);
+                profileIntent.PutExtra("firstname", settings.UserProfile.FirstName);
+                profileIntent.PutExtra("lastname", settings.UserProfile.LastName);
+                profileIntent.PutExtra("phonenumber", settings.UserProfile.PhoneNumber);
+                profileIntent.PutExtra("beaconuuid", settings.UserProfile.BeaconUuid.ToString());
+                profileIntent.PutExtra("isbeaconconfigenabled", settings.UserProfile.IsBeaconConfigEnabled);
+                profileIntent.PutExtra("beaconpassword", settings.UserProfile.BeaconPassword);
+                profileIntent.PutExtra("deviceid", appSettings.DeviceId);
                 Log.Error("451", "DroidRequestProfileReceiver done");
-                context.SendBroadcast(outten, ProfilePermission);
+                context.SendBroadcast(profileIntent, ProfilePermission);
             }
             catch (Exception e)
             {
