@@ -10,10 +10,10 @@ namespace VALSAFEN.Mobile.Droid.Receivers
     {
         public override void OnReceive(Context context, Intent intent)
         {
-            Intent notifyIntent = new Intent(context, typeof(SplashScreen));
-            notifyIntent.PutExtra(Definitions.HideApp, true);
-            notifyIntent.AddFlags(ActivityFlags.NewTask);
-            context.ApplicationContext.StartActivity(notifyIntent);
+            Intent splashIntent = new Intent(context, typeof(SplashScreen));
+            splashIntent.PutExtra(Definitions.HideApp, true);
+            splashIntent.AddFlags(ActivityFlags.NewTask);
+            context.ApplicationContext.StartActivity(splashIntent);
         }
     }
 }
