@@ -47,7 +47,6 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                     IsSystemGpsProviderEnabled = isProviderEnabled;
                     OnSystemGpsProviderStateChanged?.Invoke(this, IsSystemGpsProviderEnabled);
 
-                    var gpsBehavior = StateHolder.CurrentGpsBehavior;
                     if (!IsSystemGpsProviderEnabled && StateHolder.CurrentApplicationMode == ApplicationMode.Idle
                         && StateHolder.CurrentGpsBehavior == ApplicationModeGpsBehavior.Location)
                     {
