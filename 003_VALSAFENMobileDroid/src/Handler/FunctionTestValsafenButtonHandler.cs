@@ -1,5 +1,6 @@
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.UI.Controls;
+using VALSAFEN.Mobile.Droid.FunctionTest;
 using VALSAFEN.Mobile.Droid.Services;
 
 namespace VALSAFEN.Mobile.Droid.Handler
@@ -26,7 +27,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
 			// long-tap timer and sound have been dealt with.
 			base.TouchUpHandler();
 
-			global::VALSAFEN.Mobile.Droid.FunctionTest.RedButtonFunctionTest.TestPassed();
+			RedButtonFunctionTest.TestPassed();
 		}
 	}
 }

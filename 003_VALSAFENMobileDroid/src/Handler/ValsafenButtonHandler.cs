@@ -14,6 +14,7 @@ using VALSAFEN.Mobile.Common.Extensions;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Droid.FunctionTest;
 
 namespace VALSAFEN.Mobile.Droid.Handler
 {
@@ -43,7 +44,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
         {
             _emergencyCountdownFunc = emergencyCountdownFunc;
             _eventSettings = new EventSettings(CrossSettings.Current);
-            _logger = new DroidLogger(new FileService(Services.DroidFolder.Instance));
+            _logger = new DroidLogger(new FileService(DroidFolder.Instance));
 
             // Empty command: the long tap itself does nothing here, and the action is chosen on
             // release in TouchUpHandler.
@@ -64,7 +65,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
 
             if (isButtonPressed)
             {
-                if (!global::VALSAFEN.Mobile.Droid.FunctionTest.RedButtonFunctionTest.IsTestRunning)
+                if (!RedButtonFunctionTest.IsTestRunning)
                 {
                     // The sound plays only when no emergency is already fired.
                     TouchDown(!EventHelper.IsFired);
@@ -80,7 +81,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
             }
             else
             {
-                if (!global::VALSAFEN.Mobile.Droid.FunctionTest.RedButtonFunctionTest.IsTestRunning)
+                if (!RedButtonFunctionTest.IsTestRunning)
                     TouchUp();
                 else
                     _functionTestValsafenButtonHandler.TouchUp();
