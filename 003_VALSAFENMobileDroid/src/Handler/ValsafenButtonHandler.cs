@@ -190,8 +190,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
 
             _logger.Info("ValsafenButtonHandler", "KeyUp {0} {1}", MainActivity.IsActive, _isLongTapCalled, fired);
 
-            // Non-short-circuit &; both operands are plain bools, so the result matches &&.
-            if (MainActivity.IsActive & fired)
+            if (MainActivity.IsActive && fired)
             {
                 stopEmergency();
             }
