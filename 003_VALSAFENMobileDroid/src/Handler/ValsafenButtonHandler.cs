@@ -4,7 +4,6 @@ using VALSAFEN.Mobile.Droid.Services;
 using System;
 using Android.Content;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
-using ActivityFlags = Android.Content.ActivityFlags;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Utilities;

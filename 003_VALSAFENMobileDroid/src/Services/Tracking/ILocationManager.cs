@@ -1,5 +1,4 @@
 using Android.Locations;
-using Location = Android.Locations.Location;
 
 namespace VALSAFEN.Mobile.Droid.Services.Tracking
 {
