@@ -59,21 +59,21 @@ namespace VALSAFEN.Mobile.Droid
 
         void StartNewActivity()
         {
-            Intent nIntent = new Intent(this, typeof(MainActivity));
+            Intent mainIntent = new Intent(this, typeof(MainActivity));
             // Extras are copied only when present, so the main screen can tell a missing flag
             // apart from an explicit false.
             if (Intent is not null && Intent.HasExtra(Definitions.HideApp))
             {
                 bool hideApp = Intent.GetBooleanExtra(Definitions.HideApp, false);
 
-                nIntent.PutExtra(Definitions.HideApp, hideApp);
+                mainIntent.PutExtra(Definitions.HideApp, hideApp);
             }
 
             if (Intent is not null && Intent.HasExtra(Definitions.NotificationTapAction))
             {
                 bool value = Intent.GetBooleanExtra(Definitions.NotificationTapAction, false);
 
-                nIntent.PutExtra(Definitions.NotificationTapAction, value);
+                mainIntent.PutExtra(Definitions.NotificationTapAction, value);
             }
 
             if (ConfirmationIntentHelper.IsTapIntent(Intent))
@@ -82,18 +82,18 @@ namespace VALSAFEN.Mobile.Droid
 
                 // The confirmation dialog is sent under its own plain keys, separate from the
                 // Definitions flags.
-                nIntent.PutExtra("TAP_ACTION", true);
+                mainIntent.PutExtra("TAP_ACTION", true);
 
-                nIntent.PutExtra("acceptBtnCaption", dialogData.AcceptBtnCaption);
-                nIntent.PutExtra("declineBtnCaption", dialogData.DeclineBtnCaption);
-                nIntent.PutExtra("message", dialogData.Message);
-                nIntent.PutExtra("title", dialogData.Title);
+                mainIntent.PutExtra("acceptBtnCaption", dialogData.AcceptBtnCaption);
+                mainIntent.PutExtra("declineBtnCaption", dialogData.DeclineBtnCaption);
+                mainIntent.PutExtra("message", dialogData.Message);
+                mainIntent.PutExtra("title", dialogData.Title);
             }
 
             // NoHistory already drops the splash from the back stack, and turning off the
             // animation keeps the hand-over from showing a transition.
-            nIntent.SetFlags(ActivityFlags.NoAnimation);
-            StartActivity(nIntent);
+            mainIntent.SetFlags(ActivityFlags.NoAnimation);
+            StartActivity(mainIntent);
         }
     }
 }
