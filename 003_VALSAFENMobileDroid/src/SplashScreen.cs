@@ -71,9 +71,9 @@ namespace VALSAFEN.Mobile.Droid
 
             if (Intent is not null && Intent.HasExtra(Definitions.NotificationTapAction))
             {
-                bool value = Intent.GetBooleanExtra(Definitions.NotificationTapAction, false);
+                bool tapAction = Intent.GetBooleanExtra(Definitions.NotificationTapAction, false);
 
-                mainIntent.PutExtra(Definitions.NotificationTapAction, value);
+                mainIntent.PutExtra(Definitions.NotificationTapAction, tapAction);
             }
 
             if (ConfirmationIntentHelper.IsTapIntent(Intent))
