@@ -1,3 +1,4 @@
+using Android;
 using Android.Content;
 using Android.Locations;
 using AndroidX.Core.Content;
@@ -22,7 +23,7 @@ namespace VALSAFEN.Mobile.Droid.Services.Tracking
     private GpsLocation _currentLocation;
     private readonly ILocationHandler? _locationHandler;
 
-    private Context getContext => CrossCurrentActivity.Current.Activity;
+    private Context context => CrossCurrentActivity.Current.Activity;
 
 
     public bool IsAvailable
@@ -31,7 +32,7 @@ namespace VALSAFEN.Mobile.Droid.Services.Tracking
       {
         // Zero is the granted result; both fine location permission and an enabled system provider
         // are required.
-        return ContextCompat.CheckSelfPermission(getContext, "android.permission.ACCESS_FINE_LOCATION") == 0 &&
+        return ContextCompat.CheckSelfPermission(context, Manifest.Permission.AccessFineLocation) == 0 &&
                _systemGpsProvider.IsSystemGpsProviderEnabled;
       }
     }
