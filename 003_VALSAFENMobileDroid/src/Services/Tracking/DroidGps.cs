@@ -106,8 +106,7 @@ namespace VALSAFEN.Mobile.Droid.Services.Tracking
       {
         DateTime = DateTime.Now.ToUniversalTime()
       };
-      GpsLocationEventArgs e = new GpsLocationEventArgs(CurrentLocation);
-      onLocationUpdated(this, e);
+      onLocationUpdated(this, new GpsLocationEventArgs(CurrentLocation));
     }
 
     protected override void Dispose(bool disposing)
