@@ -26,7 +26,7 @@ namespace VALSAFEN.Mobile.Droid
             {
                 HandleInetConnectionState(callResult);
             }
-            return callResult; ;
+            return callResult;
         }
 
         private class ConnectionCheckAsyncTask : AsyncTask
