@@ -31,12 +31,12 @@ namespace VALSAFEN.Mobile.Droid
                 {
                     // Registration order is common, then shared UI, then Android; later
                     // registrations can override earlier ones for the same service.
-                    Common.ConfigCommon.IocRegister(container);
-                    Common.UI.ConfigCommonUi.IocRegister(container);
+                    ConfigCommon.IocRegister(container);
+                    ConfigCommonUi.IocRegister(container);
                     ConfigDroid.IocRegister(container);
                 },
                 ConfigCommonUi.RegisterViewModels,
-                Common.ConfigCommon.IocRegisterViewModel);
+                ConfigCommon.IocRegisterViewModel);
 
             // Registers this class so OnActivityCreated sees every activity created from here on.
             RegisterActivityLifecycleCallbacks(this);
