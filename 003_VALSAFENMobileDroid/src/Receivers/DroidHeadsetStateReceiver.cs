@@ -28,9 +28,9 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
         public Dictionary<string, string> AudioDevices { get; }
 
-        public AudioDeviceDataEventArgs(AudioDeviceData state, Dictionary<string, string> audioDevices)
+        public AudioDeviceDataEventArgs(AudioDeviceData device, Dictionary<string, string> audioDevices)
         {
-            Device = state;
+            Device = device;
             AudioDevices = audioDevices;
         }
     }
