@@ -5,7 +5,6 @@ using Android.Util;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Settings;
 using VALSAFEN.Mobile.Common.Configuration;
-using VALSAFEN.Mobile.Common.Configuration.Intf;
 using VALSAFEN.Mobile.Common.Helpers;
 using VALSAFEN.Mobile.Common.Service;
 using System;
@@ -34,7 +33,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
             profileIntent.SetAction(SendAction);
             try
             {
-                var settings = new AccountSettings(CrossSettings.Current, (IBeaconSettings)null);
+                var settings = new AccountSettings(CrossSettings.Current, null);
                 var appSettings = new ApplicationSettings(CrossSettings.Current);
                 profileIntent.PutExtra("serverbaseurl", settings.ServerBaseUrl);
                 profileIntent.PutExtra("countryname", settings.SelectedCountry.Name);
