@@ -4,7 +4,6 @@ using VALSAFEN.Mobile.Droid.Services;
 using System;
 using Android.Content;
 using VALSAFEN.Mobile.Common.Server.Proxies.Dto;
-using ActivityFlags = Android.Content.ActivityFlags;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Service;
 using VALSAFEN.Mobile.Common.Utilities;
@@ -14,6 +13,7 @@ using VALSAFEN.Mobile.Common.Extensions;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Helpers;
+using VALSAFEN.Mobile.Droid.FunctionTest;
 
 namespace VALSAFEN.Mobile.Droid.Handler
 {
@@ -43,7 +43,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
         {
             _emergencyCountdownFunc = emergencyCountdownFunc;
             _eventSettings = new EventSettings(CrossSettings.Current);
-            _logger = new DroidLogger(new FileService(Services.DroidFolder.Instance));
+            _logger = new DroidLogger(new FileService(DroidFolder.Instance));
 
             // Empty command: the long tap itself does nothing here, and the action is chosen on
             // release in TouchUpHandler.
@@ -64,7 +64,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
 
             if (isButtonPressed)
             {
-                if (!global::VALSAFEN.Mobile.Droid.FunctionTest.RedButtonFunctionTest.IsTestRunning)
+                if (!RedButtonFunctionTest.IsTestRunning)
                 {
                     // The sound plays only when no emergency is already fired.
                     TouchDown(!EventHelper.IsFired);
@@ -80,7 +80,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
             }
             else
             {
-                if (!global::VALSAFEN.Mobile.Droid.FunctionTest.RedButtonFunctionTest.IsTestRunning)
+                if (!RedButtonFunctionTest.IsTestRunning)
                     TouchUp();
                 else
                     _functionTestValsafenButtonHandler.TouchUp();
@@ -189,8 +189,7 @@ namespace VALSAFEN.Mobile.Droid.Handler
 
             _logger.Info("ValsafenButtonHandler", "KeyUp {0} {1}", MainActivity.IsActive, _isLongTapCalled, fired);
 
-            // Non-short-circuit &; both operands are plain bools, so the result matches &&.
-            if (MainActivity.IsActive & fired)
+            if (MainActivity.IsActive && fired)
             {
                 stopEmergency();
             }

@@ -28,9 +28,9 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
         public Dictionary<string, string> AudioDevices { get; }
 
-        public AudioDeviceDataEventArgs(AudioDeviceData state, Dictionary<string, string> audioDevices)
+        public AudioDeviceDataEventArgs(AudioDeviceData device, Dictionary<string, string> audioDevices)
         {
-            Device = state;
+            Device = device;
             AudioDevices = audioDevices;
         }
     }
@@ -38,7 +38,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
     [BroadcastReceiver(Enabled = false)]
     [IntentFilter(new[]
     {
-        Android.Content.Intent.ActionHeadsetPlug,
+        Intent.ActionHeadsetPlug,
         BluetoothHeadset.ActionConnectionStateChanged
     })]
     public class DroidHeadsetStateReceiver : BroadcastReceiver, IBluetoothDeviceStateChangedCallback, IAudioDeviceChecker
@@ -70,7 +70,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
             switch (intent.Action)
             {
-                case Android.Content.Intent.ActionHeadsetPlug:
+                case Intent.ActionHeadsetPlug:
                     wiredState = intent.GetIntExtra("state", DisconnectedState);
                     break;
                 case BluetoothHeadset.ActionConnectionStateChanged:
@@ -80,13 +80,13 @@ namespace VALSAFEN.Mobile.Droid.Receivers
                     break;
             }
 
-            if (curState == WirelessState.Connecting && (int)prevState == 0)
+            if (curState == WirelessState.Connecting && prevState == WirelessState.Disconnected)
             {
                 return;
             }
 
             bool isConnected = false;
-            if (intent.Action == Android.Content.Intent.ActionHeadsetPlug)
+            if (intent.Action == Intent.ActionHeadsetPlug)
             {
                 switch (wiredState)
                 {
@@ -156,21 +156,21 @@ namespace VALSAFEN.Mobile.Droid.Receivers
             if ((int)Build.VERSION.SdkInt > 22)
             {
 
-                var localOutputs = ((IEnumerable<AudioDeviceInfo>)((AudioManager)(CrossCurrentActivity.Current.Activity.GetSystemService(Context.AudioService)))!.GetDevices(GetDevicesTargets.Outputs))!.
+                var localOutputs = ((AudioManager)CrossCurrentActivity.Current.Activity.GetSystemService(Context.AudioService)).GetDevices(GetDevicesTargets.Outputs).
                     Where(x => x.Type == Android.Media.AudioDeviceType.BluetoothA2dp || x.Type == Android.Media.AudioDeviceType.BluetoothSco).
                     Select(x => new KeyValuePair<string, string>(x.Address, x.ProductName));
 
-                var list = new Dictionary<string, string>();
+                var outputs = new Dictionary<string, string>();
 
                 foreach (var res in localOutputs)
                 {
-                    list.TryAdd(res.Key, res.Value);
+                    outputs.TryAdd(res.Key, res.Value);
                     _prevDevices.TryAdd(res.Key, res.Value);
                 }
 
-                Lo.Error("SCO1", "D: " + (String.Join("; ", list)));
+                Lo.Error("SCO1", "D: " + (String.Join("; ", outputs)));
 
-                return list;
+                return outputs;
             }
             else
             {
@@ -189,16 +189,16 @@ namespace VALSAFEN.Mobile.Droid.Receivers
         {
             var devices = await getOutputs();
 
-            var headsetIds = Config.Application.CarSystemNames.Keys;
-            var headsetIdsOld = Config.Application.HeadsetNames.Keys;
+            var carSystemIds = Config.Application.CarSystemNames.Keys;
+            var headsetIds = Config.Application.HeadsetNames.Keys;
 
             var foundIds = devices.Keys;
 
             var device = foundIds.
-                Intersect(headsetIdsOld).LastOrDefault();
+                Intersect(headsetIds).LastOrDefault();
 
             var carDevice = foundIds.
-                Intersect(headsetIds).LastOrDefault();
+                Intersect(carSystemIds).LastOrDefault();
 
             AudioDeviceData args = null;
 
@@ -226,12 +226,12 @@ namespace VALSAFEN.Mobile.Droid.Receivers
             }
             else if (devices != null && devices.Any())
             {
-                var bla = devices.Last();
+                var lastDevice = devices.Last();
 
                 args = new AudioDeviceData
                 {
-                    Id = bla.Key,
-                    Name = bla.Value,
+                    Id = lastDevice.Key,
+                    Name = lastDevice.Value,
                     State = AudioDeviceState.Enabled
                 };
             }

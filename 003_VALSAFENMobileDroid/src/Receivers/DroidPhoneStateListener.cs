@@ -5,8 +5,8 @@ using VALSAFEN.Mobile.Common;
 using VALSAFEN.Mobile.Common.Configuration;
 using VALSAFEN.Mobile.Common.Enums;
 using VALSAFEN.Mobile.Common.Service.Interfaces;
+using VALSAFEN.Mobile.Common.Statemachine;
 using VALSAFEN.Mobile.Common.Statemachine.Interfaces;
-using VALSAFEN.Mobile.Droid.Services;
 
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ using System.Linq;
 
 using XLabs;
 using EventArgs = System.EventArgs;
-using StateMachine = VALSAFEN.Mobile.Common.Statemachine;
 
 namespace VALSAFEN.Mobile.Droid.Receivers
 {
@@ -35,7 +34,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
     private PhoneState _prevPhoneState;
 
-    public event EventHandler<XLabs.EventArgs<int>> SignalStrengthChanged;
+    public event EventHandler<EventArgs<int>> SignalStrengthChanged;
 
     private static bool _isOffhook;
     private static bool _isIdle;
@@ -106,7 +105,7 @@ namespace VALSAFEN.Mobile.Droid.Receivers
     public override void OnSignalStrengthsChanged(SignalStrength signalStrength)
     {
       if (SignalStrengthChanged != null)
-        this.SignalStrengthChanged(this, new XLabs.EventArgs<int>(getSignalStrenght(signalStrength)));
+        this.SignalStrengthChanged(this, new EventArgs<int>(getSignalStrenght(signalStrength)));
     }
 
     private int getSignalStrenght(SignalStrength signalStrength)
@@ -142,7 +141,6 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
     private void switchSiren(CallState state)
     {
-      var ringtonePlayer = DroidRingtoneService.Instance;
       switch (state)
       {
         case CallState.Ringing:
@@ -151,12 +149,12 @@ namespace VALSAFEN.Mobile.Droid.Receivers
 
         case CallState.Offhook:
           IsOffhook = true;
-          StateMachine.StateMachine.Manager.ChangeCallingState().To(CallingState.InCalling);
+          StateMachine.Manager.ChangeCallingState().To(CallingState.InCalling);
           break;
 
         case CallState.Idle:
           IsIdle = true;
-          StateMachine.StateMachine.Manager.ChangeCallingState().To(CallingState.NotCalling);
+          StateMachine.Manager.ChangeCallingState().To(CallingState.NotCalling);
           break;
       }
     }
@@ -179,17 +177,17 @@ namespace VALSAFEN.Mobile.Droid.Receivers
       // the count check below rejects it.
       var states = _callStates.Skip(_callStates.Count - pattern.Count).ToList();
 
-      using var s1 = states.GetEnumerator();
-      using var p1 = pattern.GetEnumerator();
+      using var stateEnumerator = states.GetEnumerator();
+      using var patternEnumerator = pattern.GetEnumerator();
 
       var equals = true;
-      var proof = states.Count == pattern.Count;
+      var sameLength = states.Count == pattern.Count;
 
-      if (proof)
+      if (sameLength)
       {
-        while (s1.MoveNext() && p1.MoveNext())
+        while (stateEnumerator.MoveNext() && patternEnumerator.MoveNext())
         {
-          equals &= s1.Current == p1.Current;
+          equals &= stateEnumerator.Current == patternEnumerator.Current;
         }
         return equals;
       }
